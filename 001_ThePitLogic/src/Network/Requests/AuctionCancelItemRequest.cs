@@ -1,0 +1,50 @@
+using NUtility;
+using NUtility.Shared.Network;
+using ThePit.Logic.Items;
+
+namespace ThePit.Logic.Network.Requests
+{
+    /// <summary>
+    /// Requests cancelling an item's auction.
+    /// </summary>
+    public class AuctionCancelItemRequest : ClientRequest
+    {
+        /// <summary>
+        /// A single shared instance is reused by Get. It must be sent before the next Get
+        /// overwrites ItemId.
+        /// </summary>
+        static readonly AuctionCancelItemRequest _cache = new AuctionCancelItemRequest();
+
+        public int ItemId;
+
+        public override byte TypeIdentityByte => 43;
+
+        protected override int GetCacheBufferSize()
+        {
+            return 4;
+        }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(ItemId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            ItemId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        public static AuctionCancelItemRequest Get(PitItem item)
+        {
+            // Drops bytes serialized for the previous item.
+            _cache.Cache = null;
+            _cache.ItemId = item.Id;
+            return _cache;
+        }
+    }
+}

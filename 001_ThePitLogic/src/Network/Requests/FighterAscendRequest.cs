@@ -1,0 +1,38 @@
+namespace ThePit.Logic.Network.Requests {
+	using Fighters;
+
+	/// <summary>
+	/// Body is the 4-byte fighter id.
+	/// </summary>
+	public class FighterAscendRequest : ClientRequest {
+
+		public int FighterId;
+
+		public override byte TypeIdentityByte => 78;
+
+		protected override int GetCacheBufferSize() {
+			return 0 + 4;
+		}
+
+		public override void Serialize( NUtility.Shared.Network.IBinaryBuffer data ) {
+			data.Write( this.FighterId );
+		}
+
+		public override void Deserialize( NUtility.Shared.Network.IBinaryBuffer data ) {
+			this.FighterId = data.GetInt();
+		}
+
+		public override void Execute( IPitServer server, IServerSession session ) {
+			server.Execute( session, this );
+		}
+
+		public static FighterAscendRequest Get( PitFighter fighter ) {
+			// Shared static instance; clearing Cache makes the next send encode this fighter.
+			_cache.Cache = null;
+			_cache.FighterId = fighter.Id;
+			return _cache;
+		}
+
+		private static readonly FighterAscendRequest _cache = new FighterAscendRequest();
+	}
+}

@@ -1,0 +1,34 @@
+using NUtility.Shared.Network;
+
+namespace ThePit.Logic.Network.Requests
+{
+    /// <summary>
+    /// Rejects a pending guild invite; the payload is just the four-byte guild id.
+    /// </summary>
+    public class GuildInviteRejectRequest : ClientRequest
+    {
+        public int GuildId;
+
+        public override byte TypeIdentityByte => 0x7A;
+
+        /// <summary>
+        /// Matches the single int written by Serialize.
+        /// </summary>
+        protected override int GetCacheBufferSize() { return 4; }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(GuildId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            GuildId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using NUtility;
+using NUtility.Shared.Network;
+using ThePit.Logic.Dungeons;
+
+namespace ThePit.Logic.Network.Requests
+{
+    /// <summary>
+    /// Asks a squad to stop guarding.
+    /// </summary>
+    public class SquadUnGuardRequest : ClientRequest
+    {
+        /// <summary>
+        /// A single shared instance is reused by Get. It must be sent before the next Get
+        /// overwrites SquadId.
+        /// </summary>
+        static readonly SquadUnGuardRequest _cache = new SquadUnGuardRequest();
+
+        public int SquadId;
+
+        public override byte TypeIdentityByte => 93;
+
+        protected override int GetCacheBufferSize()
+        {
+            return 4;
+        }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(SquadId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            SquadId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        public static SquadUnGuardRequest Get(PitSquad mySquad)
+        {
+            // Drops bytes serialized for the previous squad.
+            _cache.Cache = null;
+            _cache.SquadId = mySquad.Id;
+            return _cache;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using ThePit.Logic.Dungeons;
+using NUtility.Shared;
+
+namespace ThePit.Logic.Players {
+  /// <summary>
+  /// One bit per tile of a 16 by 16 dungeon (256 bits), indexed x + 16*y. For example, (3,2) maps
+  /// to 35. An x outside 0..15 lands on another row's tile.
+  /// </summary>
+  public class DungeonExploration : BitStorage {
+    public int DungeonId { get; set; }
+    public DungeonExploration() : base(256) { }
+
+    public new bool Set(int x, int y, bool value) {
+      return base.Set(x + 16 * y, value);
+    }
+
+    public bool IsExplored(Logic.Dungeons.DungeonNode node) {
+      return Get(node.X + 16 * node.Y);
+    }
+
+    public bool IsExplored(int x, int y) {
+      return Get(x + 16 * y);
+    }
+  }
+}

@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class DT_03 : MonoBehaviour
+{
+	public DT_03 ()
+	{
+	}
+
+	public void Start ()
+	{
+		// Set wrapMode before Play so the clips started below loop back and forth.
+		gameObject.GetComponent<Animation>().wrapMode = WrapMode.PingPong;
+		gameObject.GetComponent<Animation>().Play("trunk_col2");
+		// Play stops other clips on the same layer, so this may replace the first.
+		gameObject.GetComponent<Animation>().Play("trunk2");
+	}
+
+	public void Main ()
+	{
+	}
+}

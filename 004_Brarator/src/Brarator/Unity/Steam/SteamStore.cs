@@ -1,0 +1,7 @@
+namespace Brarator.Unity.Steam
+{
+    public class SteamStore
+    {
+        public const string Name = "Steam";
+    }
+}
