@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic.Network;
-using ThePit.Logic.Network.PitCommandType;
+using static ThePit.Logic.Network.PitCommandType;
 using ThePit.Logic.Network.Requests;
 
 namespace ThePit.Logic.Client

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
-using NUtility.Shared.Utilities;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Items;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using NUtility;
 using NUtility.Shared;
 using NUtility.Shared.Network;
-using ThePit.Logic.Dungeons.MoveExpressions;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Network.Commands;
 

@@ -4,7 +4,6 @@ using NUtility.Shared.Network;
 using System;
 using System.Collections.Generic;
 using ThePit.Logic.Battles;
-using ThePit.Logic.Database;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;
 using ThePit.Logic.Guilds;

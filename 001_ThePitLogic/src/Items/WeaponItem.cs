@@ -6,8 +6,6 @@ using NUtility.Shared;
 using NUtility.Shared.Network;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Dungeons;
-using ThePit.Logic.World;
-using ThePit.Logic.ConsoleCommands;
 using ThePit.Logic.Network.Commands;
 
 namespace ThePit.Logic.Items

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ThePit.Logic.Network.Commands;
 using ThePit.Logic.Players;
 using NUtility.Shared.Network;
-using NUtility.Shared.Collections;
 using NUtility;
 using ThePit.Logic;
 

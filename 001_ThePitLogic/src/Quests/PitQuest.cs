@@ -5,7 +5,6 @@ using ThePit.Logic.Items;
 using ThePit.Logic.Network;
 using ThePit.Logic.Network.Commands;
 using NUtility;
-using NUtility.Shared.Collections;
 using NUtility.Shared.Network;
 
 namespace ThePit.Logic.Quests

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
-using NUtility.Shared.Random;
 
 namespace NUtility.Shared.Logging
 {

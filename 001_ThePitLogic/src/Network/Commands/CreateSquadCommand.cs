@@ -7,8 +7,6 @@ using ThePit.Logic.Players;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Events;
 using ThePit.Logic.Items;
-using NUtility.Shared.Net;
-using NUtility.Client;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Crafting;
 

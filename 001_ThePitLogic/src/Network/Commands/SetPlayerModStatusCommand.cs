@@ -1,6 +1,5 @@
 using NUtility.Shared.Network;
 using ThePit.Logic.Client;
-using ThePit.Logic.Database;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;
 using ThePit.Logic.Guilds;

@@ -1,6 +1,5 @@
 using NUtility;
 using NUtility.Shared.Network;
-using ThePit.Logic.Random;
 
 namespace ThePit.Logic.Network.Requests
 {

@@ -1,6 +1,5 @@
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Network.Requests;
-using ThePit.Logic.Network.Response;
 
 namespace ThePit.Logic.Network.Requests {
 

@@ -1,5 +1,4 @@
 using ThePit.Logic.Dungeons;
-using ThePit.Logic.Network.Response;
 
 namespace ThePit.Logic.Network.Requests
 {

@@ -1,7 +1,6 @@
 using NUtility;
 using NUtility.Shared.Network;
 using ThePit.Logic.Dungeons;
-using ThePit.Logic.Dungeons.Squads;
 
 namespace ThePit.Logic.Network.Requests
 {

@@ -1,5 +1,4 @@
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Network.Response;
 
 namespace ThePit.Logic.Network.Requests
 {
