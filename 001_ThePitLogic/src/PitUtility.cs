@@ -85,7 +85,7 @@ namespace ThePit.Logic {
     /// so the leader must be the same object the fighter holds.
     /// </summary>
     public static bool ValidateFighterForSquad(PitPlayer leader, PitFighter fighter, bool testStatus, out string errorMsg) {
-      if (testStatus && fighter.Status != FighterStatus.Idle) {
+      if (testStatus && fighter.Status != FighterStatusType.NULL) {
         errorMsg = $"{fighter.Name} is busy! ({fighter.Status.GetName()})";
         return false;
       }

@@ -54,7 +54,7 @@ namespace ThePit.Logic
 			return 25;
 		}
 
-		public static int GetRelicEnhanceCost(RarityType relicRarity)
+		public static int GetRelicEnhanceCost(this RarityType relicRarity)
 		{
 			switch(relicRarity)
 			{

@@ -58,7 +58,7 @@ namespace NUtility.Shared
             return text.Length <= maxLength ? text : text.Substring(0, maxLength);
         }
 
-        public static string PrepareGuildMotd(string text)
+        public static string PrepareGuildMotd(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -72,7 +72,7 @@ namespace NUtility.Shared
             return text.Length <= GUILD_MOTD_MAX_LENGTH ? text : text.Substring(0, GUILD_MOTD_MAX_LENGTH);
         }
 
-        public static string PrepareChatInput(string text)
+        public static string PrepareChatInput(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -87,7 +87,7 @@ namespace NUtility.Shared
             return text.Length <= CHAT_LINE_MAX_LENGTH ? text : text.Substring(0, CHAT_LINE_MAX_LENGTH);
         }
 
-        public static string PrepareMailSubject(string text)
+        public static string PrepareMailSubject(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -100,7 +100,7 @@ namespace NUtility.Shared
             return text.Length <= MAIL_MAX_SUBJECT_LENGTH ? text : text.Substring(0, MAIL_MAX_SUBJECT_LENGTH);
         }
 
-        public static string PrepareMailBody(string text)
+        public static string PrepareMailBody(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -113,7 +113,7 @@ namespace NUtility.Shared
             return text.Length <= MAIL_MAX_BODY_LENGTH ? text : text.Substring(0, MAIL_MAX_BODY_LENGTH);
         }
 
-        public static string PreparePlayerNameSearch(string filter)
+        public static string PreparePlayerNameSearch(this string filter)
         {
             if (string.IsNullOrEmpty(filter))
                 return string.Empty;
@@ -152,7 +152,7 @@ namespace NUtility.Shared
             return name.Length <= GUILD_NAME_MAX_LENGTH ? name : name.Substring(0, GUILD_NAME_MAX_LENGTH);
         }
 
-        public static string PrepareName(string name, bool upperCaseFirstLetter, bool uppercaseEachWord = false)
+        public static string PrepareName(this string name, bool upperCaseFirstLetter, bool uppercaseEachWord = false)
         {
             if (string.IsNullOrEmpty(name))
                 return string.Empty;
@@ -215,12 +215,12 @@ namespace NUtility.Shared
             return name;
         }
 
-        public static bool IsGuildNameValid(string name, out string errorMsg)
+        public static bool IsGuildNameValid(this string name, out string errorMsg)
         {
             return IsNameValid(name, GUILD_NAME_MAX_LENGTH, true, false, false, out errorMsg);
         }
 
-        public static bool IsPlayerTitleValid(string title, out string errorMsg)
+        public static bool IsPlayerTitleValid(this string title, out string errorMsg)
         {
             return IsNameValid(title, PLAYER_TITLE_MAX_LENGTH, true, true, true, out errorMsg);
         }
@@ -230,7 +230,7 @@ namespace NUtility.Shared
             return IsNameValid(name, ENTITY_NAME_MAX_LENGTH, true, true, true, out errorMsg);
         }
 
-        public static bool IsItemNameValid(string name, out string errorMsg)
+        public static bool IsItemNameValid(this string name, out string errorMsg)
         {
             return IsNameValid(name, ITEM_NAME_MAX_LENGTH, true, true, true, out errorMsg);
         }

@@ -125,12 +125,12 @@ namespace ThePit.Logic.Battles
                 return frd.TeamId == attackerTeamId && !frd.IsHurt && attacker.IsHurt ? attacker : frd;
             }
 
-            // Volley weapons, archers and AI policies at or above Default can shoot past fighters
+            // Volley weapons, archers and AI types at or above Officer can shoot past fighters
             // and walls. They look first for a hurt friend, then a friend that needs haste, then
             // an enemy.
             if (weapon.CanVolley
                 || attacker.Type == FighterType.Archer
-                || attacker.AiType >= AiPolicy.Default)
+                || attacker.AiType >= FighterAiType.Officer)
             {
                 // 1) heal
                 if (weapon.CanHeal &&
@@ -272,7 +272,7 @@ namespace ThePit.Logic.Battles
             return node.Fighter.TeamId == teamId || node.Fighter.Armor.Type != ArmorType.Plate;
         }
 
-        public static IEnumerable<BattleAction> GetBattleActions(FighterInstance fighter)
+        public static IEnumerable<BattleAction> GetBattleActions(this FighterInstance fighter)
         {
             try
             {

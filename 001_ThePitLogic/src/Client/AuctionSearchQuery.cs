@@ -133,7 +133,7 @@ namespace ThePit.Logic.Client
 		public const int SERIALIZED_BYTE_COUNT = BASE_SERIALIZED_BYTE_COUNT + 4;
 
 		public FighterType		Type = FighterType.NULL;
-		public RarityType		Rarity = RarityType.Common;
+		public RarityType		Rarity = RarityType.R1;
         public bool NonHumansOnly = false;
         public bool Hardcore = false;
 
@@ -199,7 +199,7 @@ namespace ThePit.Logic.Client
 		/// </summary>
 		public const int SERIALIZED_BYTE_COUNT = BASE_SERIALIZED_BYTE_COUNT + 4;
 
-		public RarityType		Rarity = RarityType.Common;
+		public RarityType		Rarity = RarityType.R1;
 		public ItemCategory		Category = ItemCategory.NULL;
 
 		public FighterType		Fighter = FighterType.NULL;

@@ -634,9 +634,9 @@ namespace ThePit.Logic.Client
                 return false;
             }
 
-            // Ranks above None are compared by enum order. The rank line is shown only when a
+            // Ranks above NULL are compared by enum order. The rank line is shown only when a
             // minimum is set.
-            if(minRank > GuildRankType.None)
+            if(minRank > GuildRankType.NULL)
                 text =
                     "Send message to <" + guild.Name + ">" +
                     "\nMinimum Guild Rank: " + minRank;
@@ -954,7 +954,7 @@ namespace ThePit.Logic.Client
                 return false;
 
             // The request is sent only when the local state accepts the move target.
-            if (!mySquad.State.SetMoveTarget(node, option))
+            if (!mySquad.State.SetMoveTarget(node, option, false))
                 return false;
 
             var request = SquadMoveRequest.Get(mySquad, node, option);
@@ -980,7 +980,7 @@ namespace ThePit.Logic.Client
                     }
             }
 
-            if (!mySquad.State.SetFollowTarget(target))
+            if (!mySquad.State.SetFollowTarget(target, false))
                 return false;
 
             var request = SquadFollowRequest.Get(mySquad, target);
@@ -1867,7 +1867,7 @@ namespace ThePit.Logic.Client
 
         public void DoFighterToggleSex(PitFighter fighter)
         {
-            if (fighter.Race.GetRequiredSex() != SexType.Any)
+            if (fighter.Race.GetRequiredSex() != SexType.NULL)
             {
                 ShowPopup("Sex Change Failed", 
                     fighter.Race.GetName() + " fighters cannot change sex!");
@@ -1981,7 +1981,8 @@ namespace ThePit.Logic.Client
         public void DoFighterSetName(PitFighter fighter, string name)
         {
             // For super users the name is neither replaced nor limited to client input.
-            name = name.PrepareName(replaceInvalid:!MyPlayer.SuperUser, clientInputOnly:!MyPlayer.SuperUser);
+            if (!MyPlayer.SuperUser)
+                name = name.PrepareName(true);
 
             string text;
             if (!MyPlayer.CanChangeFighterName(fighter, name, out text))
@@ -2040,7 +2041,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            name = name.PrepareName();
+            name = name.PrepareName(true);
 
             string text;
             if(!name.IsGuildNameValid(out text))
@@ -2134,9 +2135,9 @@ namespace ThePit.Logic.Client
 
         public void DoGuildDemote(PitPlayer player)
         {
-            // Invitee is the lowest rank and Leader cannot be demoted. Both are rejected before
+            // Recruit is the lowest rank and Leader cannot be demoted. Both are rejected before
             // CanGuildAction runs.
-            if (player.GuildRank <= GuildRankType.Invitee)
+            if (player.GuildRank <= GuildRankType.Recruit)
             {
                 ShowPopup("Demote Failed", player.Name + " is already the lowest rank!");
                 return;
@@ -2401,7 +2402,7 @@ namespace ThePit.Logic.Client
         {
             // The title is normalized before the empty and duplicate checks, so they apply to the
             // stored form.
-            title = title.PrepareName(replaceInvalid:true);
+            title = title.PrepareName(true);
 
             if (!MyPlayer.SuperUser || string.IsNullOrEmpty(title))
                 return;
@@ -2459,7 +2460,7 @@ namespace ThePit.Logic.Client
             if (!MyPlayer.SuperUser)
                 return;
 
-            name = name.PrepareName();
+            name = name.PrepareName(true);
             
             string text;
             if(name.IsGuildNameValid(out text))
@@ -2487,7 +2488,7 @@ namespace ThePit.Logic.Client
             if (!MyPlayer.SuperUser)
                 return;
             
-            name = name.PrepareName();
+            name = name.PrepareName(true);
 
             string text;
             if(name.IsItemNameValid(out text))
@@ -2542,7 +2543,7 @@ namespace ThePit.Logic.Client
                 return;
 
             // Only fighters with status None can be moved.
-            if (fighter.Status == FighterStatus.None)
+            if (fighter.Status == FighterStatusType.NULL)
             {
                 var request = SuperFighterMoveRequest.Get(fighter, playerName);
                 _net.Send(request);
@@ -2850,7 +2851,7 @@ namespace ThePit.Logic.Client
         void OnConnectionFailed(TcpConnector connector)
         {
             _logger.I(this, nameof(OnConnectionFailed), "Failed to connect...");
-            this.Disconnect(SbNetDisconnectReason.Error_Connect_Server_Not_Found);
+            this.Disconnect(SbNetDisconnectReason.ConnectionFailed);
         }
 
         /// <summary>

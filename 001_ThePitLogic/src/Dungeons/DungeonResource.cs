@@ -184,7 +184,7 @@ namespace ThePit.Logic.Dungeons
 		public static DungeonResource Get(RarityType rarity, CraftingMaterial material)
 		{
 			// None has no entry, so it returns null instead of indexing.
-			if(rarity == RarityType.None || material == CraftingMaterial.None)
+			if(rarity == RarityType.NULL || material == CraftingMaterial.NULL)
 				return null;
 
 			return _byRarityStat[(int) rarity][(int) material];

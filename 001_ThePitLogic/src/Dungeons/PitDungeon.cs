@@ -479,6 +479,15 @@ namespace ThePit.Logic.Dungeons
         }
 
         /// <summary>
+        /// Sends a change at a node to the players who have a squad in this dungeon.
+        /// </summary>
+        public void SendToWatchers(DungeonNode node, ISbNetCommand command)
+        {
+            foreach (var player in Squads.Players)
+                player.Send(command);
+        }
+
+        /// <summary>
         /// The invasion quest is sent before this dungeon, and the treasure maps after it, so the
         /// client gets objects in the order it needs to resolve them.
         /// </summary>

@@ -41,11 +41,11 @@ namespace ThePit.Logic.Dungeons
             }
             // A spawn must belong to a real faction and cannot use the player AI type; either case
             // throws.
-            if (this.Faction == DireFaction.None)
+            if (this.Faction == DireFaction.NULL)
             {
                 throw new Exception("Invalid spawn point (Bad Faction) at " + myNodeName);
             }
-            if (this.AiType == FighterAiType.Player)
+            if (this.AiType == FighterAiType.NULL)
             {
                 throw new Exception("Invalid spawn point (Bad AI Type) at " + myNodeName);
             }
@@ -63,8 +63,8 @@ namespace ThePit.Logic.Dungeons
                     throw new Exception("Invalid OnKillTitle (Too Long) on " + myNodeName + " (" + this.OnKillTitle + ")");
                 }
                 // Titles are accepted but silently dropped for AI types up to and including
-                // SwarmMemberOfficer, so only higher types keep one.
-                if (this.AiType <= FighterAiType.SwarmMemberOfficer)
+                // Officer, so only higher types keep one.
+                if (this.AiType <= FighterAiType.Officer)
                 {
                     this.OnKillTitle = null;
                 }
@@ -80,9 +80,9 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid OnKillGateKey (Too Long) on " + myNodeName + " (" + this.OnKillGateKey + ")");
                 }
-                // Unlike the title, a gate key throws below SwarmMemberOfficer, and the officer
+                // Unlike the title, a gate key throws below Officer, and the officer
                 // type itself is allowed.
-                if (this.AiType < FighterAiType.SwarmMemberOfficer)
+                if (this.AiType < FighterAiType.Officer)
                 {
                     throw new Exception("Invalid OnKillGateKey (Officer+ Required) on " + myNodeName + "(" + this.OnKillGateKey + ")");
                 }
@@ -115,10 +115,10 @@ namespace ThePit.Logic.Dungeons
             }
             // The sex check runs only when both race and sex are overridden; a race whose required
             // sex is None accepts any sex.
-            if (this.LeaderRaceOverride != RaceType.None && this.LeaderSexOverride != SexType.None)
+            if (this.LeaderRaceOverride != RaceType.NULL && this.LeaderSexOverride != SexType.NULL)
             {
                 SexType requiredSex = this.LeaderRaceOverride.GetRequiredSex();
-                if (requiredSex != SexType.None && requiredSex != this.LeaderSexOverride)
+                if (requiredSex != SexType.NULL && requiredSex != this.LeaderSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {
@@ -131,10 +131,10 @@ namespace ThePit.Logic.Dungeons
                     }));
                 }
             }
-            if (this.MinionRaceOverride != RaceType.None && this.MinionSexOverride != SexType.None)
+            if (this.MinionRaceOverride != RaceType.NULL && this.MinionSexOverride != SexType.NULL)
             {
                 SexType requiredSex2 = this.MinionRaceOverride.GetRequiredSex();
-                if (requiredSex2 != SexType.None && requiredSex2 != this.MinionSexOverride)
+                if (requiredSex2 != SexType.NULL && requiredSex2 != this.MinionSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {

@@ -24,7 +24,7 @@ namespace ThePit.Logic.Dungeons {
     
     public string DisplayNameOverride = string.Empty;
     public string BattleLogDisplayText => _aiType switch {
-      FighterAiType.None => ChatLink + (_player.Guild == null ? string.Empty : " of " + _player.Guild.ChatLink),
+      FighterAiType.NULL => ChatLink + (_player.Guild == null ? string.Empty : " of " + _player.Guild.ChatLink),
       _ => ChatLink + " (" + _aiType + ")",
     };
 
@@ -253,12 +253,12 @@ namespace ThePit.Logic.Dungeons {
       // 10 instead of 3.6. Non-direct moves always take double the direct time.
       if(IsAI) {
         return option switch {
-          SquadMoveOption.Direct => 5,
+          SquadMoveOption.None => 5,
           _ => 10,
         };
       } else {
         return option switch {
-          SquadMoveOption.Direct => 1.8f,
+          SquadMoveOption.None => 1.8f,
           _ => 3.6f,
         };
       }
@@ -357,7 +357,7 @@ namespace ThePit.Logic.Dungeons {
       }
       foreach(var fighter in Fighters) {
         foreach(var item in fighter.Equipment.GetAll()) {
-          if(item.Level >= 15 && item.Rarity >= Rarity.Epic && item.Durability > 0) {
+          if(item.Level >= 15 && item.Rarity >= RarityType.R4 && item.Durability > 0) {
             return true;
           }
         }

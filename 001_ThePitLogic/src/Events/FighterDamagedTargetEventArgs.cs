@@ -59,7 +59,7 @@ namespace ThePit.Logic.Events
             {
                 sb.Append(Damage);
                 // The enchant name is lowercased into the text, for example "12 fire damage!".
-                if (Weapon.Enchant != WeaponEnchant.None)
+                if (Weapon.Enchant != EnchantType.NULL)
                 {
                     sb.Append(" ");
                     sb.Append(Weapon.Enchant.ToString().ToLower());

@@ -495,9 +495,9 @@ namespace ThePit.Logic.Fighters
 
 			foreach (EquipmentItem item in this.Equipment.GetAll())
 			{
-				// Items that cannot be repaired and items of Poor rarity or lower are left out of
+				// Items that cannot be repaired and items with no rarity are left out of
 				// both the count and the cost.
-				if (item.CanRepair == false || item.Rarity <= RarityType.Poor)
+				if (item.CanRepair == false || item.Rarity <= RarityType.NULL)
 					continue;
 
 				++itemCount;
@@ -513,8 +513,8 @@ namespace ThePit.Logic.Fighters
 			float value = this.GetResistBaseValue(damage);
 
 			// Negative base resists are halved only for heroes and for AI types at or above
-			// Unique; every other fighter keeps the full value.
-			if (_type != FighterType.Hero && _aiType < FighterAiType.Unique)
+			// Leader; every other fighter keeps the full value.
+			if (_type != FighterType.Hero && _aiType < FighterAiType.Leader)
 				return value;
 
 			if (value < 0)

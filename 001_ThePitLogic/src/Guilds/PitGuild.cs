@@ -286,7 +286,7 @@ namespace ThePit.Logic.Guilds
 		{
 			// First member ranked Leader or higher, or null; with several, which one comes first
 			// depends on set order.
-			return this.Members.Values.FirstOrDefault(o => o.GuildRank >= GuildRank.Leader);
+			return this.Members.Values.FirstOrDefault(o => o.GuildRank >= GuildRankType.Leader);
 		}
 
 		public void Send(string text, ISbNetSendable contextA, ISbNetSendable contextB = null, ISbNetSendable contextC = null)

@@ -495,7 +495,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (fighter.Status != FighterStatusType.NotBusy)
+            if (fighter.Status != FighterStatusType.NULL)
             {
                 errorMsg = "Fighter is busy! (" + fighter.Status.GetName() + ")";
                 return false;
@@ -1014,7 +1014,7 @@ namespace ThePit.Logic.Players
 
             // Stronger AI squads, whose AiType is above Minion, are shielded by any friendly AI
             // squad on the node with a lower AiType. The attacker's own squad is excluded.
-            if (enemy.AiType > SquadAiType.Minion)
+            if (enemy.AiType > FighterAiType.Minion)
             {
                 foreach (var otherSquad in node.Squads.Values)
                 {
@@ -2793,7 +2793,7 @@ namespace ThePit.Logic.Players
                 {
                     // A replaced session is disconnected as an old duplicate, so one player keeps
                     // at most one live session.
-                    oldSession.Disconnect(SbNetDisconnectReason.OldDuplicateSession);
+                    oldSession.Disconnect(SbNetDisconnectReason.NewConnection);
                 }
 
                 if (_mySession != null)
@@ -2894,6 +2894,16 @@ namespace ThePit.Logic.Players
             {
                 _mySession.Send(value);
             }
+        }
+
+        CreatePlayerCommand _command;
+
+        protected override ISbNetCommand GetNetCommand()
+        {
+            if (_command == null) _command = new CreatePlayerCommand();
+            _command.Set(this);
+
+            return _command;
         }
 
         protected override void PreSendTo(ISbServerSession session, HashSet<ISbNetSendable> tested)
@@ -3408,7 +3418,7 @@ namespace ThePit.Logic.Players
 
                 // Fighters at level 10 or above with Epic or better rarity count as valuable. A
                 // level 9 Epic can be dismissed.
-                if (fighter.Level >= 10 && fighter.Rarity >= PitItemRarity.Epic)
+                if (fighter.Level >= 10 && fighter.Rarity >= RarityType.R4)
                 {
                     errorMsg = "You cannot dismiss valuable fighters!";
                     return false;
@@ -3427,7 +3437,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (fighter.Status != FighterStatusType.NotBusy)
+            if (fighter.Status != FighterStatusType.NULL)
             {
                 errorMsg = "Fighter is busy! (" + fighter.Status.GetName() + ")";
                 return false;

@@ -360,7 +360,6 @@ namespace ThePit.Logic.Quests
 		{
 			switch (rarity)
 			{
-				case RarityType.Common:
 				case RarityType.R1:
 				case RarityType.R2:
 				default:			

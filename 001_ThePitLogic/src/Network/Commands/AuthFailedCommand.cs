@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.AuthFailed; }
+            get { return PitCommandType.CommandAuthFailed; }
         }
 
         protected override int GetCacheBufferSize()

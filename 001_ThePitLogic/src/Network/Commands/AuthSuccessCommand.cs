@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.AuthSuccess; }
+            get { return PitCommandType.CommandAuthSuccess; }
         }
 
         protected override int GetCacheBufferSize()

@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.BattleFighterTaunted; }
+			get { return PitCommandType.CommandBattleFighterTaunted; }
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.CreateArmorItem; }
+            get { return PitCommandType.CommandCreateArmorItem; }
         }
 
         public void Set(ArmorItem value)

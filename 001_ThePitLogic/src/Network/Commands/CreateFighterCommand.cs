@@ -27,7 +27,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.CreateFighter; }
+            get { return PitCommandType.CommandCreateFighter; }
         }
 
         protected override int GetCacheBufferSize()

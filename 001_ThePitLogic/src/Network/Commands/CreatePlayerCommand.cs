@@ -25,7 +25,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.CreatePlayer; }
+            get { return PitCommandType.CommandCreatePlayer; }
         }
 
         protected override int GetCacheBufferSize()

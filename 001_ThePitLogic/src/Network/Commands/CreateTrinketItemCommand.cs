@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.TrinketItem; }
+			get { return PitCommandType.CommandCreateTrinketItem; }
 		}
 
 		public void Set(TrinketItem value)

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.CreateWeaponItem; }
+            get { return PitCommandType.CommandCreateWeaponItem; }
         }
 
         public void Set(WeaponItem value)

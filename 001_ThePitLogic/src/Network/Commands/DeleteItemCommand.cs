@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.DeleteItem; }
+			get { return PitCommandType.CommandDeleteItem; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.LoginSuccess; }
+            get { return PitCommandType.CommandLoginSuccess; }
         }
 
         protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.PinFighter; }
+			get { return PitCommandType.CommandPinFighter; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.PinItem; }
+			get { return PitCommandType.CommandPinItem; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.RecentAuctionFighter; }
+			get { return PitCommandType.CommandRecentAuctionFighter; }
 		}
 
 		protected override int GetCacheBufferSize()

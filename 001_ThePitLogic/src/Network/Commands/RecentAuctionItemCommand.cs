@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.RecentAuctionItem; }
+			get { return PitCommandType.CommandRecentAuctionItem; }
 		}
 
 		protected override int GetCacheBufferSize()

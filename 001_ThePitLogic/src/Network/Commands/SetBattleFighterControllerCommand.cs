@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetBattleFighterController; }
+			get { return PitCommandType.CommandSetBattleFighterController; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetConquestPrize; }
+			get { return PitCommandType.CommandSetConquestPrize; }
 		}
 
 		protected override int GetCacheBufferSize()

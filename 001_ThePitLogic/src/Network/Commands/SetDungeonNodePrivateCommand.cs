@@ -34,7 +34,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetDungeonNodePrivate; }
+			get { return PitCommandType.CommandSetDungeonNodePrivate; }
 		}
 
 		protected override int GetCacheBufferSize()

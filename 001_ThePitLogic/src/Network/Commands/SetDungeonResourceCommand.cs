@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetDungeonResource; }
+			get { return PitCommandType.CommandSetDungeonResource; }
 		}
 
 		/// <summary>

@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
 		
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.SetEquipmentStats; }
+			get { return PitCommandType.CommandSetEquipmentStats; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -23,7 +23,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetFighterAuction; }
+			get { return PitCommandType.CommandSetFighterAuction; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetFighterAuctionPrivate; }
+			get { return PitCommandType.CommandSetFighterAuctionPrivate; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -20,7 +20,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.SetFighterStats; }
+			get { return PitCommandType.CommandSetFighterStats; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetGuildConquest; }
+			get { return PitCommandType.CommandSetGuildConquest; }
 		}
 
 		protected override int GetCacheBufferSize()

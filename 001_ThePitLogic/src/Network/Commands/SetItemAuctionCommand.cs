@@ -23,7 +23,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetItemAuction; }
+			get { return PitCommandType.CommandSetItemAuction; }
 		}
 
 		protected override int GetCacheBufferSize()

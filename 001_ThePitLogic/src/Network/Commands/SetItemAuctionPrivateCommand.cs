@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)ServerCommandType.SetItemAuctionPrivate; }
+			get { return PitCommandType.CommandSetItemAuctionPrivate; }
 		}
 
 		protected override int GetCacheBufferSize()

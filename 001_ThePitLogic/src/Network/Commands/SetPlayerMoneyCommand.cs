@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.SetPlayerMoney; }
+            get { return PitCommandType.CommandSetPlayerMoney; }
         }
 
         protected override int GetCacheBufferSize()

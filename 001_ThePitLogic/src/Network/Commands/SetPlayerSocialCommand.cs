@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.SetPlayerSocial; }
+			get { return PitCommandType.CommandSetPlayerSocial; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -1,3 +1,5 @@
+using ThePit.Logic.Dungeons;
+
 namespace ThePit.Logic.Network.Commands
 {
     /// <summary>

@@ -25,7 +25,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.ShowChat; }
+            get { return PitCommandType.CommandShowChat; }
         }
 
         public string Text
@@ -169,7 +169,7 @@ namespace ThePit.Logic.Network.Commands
         /// Builds a new command each call, stamped with the current UTC time; null context
         /// arguments are skipped.
         /// </summary>
-        public static ShowChatCommand Get(ChatFilterType channel, string text, ISbNetSendable contextA, ISbNetSendable contextB = null, ISbNetSendable contextC = null, ISbNetSendable contextD = null, ISbNetSendable contextE = null)
+        public static ShowChatCommand Get(ChatFilterType channel, string text, ISbNetSendable contextA = null, ISbNetSendable contextB = null, ISbNetSendable contextC = null, ISbNetSendable contextD = null, ISbNetSendable contextE = null)
         {
             var result = new ShowChatCommand
             {

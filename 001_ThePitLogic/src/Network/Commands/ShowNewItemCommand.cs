@@ -19,7 +19,7 @@ namespace ThePit.Logic.Network.Commands
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetCmdType.ShowNewItem; }
+			get { return PitCommandType.CommandShowNewItem; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte)ServerCommandType.ShowPopup; }
+            get { return PitCommandType.CommandShowPopup; }
         }
         
         protected override int GetCacheBufferSize()

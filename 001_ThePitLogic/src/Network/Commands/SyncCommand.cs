@@ -50,7 +50,7 @@ namespace ThePit.Logic.Network.Commands
             // is still accepted.
             if (59 < this.ServerNetworkVersion)
             {
-                client.Disconnect(NUtility.Shared.Network.SbNetDisconnectReason.ClientOutdated);
+                client.Disconnect(NUtility.Shared.Network.SbNetDisconnectReason.VersionMismatch);
                 return;
             }
 

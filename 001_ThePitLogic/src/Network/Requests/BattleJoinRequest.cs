@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.BattleJoin; }
+			get { return PitRequestType.RequestBattleJoin; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.FighterDismiss; }
+			get { return PitRequestType.RequestFighterDismiss; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.InspectPlayer; }
+			get { return PitRequestType.RequestInspectPlayer; }
 		}
 		
 		protected override int GetCacheBufferSize()

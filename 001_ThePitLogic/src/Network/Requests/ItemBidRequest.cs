@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.ItemBid; }
+			get { return PitRequestType.RequestItemBid; }
 		}
 
 		protected override int GetCacheBufferSize()

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.ItemRepair; }
+			get { return PitRequestType.RequestItemRepair; }
 		}
 
 		protected override int GetCacheBufferSize()

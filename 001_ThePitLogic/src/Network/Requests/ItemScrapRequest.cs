@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
 		public override byte TypeIdentityByte
 		{
-			get { return (byte)NetRequestType.ItemScrap; }
+			get { return PitRequestType.RequestItemScrap; }
 		}
 
 		protected override int GetCacheBufferSize()

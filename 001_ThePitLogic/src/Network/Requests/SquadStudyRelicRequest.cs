@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Requests
         public int SquadId;
 
         /// <summary>Defines the type of request (a unique byte value per class).</summary>
-        public override byte TypeIdentityByte => (byte)ClientRequestIdentity.SQUAD_STUDY_RELIC;
+        public override byte TypeIdentityByte => PitRequestType.RequestSquadStudyRelic;
 
         /// <summary>Gets the NetBuffer (cache) size required for this Request instance.</summary>
         protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
         public int SquadId;
 
         /// <summary>Defines the type of request (a unique byte value per class).</summary>
-        public override byte TypeIdentityByte => (byte) ClientRequestIdentity.SQUAD_STUDY_RESOURCE;
+        public override byte TypeIdentityByte => PitRequestType.RequestSquadStudyResource;
 
         /// <summary>Gets the NetBuffer (cache) size required for this Request instance.</summary>
         protected override int GetCacheBufferSize()

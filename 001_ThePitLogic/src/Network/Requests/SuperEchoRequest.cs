@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
         public int PlayerId;
 
         /// <summary>Defines the type of request (a unique byte value per class).</summary>
-        public override byte TypeIdentityByte => (byte)ClientRequestIdentity.SUPER_ECHO;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperEcho;
 
         /// <summary>Gets the NetBuffer (cache) size required for this Request instance.</summary>
         protected override int GetCacheBufferSize()

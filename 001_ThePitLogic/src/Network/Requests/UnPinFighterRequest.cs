@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Requests
         public int FighterId;
 
         /// <summary>Defines the type of request (a unique byte value per class).</summary>
-        public override byte TypeIdentityByte => (byte)ClientRequestIdentity.UNPIN_FIGHTER;
+        public override byte TypeIdentityByte => PitRequestType.RequestUnPinFighter;
 
         /// <summary>Gets the NetBuffer (cache) size required for this Request instance.</summary>
         protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
         public int ItemId;
 
         /// <summary>Defines the type of request (a unique byte value per class).</summary>
-        public override byte TypeIdentityByte => (byte)ClientRequestIdentity.UNPIN_ITEM;
+        public override byte TypeIdentityByte => PitRequestType.RequestUnPinItem;
 
         /// <summary>Gets the NetBuffer (cache) size required for this Request instance.</summary>
         protected override int GetCacheBufferSize()
