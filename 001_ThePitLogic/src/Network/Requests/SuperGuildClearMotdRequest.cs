@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Requests
 
 		#region Logic
 
-		public override byte TypeIdentityByte { get { return 158; } }
+		public override byte TypeIdentityByte { get { return 159; } }
 
 		protected override int GetCacheBufferSize()
 		{

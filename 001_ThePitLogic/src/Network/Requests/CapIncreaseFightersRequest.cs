@@ -1,0 +1,39 @@
+using NUtility.Shared.Network;
+
+namespace ThePit.Logic.Network.Requests
+{
+	public class CapIncreaseFightersRequest : ClientRequest
+	{
+		#region Logic
+
+		public override byte TypeIdentityByte { get { return 142; } }
+
+		protected override int GetCacheBufferSize()
+		{
+			return 1;
+		}
+
+		public override void Serialize(IBinaryBuffer data)
+		{
+		}
+		public override void Deserialize(IBinaryBuffer data)
+		{
+		}
+		public override void Execute(IPitServer server, IServerSession session)
+		{
+			server.Execute(session, this);
+		}
+
+		#endregion
+
+		#region Static
+
+		static readonly CapIncreaseFightersRequest _cache = new CapIncreaseFightersRequest();
+		public static CapIncreaseFightersRequest Get()
+		{
+			return _cache;
+		}
+
+		#endregion
+	}
+}
