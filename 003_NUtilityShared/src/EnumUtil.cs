@@ -7,7 +7,7 @@ namespace NUtility.Shared
     public static class EnumUtil
     {
         /// <summary>
-        /// Every value of the enum, in declaration order, less the ones given.
+        /// Every value of the enum, in order of value (as Enum.GetValues gives them), less the ones given.
         /// </summary>
         public static IEnumerable<T> GetValues<T>(params T[] exclude) where T : struct, Enum
         {
