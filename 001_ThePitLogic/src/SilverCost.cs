@@ -44,7 +44,7 @@ namespace ThePit.Logic
 		public const int TELEPORT_RELIC = 1000*5; // $5
 
 
-		public static int GetCraftingCost(ItemRecipe recipe)
+		public static int GetCraftingCost(this ItemRecipe recipe)
 		{
 			// Only crafting recipes cost silver to craft, at a flat 25; every other recipe is
 			// free.
