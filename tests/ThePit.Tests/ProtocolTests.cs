@@ -62,29 +62,28 @@ namespace ThePit.Tests
             var broken = new List<string>();
             foreach (var sent in All(factory))
             {
-                var fields = sent.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => !f.IsInitOnly && SampleOf(f.FieldType, 0) != null).ToArray();
-                for (int i = 0; i < fields.Length; i++)
-                    fields[i].SetValue(sent, SampleOf(fields[i].FieldType, i + 1));
-
-                var buffer = new BinaryBuffer(8192);
-                try { sent.Serialize(buffer); }
-                catch (NullReferenceException) { continue; } // filled through Set(...) objects, not fields
-                var received = factory(sent.TypeIdentityByte);
-                received.Deserialize(new BinaryBuffer(buffer.Array));
-                foreach (var field in fields)
+                for (var type = sent.GetType(); type != typeof(SbNetCommand); type = type.BaseType)
                 {
-                    if (!Equals(Normalize(field.GetValue(sent)), Normalize(field.GetValue(received))))
-                        broken.Add(sent.GetType().Name + "." + field.Name);
+                    var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                    for (int i = 0; i < fields.Length; i++)
+                    {
+                        var sample = SampleOf(fields[i].FieldType, i + 1);
+                        if (sample != null && !fields[i].IsInitOnly)
+                            fields[i].SetValue(sent, sample);
+                    }
                 }
+
+                var first = new BinaryBuffer(8192);
+                try { sent.Serialize(first); }
+                catch (NullReferenceException) { continue; } // filled from game objects through Set(...)
+                var received = factory(sent.TypeIdentityByte);
+                received.Deserialize(new BinaryBuffer(first.Array));
+                var second = new BinaryBuffer(8192);
+                received.Serialize(second);
+                if (first.DataLength != second.DataLength || !first.Array.SequenceEqual(second.Array))
+                    broken.Add(sent.GetType().Name);
             }
             Assert.Empty(broken);
-        }
-
-        static object Normalize(object value)
-        {
-            var bytes = value as byte[];
-            return bytes != null ? Convert.ToBase64String(bytes) : value;
         }
 
         static object SampleOf(Type type, int i)
@@ -105,7 +104,7 @@ namespace ThePit.Tests
             if (type == typeof(float)) return 1.5f + i;
             if (type == typeof(double)) return 2.25 + i;
             if (type == typeof(string)) return "Value" + i;
-            if (type == typeof(byte[])) return new byte[] { 1, 2, (byte)i };
+            if (type == typeof(byte[])) return new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }.Concat(Enumerable.Repeat((byte)i, 1200)).ToArray();
             if (type == typeof(DateTime)) return new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc).AddMinutes(i);
             return null;
         }
