@@ -60,15 +60,10 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
-        Product[] products { get; }
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
-    public interface IExtensionProvider
-    {
-        T GetExtension<T>() where T : class;
-    }
+    public interface IExtensionProvider { }
 
     public class ConfigurationBuilder
     {
@@ -151,9 +146,8 @@ namespace UnityEngine.Purchasing
             this.definitions = definitions;
         }
 
-        public Product[] products { get; private set; } = new Product[0];
+        Product[] products = new Product[0];
         public bool useTransactionLog { get; set; }
-        public T GetExtension<T>() where T : class { return store as T; }
 
         public void OnProductsRetrieved(List<ProductDescription> found)
         {
@@ -190,8 +184,6 @@ namespace UnityEngine.Purchasing
             inProgress = null;
             listener.OnPurchaseFailed(product, description.reason);
         }
-
-        public void ConfirmPendingPurchase(Product product) { store.FinishTransaction(product.definition, product.transactionID); }
     }
 }
 

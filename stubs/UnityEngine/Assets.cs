@@ -170,9 +170,7 @@ namespace UnityEngine
         T Get<T>(string key) { object v; return properties.TryGetValue(key, out v) ? (T)v : default(T); }
 
         public void SetColor(string propertyName, Color color) { properties[propertyName] = color; }
-        public Color GetColor(string propertyName) { return Get<Color>(propertyName); }
         public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-        public float GetFloat(string propertyName) { return Get<float>(propertyName); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_ST.offset"] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return Get<Vector2>(propertyName + "_ST.offset"); }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }

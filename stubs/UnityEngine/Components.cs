@@ -122,10 +122,8 @@ namespace UnityEngine
         public float GetFloat(int id) { object v; return parameters.TryGetValue(id, out v) ? (float)v : 0f; }
         public void SetInteger(int id, int value) { parameters[id] = value; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public int GetInteger(int id) { object v; return parameters.TryGetValue(id, out v) ? (int)v : 0; }
         public void SetBool(int id, bool value) { parameters[id] = value; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public bool GetBool(int id) { object v; return parameters.TryGetValue(id, out v) && (bool)v; }
         public void SetTrigger(int id) { parameters[id] = true; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { parameters[id] = false; }
