@@ -7,16 +7,11 @@ using UnityEngine.UI;
 using TMPro;
 using ThePit.Logic;
 using ThePit.Logic.Client;
-using NUtility.Client;
 using ThePit.Logic.Players;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Expeditions;
-using ThePit.Logic.Skills;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Items;
 using ThePit.Logic.Guilds;
-using ThePit.Logic.Legacies;
-using ThePit.Logic.Pets;
 using NUtility;
 
 /// <summary>

@@ -10,7 +10,6 @@ using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Client;
 using ThePit.Logic.Items;
-using ThePit.Logic.Messages;
 using ThePit.Logic.Players;
 using TMPro;
 

@@ -14,7 +14,6 @@ using ThePit.Logic.Quests;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using NUtility.Client;
 using NUtility.Shared;
 
 /// <summary>

@@ -4,7 +4,6 @@ using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Client.BattleReports;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Struct;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using NUtility;
-using NUtility.Client;
 using Brarator.Unity;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Events;

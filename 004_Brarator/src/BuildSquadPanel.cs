@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Brarator.Game;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Client;

@@ -1,5 +1,4 @@
 using System;
-using Brarator.Game;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Players;

@@ -3,8 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Brarator.Unity;
-using ThePit.Logic.Languages;
-using ThePit.Logic.Notifications;
 using ThePit.Logic.Players;
 
 /// <summary>

@@ -1,12 +1,10 @@
 using System;
 using NUtility;
 using NUtility.Shared;
-using NUtility.Client;
 using ThePit.Logic;
 using ThePit.Logic.Events;
 using ThePit.Logic.Client;
 using ThePit.Logic.Items;
-using ThePit.Logic.Inventories;
 
 /// <summary>
 /// Carries the accept and decline callbacks with the popup data so the panel can run them without

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using ThePit.Logic;
-using ThePit.Logic.Math;
-using ThePit.Logic.Snapshot;
 
 /// <summary>
 /// Text button that can show an optional subtitle and an optional delete control, each with its own

@@ -2,9 +2,7 @@ using UnityEngine;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Math;
 using ThePit.Logic.Players;
-using ThePit.Logic.Snapshot;
 
 public class DireIcon : Brarator.Unity.SbBehaviour
 {

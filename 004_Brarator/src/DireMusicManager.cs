@@ -5,7 +5,6 @@ using UnityEngine;
 using ThePit.Logic.Battles;
 using System.Linq;
 using Brarator.Unity;
-using Brarator.Shared;
 
 public class DireMusicManager : SbManager<DireMusicManager> {
     /// <summary>

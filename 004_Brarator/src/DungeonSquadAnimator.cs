@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Brarator.Unity;
-using Brarator.Shared;
 using ThePit.Logic.Dungeons;
 
 [DisallowMultipleComponent]

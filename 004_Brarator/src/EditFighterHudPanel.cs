@@ -1,8 +1,6 @@
 using System;
-using NUtility.Client;
 using NUtility.Shared;
 using Brarator.Unity;
-using Brarator.Unity.Panels;
 using Brarator.Unity.Utilities;
 using ThePit.Logic;
 using ThePit.Logic.Battles;

@@ -1,5 +1,4 @@
 using Brarator.Unity;
-using Brarator.Unity.Panels;
 
 public class EulaPanel : DirePanelBase
 {

@@ -1,5 +1,4 @@
 using Brarator.Unity;
-using Brarator.Unity.Panels;
 using ThePit.Logic;
 using ThePit.Logic.Fighters;
 using TMPro;

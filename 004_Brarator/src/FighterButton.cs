@@ -4,7 +4,6 @@ using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Dungeons;
-using ThePit.Logic.Math;
 using ThePit.Logic.Players;
 
 /// <summary>

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using TMPro;
 using NUtility.Shared;
-using NUtility.Client;
 
 using Brarator.Unity;
 

@@ -5,15 +5,9 @@ using TMPro;
 using ThePit.Logic.Guilds;
 using UnityEngine;
 using UnityEngine.UI;
-using CALVOTO;
 using Brarator.Unity;
 using ThePit.Logic.Client;
 using ThePit.Logic.Players;
-using ThePit.Logic.Santa;
-using ThePit.Logic.Transport;
-using ThePit.Logic.Transport.Responses;
-using ThePit.Logic.Utilities;
-using YamlConfig;
 
 /// <summary>
 /// Modeless panel that lists guilds a page at a time, with the player's own guild always shown

@@ -1,6 +1,5 @@
 using Brarator.Unity;
 using ThePit.Logic.Players;
-using ThePit.Logic.Utilities;
 
 /// <summary>
 /// Modeless panel whose buttons open the new player guide or the configured contact, wiki and forum

@@ -5,9 +5,7 @@ using ThePit.Logic.Items;
 using ThePit.Logic.Players;
 using UnityEngine;
 using UnityEngine.UI;
-using CALVOTO;
 using Brarator.Unity;
-using ThePit.Logic.Transport.Responses;
 
 /// <summary>
 /// Modeless panel offering actions on one item; it hides itself when the item or player is gone.

@@ -7,7 +7,6 @@ using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
-using ThePit.Logic.Realms;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

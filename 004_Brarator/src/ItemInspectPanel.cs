@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using NUtility.Client;
-using NUtility.Text;
 
 using STexts = Brarator.Unity.SbTexts;
 using SBehaviour = Brarator.Unity.SbBehaviour;

@@ -1,4 +1,3 @@
-using NUtility.Interfaces;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Battles;

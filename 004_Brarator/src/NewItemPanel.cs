@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Brarator.Unity;
 using TMPro;
-using ThePit.Logic.Agents;
 using ThePit.Logic.Events;
 using ThePit.Logic.Items;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Formatting;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
-using ThePit.Logic.Realms;
 
 /// <summary>
 /// Adapts a PitFighter to IPitFighter; every member reads through to the wrapped fighter on each

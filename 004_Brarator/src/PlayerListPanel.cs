@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NUtility.Client;
 using NUtility.Shared;
 using Brarator.Unity;
 using TMPro;

@@ -1,6 +1,5 @@
 using Brarator.Unity;
 using ThePit.Logic.Quests;
-using ThePit.Unity.Shared;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Quests;
-using ThePit.Unity.Shared;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ThePit.Logic;
-using ThePit.Unity.Shared;
 using UnityEngine;
 
 /// <summary>

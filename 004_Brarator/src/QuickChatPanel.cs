@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
 using ThePit.Logic;
-using ThePit.Unity.Shared;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using NUtility.Shared;
 using ThePit.Logic;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
-using ThePit.Unity.Shared;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using NUtility.Extensions;
 using Brarator.Unity;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using NUtility.Shared;
 using Brarator.Unity;
-using ThePit.Logic.VisualNodes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

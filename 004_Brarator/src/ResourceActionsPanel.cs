@@ -2,7 +2,6 @@ using NUtility.Shared;
 using Brarator.Unity;
 using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
-using ThePit.Logic.VisualNodes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Collections;
 using NUtility;
 using Brarator.Unity;
 
-using ThePit.Logic.Campaigns;
 
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using NUtility.Shared;
 using Brarator.Unity;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.VisualNodes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,9 +1,7 @@
 using Brarator.Unity;
-using Stores;
 using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Players;
-using ThePit.Logic.Mtx;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using TMPro;
 using ThePit.Logic;
 using ThePit.Logic.Client;
-using ThePit.Logic.Npcs;
 using ThePit.Logic.Players;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Guilds;

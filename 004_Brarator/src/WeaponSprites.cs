@@ -1,9 +1,7 @@
 using Brarator.Unity;
 using System;
-using ThePit.Core.Stores;
 using ThePit.Logic;
 using ThePit.Logic.Items;
-using ThePit.Logic.Tile;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,4 @@
 using System.Linq;
-using Brarator.Client.Networking;
-using Brarator.Shared;
-using Brarator.Shared.Ui;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

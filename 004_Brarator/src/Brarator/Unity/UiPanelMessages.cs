@@ -1,4 +1,3 @@
-using Brarator.Shared;
 using UnityEngine;
 
 namespace Brarator.Unity

@@ -1,5 +1,4 @@
 using System;
-using NUtility.Client;
 using NUtility.Shared;
 using UnityEngine;
 
