@@ -61,6 +61,7 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         void InitiatePurchase(string productId);
+        void InitiatePurchase(string productId, string payload);
     }
 
     public interface IExtensionProvider { }
@@ -156,13 +157,15 @@ namespace UnityEngine.Purchasing
             else listener.OnInitialized(this, this);
         }
 
-        public void InitiatePurchase(string productId)
+        public void InitiatePurchase(string productId) { InitiatePurchase(productId, ""); }
+
+        public void InitiatePurchase(string productId, string payload)
         {
             var product = products.FirstOrDefault(p => p.definition.id == productId);
             if (product == null) { listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable); return; }
             if (inProgress != null) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending); return; }
             inProgress = product;
-            store.Purchase(product.definition, "");
+            store.Purchase(product.definition, payload);
         }
 
         Product Find(string storeSpecificId) { return products.FirstOrDefault(p => p.definition.storeSpecificId == storeSpecificId); }

@@ -12,6 +12,24 @@ namespace Steamworks
         public byte m_bAuthorized;
     }
 
+    public struct CSteamID
+    {
+        public ulong m_SteamID;
+        public CSteamID(ulong id) { m_SteamID = id; }
+        public override string ToString() { return m_SteamID.ToString(); }
+    }
+
+    /// The Steam user signed in to the client: always the same stand-in user.
+    public static class SteamUser
+    {
+        public static CSteamID GetSteamID() { return new CSteamID(76561197960265729UL); }
+    }
+
+    public static class SteamApps
+    {
+        public static string GetCurrentGameLanguage() { return "english"; }
+    }
+
     public sealed class Callback<T> : IDisposable
     {
         public delegate void DispatchDelegate(T param);
