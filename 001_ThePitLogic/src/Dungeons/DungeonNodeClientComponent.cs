@@ -11,6 +11,15 @@ namespace ThePit.Logic.Dungeons
     /// </summary>
     public class DungeonNodeClientComponent
     {
+        /// <summary>
+        /// Named slots. The player's own squads search from slot 2, so slots 2 to 5 are theirs
+        /// before the other players' slots that start at 6.
+        /// </summary>
+        public enum EPosition
+        {
+            PlayerOther4 = 5,
+        }
+
         public readonly DungeonNode Node;
 
         public DungeonNodePathStatus PathStatusNorth;
