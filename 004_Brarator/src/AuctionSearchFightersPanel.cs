@@ -73,10 +73,10 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
     protected override void Reset()
     {
         base.Reset();
-        _query.Type = FighterType.None;
+        _query.Type = FighterType.NULL;
         _query.NonHumansOnly = false;
         _query.Hardcore = false;
-        _query.Rarity = RarityType.None;
+        _query.Rarity = RarityType.NULL;
     }
     protected override void OnPanelUpdate()
     {
@@ -95,17 +95,16 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
 
         // A set rarity reads as "X+", so the filter is treated as a minimum rather than an exact
         // match.
-        RarityText.text = _query.Rarity == RarityType.None ? "Any Rarity" : _query.Rarity.GetFighterName() + "+";
-        RarityText.color = _query.Rarity == RarityType.None ? ui.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
-        RarityForeground.color = _query.Rarity == RarityType.None ? ui.UiForegroundTogglesOff : ui.UiForegroundTogglesOn;
+        RarityText.text = _query.Rarity == RarityType.NULL ? "Any Rarity" : _query.Rarity.GetFighterName() + "+";
+        RarityText.color = _query.Rarity == RarityType.NULL ? ui.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
+        RarityForeground.color = _query.Rarity == RarityType.NULL ? ui.UiForegroundTogglesOff : ui.UiForegroundTogglesOn;
 
         UiManager.SetUiToggleButton(ClassMageForeground, ClassMageText, _query.Type == FighterType.Mage, false);
         UiManager.SetUiToggleButton(ClassRogueForeground, ClassRogueText, _query.Type == FighterType.Rogue, false);
         UiManager.SetUiToggleButton(ClassPaladinForeground, ClassPaladinText, _query.Type == FighterType.Paladin, false);
         UiManager.SetUiToggleButton(ClassArcherForeground, ClassArcherText, _query.Type == FighterType.Archer, false);
         UiManager.SetUiToggleButton(ClassWarriorForeground, ClassWarriorText, _query.Type == FighterType.Warrior, false);
-        // The Healer button maps to FighterType.Bishop.
-        UiManager.SetUiToggleButton(ClassHealerForeground, ClassHealerText, _query.Type == FighterType.Bishop, false);
+        UiManager.SetUiToggleButton(ClassHealerForeground, ClassHealerText, _query.Type == FighterType.Healer, false);
         UiManager.SetUiToggleButton(ToggleNonHumansForeground, ToggleNonHumansText, _query.NonHumansOnly, false);
         // Hardcore passes true as the last flag, unlike the other toggles.
         UiManager.SetUiToggleButton(ToggleHardcoreForeground, ToggleHardcoreText, _query.Hardcore, true);
@@ -132,39 +131,39 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
     /// </summary>
     public void OnClick_SelectRarity()
     {
-        if (_query.Rarity == RarityType.None)
+        if (_query.Rarity == RarityType.NULL)
         {
             var s = PanelManager.ShowPanel<SelectRarityTypePanel>();
             s.Set(type => _query.Rarity = type, true, true);
         }
         else
-            _query.Rarity = RarityType.None;
+            _query.Rarity = RarityType.NULL;
     }
     public void OnClick_Mage()
     {
         // Class buttons act as a single choice: picking the current class clears it, and picking
         // another replaces it.
-        _query.Type = _query.Type == FighterType.Mage ? FighterType.None : FighterType.Mage;
+        _query.Type = _query.Type == FighterType.Mage ? FighterType.NULL : FighterType.Mage;
     }
     public void OnClick_Rogue()
     {
-        _query.Type = _query.Type == FighterType.Rogue ? FighterType.None : FighterType.Rogue;
+        _query.Type = _query.Type == FighterType.Rogue ? FighterType.NULL : FighterType.Rogue;
     }
     public void OnClick_Paladin()
     {
-        _query.Type = _query.Type == FighterType.Paladin ? FighterType.None : FighterType.Paladin;
+        _query.Type = _query.Type == FighterType.Paladin ? FighterType.NULL : FighterType.Paladin;
     }
     public void OnClick_Archer()
     {
-        _query.Type = _query.Type == FighterType.Archer ? FighterType.None : FighterType.Archer;
+        _query.Type = _query.Type == FighterType.Archer ? FighterType.NULL : FighterType.Archer;
     }
     public void OnClick_Warrior()
     {
-        _query.Type = _query.Type == FighterType.Warrior ? FighterType.None : FighterType.Warrior;
+        _query.Type = _query.Type == FighterType.Warrior ? FighterType.NULL : FighterType.Warrior;
     }
     public void OnClick_Healer()
     {
-        _query.Type = _query.Type == FighterType.Bishop ? FighterType.None : FighterType.Bishop;
+        _query.Type = _query.Type == FighterType.Healer ? FighterType.NULL : FighterType.Healer;
     }
     /// <summary>
     /// Sends the search to the server, then opens the list with the fighters already cached locally

@@ -68,10 +68,10 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
     {
         base.Reset();
 
-        _query.Fighter = FighterType.Unknown;
-        _query.Stat = StatType.Unknown;
-        _query.Rarity = RarityType.Unknown;
-        _query.Category = ItemCategory.Unknown;
+        _query.Fighter = FighterType.NULL;
+        _query.Stat = StatType.NULL;
+        _query.Rarity = RarityType.NULL;
+        _query.Category = ItemCategory.NULL;
 
         Refresh();
     }
@@ -99,33 +99,33 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
         var uiManager = SbManager<UiManager>.Instance;
 
         // A chosen rarity reads as that rarity "or better", shown with the "+" suffix.
-        RarityText.text = _query.Rarity == RarityType.Unknown ? "Any Rarity" : (_query.Rarity.GetItemName() + "+");
-        RarityText.color = _query.Rarity == RarityType.Unknown ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
-        RarityForeground.color = _query.Rarity == RarityType.Unknown ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
+        RarityText.text = _query.Rarity == RarityType.NULL ? "Any Rarity" : (_query.Rarity.GetItemName() + "+");
+        RarityText.color = _query.Rarity == RarityType.NULL ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
+        RarityForeground.color = _query.Rarity == RarityType.NULL ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
 
-        FighterText.text = _query.Fighter == FighterType.Unknown ? "Any Fighter Type" : (_query.Fighter + " Only");
-        CategoryText.text = _query.Category == ItemCategory.Unknown ? "Select Item Type" : _query.Category.GetName();
+        FighterText.text = _query.Fighter == FighterType.NULL ? "Any Fighter Type" : (_query.Fighter + " Only");
+        CategoryText.text = _query.Category == ItemCategory.NULL ? "Select Item Type" : _query.Category.GetName();
         
         // Category uses red/green rather than the toggle style, because it is required before
         // submit, not optional.
-        CategoryForeground.color = _query.Category == ItemCategory.Unknown ? SbManager<UiManager>.Instance.UiButtonForegroundRed : SbManager<UiManager>.Instance.UiButtonForegroundGreen;
+        CategoryForeground.color = _query.Category == ItemCategory.NULL ? SbManager<UiManager>.Instance.UiButtonForegroundRed : SbManager<UiManager>.Instance.UiButtonForegroundGreen;
 
-        UiManager.SetUiToggleButton(FighterForeground, FighterText, _query.Fighter != FighterType.Unknown);
-        UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.Unknown);
+        UiManager.SetUiToggleButton(FighterForeground, FighterText, _query.Fighter != FighterType.NULL);
+        UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.NULL);
 
         // For flasks, quills and magic books a resist stat is labelled by its damage name; all
         // other categories show the stat's own name.
         switch (_query.Category)
         {
-            case ItemCategory.FlaskMagic:
-            case ItemCategory.FlaskHealth:
-            case ItemCategory.Quill:
-            case ItemCategory.MagicBook:
-                StatText.text = _query.Stat == StatType.Unknown ? "All Stats" : (_query.Stat.IsResist() ? (_query.Stat.GetDamage() + " Damage") : _query.Stat.GetName());
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.HealingWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.MeleeWeapon:
+                StatText.text = _query.Stat == StatType.NULL ? "All Stats" : (_query.Stat.IsResist() ? (_query.Stat.GetDamage() + " Damage") : _query.Stat.GetName());
                 break;
 
             default:
-                StatText.text = _query.Stat == StatType.Unknown ? "All Stats" : _query.Stat.GetName();
+                StatText.text = _query.Stat == StatType.NULL ? "All Stats" : _query.Stat.GetName();
                 break;
         }
     }
@@ -154,12 +154,12 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
     }
 
     /// <summary>
-    /// Clicking an active filter clears it to Unknown instead of reopening the picker; the same
+    /// Clicking an active filter clears it to NULL instead of reopening the picker; the same
     /// toggle pattern is used for stat and rarity.
     /// </summary>
     public void OnClick_SelectFighter()
     {
-        if (_query.Fighter == FighterType.Unknown)
+        if (_query.Fighter == FighterType.NULL)
         {
             var panel = PanelManager.ShowPanel<SelectFighterTypePanel>();
             panel.Set(true, false, false, (type, isHardcore) =>
@@ -168,12 +168,12 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
             });
         }
         else
-            _query.Fighter = FighterType.Unknown;
+            _query.Fighter = FighterType.NULL;
     }
 
     public void OnClick_SelectStat()
     {
-        if (_query.Stat == StatType.Unknown)
+        if (_query.Stat == StatType.NULL)
         {
             var panel = PanelManager.ShowPanel<SelectStatTypePanel>();
             panel.Set(true, (type) =>
@@ -182,12 +182,12 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
             });
         }
         else
-            _query.Stat = StatType.Unknown;
+            _query.Stat = StatType.NULL;
     }
 
     public void OnClick_SelectRarity()
     {
-        if (_query.Rarity == RarityType.Unknown)
+        if (_query.Rarity == RarityType.NULL)
         {
             var panel = PanelManager.ShowPanel<SelectRarityTypePanel>();
             panel.Set((type) =>
@@ -196,7 +196,7 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
             }, true);
         }
         else
-            _query.Rarity = RarityType.Unknown;
+            _query.Rarity = RarityType.NULL;
     }
 
     /// <summary>
@@ -205,7 +205,7 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
     /// </summary>
     protected override void OnSubmit()
     {
-        if (_query.Category != ItemCategory.Unknown)
+        if (_query.Category != ItemCategory.NULL)
         {
             ClientManager.Client.DoShopItemSearch(_query);
 

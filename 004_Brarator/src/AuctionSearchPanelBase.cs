@@ -25,7 +25,7 @@ public abstract class AuctionSearchPanelBase : DirePanelBase
 
     protected virtual void Reset()
     {
-        Query.Sort = SearchSortOrder.BuyNowAsc;
+        Query.Sort = SearchSortOrder.PriceLow;
         Query.MinLvl = 1;
         Query.MaxLvl = LEVEL_MAX;
         Query.MinPrice = 1;

@@ -441,7 +441,7 @@ public class BattleHudPanel : DirePanelBase
     public void OnBattleGridSelected(GameObject obj)
     {
         var action = GetMoveAction(obj);
-        if (action != FighterAction.None)
+        if (action != FighterAction.NULL)
             this.DoAction(action);
     }
 
@@ -593,7 +593,7 @@ public class BattleHudPanel : DirePanelBase
             return;
 
         var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.None)
+        if (a is null || a.Facing == Direction.NULL)
             return;
 
         // The relative move buttons need a facing direction to turn into an actual move. With no
@@ -611,7 +611,7 @@ public class BattleHudPanel : DirePanelBase
             return;
 
         var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.None)
+        if (a is null || a.Facing == Direction.NULL)
             return;
 
         var dir = a.Facing.QuadRight();
@@ -627,7 +627,7 @@ public class BattleHudPanel : DirePanelBase
             return;
 
         var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.None)
+        if (a is null || a.Facing == Direction.NULL)
             return;
 
         var dir = a.Facing;
@@ -642,7 +642,7 @@ public class BattleHudPanel : DirePanelBase
             return;
 
         var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.None)
+        if (a is null || a.Facing == Direction.NULL)
             return;
 
         var dir = a.Facing.Inverse();
@@ -662,12 +662,12 @@ public class BattleHudPanel : DirePanelBase
 
     public void OnClick_Weapon1()
     {
-        this.DoAction(FighterAction.Weapon1);
+        this.DoAction(FighterAction.UseMainHand);
     }
 
     public void OnClick_Weapon2()
     {
-        this.DoAction(FighterAction.Weapon2);
+        this.DoAction(FighterAction.UseOffhand);
     }
 
     public void OnClick_Dash2()
@@ -712,9 +712,9 @@ public class BattleHudPanel : DirePanelBase
         bool isPowerAttack = e.button == PointerEventData.InputButton.Right;
         
         if (buttonObj == this.Weapon1)
-            this.DoAction(isPowerAttack ? FighterAction.PowerAttack1 : FighterAction.Weapon1);
+            this.DoAction(isPowerAttack ? FighterAction.UseMainHand_Alt : FighterAction.UseMainHand);
         else if (buttonObj == this.Weapon2)
-            this.DoAction(isPowerAttack ? FighterAction.PowerAttack2 : FighterAction.Weapon2);
+            this.DoAction(isPowerAttack ? FighterAction.UseOffhand_Alt : FighterAction.UseOffhand);
         else if (buttonObj == this.Weapon1TargetButton)
         {
             DireAudioManager.OnButtonClick();
@@ -769,9 +769,9 @@ public class BattleHudPanel : DirePanelBase
     internal override void OnSbButtonLongPress(PointerEventData e, GameObject buttonObj)
     {
         if (buttonObj == this.Weapon1)
-            this.DoAction(FighterAction.PowerAttack1);
+            this.DoAction(FighterAction.UseMainHand_Alt);
         else if (buttonObj == this.Weapon2)
-            this.DoAction(FighterAction.PowerAttack2);
+            this.DoAction(FighterAction.UseOffhand_Alt);
     }
 
     private void ClearFighterControllerUiState()
@@ -790,10 +790,10 @@ public class BattleHudPanel : DirePanelBase
     private static FighterAction GetMoveAction(GameObject obj)
     {
         if (obj == null)
-            return FighterAction.None;
+            return FighterAction.NULL;
 
         var tile = obj.GetComponent<BattleMoveTile>();
-        return tile == null ? FighterAction.None : tile.Action;
+        return tile == null ? FighterAction.NULL : tile.Action;
     }
 
     private static void SetAttackUiState(

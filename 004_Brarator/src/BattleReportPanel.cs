@@ -206,7 +206,7 @@ public class BattleReportPanel : DirePanelBase
 		// Checked every frame, since repairs and equipment changes arrive after the report is
 		// shown. It requires a fighter at level 5 or above with repairable gear above common
 		// rarity.
-		SetEnabled(RepairAllGearButton, _myFightersInBattle.Any(o => o.Level >= 5 && o.Equipment.GetAll().Any(item => item.CanRepair && item.Rarity > ItemRarity.Common)));
+		SetEnabled(RepairAllGearButton, _myFightersInBattle.Any(o => o.Level >= 5 && o.Equipment.GetAll().Any(item => item.CanRepair && item.Rarity > ThePit.Logic.RarityType.R1)));
 		UiManager.SetUiToggleButton(ShowStatsForeground, ShowStatsText, ShowStats);
 	}
 

@@ -146,7 +146,7 @@ public class BattleReportPanelFighterElement : SbBehaviour
 
 		LevelText.text = "Lvl " + _fighter.Level + " " + _fighter.Race.GetName() + " " + _fighter.Type.GetName(_fighter.Race);
 		// AI type takes precedence; "Hardcore" is shown only when there is no AI type.
-		AiTypeText.text = _fighter.AiType == FighterAiType.None ? _fighter.IsHardcore ? "Hardcore" : string.Empty : _fighter.AiType.ToString();
+		AiTypeText.text = _fighter.AiType == FighterAiType.NULL ? _fighter.IsHardcore ? "Hardcore" : string.Empty : _fighter.AiType.ToString();
 
 		OwnerText.text = _fighter.Player == null ? "- No Owner -" : _fighter.Player.Name;
 		OwnerText.color = _fighter.Player == null ? SbManager<UiManager>.Instance.UiTextTogglesOff : UiManager.GetColor(_fighter.Player);

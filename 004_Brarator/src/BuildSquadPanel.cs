@@ -228,7 +228,7 @@ public class BuildSquadPanel : DirePanelBase
 
         PitPlayer myPlayer = ClientManager.MyPlayer;
         string reason;
-        if (!myPlayer.ValidateFighterForSquad(fighter, true, out reason))
+        if (!PitUtility.ValidateFighterForSquad(myPlayer, fighter, true, out reason))
         {
             PopupManager.Show("Invalid Fighter", reason);
             return;
@@ -285,7 +285,7 @@ public class BuildSquadPanel : DirePanelBase
         var myHero = myFighters.MyHero;
         // The hero is yielded first when idle and unselected, and is skipped in the main loop so
         // it is never listed twice.
-        if (!IsSelected(myHero) && myHero.Status == FighterStatusType.Idle)
+        if (!IsSelected(myHero) && myHero.Status == FighterStatusType.NULL)
         {
             yield return myHero;
         }
@@ -307,7 +307,7 @@ public class BuildSquadPanel : DirePanelBase
         var select = pinned.Union(query);
         foreach (var fighter in select)
         {
-            if (fighter.Status != FighterStatusType.Idle) continue;
+            if (fighter.Status != FighterStatusType.NULL) continue;
             if (fighter == myHero) continue;
             if (IsSelected(fighter)) continue;
             if (fighter.IsForSale) continue;

@@ -54,7 +54,7 @@ public class ChatFilters
                 FilterWorld();
                 break;
 
-            case ChatFilterType.Dungeon:
+            case ChatFilterType.Map:
                 FilterDungeon();
                 break;
 
@@ -187,8 +187,8 @@ public class ChatFilters
     {
         switch (filter)
         {
-            // A None event is never shown.
-            case ChatFilterType.None:
+            // A Debug event is never shown.
+            case ChatFilterType.Debug:
                 {
                     return false;
                 }
@@ -203,7 +203,7 @@ public class ChatFilters
                     return World;
                 }
 
-            case ChatFilterType.Dungeon:
+            case ChatFilterType.Map:
                 {
                     return Dungeon;
                 }
@@ -266,8 +266,8 @@ public class ChatFilters
     {
         switch (filter)
         {
-            // Setting None is ignored, since there is no flag for it.
-            case ChatFilterType.None:
+            // Setting Debug is ignored, since there is no flag for it.
+            case ChatFilterType.Debug:
                 {
                     break;
                 }
@@ -284,7 +284,7 @@ public class ChatFilters
                     break;
                 }
 
-            case ChatFilterType.Dungeon:
+            case ChatFilterType.Map:
                 {
                     Dungeon = value;
                     break;

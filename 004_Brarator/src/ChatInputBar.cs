@@ -60,7 +60,7 @@ public class ChatInputBar : SbBehaviour
             switch (_channel)
             {
                 case ChatFilterType.World:
-                case ChatFilterType.Dungeon:
+                case ChatFilterType.Map:
                 case ChatFilterType.Guild:
                 case ChatFilterType.Team:
                 case ChatFilterType.Battle:
@@ -68,11 +68,11 @@ public class ChatInputBar : SbBehaviour
                     // Enum name is used directly, e.g. World gives "World Chat".
                     return _channel + " Chat";
 
-                case ChatFilterType.Events:
+                case ChatFilterType.MinorEvent:
                 // All event-type channels share one "Events" title and one Events button.
-                case ChatFilterType.Attacks:
-                case ChatFilterType.Assists:
-                case ChatFilterType.Hacks:
+                case ChatFilterType.MajorEvent:
+                case ChatFilterType.BattleEvent:
+                case ChatFilterType.DungeonEvent:
                     return "Events";
                 
                 default:
@@ -108,7 +108,7 @@ public class ChatInputBar : SbBehaviour
     {
         // Normal Event Buttons
         SetChannelButton(_channel == ChatFilterType.World, WorldFilterButtonText, WorldFilterButtonForeground, WorldFilterButtonIcon);
-        SetChannelButton(_channel == ChatFilterType.Dungeon, DungeonFilterButtonText, DungeonFilterButtonForeground, DungeonFilterButtonIcon);
+        SetChannelButton(_channel == ChatFilterType.Map, DungeonFilterButtonText, DungeonFilterButtonForeground, DungeonFilterButtonIcon);
         SetChannelButton(_channel == ChatFilterType.Battle, BattleFilterButtonText, BattleFilterButtonForeground, BattleFilterButtonIcon);
         SetChannelButton(_channel == ChatFilterType.Team, TeamFilterButtonText, TeamFilterButtonForeground, TeamFilterButtonIcon);
         SetChannelButton(_channel == ChatFilterType.Guild, GuildFilterButtonText, GuildFilterButtonForeground, GuildFilterButtonIcon);
@@ -138,7 +138,7 @@ public class ChatInputBar : SbBehaviour
 
     public void OnClick_Dungeon()
     {
-        SetChannel(ChatFilterType.Dungeon);
+        SetChannel(ChatFilterType.Map);
     }
 
     public void OnClick_Battle()
@@ -163,7 +163,7 @@ public class ChatInputBar : SbBehaviour
     
     public void OnClick_Events()
     {
-        SetChannel(ChatFilterType.Events);
+        SetChannel(ChatFilterType.MinorEvent);
     }
     
     private void SetChannel(ChatFilterType value)

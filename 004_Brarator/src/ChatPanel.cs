@@ -418,9 +418,9 @@ public class ChatPanel : DirePanelBase
             case NameFilterType.PlayersLevel_16_20:
                 return (player.Level >= 16) && (player.Level <= 20);
             case NameFilterType.GuildLeaders:
-                // Depends on GuildRankType ordering: Owner and any rank declared after it count as
+                // Depends on GuildRankType ordering: Leader and any rank declared after it count as
                 // leaders.
-                return player.GuildRank >= GuildRankType.Owner;
+                return player.GuildRank >= GuildRankType.Leader;
             case NameFilterType.PlayersWithoutGuilds:
                 return player.Guild == null;
             case NameFilterType.NewPlayers:
@@ -825,7 +825,7 @@ public class ChatPanel : DirePanelBase
                 return this.BackgroundColorWorld;
 
             // Dungeon
-            case ChatFilterType.Dungeon:
+            case ChatFilterType.Map:
                 return this.BackgroundColorDungeon;
 
             // Battle

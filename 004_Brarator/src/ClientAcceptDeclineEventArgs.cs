@@ -31,7 +31,7 @@ public class ClientAcceptDeclineEventArgs : GameEventArgs
         CancelButtonText = cancelButtonText;
     }
 
-    public override ChatFilterType Filter => ChatFilterType.Normal;
+    public override ChatFilterType Filter => ChatFilterType.Debug;
     /// <summary>
     /// Writes nothing to the game log.
     /// </summary>

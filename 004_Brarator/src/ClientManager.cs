@@ -226,7 +226,7 @@ Requires a number (0 - 9)";
       if (config.Login.TotalLogins >= 3 ||
           player.Guild != null ||
           player.Money.Value >= 100 ||
-          player.ModStatus.RewardTier != DireRewardTier.None ||
+          player.ModStatus.RewardTier != DireRewardTier.NULL ||
           player.Fighters.Values.Any(o => o.Level >= 3 || o.AscendCount >= 1))
       {
         config.ShowPurchaseOptions = true;
@@ -275,7 +275,7 @@ Requires a number (0 - 9)";
       else if (_client != null)
       {
         Debug.Log("ClientManager.OnManagerUpdate - Disconnecting inactive client");
-        Disconnect(SbNetDisconnectReason.InactiveTimeout);
+        Disconnect(SbNetDisconnectReason.Inactive);
       }
       else if (InactiveExitTime > 0f)
       {
@@ -522,7 +522,7 @@ Requires a number (0 - 9)";
       // These reasons are expected or already reported (AuthFailed shows its own popup first), so
       // no extra popup is shown.
       case SbNetDisconnectReason.Shutdown:
-      case SbNetDisconnectReason.NewLogin:
+      case SbNetDisconnectReason.NewConnection:
       case SbNetDisconnectReason.AuthFailed:
         break;
 

@@ -186,7 +186,7 @@ public class CraftingPanel : DirePanelBase
             TextMeshProUGUI text = GetText(material);
             // Silver and magic materials fit on one line after the count; the other names go on a
             // second line. GetName is passed the quantity so it can choose singular or plural.
-            if (material == CraftingMaterial.Silver || material.IsMagic())
+            if (material == CraftingMaterial.Skull || material.IsMagic())
             {
                 // Automatic pluralization:
                 text.text = qty.ToString("#,0") + " " + material.GetName(qty);
@@ -247,15 +247,14 @@ public class CraftingPanel : DirePanelBase
             case CraftingMaterial.Stone: return StoneText;
             case CraftingMaterial.Parchment: return ParchmentText;
             case CraftingMaterial.Cloth: return ClothText;
-            case CraftingMaterial.SoulCrystal: return CrystalText;
-            case CraftingMaterial.RuneFire: return FireText;
-            case CraftingMaterial.RuneIce: return IceText;
-            case CraftingMaterial.RuneVoltic: return VolticText;
+            case CraftingMaterial.Crystal: return CrystalText;
+            case CraftingMaterial.Fire: return FireText;
+            case CraftingMaterial.Ice: return IceText;
+            case CraftingMaterial.Voltic: return VolticText;
             case CraftingMaterial.Ichor: return IchorText;
             case CraftingMaterial.Blood: return BloodText;
             case CraftingMaterial.Spirit: return SpiritText;
-            // Silver is shown in the Skull text and icon slots.
-            case CraftingMaterial.Silver: return SkullText;
+            case CraftingMaterial.Skull: return SkullText;
             default: throw new EnumValueException();
         }
     }
@@ -271,14 +270,14 @@ public class CraftingPanel : DirePanelBase
             case CraftingMaterial.Stone: return StoneIcon;
             case CraftingMaterial.Parchment: return ParchmentIcon;
             case CraftingMaterial.Cloth: return ClothIcon;
-            case CraftingMaterial.SoulCrystal: return CrystalIcon;
-            case CraftingMaterial.RuneFire: return FireIcon;
-            case CraftingMaterial.RuneIce: return IceIcon;
-            case CraftingMaterial.RuneVoltic: return VolticIcon;
+            case CraftingMaterial.Crystal: return CrystalIcon;
+            case CraftingMaterial.Fire: return FireIcon;
+            case CraftingMaterial.Ice: return IceIcon;
+            case CraftingMaterial.Voltic: return VolticIcon;
             case CraftingMaterial.Ichor: return IchorIcon;
             case CraftingMaterial.Blood: return BloodIcon;
             case CraftingMaterial.Spirit: return SpiritIcon;
-            case CraftingMaterial.Silver: return SkullIcon;
+            case CraftingMaterial.Skull: return SkullIcon;
             default: throw new EnumValueException();
         }
     }

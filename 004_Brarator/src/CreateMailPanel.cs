@@ -123,8 +123,8 @@ public class CreateMailPanel : DirePanelBase
         _targetPlayer = null;
         _targetGuild = null;
         _silvers = 0;
-        // None is the widest guild audience and includes recruits.
-        _minGuildRank = GuildRankType.None;
+        // NULL is the widest guild audience and includes recruits.
+        _minGuildRank = GuildRankType.NULL;
         _mailEveryone = false;
     }
 
@@ -315,9 +315,9 @@ public class CreateMailPanel : DirePanelBase
             ISelectTextOption[] options = new ISelectTextOption[]
             {
                 new SelectTextOption(
-                    GetRankLimitDescription(GuildRankType.None),
+                    GetRankLimitDescription(GuildRankType.NULL),
                     "Include Recruits",
-                    GuildRankType.None,
+                    GuildRankType.NULL,
                     false),
                 new SelectTextOption(
                     GetRankLimitDescription(GuildRankType.Member),

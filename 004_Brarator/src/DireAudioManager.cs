@@ -143,13 +143,13 @@ public class DireAudioManager : SbManager<DireAudioManager>
             default:
                 throw new EnumValueException();
 
-            case RaceFootstepType.HumanoidLight:
+            case RaceFootstepType.HumanLight:
                 return leftFoot ? FootstepLeftHumanLight : FootstepRightHumanLight;
 
-            case RaceFootstepType.HumanoidHeavy:
+            case RaceFootstepType.HumanHeavy:
                 return leftFoot ? FootstepLeftHumanHeavy : FootstepRightHumanHeavy;
 
-            case RaceFootstepType.CityCrawler:
+            case RaceFootstepType.Clicking:
                 return leftFoot ? FootstepLeftClicking : FootstepRightClicking;
 
             case RaceFootstepType.Demon:
@@ -347,7 +347,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
         float pitch = 0.95f + RNG.R.NextFloat() * 0.1f;
 
         // Assume light footsteps for naked
-        var armor = fighter.Armor == null ? ArmorType.Light : fighter.Armor.Type;
+        var armor = fighter.Armor == null ? ArmorType.Cloth : fighter.Armor.Type;
 
         // Fetch the right footstep
         AudioClip cilp = Instance.GetFootstep(fighter.Race, armor, fighter.AiType, leftFoot);
@@ -442,10 +442,10 @@ public class DireAudioManager : SbManager<DireAudioManager>
     {
         switch (race)
         {
-            case RaceType.SkeletonA:
+            case RaceType.Skeleton:
                 return CriticalDeathSkeleton.Random();
 
-            case RaceType.FireElemental:
+            case RaceType.ElementalFire:
             case RaceType.VoodooDoll:
             case RaceType.VoodooDollAhsoka:
             case RaceType.VoodooDollAnakin:
@@ -732,8 +732,8 @@ public class DireAudioManager : SbManager<DireAudioManager>
         switch (race)
         {
             case RaceType.Ancient:
-            case RaceType.Cyclopsis:
-            case RaceType.FireElemental:
+            case RaceType.Cyclops:
+            case RaceType.ElementalFire:
             case RaceType.Giant:
             case RaceType.MakName:
             case RaceType.Necromancer:
@@ -1016,14 +1016,14 @@ public class DireAudioManager : SbManager<DireAudioManager>
         {
             default: return 0f;
             // These values are pitches, not volumes; each filter gets its own tone.
-            case ChatFilterType.System: return 0.2f;
-            case ChatFilterType.PitFights: return 0.9f;
-            case ChatFilterType.Players: return 1f;
-            case ChatFilterType.Neutral: return 0.6f;
-            case ChatFilterType.Factions: return 1.1f;
-            case ChatFilterType.Friends: return 0.95f;
-            case ChatFilterType.Duels: return 0.8f;
-            case ChatFilterType.Announcements: return 0.5f;
+            case ChatFilterType.Server: return 0.2f;
+            case ChatFilterType.Battle: return 0.9f;
+            case ChatFilterType.World: return 1f;
+            case ChatFilterType.Map: return 0.6f;
+            case ChatFilterType.Guild: return 1.1f;
+            case ChatFilterType.Private: return 0.95f;
+            case ChatFilterType.Team: return 0.8f;
+            case ChatFilterType.Market: return 0.5f;
         }
     }
 

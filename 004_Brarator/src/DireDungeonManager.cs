@@ -138,7 +138,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         var pathIcon = GetCanMoveIcon(prefabs, dir);
 
         // Only clear paths get the "can move" arrow; guarded, blocked and other statuses hide it.
-        if (status == DungeonNodePathStatus.PathClear && !status.IsBlocked())
+        if (status == DungeonNodePathStatus.Open && !status.IsBlocked())
         {
             pathIcon.Enable(false);
             pathIcon.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0f, dir);
@@ -161,16 +161,16 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
     {
         switch (dir)
         {
-            case Direction.North:
+            case Direction.N:
                 if (_iconCanMoveN == null) _iconCanMoveN = Instantiate(prefabs.IconCanMoveNPrefab);
                 return _iconCanMoveN;
-            case Direction.South:
+            case Direction.S:
                 if (_iconCanMoveS == null) _iconCanMoveS = Instantiate(prefabs.IconCanMoveSPrefab);
                 return _iconCanMoveS;
-            case Direction.East:
+            case Direction.E:
                 if (_iconCanMoveE == null) _iconCanMoveE = Instantiate(prefabs.IconCanMoveEPrefab);
                 return _iconCanMoveE;
-            case Direction.West:
+            case Direction.W:
                 if (_iconCanMoveW == null) _iconCanMoveW = Instantiate(prefabs.IconCanMoveWPrefab);
                 return _iconCanMoveW;
             default:
@@ -188,13 +188,13 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
 
         var prefabs = SbManager<DireDungeonPrefabManager>.Instance;
         var movePathPrefabs = prefabs.MovePaths;
-        var lastDir = Direction.None;
+        var lastDir = Direction.NULL;
         for (var i = 1; i < count; i++)
         {
             var curNode = path[i];
             var dir = lastNode.GetNeighborDirection(curNode);
 
-            if (dir == Direction.None)
+            if (dir == Direction.NULL)
             {
                 Debug.LogError($"EnableMovePath DIR=NULL [{i}] {lastNode} -> {curNode}");
                 // Skips a pair of nodes that are not neighbors, so no piece is drawn between them.
@@ -204,7 +204,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
 
             // The first segment uses a start piece pointing toward its exit. Every later segment
             // takes a pooled piece keyed on its entry and exit directions.
-            if (lastDir == Direction.None)
+            if (lastDir == Direction.NULL)
             {
                 if (!_movePathStarts.TryGetValue(dir, out var startObj) || startObj == null)
                 {
@@ -452,8 +452,8 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         // Spawn tiles
         foreach (var node in dungeon.Nodes)
         {
-            // Dormant nodes get no display; any objects built for them earlier are destroyed.
-            if (node.Client.Status == DungeonNodeStatus.Dormant)
+            // Unexplored nodes get no display; any objects built for them earlier are destroyed.
+            if (node.Client.Status == DungeonNodeStatus.Unexplored)
             {
                 if (_displayByNode.TryGetValue(node, out var oldDisplayItem))
                     oldDisplayItem.DestroyAll();
@@ -664,26 +664,26 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
 
             // Only the south and east edges of each node are checked. Between neighbors each
             // shared edge is then visited once, so no edge gets two guard icons.
-            if (thisNodeClient.PathStatusSouth == DungeonNodePathStatus.GuardedAlly)
+            if (thisNodeClient.PathStatusSouth == DungeonNodePathStatus.AllyGuard)
             {
                 var allyGuardObj = GetPooledObject(prefabs.IconGuardAllyPrefab, _iconGuardAllyPool, allyGuardIndex++);
-                allyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.South);
+                allyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.S);
             }
-            else if (thisNodeClient.PathStatusSouth == DungeonNodePathStatus.GuardedEnemy)
+            else if (thisNodeClient.PathStatusSouth == DungeonNodePathStatus.EnemyGuard)
             {
                 var enemyGuardObj = GetPooledObject(prefabs.IconGuardEnemyPrefab, _iconGuardEnemyPool, enemyGuardIndex++);
-                enemyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.South);
+                enemyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.S);
             }
 
-            if (thisNodeClient.PathStatusEast == DungeonNodePathStatus.GuardedAlly)
+            if (thisNodeClient.PathStatusEast == DungeonNodePathStatus.AllyGuard)
             {
                 var allyGuardObj = GetPooledObject(prefabs.IconGuardAllyPrefab, _iconGuardAllyPool, allyGuardIndex++);
-                allyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.East);
+                allyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.E);
             }
-            else if (thisNodeClient.PathStatusEast == DungeonNodePathStatus.GuardedEnemy)
+            else if (thisNodeClient.PathStatusEast == DungeonNodePathStatus.EnemyGuard)
             {
                 var enemyGuardObj = GetPooledObject(prefabs.IconGuardEnemyPrefab, _iconGuardEnemyPool, enemyGuardIndex++);
-                enemyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.East);
+                enemyGuardObj.transform.position = DungeonMath.GetPathPosition(node.X, node.Y, 0.1f, Direction.E);
             }
         }
 
@@ -696,10 +696,10 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
             if (squadCtrl != null && squadCtrl.IsMoving == false && squadCtrl.gameObject.activeSelf)
             {
                 var selectedClient = selectedNode.Client;
-                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusNorth, Direction.North);
-                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusSouth, Direction.South);
-                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusEast, Direction.East);
-                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusWest, Direction.West);
+                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusNorth, Direction.N);
+                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusSouth, Direction.S);
+                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusEast, Direction.E);
+                SetCanMoveIcons(prefabs, selectedNode, selectedClient.PathStatusWest, Direction.W);
             }
             else
             {
@@ -925,25 +925,25 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
     public static bool DoSquadSearch(PitSquad mySquad)
     {
         WorldMapManager.HideWorldMap();
-        return TryAction(mySquad, SquadAction.Search, null);
+        return TryAction(mySquad, SquadAction.Searching, null);
     }
 
     public static bool DoSquadHarvest(PitSquad mySquad, DungeonResource resource)
     {
         WorldMapManager.HideWorldMap();
-        return TryAction(mySquad, SquadAction.HarvestResource, resource);
+        return TryAction(mySquad, SquadAction.Harvesting, resource);
     }
 
     public static bool DoSquadExit(PitSquad mySquad)
     {
         WorldMapManager.HideWorldMap();        
-        return TryAction(mySquad, SquadAction.ExitDungeon, null);
+        return TryAction(mySquad, SquadAction.ExitWorldMap, null);
     }
 
     public static bool DoSquadGuard(PitSquad mySquad)
     {
         WorldMapManager.HideWorldMap();
-        return TryAction(mySquad, SquadAction.Guard, null);
+        return TryAction(mySquad, SquadAction.IdleAndGuarding, null);
     }
 
     public static void DoSquadCancelActions(PitSquad mySquad)
@@ -972,14 +972,14 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
             
         switch (action)
         {
-            case SquadAction.Search:
+            case SquadAction.Searching:
                 return client.DoSquadSearch(squad);
-            case SquadAction.HarvestResource:
+            case SquadAction.Harvesting:
                 // The state argument must be a DungeonResource; any other type arrives as null.
                 return client.DoSquadHarvestResource(squad, state as DungeonResource);
-            case SquadAction.ExitDungeon:
+            case SquadAction.ExitWorldMap:
                 return client.DoSquadExit(squad);
-            case SquadAction.Guard:
+            case SquadAction.IdleAndGuarding:
                 return client.DoSquadGuard(squad);
             default:
                 throw new EnumValueException();

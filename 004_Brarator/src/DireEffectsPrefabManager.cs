@@ -168,9 +168,9 @@ public class DireEffectsPrefabManager : SbManager<DireEffectsPrefabManager>
   {
     switch( weapon.Enchant )
     {
-      // Unknown enchant values share the None case and get the normal visual.
+      // Unknown enchant values share the NULL case and get the normal visual.
       default:
-      case EnchantType.None:
+      case EnchantType.NULL:
         return WeaponEnchantNormal;
       case EnchantType.Fire:
         return WeaponEnchantFire;
@@ -180,8 +180,7 @@ public class DireEffectsPrefabManager : SbManager<DireEffectsPrefabManager>
         return WeaponEnchantLightning;
       case EnchantType.Poison:
         return WeaponEnchantPoison;
-      // EnchantType.Virus shows the WeaponEnchantDisease prefab.
-      case EnchantType.Virus:
+      case EnchantType.Disease:
         return WeaponEnchantDisease; 
       case EnchantType.Holy:
         return WeaponEnchantHoly;

@@ -55,16 +55,16 @@ public class DireFighterPrefabManager : SbManager<DireFighterPrefabManager>
   }
 
   /// <summary>
-  /// A fighter without armor is looked up as ArmorType.None.
+  /// A fighter without armor is looked up as ArmorType.NULL.
   /// </summary>
   public static PitCharacter Get( IPitFighter fighter )
   {
-    return Get(fighter.Race, fighter.Sex, fighter.Armor == null ? ArmorType.None : fighter.Armor.Type);
+    return Get(fighter.Race, fighter.Sex, fighter.Armor == null ? ArmorType.NULL : fighter.Armor.Type);
   }
 
   public static PitCharacter Get(PitFighter fighter)
   {
-    return Get( fighter.Race, fighter.Sex, fighter.Armor == null ? ArmorType.None : fighter.Armor.Type );
+    return Get( fighter.Race, fighter.Sex, fighter.Armor == null ? ArmorType.NULL : fighter.Armor.Type );
   }
 
   public static PitCharacter Get(FighterInstance fighter)

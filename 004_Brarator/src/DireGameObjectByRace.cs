@@ -141,7 +141,7 @@ public class DireGameObjectByRace {
             case Type.GolemVenom:        return this.GolemVenom;
             case Type.GolemMarble:        return this.GolemMarble;
             case Type.GolemFlesh:        return this.GolemFlesh;
-            case Type.Huppo:            return this.Huppo;
+            case Type.Huppopotamus:            return this.Huppo;
             // Reached for any value outside the listed cases, including a value cast from an
             // integer that matches no race.
             default: throw new NUtility.Shared.EnumValueException();

@@ -318,8 +318,8 @@ public class DireMusicManager : SbManager<DireMusicManager> {
         if (battle.IsTutorial) {
             return DireSongMode.Tutorial;
         }
-        // Boss music plays if any fighter's AI type is Boss or higher in enum order.
-        return battle.Fighters.Values.Any(o => o.AiType >= FighterAiType.Boss) ?
+        // Boss music plays if any fighter's AI type is Leader or higher in enum order.
+        return battle.Fighters.Values.Any(o => o.AiType >= FighterAiType.Leader) ?
             DireSongMode.BossBattle :
             DireSongMode.BattleLoop;
     }

@@ -59,7 +59,7 @@ public abstract class DirePanelBase : SbPanel
         if (hide)
             Hide();
 
-        ClientManager.Instance.Disconnect(SbNetDisconnectReason.Manual);
+        ClientManager.Instance.Disconnect(SbNetDisconnectReason.Logout);
     }
 
     public void DirePanelBase_BuySilvers(bool hide)
@@ -278,8 +278,8 @@ public abstract class DirePanelBase : SbPanel
 
         switch (item.ItemType)
         {
-            case PitItemType.MainHand:
-            case PitItemType.OffHand:
+            case PitItemType.Weapon:
+            case PitItemType.Trinket:
             case PitItemType.Armor:
                 BeginFighterEquip((EquipmentItem)item);
                 break;
@@ -287,7 +287,7 @@ public abstract class DirePanelBase : SbPanel
                 BeginUseConsumable((ConsumableItem)item);
                 break;
             default:
-                // Only the weapon, shield, armor and consumable item types can be used from here;
+                // Only the weapon, trinket, armor and consumable item types can be used from here;
                 // any other type throws.
                 throw new EnumValueException();
         }
@@ -308,7 +308,7 @@ public abstract class DirePanelBase : SbPanel
 
                 // For XP consumables the "Select Fighter" hint shows only once per panel instance;
                 // later uses still open the fighter list but skip the popup.
-                if (item.Type == ConsumableType.Xp)
+                if (item.Type == ConsumableType.XpPotion)
                 {
                     if (_showedUseXpPotionPopup) break;
                     _showedUseXpPotionPopup = true;
@@ -424,21 +424,20 @@ public abstract class DirePanelBase : SbPanel
     {
         switch (item.ItemType)
         {
-            case PitItemType.MainHand:
+            case PitItemType.Weapon:
                 var weapon = (WeaponItem)item;
                 if (weapon.IsOffhand)
-                    return EquipmentSlot.Offhand;
+                    return EquipmentSlot.OffhandWeapon;
                 if (weapon.IsTwoHanded)
-                    return EquipmentSlot.MainHand;
+                    return EquipmentSlot.MainHandWeapon;
                 if (fighter.MainHand == null)
-                    return EquipmentSlot.MainHand;
+                    return EquipmentSlot.MainHandWeapon;
                 if (fighter.Offhand == null)
-                    return EquipmentSlot.Offhand;
-                return EquipmentSlot.MainHand;
-            // OffHand items map to the Shield slot, not Offhand; the Offhand slot is reached only
-            // through the weapon cases above.
-            case PitItemType.OffHand:
-                return EquipmentSlot.Shield;
+                    return EquipmentSlot.OffhandWeapon;
+                return EquipmentSlot.MainHandWeapon;
+            // The offhand weapon slot is reached only through the weapon case above.
+            case PitItemType.Trinket:
+                return EquipmentSlot.Trinket;
             case PitItemType.Armor:
                 return EquipmentSlot.Armor;
             default:
@@ -454,17 +453,17 @@ public abstract class DirePanelBase : SbPanel
     {
         switch (item.Category)
         {
-            case ItemCategory.Sword:
-            case ItemCategory.Axe:
-            case ItemCategory.Mace:
-            case ItemCategory.Dagger:
-            case ItemCategory.Polearm:
-            case ItemCategory.Bow:
-            case ItemCategory.Crossbow:
-            case ItemCategory.Staff:
-            case ItemCategory.Wand:
+            case ItemCategory.MeleeWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.HealingWeapon:
+            case ItemCategory.Trinket:
+            case ItemCategory.FighterPet:
+            case ItemCategory.ClothArmor:
+            case ItemCategory.LeatherArmor:
+            case ItemCategory.MailArmor:
             case ItemCategory.Shield:
-            case ItemCategory.Armor:
+            case ItemCategory.PlateArmor:
                 break;
             case ItemCategory.TreasureChest:
                 return "Open Treasure";
@@ -472,9 +471,9 @@ public abstract class DirePanelBase : SbPanel
                 return "Use Treasure Map";
             case ItemCategory.RepairKit:
                 return "Use Repair Kit";
-            case ItemCategory.KeyChain:
+            case ItemCategory.GateKey:
                 return "Add to Keychain";
-            case ItemCategory.Supplies:
+            case ItemCategory.Crafting:
                 return "Add to Supplies";
             // Categories not listed are labelled by consumable target; a non-consumable item in
             // such a category gets the generic label.

@@ -70,11 +70,11 @@ public class DireSceneManager : SbManager<DireSceneManager>
     private static readonly Queue<SceneLoaderBase> _sceneLoadRequests = new Queue<SceneLoaderBase>();
 
     /// <summary>
-    /// A value other than None replaces the requested map type for every battle.
+    /// A value other than NULL replaces the requested map type for every battle.
     /// </summary>
     public MapType OverrideMapType;
     /// <summary>
-    /// Defaults to Normal, so the requested weather is ignored unless this is set to None in the
+    /// Defaults to Normal, so the requested weather is ignored unless this is set to NULL in the
     /// inspector.
     /// </summary>
     public MapWeather OverrideMapWeather = MapWeather.Normal;
@@ -186,7 +186,7 @@ public class DireSceneManager : SbManager<DireSceneManager>
                 _activeRequest = null;
                 _sceneLoadRequests.Clear();
 
-                ClientManager.Instance.Disconnect(SbNetDisconnectReason.DisconnectTimeout);
+                ClientManager.Instance.Disconnect(SbNetDisconnectReason.RequestError);
                 PopupManager.Show("Error Loading Scene", "Failed to load a battle!\nPlease report this error to contact@studio.example");
                 return;
             }
@@ -339,8 +339,8 @@ public class DireSceneManager : SbManager<DireSceneManager>
                 return GuildHallVault;
         }
 
-        // MapType.None and any value not listed throw here. With the override set to None, a
-        // battle of type None throws too.
+        // MapType.NULL and any value not listed throw here. With the override set to NULL, a
+        // battle of type NULL throws too.
         throw new EnumValueException();
     }
 
@@ -351,12 +351,12 @@ public class DireSceneManager : SbManager<DireSceneManager>
             throw new System.Exception("DireSceneManager.GetMapSceneByWeather: Instance is null");
         }
 
-        if (Instance.OverrideMapType != MapType.None)
+        if (Instance.OverrideMapType != MapType.NULL)
         {
             map = Instance.OverrideMapType;
         }
 
-        if (Instance.OverrideMapWeather != MapWeather.None)
+        if (Instance.OverrideMapWeather != MapWeather.NULL)
         {
             weather = Instance.OverrideMapWeather;
         }

@@ -163,7 +163,7 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             // Any FighterType without its own case, including values added later, falls back to
             // the hero sprite; the plain Fighter sprite is never used here.
             default:
-            case FighterType.Adventurer:
+            case FighterType.Hero:
                 sprite = Instance.FighterHero;
                 break;
             case FighterType.Mage:
@@ -196,12 +196,11 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
         Sprite sprite;
         switch (material)
         {
-            // Values without a case yield null, while Unknown deliberately gets the skull sprite
-            // so that unidentified materials still show an icon.
+            // Values without a case yield null.
             default:
                 sprite = null;
                 break;
-            case CraftingMaterial.Unknown:
+            case CraftingMaterial.Skull:
                 sprite = Instance.CraftingSkull;
                 break;
             case CraftingMaterial.Wood:
@@ -261,54 +260,55 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             default:
                 sprite = null;
                 break;
-            // Several actions share one sprite: Wait and Trap look like Guard, and each
-            // direction's Turn, Block and Force variants all use that direction's moving sprite.
-            case SquadAction.Guard:
-            case SquadAction.Wait:
-            case SquadAction.Trap:
+            // Several actions share one sprite: starting a guard and fighting while guarding look
+            // like guarding, and each direction's plain, relic and resource moves all use that
+            // direction's moving sprite.
+            case SquadAction.IdleAndGuarding:
+            case SquadAction.StartingGuard:
+            case SquadAction.FightingAndGuarding:
                 sprite = Instance.SquadGuarding;
                 break;
-            case SquadAction.Search:
+            case SquadAction.Searching:
                 sprite = Instance.SquadSearching;
                 break;
-            case SquadAction.Harvest:
+            case SquadAction.Harvesting:
                 sprite = Instance.SquadHarvesting;
                 break;
-            // Escape and Retreat both show the exiting sprite.
-            case SquadAction.Escape:
-            case SquadAction.Retreat:
+            // Exiting and logging out both show the exiting sprite.
+            case SquadAction.ExitWorldMap:
+            case SquadAction.LoggingOut:
                 sprite = Instance.SquadExiting;
                 break;
-            case SquadAction.Sit:
+            case SquadAction.Resting:
                 sprite = Instance.SquadResting;
                 break;
-            case SquadAction.ForceConfuse:
+            case SquadAction.Confused:
                 sprite = Instance.SquadConfused;
                 break;
-            case SquadAction.ForceFear:
+            case SquadAction.Terrified:
                 sprite = Instance.SquadTerrified;
                 break;
-            case SquadAction.ForceBlind:
+            case SquadAction.Puzzled:
                 sprite = Instance.SquadPuzzled;
                 break;
-            case SquadAction.NorthTurn:
-            case SquadAction.NorthBlock:
-            case SquadAction.NorthForce:
+            case SquadAction.MovingNorth:
+            case SquadAction.MovingRelicNorth:
+            case SquadAction.MovingResourceNorth:
                 sprite = Instance.SquadMovingNorth;
                 break;
-            case SquadAction.SouthTurn:
-            case SquadAction.SouthBlock:
-            case SquadAction.SouthForce:
+            case SquadAction.MovingSouth:
+            case SquadAction.MovingRelicSouth:
+            case SquadAction.MovingResourceSouth:
                 sprite = Instance.SquadMovingSouth;
                 break;
-            case SquadAction.EastTurn:
-            case SquadAction.EastBlock:
-            case SquadAction.EastForce:
+            case SquadAction.MovingEast:
+            case SquadAction.MovingRelicEast:
+            case SquadAction.MovingResourceEast:
                 sprite = Instance.SquadMovingEast;
                 break;
-            case SquadAction.WestTurn:
-            case SquadAction.WestBlock:
-            case SquadAction.WestForce:
+            case SquadAction.MovingWest:
+            case SquadAction.MovingRelicWest:
+            case SquadAction.MovingResourceWest:
                 sprite = Instance.SquadMovingWest;
                 break;
         }
@@ -329,7 +329,7 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             case ChatFilterType.World:
                 sprite = Instance.ChatWorld;
                 break;
-            case ChatFilterType.Dungeon:
+            case ChatFilterType.Map:
                 sprite = Instance.ChatDungeon;
                 break;
             case ChatFilterType.Guild:
@@ -344,12 +344,12 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             case ChatFilterType.Team:
                 sprite = Instance.ChatTeam;
                 break;
-            // Announcements, alerts, removals and system messages all share the event sprite.
+            // The four event filters all share the event sprite.
             // Channels without a case, such as an unset filter, return null.
-            case ChatFilterType.Announcement:
-            case ChatFilterType.Alert:
-            case ChatFilterType.Removal:
-            case ChatFilterType.System:
+            case ChatFilterType.MinorEvent:
+            case ChatFilterType.MajorEvent:
+            case ChatFilterType.BattleEvent:
+            case ChatFilterType.DungeonEvent:
                 sprite = Instance.ChatEvent;
                 break;
         }
@@ -364,10 +364,10 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
         Sprite sprite;
         switch (rank)
         {
-            // Unlisted ranks fall back to the None sprite rather than null, so a rank icon is
+            // Unlisted ranks fall back to the NULL rank's sprite rather than null, so a rank icon is
             // always present while the manager exists.
             default:
-            case GuildRankType.None:
+            case GuildRankType.NULL:
                 sprite = Instance.GuildRankNone;
                 break;
             case GuildRankType.Recruit:
@@ -457,7 +457,7 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             default:
                 sprite = null;
                 break;
-            case ConsumableType.ExperiencePotion:
+            case ConsumableType.XpPotion:
                 sprite = Instance.XpPotion;
                 break;
             case ConsumableType.TreasureChest:
@@ -472,14 +472,14 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             case ConsumableType.GateKey:
                 sprite = Instance.GateKey;
                 break;
-            case ConsumableType.TransmutePetPotion:
+            case ConsumableType.TransmuteItem:
                 sprite = Instance.TransmutePetPotion;
                 break;
-            case ConsumableType.TransmuteFighterPotion:
+            case ConsumableType.TransmuteFighter:
                 sprite = Instance.TransmuteFighterPotion;
                 break;
             // The nested Get has its own Instance check and returns null for unlisted materials.
-            case ConsumableType.CraftingMaterial:
+            case ConsumableType.Crafting:
                 sprite = Get(craftingMeta);
                 break;
         }
@@ -568,21 +568,20 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
         Sprite sprite;
         // The first meta field that is not at its empty value decides the icon, checked in this
         // order: weapon, armor, trinket, consumable. A recipe with several of them set takes the
-        // earliest one. Weapons are tested against Unknown, while the other kinds are tested
-        // against None.
-        if (recipe.WeaponMeta != WeaponType.Unknown)
+        // earliest one.
+        if (recipe.WeaponMeta != WeaponType.NULL)
         {
             sprite = Get(recipe.WeaponMeta, recipe.EnchantMeta);
         }
-        else if (recipe.ArmorMeta != ArmorType.None)
+        else if (recipe.ArmorMeta != ArmorType.NULL)
         {
             sprite = Get(recipe.ArmorMeta);
         }
-        else if (recipe.TrinketMeta != TrinketType.None)
+        else if (recipe.TrinketMeta != TrinketType.NULL)
         {
             sprite = Get(recipe.TrinketMeta);
         }
-        else if (recipe.ConsumableMeta != ConsumableType.None)
+        else if (recipe.ConsumableMeta != ConsumableType.NULL)
         {
             sprite = Get(recipe.ConsumableMeta, recipe.RaceMeta, recipe.PetMeta, recipe.CraftingMeta);
         }
@@ -611,38 +610,38 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
                 // so adding a new ItemCategory without adding a case here breaks this call at
                 // runtime.
                 throw new EnumValueException();
-            case ItemCategory.QuestToken:
+            case ItemCategory.Crafting:
                 // This cast assumes every QuestToken is a ConsumableItem; any other item type in
                 // this category throws an InvalidCastException.
                 ConsumableItem crafting = (ConsumableItem) item;
                 sprite = Get(crafting.CraftingMeta);
                 break;
-            case ItemCategory.Helmet:
-            case ItemCategory.Pauldron:
-            case ItemCategory.Cloak:
-            case ItemCategory.Chestpiece:
-            case ItemCategory.Cuirasses:
-            case ItemCategory.Gauntlet:
-            case ItemCategory.Greaves:
-            case ItemCategory.Boots:
-            case ItemCategory.Weapon:
-            case ItemCategory.Offhand:
+            case ItemCategory.FighterPet:
+            case ItemCategory.ClothArmor:
+            case ItemCategory.LeatherArmor:
+            case ItemCategory.MailArmor:
+            case ItemCategory.PlateArmor:
+            case ItemCategory.Shield:
+            case ItemCategory.MeleeWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.HealingWeapon:
             case ItemCategory.Trinket:
                 // Equipment shows Unequip when the item already sits on a fighter and Equip when
                 // it does not, so this icon stands for the action the player can take, not for the
                 // item itself.
                 sprite = item.Location.Fighter != null ? Instance.Unequip : Instance.Equip;
                 break;
-            case ItemCategory.ExperiencePotion:
+            case ItemCategory.XpPotion:
                 sprite = Instance.XpPotion;
                 break;
             case ItemCategory.TreasureMap:
-                // The TreasureMap category gets the chest sprite and RevealMap gets the map
+                // The TreasureMap category gets the chest sprite and TreasureChest gets the map
                 // sprite; these two pairings are what the UI shows, so changing either one swaps
                 // the two icons.
                 sprite = Instance.TreasureChest;
                 break;
-            case ItemCategory.RevealMap:
+            case ItemCategory.TreasureChest:
                 sprite = Instance.TreasureMap;
                 break;
             case ItemCategory.RepairKit:
@@ -651,16 +650,16 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             case ItemCategory.GateKey:
                 sprite = Instance.GateKey;
                 break;
-            case ItemCategory.RacialTransmuter:
-            case ItemCategory.TraitTransmuter:
+            case ItemCategory.TransmuteFighter:
+            case ItemCategory.TransmuteItem:
                 // A pet is checked before a race, so an item with both PetMeta and RaceMeta set
                 // shows the pet trinket sprite. With neither set, the result is null.
                 ConsumableItem item2 = (ConsumableItem) item;
-                if (item2.PetMeta != PetType.None)
+                if (item2.PetMeta != PetType.NULL)
                 {
                     sprite = Instance.Trinkets.Pet;
                 }
-                else if (item2.RaceMeta != RaceType.None)
+                else if (item2.RaceMeta != RaceType.NULL)
                 {
                     sprite = Instance.Fighter;
                 }

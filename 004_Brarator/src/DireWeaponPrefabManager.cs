@@ -159,61 +159,61 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager> {
             case WeaponType.Arbalest: return Arbalest;
             case WeaponType.Wand:
                 switch (enchant) {
-                    case EnchantType.Voltic: return VolticWand;
-                    case EnchantType.Flame: return FlameWand;
+                    case EnchantType.Lightning: return VolticWand;
+                    case EnchantType.Fire: return FlameWand;
                     case EnchantType.Frost: return FrostWand;
-                    case EnchantType.Venom: return VenomWand;
-                    case EnchantType.Ichor: return IchorWand;
+                    case EnchantType.Poison: return VenomWand;
+                    case EnchantType.Disease: return IchorWand;
                     case EnchantType.Holy: return HolyWand;
                     default: return null;
                 }
             case WeaponType.Staff:
                 switch (enchant) {
-                    case EnchantType.Voltic: return VolticStaff;
-                    case EnchantType.Flame: return FlameStaff;
+                    case EnchantType.Lightning: return VolticStaff;
+                    case EnchantType.Fire: return FlameStaff;
                     case EnchantType.Frost: return FrostStaff;
-                    case EnchantType.Venom: return VenomStaff;
-                    case EnchantType.Ichor: return IchorStaff;
+                    case EnchantType.Poison: return VenomStaff;
+                    case EnchantType.Disease: return IchorStaff;
                     case EnchantType.Holy: return HolyStaff;
                     default: return null;
                 }
             case WeaponType.Flask:
                 switch (enchant) {
-                    case EnchantType.Voltic: return VolticFlask;
-                    case EnchantType.Flame: return FlameFlask;
+                    case EnchantType.Lightning: return VolticFlask;
+                    case EnchantType.Fire: return FlameFlask;
                     case EnchantType.Frost: return FrostFlask;
-                    case EnchantType.Venom: return VenomFlask;
-                    case EnchantType.Ichor: return IchorFlask;
+                    case EnchantType.Poison: return VenomFlask;
+                    case EnchantType.Disease: return IchorFlask;
                     case EnchantType.Holy: return HolyFlask;
                     default: return Flask;
                 }
             case WeaponType.Talisman:
                 switch (enchant) {
-                    case EnchantType.Voltic: return TalismanVoltic;
-                    case EnchantType.Flame: return TalismanFlame;
+                    case EnchantType.Lightning: return TalismanVoltic;
+                    case EnchantType.Fire: return TalismanFlame;
                     case EnchantType.Frost: return TalismanFrost;
-                    case EnchantType.Venom: return TalismanVenom;
-                    case EnchantType.Ichor: return TalismanIchor;
+                    case EnchantType.Poison: return TalismanVenom;
+                    case EnchantType.Disease: return TalismanIchor;
                     case EnchantType.Holy: return TalismanHoly;
                     default: return null;
                 }
             case WeaponType.Fetish:
                 switch (enchant) {
-                    case EnchantType.Voltic: return FetishVoltic;
-                    case EnchantType.Flame: return FetishFlame;
+                    case EnchantType.Lightning: return FetishVoltic;
+                    case EnchantType.Fire: return FetishFlame;
                     case EnchantType.Frost: return FetishFrost;
-                    case EnchantType.Venom: return FetishVenom;
-                    case EnchantType.Ichor: return FetishIchor;
+                    case EnchantType.Poison: return FetishVenom;
+                    case EnchantType.Disease: return FetishIchor;
                     case EnchantType.Holy: return FetishHoly;
                     default: return null;
                 }
             case WeaponType.Brarator:
                 switch (enchant) {
-                    case EnchantType.Voltic: return BraratorVoltic;
-                    case EnchantType.Flame: return BraratorFlame;
+                    case EnchantType.Lightning: return BraratorVoltic;
+                    case EnchantType.Fire: return BraratorFlame;
                     case EnchantType.Frost: return BraratorFrost;
-                    case EnchantType.Venom: return BraratorVenom;
-                    case EnchantType.Ichor: return BraratorIchor;
+                    case EnchantType.Poison: return BraratorVenom;
+                    case EnchantType.Disease: return BraratorIchor;
                     case EnchantType.Holy: return BraratorHoly;
                     default: return null;
                 }

@@ -104,7 +104,7 @@ public class DungeonFloatingText : SbBehaviour {
         // Labels are placed at a fixed height of 5 whatever the tile's own height; Vector3.up then
         // lifts them to 6.
         target.y = 5;
-        Set(target, title, UiManager.Instance.DungeonTextColor, subtitle, Color.white, 1.0f, Vector3.up, false, !string.IsNullOrEmpty(key), FighterAiType.None, dungeon?.InvasionQuest != null);
+        Set(target, title, UiManager.Instance.DungeonTextColor, subtitle, Color.white, 1.0f, Vector3.up, false, !string.IsNullOrEmpty(key), FighterAiType.NULL, dungeon?.InvasionQuest != null);
 
         return true;
     }
@@ -115,7 +115,7 @@ public class DungeonFloatingText : SbBehaviour {
         Vector3 target = display.Relic.transform.position;
         target.y = 5;
         // Relics of Unique rarity or higher reuse the leader icon as their rarity marker.
-        Set(target, relic.Name, UiManager.GetColor(relic.Rarity), relic.BonusDescription, Color.white, 0.7f, Vector3.up, false, false, relic.Rarity >= PitRarity.Unique ? FighterAiType.Leader : FighterAiType.None, false);
+        Set(target, relic.Name, UiManager.GetColor(relic.Rarity), relic.BonusDescription, Color.white, 0.7f, Vector3.up, false, false, relic.Rarity >= RarityType.R6 ? FighterAiType.Leader : FighterAiType.NULL, false);
 
         return true;
     }
@@ -125,7 +125,7 @@ public class DungeonFloatingText : SbBehaviour {
         DungeonResource resource = display.Node.Resource;
         Vector3 target = display.Resource.transform.position;
         target.y = 5;
-        Set(target, resource.Name, UiManager.GetColor(resource), resource.PercentFull < 100 ? resource.PercentFull + "% to Next Harvest" : "Ready to Harvest", Color.white, 0.65f, Vector3.zero, false, false, FighterAiType.None, false);
+        Set(target, resource.Name, UiManager.GetColor(resource), resource.PercentFull < 100 ? resource.PercentFull + "% to Next Harvest" : "Ready to Harvest", Color.white, 0.65f, Vector3.zero, false, false, FighterAiType.NULL, false);
 
         return true;
     }
@@ -148,11 +148,11 @@ public class DungeonFloatingText : SbBehaviour {
 
         string subtitle;
         switch (squad.AiType) {
-            case FighterAiType.None:
+            case FighterAiType.NULL:
             default:
                 subtitle = squad.Guild == null ? string.Empty : "<" + squad.Guild.Name + ">";
                 break;
-            case FighterAiType.Wildling:
+            case FighterAiType.Minion:
                 subtitle = squad.Faction.GetName();
                 break;
             case FighterAiType.Officer:

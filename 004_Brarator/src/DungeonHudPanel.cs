@@ -66,7 +66,7 @@ public class DungeonHudPanel : DirePanelBase
         }
         else
         {
-            UiManager.ShowSettings();
+            this.DirePanelBase_Settings(false);
         }
     }
 
@@ -191,7 +191,7 @@ public class DungeonHudPanel : DirePanelBase
         DungeonNode moveTarget = state.MoveTarget;
 
         // The bar stays up while idle if a follow or move target is still set.
-        bool showBar = action != SquadAction.Idle ||
+        bool showBar = action != SquadAction.IdleNotGuarding ||
                        followTarget != null ||
                        moveTarget != null;
 
@@ -353,25 +353,25 @@ public class DungeonHudPanel : DirePanelBase
     public void OnClick_North()
     {
         PitSquad squad = ClientManager.SelectedSquad;
-        DireDungeonManager.DoSquadMove(squad, Direction.North);
+        DireDungeonManager.DoSquadMove(squad, Direction.N);
     }
 
     public void OnClick_South()
     {
         PitSquad squad = ClientManager.SelectedSquad;
-        DireDungeonManager.DoSquadMove(squad, Direction.South);
+        DireDungeonManager.DoSquadMove(squad, Direction.S);
     }
 
     public void OnClick_East()
     {
         PitSquad squad = ClientManager.SelectedSquad;
-        DireDungeonManager.DoSquadMove(squad, Direction.East);
+        DireDungeonManager.DoSquadMove(squad, Direction.E);
     }
 
     public void OnClick_West()
     {
         PitSquad squad = ClientManager.SelectedSquad;
-        DireDungeonManager.DoSquadMove(squad, Direction.West);
+        DireDungeonManager.DoSquadMove(squad, Direction.W);
     }
 
     /// <summary>

@@ -438,12 +438,12 @@ public class DungeonPortalPrefabs
 	public GameObject Portal20;
 
 	/// <summary>
-	/// None yields null, meaning no portal. Any other type whose slot is empty falls back to
+	/// NULL yields null, meaning no portal. Any other type whose slot is empty falls back to
 	/// Default, which may itself be null.
 	/// </summary>
 	public GameObject Get(DungeonPortalType type)
 	{
-		if (type == DungeonPortalType.None)
+		if (type == DungeonPortalType.NULL)
 		{
 			return null;
 		}

@@ -43,7 +43,7 @@ public class DungeonSquadAnimator : SbBehaviour {
 
 	void Awake() {
 		_animator = GetComponent<Animator>();
-		Set(SquadAction.Idle);
+		Set(SquadAction.IdleNotGuarding);
 	}
 
 	void OnDisable() {
@@ -53,7 +53,7 @@ public class DungeonSquadAnimator : SbBehaviour {
 	}
 
 	public void DoWalking() {
-		Set(SquadAction.Walking);
+		Set(INT_WALK);
 	}
 
 	public void SetRandomWorldMap() {
@@ -62,22 +62,22 @@ public class DungeonSquadAnimator : SbBehaviour {
 		var r = NUtility.Shared.RNG.R.Next(15);
 		switch (r) {
 			case 4:
-				Set(SquadAction.Idle);
+				Set(SquadAction.IdleNotGuarding);
 				break;
 			case 5:
-				Set(SquadAction.Guard);
+				Set(SquadAction.IdleAndGuarding);
 				break;
 			case 6:
-				Set(SquadAction.Harvest);
+				Set(SquadAction.Harvesting);
 				break;
 			case 7:
-				Set(SquadAction.Rest);
+				Set(SquadAction.Resting);
 				break;
 			case 8:
-				Set(SquadAction.Search);
+				Set(SquadAction.Searching);
 				break;
 			case 9:
-				Set(SquadAction.Exiting);
+				Set(SquadAction.ExitWorldMap);
 				break;
 			default:
 				Set(INT_FIGHT);
@@ -113,40 +113,40 @@ public class DungeonSquadAnimator : SbBehaviour {
 		switch (action) {
 			default:
 				return INT_IDLE;
-			case SquadAction.Guard:
-			case SquadAction.Holding:
+			case SquadAction.IdleAndGuarding:
+			case SquadAction.StartingGuard:
 				return INT_GUARD;
-			case SquadAction.Attack:
-			case SquadAction.Rear:
-			case SquadAction.Flank:
+			case SquadAction.Attacking:
+			case SquadAction.FightingNotGuarding:
+			case SquadAction.FightingAndGuarding:
 				return INT_FIGHT;
-			case SquadAction.Search:
+			case SquadAction.Searching:
 				return INT_SEARCH;
-			case SquadAction.Exiting:
-			case SquadAction.Escaping:
+			case SquadAction.ExitWorldMap:
+			case SquadAction.LoggingOut:
 				return INT_EXIT;
-			case SquadAction.Rest:
+			case SquadAction.Resting:
 				return INT_REST;
-			case SquadAction.Cast:
-			case SquadAction.Commanded:
+			case SquadAction.Confused:
+			case SquadAction.Puzzled:
 				return INT_CONFUSED;
-			case SquadAction.Terror:
+			case SquadAction.Terrified:
 				return INT_TERROR;
-			case SquadAction.Patrolling:
-			case SquadAction.Flee:
-			case SquadAction.Pursuing:
-			case SquadAction.Walking:
+			case SquadAction.MovingNorth:
+			case SquadAction.MovingSouth:
+			case SquadAction.MovingEast:
+			case SquadAction.MovingWest:
 				return INT_WALK;
-			case SquadAction.Route:
-			case SquadAction.Carriage:
-			case SquadAction.Circle:
-			case SquadAction.Recall:
-			case SquadAction.Vanguard:
-			case SquadAction.Wander:
-			case SquadAction.Howl:
-			case SquadAction.Push:
+			case SquadAction.MovingRelicNorth:
+			case SquadAction.MovingRelicSouth:
+			case SquadAction.MovingRelicEast:
+			case SquadAction.MovingRelicWest:
+			case SquadAction.MovingResourceNorth:
+			case SquadAction.MovingResourceSouth:
+			case SquadAction.MovingResourceEast:
+			case SquadAction.MovingResourceWest:
 				return INT_WALK_SLOW;
-			case SquadAction.Harvest:
+			case SquadAction.Harvesting:
 				return INT_HARVEST;
 		}
 	}

@@ -87,7 +87,7 @@ public class DungeonSquadController : SbBehaviour {
         this._lastNode = null;
         // Forget the remembered direction so a later StartMoving does not infer a neighbour from
         // it.
-        if (this._squad != null) this._squad.Client.LastMoveDirection = Direction.X;
+        if (this._squad != null) this._squad.Client.LastMoveDirection = Direction.NULL;
         this.TryClearPositionTracker();
     }
 
@@ -209,7 +209,7 @@ public class DungeonSquadController : SbBehaviour {
 
 
     private void SetVehicle() {
-        this.SetVehicle(this._currentTravelType == MapTravelType.SAIL, this._currentTravelType == MapTravelType.HORSE);
+        this.SetVehicle(this._currentTravelType == MapTravelType.Water, this._currentTravelType == MapTravelType.Road);
     }
 
     /// <summary>
@@ -253,16 +253,16 @@ public class DungeonSquadController : SbBehaviour {
 
         // With no known origin, the cell opposite the last move direction is taken as the origin.
         // The direction is used up here.
-        if (lastNode == null && lastMoveDirection != Direction.X && currentNode != null) {
+        if (lastNode == null && lastMoveDirection != Direction.NULL && currentNode != null) {
             lastNode = currentNode.GetGridNeighbor(lastMoveDirection.Inverse());
-            this._squad.Client.LastMoveDirection = Direction.X;
+            this._squad.Client.LastMoveDirection = Direction.NULL;
         }
 
         if (lastNode != null) {
             // Likewise, with no known destination, it is taken from the last move direction.
-            if (currentNode == null && lastMoveDirection != Direction.X) {
+            if (currentNode == null && lastMoveDirection != Direction.NULL) {
                 currentNode = lastNode.GetGridNeighbor(lastMoveDirection);
-                this._squad.Client.LastMoveDirection = Direction.X;
+                this._squad.Client.LastMoveDirection = Direction.NULL;
             }
 
             // The origin centre is set first so the halfway point lies on the edge between the two
@@ -270,7 +270,7 @@ public class DungeonSquadController : SbBehaviour {
             this._currentNodeCenter = DungeonMath.GetNodePosition(lastNode, 0.08f);
             if (currentNode != null) {
                 Direction neighborDirection = lastNode.GetNeighborDirection(currentNode);
-                if (neighborDirection != Direction.X) {
+                if (neighborDirection != Direction.NULL) {
                     this._useMoveHalfway = true;
                     this._moveHalfway = this._currentNodeCenter + DungeonMath.GetNodeEdge(neighborDirection);
                 } else this._useMoveHalfway = false;
@@ -351,7 +351,7 @@ public class DungeonSquadController : SbBehaviour {
         } else {
             this.transform.LookAt(this._currentNodeCenter + DungeonSquadController.IDLE_LOOK_AT_OFFSET);
             // Once idle, the stale direction is dropped so it cannot seed a later walk.
-            this._squad.Client.LastMoveDirection = Direction.X;
+            this._squad.Client.LastMoveDirection = Direction.NULL;
         }
         this.Animator.Set(state);
     }

@@ -147,7 +147,7 @@ public class DungeonSquadListButton : SbBehaviour
 
         if (TextFaction != null)
         {
-            if (squad.Faction == DireFaction.Ally)
+            if (squad.Faction == DireFaction.NULL)
             {
                 // Allied squads show their guild tag, or nothing if there is no guild. All other
                 // factions show the faction name.
@@ -170,7 +170,7 @@ public class DungeonSquadListButton : SbBehaviour
             TextSubtitle.color = squadNode == selectedNode ? config.UiStatLabelOn : config.UiStatLabelOff;
         }
 
-        if (squadAction == SquadAction.None)
+        if (squadAction == SquadAction.NULL)
         {
             TextStatus.text = string.Empty;
             ActionIconContainer.Disable();

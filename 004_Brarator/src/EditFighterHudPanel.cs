@@ -100,7 +100,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
     
     public string Name => _fighter?.Name;
 
-    public FighterAiType AiType => _fighter?.AiType ?? FighterAiType.NotAnAi;
+    public FighterAiType AiType => _fighter?.AiType ?? FighterAiType.NULL;
 
     public FighterInstance MyInstance => _fighter?.Instance;
 
@@ -364,7 +364,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
         RealTimePortraitBackground.texture = PortraitBackgrounds[PortraitBackground % PortraitBackgrounds.Length];
 
         // Staff members' own player fighters get the officer frame whatever their AI type.
-        bool superUser = _fighter.Player != null && _fighter.Player.StaffMember && _fighter.Type == FighterType.Player;
+        bool superUser = _fighter.Player != null && _fighter.Player.StaffMember && _fighter.Type == FighterType.Hero;
         RealTimePortraitFrame.texture = GetFrame(superUser, _fighter.AiType);
     }
 
@@ -433,8 +433,8 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
                 return FrameMinion;
             case FighterAiType.Officer:
                 return FrameOfficer;
-            case FighterAiType.GodMode:
-            case FighterAiType.Megalomaniac:
+            case FighterAiType.Leader:
+            case FighterAiType.Deity:
                 return FrameLeader;
         }
     }
@@ -613,9 +613,9 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
 
     public void OnClick_PedestalBack()
     {
-        // Cycles from Neutral back to Battle, so the range depends on those two being the enum's
+        // Cycles from NULL back to Battle, so the range depends on those two being the enum's
         // lowest and highest values.
-        if (Pedestal <= FighterPortraitPedestal.Neutral)
+        if (Pedestal <= FighterPortraitPedestal.NULL)
             Pedestal = FighterPortraitPedestal.Battle;
         else
             Pedestal--;
@@ -626,7 +626,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
     public void OnClick_PedestalForward()
     {
         if (Pedestal >= FighterPortraitPedestal.Battle)
-            Pedestal = FighterPortraitPedestal.Neutral;
+            Pedestal = FighterPortraitPedestal.NULL;
         else
             Pedestal++;
         _lastChangedId++;

@@ -79,7 +79,7 @@ public class FighterActionsPanel : DirePanelBase
 
         // AI-run fighters always show the toggle as on and give their AI type as the label; only
         // player fighters show the AI control flag.
-        if (_fighter.AiType != FighterAiType.NotAnAi)
+        if (_fighter.AiType != FighterAiType.NULL)
         {
             UiManager.SetUiToggleButton(ToggleAiButtonForeground, ToggleAiButtonText, true);
             ToggleAiButtonText.text = _fighter.AiType + " AI Fighter";

@@ -62,9 +62,9 @@ public class FighterAudioClipsByRace
             case RaceType.GiantStorm:
             case RaceType.GiantHill:
                 return Giant;
-            case RaceType.DarkElfF:
+            case RaceType.DarkElf:
                 return isFemale ? ElfFemale : ElfMale;
-            case RaceType.VampireF:
+            case RaceType.Vampire:
                 return isFemale ? VampireFemale : VampireMale;
             case RaceType.GolemEarth:
             case RaceType.GolemFire:

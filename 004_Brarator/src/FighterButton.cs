@@ -141,9 +141,9 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         Title.text = _fighter.LongName;
 
         var sub = _fighter.Race.GetName() + " " + _fighter.Type.GetName(_fighter.Race);
-        // The rarity prefix is added only to non-monster fighters whose AI type is below Practice.
-        if (_fighter.Type != FighterType.Monster &&
-            _fighter.AiType < FighterAiType.Practice)
+        // The rarity prefix is added only to non-monster fighters whose AI type is below Minion.
+        if (_fighter.Type != FighterType.Hero &&
+            _fighter.AiType < FighterAiType.Minion)
         {
             sub = _fighter.Rarity.GetFighterName() + " " + sub;
         }
@@ -153,7 +153,7 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         }
         Subtitle.text = sub;
 
-        if (_fighter.AiType >= FighterAiType.Practice)
+        if (_fighter.AiType >= FighterAiType.Minion)
         {
             Level.text = "Level " + _fighter.Level + " "  + _fighter.AiType;
         }

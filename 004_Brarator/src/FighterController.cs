@@ -104,7 +104,7 @@ public class FighterController : SbBehaviour
 
     public Direction MyFacing
     {
-        get { return (_myFighter.MyInstance == null) ? Direction.None : _myFighter.MyInstance.Facing; }
+        get { return (_myFighter.MyInstance == null) ? Direction.NULL : _myFighter.MyInstance.Facing; }
     }
 
     public IPitFighter MyFighter
@@ -424,7 +424,7 @@ public class FighterController : SbBehaviour
 
             Direction dir = fcNode.GetQuadDirection(myNode);
             Direction myFacing = fc.MyFacing;
-            if (dir == Direction.None || myFacing == Direction.None)
+            if (dir == Direction.NULL || myFacing == Direction.NULL)
             {
                 fc._animator.DoDodgeBack();
                 continue;
@@ -609,7 +609,7 @@ public class FighterController : SbBehaviour
         _lastFighterChangeId = _myFighter.LastChangedId;
 
         _character.Init(_myFighter);
-        _character.SetArmor((_myFighter.Armor == null) ? RarityType.None : _myFighter.Armor.Rarity);
+        _character.SetArmor((_myFighter.Armor == null) ? RarityType.NULL : _myFighter.Armor.Rarity);
         _character.SetHair(_myFighter.ShowHelm, _myFighter.HairType, _myFighter.HairColor);
         _character.SetSkin(_myFighter.SkinColor);
 
@@ -1240,12 +1240,12 @@ public class FighterController : SbBehaviour
                 throw new System.Exception("Bad move MyFacing=" + myFacing + " Dir=" + moveDir);
             }
         }
-        else if (action == FighterAction.Left)
+        else if (action == FighterAction.TurnLeft)
         {
             StartMoveLerp(MOVED_LERP_SPEED);
             _animator.DoTurnLeft(MOVED_LERP_SPEED);
         }
-        else if (action == FighterAction.Right)
+        else if (action == FighterAction.TurnRight)
         {
             StartMoveLerp(MOVED_LERP_SPEED);
             _animator.DoTurnRight(MOVED_LERP_SPEED);
@@ -1307,7 +1307,7 @@ public class FighterController : SbBehaviour
 
     private void SetLerpRotateEnd(Direction dir)
     {
-        _rotateEnd = (dir == Direction.None) ?
+        _rotateEnd = (dir == Direction.NULL) ?
             Quaternion.identity :
             Quaternion.Euler(0f, dir.GetDegrees() + 90f, 0f);
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Brarator.Unity;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
+using ThePit.Logic.Fighters;
 using UnityEngine;
 
 public class FighterHealthBarManager : SbManager<FighterHealthBarManager>

@@ -152,9 +152,9 @@ public class FighterInspectPanel : DirePanelBase
 
 		// AI fighters show their AI type, workers show no rarity, and all others are prefixed with
 		// the rarity name.
-		if (_fighter.AiType > AiType.None)
+		if (_fighter.AiType > FighterAiType.NULL)
 			ClassText.text = $"Level {_fighter.Level} {className} {_fighter.AiType}";
-		else if (_fighter.Type == FighterType.Worker)
+		else if (_fighter.Type == FighterType.Hero)
 			ClassText.text = $"Level {_fighter.Level} {className}";
 		else
 			ClassText.text = $"{_fighter.Rarity.GetFighterName()} Level {_fighter.Level} {className}";
@@ -189,8 +189,8 @@ public class FighterInspectPanel : DirePanelBase
 
 		StatsContainer.Set(_fighter);
 
-		Weapon1.Set(_fighter.MainHand, false, o => OnClickEquipmentSlot(EquipmentSlot.MainHand), true);
-		Weapon2.Set(_fighter.Offhand, false, o => OnClickEquipmentSlot(EquipmentSlot.Offhand), true);
+		Weapon1.Set(_fighter.MainHand, false, o => OnClickEquipmentSlot(EquipmentSlot.MainHandWeapon), true);
+		Weapon2.Set(_fighter.Offhand, false, o => OnClickEquipmentSlot(EquipmentSlot.OffhandWeapon), true);
 		Armor.Set(_fighter.Armor, false, o => OnClickEquipmentSlot(EquipmentSlot.Armor), true);
 		Trinket.Set(_fighter.Trinket, false, o => OnClickEquipmentSlot(EquipmentSlot.Trinket), true);
 
@@ -254,7 +254,7 @@ public class FighterInspectPanel : DirePanelBase
 			return;
 
 		if ((_fighter.Player == myPlayer) &&
-		    (_fighter.Type == FighterType.Worker) &&
+		    (_fighter.Type == FighterType.Hero) &&
 		    (myPlayer.Items.Count >= 3) &&
 		    !SbConfigManager.GetTutorialConfig().Contains(TUTORIAL_TAG_SWAP_GEAR))
 		{
@@ -310,7 +310,7 @@ public class FighterInspectPanel : DirePanelBase
 		// -- SQUAD STATUS
 		var status = _fighter.Status;
 
-		if (squad != null && status == FighterStatusType.InDungeon)
+		if (squad != null && status == FighterStatusType.Deployed)
 		{
 			var battle = client.MyBattle;
 
@@ -334,7 +334,7 @@ public class FighterInspectPanel : DirePanelBase
 		}
 
 		// -- BUY BUTTON
-		if (_fighter.NoDrop || _fighter.IsAI || _fighter.Type == FighterType.Worker || JoinBattleButton.activeSelf || SelectSquadButton.activeSelf)
+		if (_fighter.NoDrop || _fighter.IsAI || _fighter.Type == FighterType.Hero || JoinBattleButton.activeSelf || SelectSquadButton.activeSelf)
 		{
 			BuyButton.Disable();
 		}
@@ -451,11 +451,11 @@ public class FighterInspectPanel : DirePanelBase
 	}
 	public void OnClick_SwapMainHand()
 	{
-		TryShowEquipItemSwap(EquipmentSlot.MainHand);
+		TryShowEquipItemSwap(EquipmentSlot.MainHandWeapon);
 	}
 	public void OnClick_SwapOffhand()
 	{
-		TryShowEquipItemSwap(EquipmentSlot.Offhand);
+		TryShowEquipItemSwap(EquipmentSlot.OffhandWeapon);
 	}
 	public void OnClick_SwapArmor()
 	{

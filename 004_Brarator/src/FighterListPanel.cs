@@ -48,7 +48,7 @@ public class FighterListPanel:DirePanelBase
     private Action<PitFighter,FighterListPanel>     _onSelectCallback;
     private IEnumerable<PitFighter>                 _query;
     private readonly List<FighterButton>            _buttons = new List<FighterButton>();
-    private SearchSortOrder                         _sort   = SearchSortOrder.Rarity;
+    private SearchSortOrder                         _sort   = SearchSortOrder.RarityHigh;
     private bool                                    _forceRefresh = true;
     private int                                     _page = 0;
     private int                                     _lastMaxPage;
@@ -308,7 +308,7 @@ public class FighterListPanel:DirePanelBase
         List<PitFighter> list = _query.ToList();
         if(AllowSorting)
         {
-            if(_sort != SearchSortOrder.AsOrdered)
+            if(_sort != SearchSortOrder.NULL)
             {
                 list.Sort(_sort.GetCompareForFighters());
             }

@@ -56,9 +56,9 @@ public class FighterObjectsByRace
                 return Cultist;
             // Dark elves and vampires have one model set each, whatever the fighter's sex, unlike
             // the separate male and female voice sets.
-            case RaceType.DarkElfF:
+            case RaceType.DarkElf:
                 return DarkElf;
-            case RaceType.VampireF:
+            case RaceType.Vampire:
                 return Vampire;
             case RaceType.GolemEarth:
                 return GolemEarth;

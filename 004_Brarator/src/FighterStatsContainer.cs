@@ -77,22 +77,22 @@ public class FighterStatsContainer : SbBehaviour
         DisplayMode = FighterStatsDisplayMode.Total;
 
         _statTotalTexts[(int)StatType.Attack] = AttackTotal;
-        _statTotalTexts[(int)StatType.Accuracy] = AimTotal;
+        _statTotalTexts[(int)StatType.Aim] = AimTotal;
         _statTotalTexts[(int)StatType.Magic] = MagicTotal;
-        _statTotalTexts[(int)StatType.Armor] = DefenseTotal;
+        _statTotalTexts[(int)StatType.Defense] = DefenseTotal;
         _statTotalTexts[(int)StatType.Evasion] = EvasionTotal;
         _statTotalTexts[(int)StatType.Deflect] = DeflectTotal;
         _statTotalTexts[(int)StatType.Luck] = LuckTotal;
-        _statTotalTexts[(int)StatType.Health] = HealthTotal;
+        _statTotalTexts[(int)StatType.MaxHealth] = HealthTotal;
 
         _statLabelTexts[(int)StatType.Attack] = AttackLabel;
-        _statLabelTexts[(int)StatType.Accuracy] = AimLabel;
+        _statLabelTexts[(int)StatType.Aim] = AimLabel;
         _statLabelTexts[(int)StatType.Magic] = MagicLabel;
-        _statLabelTexts[(int)StatType.Armor] = DefenseLabel;
+        _statLabelTexts[(int)StatType.Defense] = DefenseLabel;
         _statLabelTexts[(int)StatType.Evasion] = EvasionLabel;
         _statLabelTexts[(int)StatType.Deflect] = DeflectLabel;
         _statLabelTexts[(int)StatType.Luck] = LuckLabel;
-        _statLabelTexts[(int)StatType.Health] = HealthLabel;
+        _statLabelTexts[(int)StatType.MaxHealth] = HealthLabel;
 
         // A single space rather than an empty string is written to blank text fields, here and
         // throughout.
@@ -397,7 +397,7 @@ public class FighterStatsContainer : SbBehaviour
         if (!NFloat.IsNearZero(value))
         {
             // Health is shown as a whole number and every other stat with one decimal place.
-            text.text = value.ToString((stat == StatType.Health) ? "0" : "0.0");
+            text.text = value.ToString((stat == StatType.MaxHealth) ? "0" : "0.0");
             text.color = (value < 0f) ? UiStatLabelNegative : UiStatLabelPositive;
             label.color = UiStatLabelOn;
         }

@@ -90,9 +90,9 @@ public class FilterFightersPanel:FilterPanelBase
         UiManager uiManager    = UiManager.Instance;
 
         // A chosen rarity reads with a "+", such as "Rare+", meaning that rarity or higher.
-        RarityText.text     = _query.Rarity == RarityType.None ? "Any Rarity" : $"{_query.Rarity.GetFighterName()}+";
-        RarityText.color    = _query.Rarity == RarityType.None ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
-        RarityForeground.color  = _query.Rarity == RarityType.None ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
+        RarityText.text     = _query.Rarity == RarityType.NULL ? "Any Rarity" : $"{_query.Rarity.GetFighterName()}+";
+        RarityText.color    = _query.Rarity == RarityType.NULL ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
+        RarityForeground.color  = _query.Rarity == RarityType.NULL ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
 
         UiManager.SetUiToggleButton(ClassMageForeground,   ClassMageText,  _query.Type == FighterType.Mage);
         UiManager.SetUiToggleButton(ClassRogueForeground,  ClassRogueText, _query.Type == FighterType.Rogue);
@@ -124,33 +124,33 @@ public class FilterFightersPanel:FilterPanelBase
 
     public void OnClick_Mage()
     {
-        // Classes are mutually exclusive. Clicking the active class resets the filter to None,
+        // Classes are mutually exclusive. Clicking the active class resets the filter to NULL,
         // meaning any class.
-        _query.Type     = _query.Type == FighterType.Mage ? FighterType.None : FighterType.Mage;
+        _query.Type     = _query.Type == FighterType.Mage ? FighterType.NULL : FighterType.Mage;
     }
 
     public void OnClick_Rogue()
     {
-        _query.Type     = _query.Type == FighterType.Rogue ? FighterType.None : FighterType.Rogue;
+        _query.Type     = _query.Type == FighterType.Rogue ? FighterType.NULL : FighterType.Rogue;
     }
 
     public void OnClick_Paladin()
     {
-        _query.Type     = _query.Type == FighterType.Paladin ? FighterType.None : FighterType.Paladin;
+        _query.Type     = _query.Type == FighterType.Paladin ? FighterType.NULL : FighterType.Paladin;
     }
 
     public void OnClick_Archer()
     {
-        _query.Type     = _query.Type == FighterType.Archer ? FighterType.None : FighterType.Archer;
+        _query.Type     = _query.Type == FighterType.Archer ? FighterType.NULL : FighterType.Archer;
     }
 
     public void OnClick_Warrior()
     {
-        _query.Type     = _query.Type == FighterType.Warrior ? FighterType.None : FighterType.Warrior;
+        _query.Type     = _query.Type == FighterType.Warrior ? FighterType.NULL : FighterType.Warrior;
     }
 
     public void OnClick_Healer()
     {
-        _query.Type     = _query.Type == FighterType.Healer ? FighterType.None : FighterType.Healer;
+        _query.Type     = _query.Type == FighterType.Healer ? FighterType.NULL : FighterType.Healer;
     }
 }

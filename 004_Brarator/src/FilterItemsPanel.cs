@@ -79,16 +79,16 @@ public class FilterItemsPanel:FilterPanelBase
         base.Refresh();
         UiManager uiManager    = UiManager.Instance;
 
-        RarityText.text     = _query.Rarity == RarityType.None ? "Any Rarity" : $"{_query.Rarity.GetItemName()}+";
-        RarityText.color    = _query.Rarity == RarityType.None ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
-        RarityForeground.color  = _query.Rarity == RarityType.None ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
+        RarityText.text     = _query.Rarity == RarityType.NULL ? "Any Rarity" : $"{_query.Rarity.GetItemName()}+";
+        RarityText.color    = _query.Rarity == RarityType.NULL ? uiManager.UiTextTogglesOff : UiManager.GetColor(_query.Rarity);
+        RarityForeground.color  = _query.Rarity == RarityType.NULL ? uiManager.UiForegroundTogglesOff : uiManager.UiForegroundTogglesOn;
 
-        FighterText.text    = _query.Fighter == FighterType.None ? "Any Fighter Type" : $"{_query.Fighter} Only";
-        CategoryText.text   = _query.Category == ItemCategory.None ? "Any Category" : _query.Category.GetName();
+        FighterText.text    = _query.Fighter == FighterType.NULL ? "Any Fighter Type" : $"{_query.Fighter} Only";
+        CategoryText.text   = _query.Category == ItemCategory.NULL ? "Any Category" : _query.Category.GetName();
 
-        UiManager.SetUiToggleButton(FighterForeground, FighterText, _query.Fighter != FighterType.None);
-        UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.None);
-        UiManager.SetUiToggleButton(CategoryForeground, CategoryText, _query.Category != ItemCategory.None);
+        UiManager.SetUiToggleButton(FighterForeground, FighterText, _query.Fighter != FighterType.NULL);
+        UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.NULL);
+        UiManager.SetUiToggleButton(CategoryForeground, CategoryText, _query.Category != ItemCategory.NULL);
 
         // For aura, buff, curse and mark items, a resist stat is labelled by its damage type
         // instead of the stat name.
@@ -96,15 +96,15 @@ public class FilterItemsPanel:FilterPanelBase
         {
             default:
             {
-                StatText.text = _query.Stat == StatType.None ? "All Stats" : _query.Stat.GetName();
+                StatText.text = _query.Stat == StatType.NULL ? "All Stats" : _query.Stat.GetName();
                 break;
             }
-            case ItemCategory.Aura:
-            case ItemCategory.Buff:
-            case ItemCategory.Curse:
-            case ItemCategory.Mark:
+            case ItemCategory.MeleeWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.HealingWeapon:
             {
-                StatText.text = _query.Stat == StatType.None ? "All Stats" : _query.Stat.IsResist() ? $"{_query.Stat.GetDamage()} Damage" : _query.Stat.GetName();
+                StatText.text = _query.Stat == StatType.NULL ? "All Stats" : _query.Stat.IsResist() ? $"{_query.Stat.GetDamage()} Damage" : _query.Stat.GetName();
                 break;
             }
         }

@@ -138,7 +138,7 @@ public class GuildActionsPanel : DirePanelBase
 
         var mine = me.Guild == _guild;
         // Leader actions need both membership in this guild and a rank at or above Cofounder.
-        var myperms = mine && me.GuildRank >= PitGuildRank.Cofounder;
+        var myperms = mine && me.GuildRank >= GuildRankType.Commander;
 
         // first update activations...
 
@@ -278,8 +278,8 @@ public class GuildActionsPanel : DirePanelBase
                     sb.Append("+");
                 }
                 
-                // Power is printed as a grouped whole number. Other stats get one decimal place.
-                sb.Append(value.ToString(stat == StatType.Power ? "#,0" : "0.0"));
+                // MaxHealth is printed as a grouped whole number. Other stats get one decimal place.
+                sb.Append(value.ToString(stat == StatType.MaxHealth ? "#,0" : "0.0"));
                 sb.Append(" ");
                 sb.Append(stat.GetName());
                 sb.AppendLine();
@@ -413,7 +413,7 @@ public class GuildActionsPanel : DirePanelBase
         // ranks are never touched.
         foreach (var player in _guild.Members.Values)
         {
-            if (player.GuildRank <= PitGuildRank.Member)
+            if (player.GuildRank <= GuildRankType.Member)
             {
                 var days = player.Stats.LastOnlineDays;
                 if (days >= 7)

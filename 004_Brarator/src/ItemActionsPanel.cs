@@ -71,7 +71,7 @@ public class ItemActionsPanel : DirePanelBase
         // after it is scrapped or consumed.
         if (_item == null
             || !_item.IsLoaded
-            || _item.Location.Value == ItemLocationType.None)
+            || _item.Location.Value == ItemLocationType.NULL)
         {
             Hide();
             return;
@@ -173,7 +173,7 @@ public class ItemActionsPanel : DirePanelBase
     /// </summary>
     public void OnClick_Transmute()
     {
-        if (_item.ItemType == PitItemType.Scroll)
+        if (_item.ItemType == PitItemType.Trinket)
         {
             PopupManager.Show("Transmute Failed", "You do not own any Transmute Pet Scrolls!");
         }

@@ -233,14 +233,14 @@ public class ItemButton : SbBehaviour
                 Disable(AdditionalInfo.gameObject);
             }
 
-            SetSummaryLabel(SummaryStat1, _item, StatType.Damage);
-            SetSummaryLabel(SummaryStat2, _item, StatType.Block);
-            SetSummaryLabel(SummaryStat3, _item, StatType.Endurance);
-            SetSummaryLabel(SummaryStat4, _item, StatType.Armor);
-            SetSummaryLabel(SummaryStat5, _item, StatType.Mastery);
-            SetSummaryLabel(SummaryStat6, _item, StatType.Reflect);
-            SetSummaryLabel(SummaryStat7, _item, StatType.Crit);
-            SetSummaryLabel(SummaryStat8, _item, StatType.Health);
+            SetSummaryLabel(SummaryStat1, _item, StatType.Attack);
+            SetSummaryLabel(SummaryStat2, _item, StatType.Aim);
+            SetSummaryLabel(SummaryStat3, _item, StatType.Magic);
+            SetSummaryLabel(SummaryStat4, _item, StatType.Defense);
+            SetSummaryLabel(SummaryStat5, _item, StatType.Evasion);
+            SetSummaryLabel(SummaryStat6, _item, StatType.Deflect);
+            SetSummaryLabel(SummaryStat7, _item, StatType.Luck);
+            SetSummaryLabel(SummaryStat8, _item, StatType.MaxHealth);
 
             // AdditionalInfo counts as a summary text, so extra info alone keeps the container
             // shown; with no stats and no info it is hidden.
@@ -419,12 +419,12 @@ public class ItemButton : SbBehaviour
     }
 
     /// <summary>
-    /// Near-zero values and StatType.None hide the label. Health is shown as a whole number, other
+    /// Near-zero values and StatType.NULL hide the label. Health is shown as a whole number, other
     /// stats with one decimal: 12.34 Damage gives "+12.3 Damage".
     /// </summary>
     private static void SetSummaryLabel(TextMeshProUGUI label, StatType stat, float value)
     {
-        if (stat == StatType.None || value.IsNearZero())
+        if (stat == StatType.NULL || value.IsNearZero())
         {
             Disable(label.gameObject);
         }
@@ -433,7 +433,7 @@ public class ItemButton : SbBehaviour
             Enable(label.gameObject, false);
             label.color = UiStatLabelNegative;
 
-            if (stat == StatType.Health)
+            if (stat == StatType.MaxHealth)
             {
                 label.text = value.ToString("0") + " Health";
             }
@@ -447,7 +447,7 @@ public class ItemButton : SbBehaviour
             Enable(label.gameObject, false);
             label.color = UiStatLabelPositive;
 
-            if (stat == StatType.Health)
+            if (stat == StatType.MaxHealth)
             {
                 label.text = "+" + value.ToString("0") + " Health";
             }

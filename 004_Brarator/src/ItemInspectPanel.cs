@@ -173,7 +173,7 @@ public class ItemInspectPanel : DirePanelBase
         //Label visibilities
         SBehaviour.SetEnabled(NoDropLabel, _item.NoDrop || _item.BasicItem);
         // Items with no location get no action buttons at all.
-        SBehaviour.SetEnabled(ButtonContainer, (_item.Location.Value != ItemLocationType.None));
+        SBehaviour.SetEnabled(ButtonContainer, (_item.Location.Value != ItemLocationType.NULL));
         SBehaviour.SetEnabled(MasterworkLabel, _item.IsMasterwork);
         SBehaviour.SetEnabled(PinnedGraphic, _item.PinnedOrder > 0);
         SBehaviour.SetEnabled(ForSaleIcon, _item.IsForSale);
@@ -256,13 +256,13 @@ public class ItemInspectPanel : DirePanelBase
     {
         switch (_item.Location.Value)
         {
-            case ItemLocationType.PlayerInventory:
+            case ItemLocationType.Player:
                 RefreshForPlayerInventory();
                 break;
-            case ItemLocationType.FighterInventory:
+            case ItemLocationType.Fighter:
                 RefreshForFighterInventory();
                 break;
-            case ItemLocationType.QuestReward:
+            case ItemLocationType.Quest:
                 RefreshForQuestReward();
                 break;
             default:
@@ -386,8 +386,8 @@ public class ItemInspectPanel : DirePanelBase
         this.StatsContainer.Set(_item);
 
         // Only equipment carries an enchantment; every other item counts as having none.
-        EnchantType enchant = _item is EquipmentItem equip ? equip.Enchant : EnchantType.None;
-        if (enchant != EnchantType.None)
+        EnchantType enchant = _item is EquipmentItem equip ? equip.Enchant : EnchantType.NULL;
+        if (enchant != EnchantType.NULL)
         {
             SBehaviour.Enable(this.EnchantText.gameObject, false);
             this.EnchantText.text = enchant.GetName() + " Enchantment";
@@ -458,13 +458,13 @@ public class ItemInspectPanel : DirePanelBase
     {
         switch (_item.Location.Value)
         {
-            case ItemLocationType.PlayerInventory:
+            case ItemLocationType.Player:
                 UiManager.Inspect(_item.Location.Player);
                 break;
-            case ItemLocationType.FighterInventory:
+            case ItemLocationType.Fighter:
                 UiManager.Inspect(_item.Location.Fighter);
                 break;
-            case ItemLocationType.QuestReward:
+            case ItemLocationType.Quest:
                 UiManager.Inspect(_item.Location.Quest);
                 break;
         }
@@ -493,7 +493,7 @@ public class ItemInspectPanel : DirePanelBase
         // The unequip request is sent only if the item is actually in one of the fighter's slots.
         // A non-equipment item or an unslotted item leaves the panel open.
         EquipmentSlot slot = fighter.Equipment.GetSlot(_item as EquipmentItem);
-        if (slot == EquipmentSlot.None)
+        if (slot == EquipmentSlot.NULL)
             return;
 
         ClientManager.Client.DoItemUnequip(fighter, slot);

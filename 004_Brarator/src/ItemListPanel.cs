@@ -55,7 +55,7 @@ public class ItemListPanel : DirePanelBase
 
     private int _page = 0;
 
-    private SearchSortOrder _sort = SearchSortOrder.Name;
+    private SearchSortOrder _sort = SearchSortOrder.AlphaA;
 
     private Action<PitItem, ItemListPanel> _onSelectCallback;
     private int _lastMaxPage = 0;
@@ -367,7 +367,7 @@ public class ItemListPanel : DirePanelBase
 
         // Copied to a list so sorting never reorders the caller's collection.
         List<PitItem> list = this._query.ToList();
-        if (this.AllowSorting && this._sort != SearchSortOrder.None)
+        if (this.AllowSorting && this._sort != SearchSortOrder.NULL)
         {
             list.Sort(this._sort.GetCompareForItems());
         }

@@ -71,14 +71,14 @@ public class ItemStatsContainer : SbBehaviour
 
         this.Enable();
 
-        SetStat(item, StatType.Damage, AttackLabel, AttackBase);
-        SetStat(item, StatType.Block, AimLabel, AimBase);
-        SetStat(item, StatType.Endurance, MagicLabel, MagicBase);
-        SetStat(item, StatType.Armor, DefenseLabel, DefenseBase);
-        SetStat(item, StatType.Reflect, DeflectLabel, DeflectBase);
-        SetStat(item, StatType.Crit, LuckLabel, LuckBase);
-        SetStat(item, StatType.Health, HealthLabel, HealthBase);
-        SetStat(item, StatType.Mastery, EvasionLabel, EvasionBase);
+        SetStat(item, StatType.Attack, AttackLabel, AttackBase);
+        SetStat(item, StatType.Aim, AimLabel, AimBase);
+        SetStat(item, StatType.Magic, MagicLabel, MagicBase);
+        SetStat(item, StatType.Defense, DefenseLabel, DefenseBase);
+        SetStat(item, StatType.Deflect, DeflectLabel, DeflectBase);
+        SetStat(item, StatType.Luck, LuckLabel, LuckBase);
+        SetStat(item, StatType.MaxHealth, HealthLabel, HealthBase);
+        SetStat(item, StatType.Evasion, EvasionLabel, EvasionBase);
 
         SetEnabled(BrokenIcon, item.Durability <= 0);
         DurabilityBase.text = item.Durability + "%";
@@ -149,7 +149,7 @@ public class ItemStatsContainer : SbBehaviour
         else
         {
             label.color = value < 0 || item.Durability > 0 ? UiStatLabelOn : UiStatLabelOff;
-            baseText.text = value.ToString(stat == StatType.Health ? "0" : "0.0");
+            baseText.text = value.ToString(stat == StatType.MaxHealth ? "0" : "0.0");
             baseText.color = value < 0 ? UiStatLabelNegative : item.Durability > 0 ? UiStatLabelPositive : UiStatLabelOff;
         }
     }

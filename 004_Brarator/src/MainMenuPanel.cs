@@ -24,7 +24,7 @@ public class MainMenuPanel : DirePanelBase
         } 
         else
         {
-            this.OnClick_Settings();
+            this.DirePanelBase_Settings(false);
         }
     }
 

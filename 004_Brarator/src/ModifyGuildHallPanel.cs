@@ -96,7 +96,7 @@ public class ModifyGuildHallPanel : DirePanelBase
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
         panel.SetClosedPaths("Open Path Direction", _node, delegate(Direction o)
         {
-            ClientManager.Client.DoGuildHallEdit(_node, GuildHallEdit.PathOpen, o);
+            ClientManager.Client.DoGuildHallEdit(_node, GuildHallEdit.TogglePath, o);
         });
     }
 
@@ -105,7 +105,7 @@ public class ModifyGuildHallPanel : DirePanelBase
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
         panel.SetOpenPaths("Close Path Direction", _node, delegate(Direction o)
         {
-            ClientManager.Client.DoGuildHallEdit(_node, GuildHallEdit.PathOpen, o);
+            ClientManager.Client.DoGuildHallEdit(_node, GuildHallEdit.TogglePath, o);
         });
     }
 }

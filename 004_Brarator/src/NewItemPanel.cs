@@ -78,7 +78,7 @@ public class NewItemPanel : DirePanelBase
     protected override void OnPanelUpdate()
     {
         // The current item is skipped once it is deleted, unloaded, or has no location.
-        if (_item == null || _item.IsLoaded == false || _item.Location.Value == ItemLocationType.None)
+        if (_item == null || _item.IsLoaded == false || _item.Location.Value == ItemLocationType.NULL)
         {
             TryNext();
         }
@@ -90,7 +90,7 @@ public class NewItemPanel : DirePanelBase
 
         // A dequeued item that is unusable is dropped and not re-queued; the remaining queue waits
         // for the next update.
-        if (_item == null || _item.IsLoaded == false || _item.Location.Value == ItemLocationType.None)
+        if (_item == null || _item.IsLoaded == false || _item.Location.Value == ItemLocationType.NULL)
         {
             if (hideIfNone)
             {

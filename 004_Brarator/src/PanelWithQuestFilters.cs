@@ -85,8 +85,8 @@ public abstract class PanelWithQuestFilters : DirePanelBase
         // Common counts as "no rarity filter", so the button only lights up from the next tier
         // upward.
         UiManager.SetUiToggleButton(QuestFilterRarityForeground, QuestFilterRarityText,
-            _filter.Rarity != RarityType.Common);
-        QuestFilterRarityText.text = _filter.Rarity == RarityType.Common
+            _filter.Rarity != RarityType.R1);
+        QuestFilterRarityText.text = _filter.Rarity == RarityType.R1
             ? "Any Rarity"
             : $"{_filter.Rarity.GetItemName()}+ ({_filter.Rarity})";
 
@@ -233,15 +233,15 @@ public abstract class PanelWithQuestFilters : DirePanelBase
     {
         switch (rarity)
         {
-            // Uncommon is skipped: from Common or Uncommon the next step is Rare, and anything
-            // past FolkHero returns to Common.
-            case RarityType.Common:
-            case RarityType.Uncommon: return RarityType.Rare;
-            case RarityType.Rare: return RarityType.Epic;
-            case RarityType.Epic: return RarityType.Legendary;
-            case RarityType.Legendary: return RarityType.FolkHero;
+            // R2 is skipped: from R1 or R2 the next step is R3, and anything past R6 returns to
+            // R1.
+            case RarityType.R1:
+            case RarityType.R2: return RarityType.R3;
+            case RarityType.R3: return RarityType.R4;
+            case RarityType.R4: return RarityType.R5;
+            case RarityType.R5: return RarityType.R6;
 
-            default: return RarityType.Common;
+            default: return RarityType.R1;
         }
     }
 

@@ -68,7 +68,7 @@ public class PitCombatEvent
 
     private void OnAttackAnimationConnect()
     {
-        var enchant = (this.Weapon.Enchant == null) ? EnchantType.None : this.Weapon.Enchant.Enchant;
+        var enchant = (this.Weapon.Enchant == null) ? EnchantType.NULL : this.Weapon.Enchant.Enchant;
         DireAudioManager.PlayWeaponAttackConnect(this.Weapon.gameObject, this.Weapon.Category, enchant);
 
         if (this.Weapon.IsRanged && this.Weapon.ProjectilePrefab != null)

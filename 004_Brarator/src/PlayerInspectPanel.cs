@@ -186,7 +186,7 @@ public class PlayerInspectPanel : DirePanelBase
                 sb.Append(" Fighters - ");
 
                 // The reward tier is added only when it ranks above Unranked.
-                if (modStatus.RewardTier > RewardTier.Unranked) sb.Append(modStatus.RewardTier);
+                if (modStatus.RewardTier > DireRewardTier.NULL) sb.Append(modStatus.RewardTier);
 
                 SuperStatusText.text = sb.ToString();
             }
@@ -299,7 +299,7 @@ public class PlayerInspectPanel : DirePanelBase
 
             SbBehaviour.Disable(GuildInviteButton);
         }
-        else if (myPlayer.GuildRank >= GuildRank.Officer || myPlayer.SuperUser)
+        else if (myPlayer.GuildRank >= ThePit.Logic.Guilds.GuildRankType.Officer || myPlayer.SuperUser)
         {
             // Guild equality also holds when both guilds are null, so these buttons can show for
             // an officer-less pair without guilds only if the viewer passed the rank check.

@@ -19,8 +19,8 @@ public class QuestsFilter
     {
         if (!TestTypeFilter(quest)) return false;
         if (!TestLevelFilter(quest)) return false;
-        // A higher selected rarity hides quests below it; Unknown means no rarity filter.
-        if (Rarity != RarityType.Unknown && Rarity > quest.Rarity) return false; //show all if at the lowest
+        // A higher selected rarity hides quests below it; NULL means no rarity filter.
+        if (Rarity != RarityType.NULL && Rarity > quest.Rarity) return false; //show all if at the lowest
         // Completed-only skips the expiry, nearby and in-progress checks below.
         if (CompletedOnly) return myProgress != null && myProgress.IsComplete; //show completed quests no matter what else
 

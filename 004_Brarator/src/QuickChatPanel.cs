@@ -35,7 +35,7 @@ public class QuickChatPanel : DirePanelBase
     protected override void OnPanelAwake()
     {
         Input.OnChannelChanged = OnChannelChanged;
-        Input.Channel = ChatFilterType.Global;
+        Input.Channel = ChatFilterType.World;
         MessageManager.Subscribe<DireChatEventArgs>(this, OnChatEvent);
     }
 

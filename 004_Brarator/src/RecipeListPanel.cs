@@ -118,7 +118,7 @@ public class RecipeButton : SbBehaviour
 
         // Weapons show attack speed and damage; anything else falls through to armor move speed
         // and enchant resist.
-        if (weapon != WeaponType.None)
+        if (weapon != WeaponType.NULL)
         {
             this.TimeText.text = weapon.GetAttackSpeed(enchant) + " Atk Speed";
 
@@ -141,9 +141,9 @@ public class RecipeButton : SbBehaviour
         {
             ArmorType armorType = recipe.ArmorMeta;
             // Non-weapon, non-armor recipes such as materials leave the time line blank.
-            this.TimeText.text = armorType == ArmorType.None ? string.Empty : armorType.GetMoveSpeed() + " Move Speed";
+            this.TimeText.text = armorType == ArmorType.NULL ? string.Empty : armorType.GetMoveSpeed() + " Move Speed";
 
-            if (enchant != EnchantType.None)
+            if (enchant != EnchantType.NULL)
             {
                 this.EnchantText.text = enchant.GetName() + " Resist";
                 this.EnchantText.color = UiManager.GetColor(damageType);
@@ -285,7 +285,7 @@ public class RecipeListPanel : DirePanelBase
         this.LevelButtonText.text = string.Empty;
         this.SkullsCountText.text = string.Empty;
 
-        _category = ItemCategory.None;
+        _category = ItemCategory.NULL;
 
         Disable(this.EmptyQueryWarning);
         Disable(this.ClearPinsButton);
@@ -336,7 +336,7 @@ public class RecipeListPanel : DirePanelBase
         }
 
         // Level choice only matters for gear categories; materials and no selection hide it.
-        if (_category != ItemCategory.None && _category != ItemCategory.CraftingMaterial)
+        if (_category != ItemCategory.NULL && _category != ItemCategory.Crafting)
         {
             Enable(this.LevelButton, false);
             this.LevelButtonText.text = "Level " + _lastLevel;
@@ -410,7 +410,7 @@ public class RecipeListPanel : DirePanelBase
             // toggle; material stacks ignore the skull filter.
             if (itemRecipe.PinnedOrder > 0 ||
                 (_useSkulls && itemRecipe.Skull > 0) ||
-                (!_useSkulls && itemRecipe.Skull <= 0) || _category == ItemCategory.CraftingMaterial)
+                (!_useSkulls && itemRecipe.Skull <= 0) || _category == ItemCategory.Crafting)
             {
                 // Grows the button pool on demand; buttons are reused and never destroyed.
                 while (_buttons.Count <= recipeIndex)
@@ -470,16 +470,16 @@ public class RecipeListPanel : DirePanelBase
     {
         List<ISelectTextOption> options = new List<ISelectTextOption>()
         {
-            this.CreateBasicItemCategoryOption(ItemCategory.CraftingMaterial),
-            this.CreateBasicItemCategoryOption(ItemCategory.Helm),
-            this.CreateBasicItemCategoryOption(ItemCategory.Body),
-            this.CreateBasicItemCategoryOption(ItemCategory.Gloves),
-            this.CreateBasicItemCategoryOption(ItemCategory.Boots),
-            this.CreateBasicItemCategoryOption(ItemCategory.WeaponMelee),
-            this.CreateBasicItemCategoryOption(ItemCategory.WeaponRanged),
-            this.CreateBasicItemCategoryOption(ItemCategory.WeaponMagic),
-            this.CreateBasicItemCategoryOption(ItemCategory.WeaponLifeSteal),
-            this.CreateBasicItemCategoryOption(ItemCategory.GlowRefining)
+            this.CreateBasicItemCategoryOption(ItemCategory.Crafting),
+            this.CreateBasicItemCategoryOption(ItemCategory.ClothArmor),
+            this.CreateBasicItemCategoryOption(ItemCategory.LeatherArmor),
+            this.CreateBasicItemCategoryOption(ItemCategory.MailArmor),
+            this.CreateBasicItemCategoryOption(ItemCategory.PlateArmor),
+            this.CreateBasicItemCategoryOption(ItemCategory.MeleeWeapon),
+            this.CreateBasicItemCategoryOption(ItemCategory.RangedWeapon),
+            this.CreateBasicItemCategoryOption(ItemCategory.MagicWeapon),
+            this.CreateBasicItemCategoryOption(ItemCategory.HealingWeapon),
+            this.CreateBasicItemCategoryOption(ItemCategory.Shield)
         };
 
         SelectTextListPanel listPanel = PanelManager.ShowPanel<SelectTextListPanel>();
@@ -492,7 +492,7 @@ public class RecipeListPanel : DirePanelBase
     /// </summary>
     private SelectTextOption CreateBasicItemCategoryOption(ItemCategory category)
     {
-        return category == ItemCategory.CraftingMaterial ?
+        return category == ItemCategory.Crafting ?
             new SelectTextOption(category.GetName(), "- Create Stack of Resource Items -", category) :
             category.IsArmor() ?
             new SelectTextOption(category.GetName(), GetFighterCanUseText(category.GetArmorType()), category) :
@@ -509,34 +509,34 @@ public class RecipeListPanel : DirePanelBase
 
         switch (_category)
         {
-            case ItemCategory.Helm:
-            case ItemCategory.Body:
-            case ItemCategory.Gloves:
-            case ItemCategory.Boots:
+            case ItemCategory.ClothArmor:
+            case ItemCategory.LeatherArmor:
+            case ItemCategory.MailArmor:
+            case ItemCategory.PlateArmor:
             {
                 SelectDamageTypePanel dmgPanel = PanelManager.ShowPanel<SelectDamageTypePanel>();
                 dmgPanel.Set("Select Armor Enchant", "No Enchant", this.OnSelectArmorEnchant, true);
             }
             break;
-            case ItemCategory.WeaponMelee:
-            case ItemCategory.WeaponRanged:
-            case ItemCategory.WeaponMagic:
-            case ItemCategory.WeaponLifeSteal:
+            case ItemCategory.MeleeWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.HealingWeapon:
             {
                 // Life-steal weapons get no healing choice in the enchant picker.
-                bool canHeal = _category != ItemCategory.WeaponLifeSteal;
+                bool canHeal = _category != ItemCategory.HealingWeapon;
                 SelectDamageTypePanel dmgPanel = PanelManager.ShowPanel<SelectDamageTypePanel>();
                 dmgPanel.Set("Select Weapon Enchant", "No Enchant", this.OnSelectWeaponEnchant, canHeal);
             }
             break;
-            case ItemCategory.GlowRefining:
+            case ItemCategory.Shield:
             {
                 // Glow refining skips the enchant picker and goes straight to weapon classes with
                 // the glow enchant.
-                this.OnSelectWeaponEnchant(DamageType.Glow);
+                this.OnSelectWeaponEnchant(DamageType.Physical);
             }
             break;
-            case ItemCategory.CraftingMaterial:
+            case ItemCategory.Crafting:
             {
                 List<ISelectTextOption> options = new List<ISelectTextOption>();
 

@@ -78,7 +78,7 @@ public class RelicActionsPanel : DirePanelBase
         PitSquad squad = ClientManager.SelectedSquad;
         // The toggle reads as on only when the selected squad stands on the relic's node in
         // standby.
-        bool isMoving = squad != null && squad.State.MoveOption == SquadMoveOption.Standby && squad.Node == _relic.Node;
+        bool isMoving = squad != null && squad.State.MoveOption == SquadMoveOption.Relic && squad.Node == _relic.Node;
         UiManager.SetUiToggleButton(this.MoveButtonForeground, this.MoveButtonText, isMoving);
     }
 
@@ -135,7 +135,7 @@ public class RelicActionsPanel : DirePanelBase
 
         SquadState state = squad.State;
         ThePit.Logic.Client.IPitClient client = ClientManager.Client;
-        SquadMoveOption moveOption = state.MoveOption == SquadMoveOption.Standby ? SquadMoveOption.Normal : SquadMoveOption.Standby;
+        SquadMoveOption moveOption = state.MoveOption == SquadMoveOption.Relic ? SquadMoveOption.None : SquadMoveOption.Relic;
 
         client.DoSquadMove(squad, state.MoveTarget, moveOption);
     }

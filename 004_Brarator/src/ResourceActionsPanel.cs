@@ -79,7 +79,7 @@ public class ResourceActionsPanel : DirePanelBase
         var squad = ClientManager.SelectedSquad;
         // The toggle is on only when the selected squad is harvesting this resource's node.
         var isMine = squad != null &&
-                     squad.State.MoveOption == SquadMoveOption.HarvestResource &&
+                     squad.State.MoveOption == SquadMoveOption.Resource &&
                      squad.Node == _resource.Node;
         UiManager.SetUiToggleButton(MoveButtonForeground, MoveButtonText, isMine);
     }
@@ -109,9 +109,9 @@ public class ResourceActionsPanel : DirePanelBase
         var state = squad.State;
         var client = ClientManager.Client;
         // Flips between harvesting and no move option, keeping the squad's current move target.
-        var moveOption = state.MoveOption == SquadMoveOption.HarvestResource
+        var moveOption = state.MoveOption == SquadMoveOption.Resource
             ? SquadMoveOption.None
-            : SquadMoveOption.HarvestResource;
+            : SquadMoveOption.Resource;
         client.DoSquadMove(squad, state.MoveTarget, moveOption);
     }
     

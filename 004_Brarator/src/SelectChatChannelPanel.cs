@@ -42,13 +42,13 @@ public class SelectChatChannelPanel : DirePanelBase
 
     public void OnClick_World() => Select(ChatFilterType.World);
 
-    public void OnClick_Dungeon() => Select(ChatFilterType.Dungeon);
+    public void OnClick_Dungeon() => Select(ChatFilterType.Map);
 
     public void OnClick_Guild() => Select(ChatFilterType.Guild);
 
     public void OnClick_Market() => Select(ChatFilterType.Market);
 
-    public void OnClick_Events() => Select(ChatFilterType.Events);
+    public void OnClick_Events() => Select(ChatFilterType.MinorEvent);
 
     /// <summary>
     /// The callback runs before Hide, whose hide handler clears the callback.

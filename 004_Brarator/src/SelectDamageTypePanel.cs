@@ -66,7 +66,7 @@ public class SelectDamageTypePanel : DirePanelBase
 
     #region Event Handlers
 
-	public void OnClick_Null() => Select(DamageType.NullDmg);
+	public void OnClick_Null() => Select(DamageType.NULL);
 
 	public void OnClick_Physical() => Select(DamageType.Physical);
 
@@ -93,13 +93,13 @@ public class SelectDamageTypePanel : DirePanelBase
 	}
 
     /// <summary>
-    /// Any type without its own label, including NullDmg, falls back to the null button's text.
+    /// Any type without its own label, including NULL, falls back to the null button's text.
     /// </summary>
     public TextMeshProUGUI GetText(DamageType type)
     {
         switch (type)
         {
-            case DamageType.NullDmg:
+            case DamageType.NULL:
             default:
                 return NullButtonText;
             case DamageType.Physical:

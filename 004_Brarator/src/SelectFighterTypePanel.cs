@@ -70,7 +70,7 @@ public class SelectFighterTypePanel : DirePanelBase
         _hardcoreFilter = !_hardcoreFilter;
     }
 
-    public void OnClick_None() => Select(FighterType.None);
+    public void OnClick_None() => Select(FighterType.NULL);
 
     public void OnClick_Hero() => Select(FighterType.Hero);
 

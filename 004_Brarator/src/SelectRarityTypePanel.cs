@@ -19,18 +19,18 @@ public class SelectRarityTypePanel : DirePanelBase {
 
     /// <summary>
     /// allowNull decides whether the Null button is shown, so callers that need a real rarity never
-    /// receive RarityType.Null.
+    /// receive RarityType.NULL.
     /// </summary>
     public void Set(Action<RarityType> callback, bool allowNull, bool useFighterNames) {
         _callback = callback;
         Brarator.Unity.SbBehaviour.SetEnabled(NullButton, allowNull);
 
-        R1.text = useFighterNames ? RarityType.Common1.GetFighterName() : RarityType.Common1.GetItemName();
-        R2.text = useFighterNames ? RarityType.Common2.GetFighterName() : RarityType.Common2.GetItemName();
-        R3.text = useFighterNames ? RarityType.Common3.GetFighterName() : RarityType.Common3.GetItemName();
-        R4.text = useFighterNames ? RarityType.Rare4.GetFighterName() : RarityType.Rare4.GetItemName();
-        R5.text = useFighterNames ? RarityType.Epic5.GetFighterName() : RarityType.Epic5.GetItemName();
-        R6.text = useFighterNames ? RarityType.Mythic6.GetFighterName() : RarityType.Mythic6.GetItemName();
+        R1.text = useFighterNames ? RarityType.R1.GetFighterName() : RarityType.R1.GetItemName();
+        R2.text = useFighterNames ? RarityType.R2.GetFighterName() : RarityType.R2.GetItemName();
+        R3.text = useFighterNames ? RarityType.R3.GetFighterName() : RarityType.R3.GetItemName();
+        R4.text = useFighterNames ? RarityType.R4.GetFighterName() : RarityType.R4.GetItemName();
+        R5.text = useFighterNames ? RarityType.R5.GetFighterName() : RarityType.R5.GetItemName();
+        R6.text = useFighterNames ? RarityType.R6.GetFighterName() : RarityType.R6.GetItemName();
     }
 
     protected override void OnPanelAwake() {}
@@ -39,12 +39,12 @@ public class SelectRarityTypePanel : DirePanelBase {
     /// Colours depend only on rarity, so they are set once at start while names change on each Set.
     /// </summary>
     protected override void OnPanelStart() {
-        R1.color = UiManager.GetColor(RarityType.Common1);
-        R2.color = UiManager.GetColor(RarityType.Common2);
-        R3.color = UiManager.GetColor(RarityType.Common3);
-        R4.color = UiManager.GetColor(RarityType.Rare4);
-        R5.color = UiManager.GetColor(RarityType.Epic5);
-        R6.color = UiManager.GetColor(RarityType.Mythic6);
+        R1.color = UiManager.GetColor(RarityType.R1);
+        R2.color = UiManager.GetColor(RarityType.R2);
+        R3.color = UiManager.GetColor(RarityType.R3);
+        R4.color = UiManager.GetColor(RarityType.R4);
+        R5.color = UiManager.GetColor(RarityType.R5);
+        R6.color = UiManager.GetColor(RarityType.R6);
     }
 
     protected override void OnPanelDestroy() {}
@@ -59,31 +59,31 @@ public class SelectRarityTypePanel : DirePanelBase {
 
     #region Click Methods
     public void OnClick_Null() {
-        Select(RarityType.Null);
+        Select(RarityType.NULL);
     }
 
     public void OnClick_R1() {
-        Select(RarityType.Common1);
+        Select(RarityType.R1);
     }
 
     public void OnClick_R2() {
-        Select(RarityType.Common2);
+        Select(RarityType.R2);
     }
 
     public void OnClick_R3() {
-        Select(RarityType.Common3);
+        Select(RarityType.R3);
     }
 
     public void OnClick_R4() {
-        Select(RarityType.Rare4);
+        Select(RarityType.R4);
     }
 
     public void OnClick_R5() {
-        Select(RarityType.Epic5);
+        Select(RarityType.R5);
     }
 
     public void OnClick_R6() {
-        Select(RarityType.Mythic6);
+        Select(RarityType.R6);
     }
     #endregion
 

@@ -63,31 +63,31 @@ public class SelectStatTypePanel : DirePanelBase {
     }
 
     public void OnClick_LightningResist() {
-        Select(StatType.ResistLightning);
+        Select(StatType.LightningResist);
     }
 
     public void OnClick_FireResist() {
-        Select(StatType.ResistFire);
+        Select(StatType.FireResist);
     }
 
     public void OnClick_FrostResist() {
-        Select(StatType.ResistFrost);
+        Select(StatType.FrostResist);
     }
 
     public void OnClick_DiseaseResist() {
-        Select(StatType.ResistDisease);
+        Select(StatType.DiseaseResist);
     }
 
     public void OnClick_PoisonResist() {
-        Select(StatType.ResistPoison);
+        Select(StatType.PoisonResist);
     }
 
     public void OnClick_HolyResist() {
-        Select(StatType.ResistHoly);
+        Select(StatType.HolyResist);
     }
 
     public void OnClick_None() {
-        Select(StatType.None);
+        Select(StatType.NULL);
     }
     #endregion
 

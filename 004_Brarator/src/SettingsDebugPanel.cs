@@ -72,7 +72,7 @@ public class SettingsDebugPanel : DirePanelBase {
         // Switching to the test server disconnects now so the next login goes to it; switching
         // back leaves the current connection alone.
         if (ClientManager.NextLoginTestServer) {
-            SbManager<ClientManager>.Instance.Disconnect(SbNetDisconnectReason.WrongServer);
+            SbManager<ClientManager>.Instance.Disconnect(SbNetDisconnectReason.Logout);
         }
     }
     #endregion
@@ -84,8 +84,8 @@ public class SettingsDebugPanel : DirePanelBase {
     private static void OnSelectedMapCallback(ISelectTextOption option) {
         MapType map = (MapType) option.State;
         SbManager<DireSceneManager>.Instance.OverrideMapType = map;
-        // MapType.None clears the map override, so no weather is asked for.
-        if (map == MapType.None) {
+        // MapType.NULL clears the map override, so no weather is asked for.
+        if (map == MapType.NULL) {
             // Ignore weather for this case.
             return;
         }

@@ -55,10 +55,7 @@ public class SortOptionsPanel : DirePanelBase
   public void OnClick_LevelHigh()  { Select( ThePit.Logic.SearchSortOrder.LevelHigh ); }
   public void OnClick_PriceLow()   { Select( ThePit.Logic.SearchSortOrder.PriceLow ); }
   public void OnClick_PriceHigh()  { Select( ThePit.Logic.SearchSortOrder.PriceHigh ); }
-  /// <summary>
-  /// The low time button maps to the order named Time, while the high one uses TimeHigh.
-  /// </summary>
-  public void OnClick_TimeLow()    { Select( ThePit.Logic.SearchSortOrder.Time ); }
+  public void OnClick_TimeLow()    { Select( ThePit.Logic.SearchSortOrder.TimeLow ); }
   public void OnClick_TimeHigh()   { Select( ThePit.Logic.SearchSortOrder.TimeHigh ); }
   public void OnClick_RarityLow()  { Select( ThePit.Logic.SearchSortOrder.RarityLow ); }
   public void OnClick_RarityHigh() { Select( ThePit.Logic.SearchSortOrder.RarityHigh ); }

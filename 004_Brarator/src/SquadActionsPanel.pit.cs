@@ -169,7 +169,7 @@ public class SquadActionsPanel : DirePanelBase
 		TextTitle.text = _squad.GetDisplayName(myPlayer);
 		PlayerLeaderButtonNameText.text = squad_player.Name + ", " + squad_player.MyTitle;
 
-		if (_squad.AiType == FighterAiType.None) //A player squad
+		if (_squad.AiType == FighterAiType.NULL) //A player squad
 		{
 			TextSubtitle.text = "- " + squad_player.Name + " -";
 			TextFaction.text = squad_guild == null ? string.Empty : "<" + squad_guild.Name + ">";
@@ -182,7 +182,7 @@ public class SquadActionsPanel : DirePanelBase
 
 		PitSquad squad_follow_target = squad_state.FollowTarget;
 		SquadAction squad_action = squad_state.Action;
-		if (squad_action == SquadAction.None)
+		if (squad_action == SquadAction.NULL)
 		{
 			this.TextStatus.text = string.Empty;
 			this.ActionIconContainer.Disable();
@@ -285,7 +285,7 @@ public class SquadActionsPanel : DirePanelBase
 			bool guild_room_exists_here = squad_dungeon != null && squad_dungeon.Guild != null; //Is there already a Guildhall deployed here?
 			this.BuildGuildRoomButton.SetEnabled(guild_room_exists_here); //Is there is a Guildhall deployed here?
 			// Deploying needs both no guild hall in this dungeon and at least officer rank.
-			this.DeployGuildHallButton.SetEnabled(guild_room_exists_here == false && myPlayer.GuildRank >= GuildRank.Officer); // Is there no Guildhall deployed here AND are we allowed to deploy?
+			this.DeployGuildHallButton.SetEnabled(guild_room_exists_here == false && myPlayer.GuildRank >= GuildRankType.Officer); // Is there no Guildhall deployed here AND are we allowed to deploy?
 			this.TogglePvPButton.Enable();
 			this.CaptureTerritoryButton.Enable();
 			this.CombatPriorityButton.Enable();

@@ -64,7 +64,7 @@ public class SquadListButton : SbBehaviour
 
 		SquadNameText.text = squad.GetDisplayName(myPlayer);
 		// A non-neutral faction takes precedence over the guild label.
-		if (squad.Faction != DireFaction.Neutral)
+		if (squad.Faction != DireFaction.NULL)
 		{
 			FactionText.text = "- " + squad.Faction.GetName() + " -";
 			FactionText.color = UiManager.GetColor(squad.Player);

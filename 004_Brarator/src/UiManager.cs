@@ -208,11 +208,11 @@ public class UiManager : SbManager<UiManager>
     {
         if (Instance == null || value == null) return Color.white;
 
-        // Recipe consumables are coloured by their crafting material rather than their rarity.
+        // Crafting consumables are coloured by their crafting material rather than their rarity.
         if (value.ItemType == PitItemType.Consumable)
         {
             var asCon = value as ConsumableItem;
-            if (asCon != null && asCon.Type == ConsumableType.Recipe)
+            if (asCon != null && asCon.Type == ConsumableType.Crafting)
                 return GetColor(asCon.CraftingMeta);
         }
 
@@ -223,7 +223,7 @@ public class UiManager : SbManager<UiManager>
     {
         if (Instance == null || value == null) return Color.white;
 
-        if (value.ConsumableMeta == ConsumableType.Recipe)
+        if (value.ConsumableMeta == ConsumableType.Crafting)
             return GetColor(value.CraftingMeta);
 
         return GetColor(value.Rarity);
@@ -240,12 +240,12 @@ public class UiManager : SbManager<UiManager>
 
         switch (value)
         {
-            case RarityType.D: return Instance.ItemRarity1;
-            case RarityType.C: return Instance.ItemRarity2;
-            case RarityType.B: return Instance.ItemRarity3;
-            case RarityType.A: return Instance.ItemRarity4;
-            case RarityType.S: return Instance.ItemRarity5;
-            case RarityType.T: return Instance.ItemRarity6;
+            case RarityType.R1: return Instance.ItemRarity1;
+            case RarityType.R2: return Instance.ItemRarity2;
+            case RarityType.R3: return Instance.ItemRarity3;
+            case RarityType.R4: return Instance.ItemRarity4;
+            case RarityType.R5: return Instance.ItemRarity5;
+            case RarityType.R6: return Instance.ItemRarity6;
             default: return Color.white;
         }
     }
@@ -280,7 +280,7 @@ public class UiManager : SbManager<UiManager>
         switch (value)
         {
 
-            case ChatFilterType.Dungeon: return Instance.ChatTypeDungeon;
+            case ChatFilterType.Map: return Instance.ChatTypeDungeon;
             case ChatFilterType.Battle: return Instance.ChatTypeBattle;
             case ChatFilterType.Team: return Instance.ChatTypeTeam;
             case ChatFilterType.Server: return Instance.ChatTypeServer;
@@ -438,7 +438,7 @@ public class UiManager : SbManager<UiManager>
 
         switch (material)
         {
-            case CraftingMaterial.Unknown: return Color.white;
+            case CraftingMaterial.Skull: return Color.white;
 
             // Row 1
             case CraftingMaterial.Wood: return Instance.CraftingWood;
@@ -981,13 +981,13 @@ public class UiManager : SbManager<UiManager>
             // Check if we're BOTTLENECKED and we should reduce quality settings.
             var quality = conf.Quality;
             // The quality drop happens at most once, because BottleneckTriggered is saved with the
-            // config. It lowers HIGH and above to MID and never raises the level.
+            // config. It lowers MAX to MID and never raises the level.
             if (!quality.BottleneckTriggered && _debugInfo.IsBottlenecked)
             {
                 quality.BottleneckTriggered = true;     // only once
                 quality.Shadows = false;                // big CPU
                 quality.CameraEffects = false;          // big CPU
-                if (quality.Value >= SbQualityLevel.HIGH)
+                if (quality.Value >= SbQualityLevel.MAX)
                     quality.Value = SbQualityLevel.MID;
 
                 SbConfigManager.Save();
@@ -1427,11 +1427,11 @@ public class UiManager : SbManager<UiManager>
         }
         else if (KeyBattleAttackOnlyMainhand != KeyCode.None && Input.GetKeyDown(KeyBattleAttackOnlyMainhand))
         {
-            panel.DoAction(FighterAction.AttackMainhandOnly);
+            panel.DoAction(FighterAction.UseMainHand_Alt);
         }
         else if (KeyBattleAttackOnlyOffhand != KeyCode.None && Input.GetKeyDown(KeyBattleAttackOnlyOffhand))
         {
-            panel.DoAction(FighterAction.AttackOffhandOnly);
+            panel.DoAction(FighterAction.UseOffhand_Alt);
         }
         else if (KeyBattleOpenRestPanel != KeyCode.None && Input.GetKeyDown(KeyBattleOpenRestPanel))
         {

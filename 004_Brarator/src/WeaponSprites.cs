@@ -163,15 +163,15 @@ public class WeaponSprites {
 			switch (enchant) {
 			default:
 				return null;
-			case EnchantType.Voltic:
+			case EnchantType.Lightning:
 				return VolticWand;
-			case EnchantType.Flame:
+			case EnchantType.Fire:
 				return FlameWand;
 			case EnchantType.Frost:
 				return FrostWand;
-			case EnchantType.Venom:
+			case EnchantType.Poison:
 				return VenomWand;
-			case EnchantType.Ichor:
+			case EnchantType.Disease:
 				return IchorWand;
 			case EnchantType.Holy:
 				return HolyWand;
@@ -180,15 +180,15 @@ public class WeaponSprites {
 			switch (enchant) {
 			default:
 				return null;
-			case EnchantType.Voltic:
+			case EnchantType.Lightning:
 				return VolticStaff;
-			case EnchantType.Flame:
+			case EnchantType.Fire:
 				return FlameStaff;
 			case EnchantType.Frost:
 				return FrostStaff;
-			case EnchantType.Venom:
+			case EnchantType.Poison:
 				return VenomStaff;
-			case EnchantType.Ichor:
+			case EnchantType.Disease:
 				return IchorStaff;
 			case EnchantType.Holy:
 				return HolyStaff;
@@ -199,15 +199,15 @@ public class WeaponSprites {
 			switch (enchant) {
 			default:
 				return Flask;
-			case EnchantType.Voltic:
+			case EnchantType.Lightning:
 				return VolticFlask;
-			case EnchantType.Flame:
+			case EnchantType.Fire:
 				return FlameFlask;
 			case EnchantType.Frost:
 				return FrostFlask;
-			case EnchantType.Venom:
+			case EnchantType.Poison:
 				return VenomFlask;
-			case EnchantType.Ichor:
+			case EnchantType.Disease:
 				return IchorFlask;
 			case EnchantType.Holy:
 				return HolyFlask;

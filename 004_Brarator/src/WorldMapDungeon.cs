@@ -141,7 +141,7 @@ public class WorldMapDungeon : WorldMapObject
 	{
 		// The random visual is written back to the dungeon so later calls keep the same look
 		// instead of rerolling it.
-		if (dungeon.WorldMapVisualMap == MapType.None)
+		if (dungeon.WorldMapVisualMap == MapType.NULL)
 		{
 			var type = RNG.Random(PitConstants.MapTypes);
 			while (_typeExclude.Contains(type))
@@ -149,7 +149,7 @@ public class WorldMapDungeon : WorldMapObject
 			dungeon.WorldMapVisualMap = type;
 		}
 		
-		if (dungeon.WorldMapVisualWeather == MapWeather.None)
+		if (dungeon.WorldMapVisualWeather == MapWeather.NULL)
 			dungeon.WorldMapVisualWeather = RNG.Random(PitConstants.MapWeathers);
 		
 		// Unchanged map and weather keep the existing node instead of rebuilding it.
@@ -355,7 +355,7 @@ public class WorldMapDungeon : WorldMapObject
 			RNG.Coin() ? faction.GetLeaderRace() :
 			RNG.Coin() ? faction.GetMinionRaceA() :
 			faction.GetMinionRaceB();
-		var prefab = SbManager<DireDungeonPrefabManager>.Instance.Squads.Get(race, RNG.Coin() ? SexType.Masculine : SexType.Feminine);
+		var prefab = SbManager<DireDungeonPrefabManager>.Instance.Squads.Get(race, RNG.Coin() ? SexType.Male : SexType.Female);
 		var obj = Instantiate(prefab, container, false);
 		var gameObj = obj.gameObject; 
 		

@@ -116,7 +116,7 @@ public class WorldMapNodePrefabs
 			MapType.Guildhall_Sam => Guildhall.Get(weather), 
 			MapType.Guildhall_Tia => Guildhall.Get(weather), 
 			MapType.Guildhall_Wyndenia => Guildhall.Get(weather), 
-			MapType.Mountains => Mountain.Get(weather), 
+			MapType.Mountain => Mountain.Get(weather), 
 			MapType.Mountains_and_Lakes => Mountain.Get(weather), 
 			MapType.Mountains_and_Lakes_02 => Mountain.Get(weather), 
 			MapType.Mountains_and_Lakes_03 => Mountain.Get(weather), 

@@ -27,8 +27,8 @@ public class FighterListFilterQuery : ListFilterQuery
 
     public override bool IsValid(PitFighter value)
     {
-        // A Type of None matches every fighter type.
-        if (Type != FighterType.None && value.Type != Type)
+        // A Type of NULL matches every fighter type.
+        if (Type != FighterType.NULL && value.Type != Type)
         {
             return false;
         }
@@ -52,14 +52,14 @@ public class FighterListFilterQuery : ListFilterQuery
     public override void Reset()
     {
         base.Reset();
-        Type = FighterType.None;
+        Type = FighterType.NULL;
         NonHumansOnly = false;
         Hardcore = false;
     }
 }
 
 /// <summary>
-/// Item filter. Category, Fighter and Stat each stop filtering while set to None.
+/// Item filter. Category, Fighter and Stat each stop filtering while set to NULL.
 /// </summary>
 public class ItemListFilterQuery : ListFilterQuery
 {
@@ -75,18 +75,18 @@ public class ItemListFilterQuery : ListFilterQuery
 
     public override bool IsValid(PitItem value)
     {
-        if (Category != ItemCategory.None && value.Category != Category)
+        if (Category != ItemCategory.NULL && value.Category != Category)
         {
             return false;
         }
 
         // This asks whether the chosen fighter type can use the item, not for an exact type match.
-        if (Fighter != FighterType.None && !value.CanFighterUse(Fighter))
+        if (Fighter != FighterType.NULL && !value.CanFighterUse(Fighter))
         {
             return false;
         }
 
-        if (Stat != StatType.None && !value.HasStatBonus(Stat))
+        if (Stat != StatType.NULL && !value.HasStatBonus(Stat))
         {
             return false;
         }
@@ -97,9 +97,9 @@ public class ItemListFilterQuery : ListFilterQuery
     public override void Reset()
     {
         base.Reset();
-        Category = ItemCategory.None;
-        Fighter = FighterType.None;
-        Stat = StatType.None;
+        Category = ItemCategory.NULL;
+        Fighter = FighterType.NULL;
+        Stat = StatType.NULL;
     }
 }
 
@@ -185,7 +185,7 @@ public abstract class ListFilterQuery
 
         // Reset puts Rarity at Common, while a freshly built query keeps the enum default. The
         // rarity button treats Common as the "no rarity filter" state.
-        Rarity = RarityType.Common;
+        Rarity = RarityType.R1;
     }
 
     /// <summary>
@@ -336,14 +336,14 @@ public abstract class FilterPanelBase : DirePanelBase
     {
         // The button toggles. From Common it opens the picker; from any other rarity it clears
         // back to Common.
-        if (Query.Rarity == RarityType.Common)
+        if (Query.Rarity == RarityType.R1)
         {
             var panel = PanelManager.ShowPanel<SelectRarityTypePanel>();
             panel.Set((RarityType type) => { Query.Rarity = type; }, true, true);
         }
         else
         {
-            Query.Rarity = RarityType.Common;
+            Query.Rarity = RarityType.R1;
         }
     }
 }
