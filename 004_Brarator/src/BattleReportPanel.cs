@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
+using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Client;
 using ThePit.Logic.Client.BattleReports;
@@ -206,7 +207,7 @@ public class BattleReportPanel : DirePanelBase
 		// Checked every frame, since repairs and equipment changes arrive after the report is
 		// shown. It requires a fighter at level 5 or above with repairable gear above common
 		// rarity.
-		SetEnabled(RepairAllGearButton, _myFightersInBattle.Any(o => o.Level >= 5 && o.Equipment.GetAll().Any(item => item.CanRepair && item.Rarity > ItemRarity.Common)));
+		SetEnabled(RepairAllGearButton, _myFightersInBattle.Any(o => o.Level >= 5 && o.Equipment.GetAll().Any(item => item.CanRepair && item.Rarity > RarityType.Common)));
 		UiManager.SetUiToggleButton(ShowStatsForeground, ShowStatsText, ShowStats);
 	}
 

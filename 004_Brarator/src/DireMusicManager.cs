@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
+using ThePit.Logic;
 using ThePit.Logic.Battles;
 using System.Linq;
 using Brarator.Unity;

@@ -115,7 +115,7 @@ public class DungeonFloatingText : SbBehaviour {
         Vector3 target = display.Relic.transform.position;
         target.y = 5;
         // Relics of Unique rarity or higher reuse the leader icon as their rarity marker.
-        Set(target, relic.Name, UiManager.GetColor(relic.Rarity), relic.BonusDescription, Color.white, 0.7f, Vector3.up, false, false, relic.Rarity >= PitRarity.Unique ? FighterAiType.Leader : FighterAiType.None, false);
+        Set(target, relic.Name, UiManager.GetColor(relic.Rarity), relic.BonusDescription, Color.white, 0.7f, Vector3.up, false, false, relic.Rarity >= RarityType.Unique ? FighterAiType.Leader : FighterAiType.None, false);
 
         return true;
     }

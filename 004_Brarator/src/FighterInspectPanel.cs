@@ -152,7 +152,7 @@ public class FighterInspectPanel : DirePanelBase
 
 		// AI fighters show their AI type, workers show no rarity, and all others are prefixed with
 		// the rarity name.
-		if (_fighter.AiType > AiType.None)
+		if (_fighter.AiType > FighterAiType.None)
 			ClassText.text = $"Level {_fighter.Level} {className} {_fighter.AiType}";
 		else if (_fighter.Type == FighterType.Worker)
 			ClassText.text = $"Level {_fighter.Level} {className}";

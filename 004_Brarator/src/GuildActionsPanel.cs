@@ -138,7 +138,7 @@ public class GuildActionsPanel : DirePanelBase
 
         var mine = me.Guild == _guild;
         // Leader actions need both membership in this guild and a rank at or above Cofounder.
-        var myperms = mine && me.GuildRank >= PitGuildRank.Cofounder;
+        var myperms = mine && me.GuildRank >= GuildRankType.Cofounder;
 
         // first update activations...
 
@@ -413,7 +413,7 @@ public class GuildActionsPanel : DirePanelBase
         // ranks are never touched.
         foreach (var player in _guild.Members.Values)
         {
-            if (player.GuildRank <= PitGuildRank.Member)
+            if (player.GuildRank <= GuildRankType.Member)
             {
                 var days = player.Stats.LastOnlineDays;
                 if (days >= 7)

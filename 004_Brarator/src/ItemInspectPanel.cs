@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using STexts = Brarator.Unity.SbTexts;
 using SBehaviour = Brarator.Unity.SbBehaviour;
 
 using ThePit.Logic;

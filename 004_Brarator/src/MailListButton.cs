@@ -2,6 +2,7 @@ using System;
 using Brarator.Unity;
 using TMPro;
 using ThePit.Logic;
+using ThePit.Logic.Client;
 using ThePit.Logic.Players;
 using UnityEngine;
 using UnityEngine.UI;

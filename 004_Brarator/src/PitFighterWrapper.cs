@@ -1,3 +1,4 @@
+using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;

@@ -6,6 +6,7 @@ using NUtility.Shared;
 using Brarator.Unity;
 using TMPro;
 using ThePit.Logic;
+using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
 using UnityEngine;
 using UnityEngine.UI;
@@ -186,7 +187,7 @@ public class PlayerInspectPanel : DirePanelBase
                 sb.Append(" Fighters - ");
 
                 // The reward tier is added only when it ranks above Unranked.
-                if (modStatus.RewardTier > RewardTier.Unranked) sb.Append(modStatus.RewardTier);
+                if (modStatus.RewardTier > DireRewardTier.Unranked) sb.Append(modStatus.RewardTier);
 
                 SuperStatusText.text = sb.ToString();
             }
@@ -299,7 +300,7 @@ public class PlayerInspectPanel : DirePanelBase
 
             SbBehaviour.Disable(GuildInviteButton);
         }
-        else if (myPlayer.GuildRank >= GuildRank.Officer || myPlayer.SuperUser)
+        else if (myPlayer.GuildRank >= GuildRankType.Officer || myPlayer.SuperUser)
         {
             // Guild equality also holds when both guilds are null, so these buttons can show for
             // an officer-less pair without guilds only if the viewer passed the rank check.

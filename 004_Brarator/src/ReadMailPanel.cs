@@ -1,5 +1,6 @@
 using System;
 using NUtility.Shared;
+using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;

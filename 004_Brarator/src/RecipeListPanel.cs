@@ -6,6 +6,7 @@ using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Crafting;
+using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using Brarator;
 using Brarator.Unity;
 using System;
 using System.Linq;

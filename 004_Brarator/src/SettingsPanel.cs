@@ -43,7 +43,7 @@ public class SettingsPanel : DirePanelBase
 		PitPlayer myPlayer = ClientManager.MyPlayer;
 		// Promo entry is hidden without a login, for players above the NORMAL reward tier, and on
 		// iOS.
-		bool flag = myPlayer == null || myPlayer.ModStatus.RewardTier > RewardTier.NORMAL || SbConfigManager.IS_iOS;
+		bool flag = myPlayer == null || myPlayer.ModStatus.RewardTier > DireRewardTier.NORMAL || SbConfigManager.IS_iOS;
 		SbBehaviour.SetEnabled(PromoCodeButton, !flag);
 		SbBehaviour.SetEnabled(BuySilversButton, ClientManager.ShowBuySilvers);
 	}

@@ -285,7 +285,7 @@ public class SquadActionsPanel : DirePanelBase
 			bool guild_room_exists_here = squad_dungeon != null && squad_dungeon.Guild != null; //Is there already a Guildhall deployed here?
 			this.BuildGuildRoomButton.SetEnabled(guild_room_exists_here); //Is there is a Guildhall deployed here?
 			// Deploying needs both no guild hall in this dungeon and at least officer rank.
-			this.DeployGuildHallButton.SetEnabled(guild_room_exists_here == false && myPlayer.GuildRank >= GuildRank.Officer); // Is there no Guildhall deployed here AND are we allowed to deploy?
+			this.DeployGuildHallButton.SetEnabled(guild_room_exists_here == false && myPlayer.GuildRank >= GuildRankType.Officer); // Is there no Guildhall deployed here AND are we allowed to deploy?
 			this.TogglePvPButton.Enable();
 			this.CaptureTerritoryButton.Enable();
 			this.CombatPriorityButton.Enable();

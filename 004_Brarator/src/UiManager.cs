@@ -1,6 +1,7 @@
 using System;
 using NUtility.Shared;
 using System.Linq;
+using Brarator;
 using Brarator.Unity;
 using TMPro;
 using UnityEngine;

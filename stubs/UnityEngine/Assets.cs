@@ -174,6 +174,7 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_ST.offset"] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return Get<Vector2>(propertyName + "_ST.offset"); }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public Texture mainTexture { get { return Get<Texture>("_MainTex"); } set { properties["_MainTex"] = value; } }
     }
 
     public class AudioClip : Object
