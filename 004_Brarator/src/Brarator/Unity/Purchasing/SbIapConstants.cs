@@ -34,11 +34,4 @@ namespace Brarator.Unity.Purchasing
             Message = message;
         }
     }
-
-    /// <summary>
-    /// A buy-silvers button was pressed; SbIapManager shows what can be bought.
-    /// </summary>
-    public class ShowIapWindowEventArgs : SbUnityEventArgs
-    {
-    }
 }
