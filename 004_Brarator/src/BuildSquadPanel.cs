@@ -429,8 +429,7 @@ public class BuildSquadPanel : DirePanelBase
     {
         if (fighter != null)
         {
-            // Enable is called with activeSelf set to false.
-            container.Enable(activeSelf: false);
+            container.Enable(false);
             nameText.text = fighter.Name;
             portraitImage.sprite = DirePortraitManager.Get(fighter);
             classIconImage.sprite = DireSpriteManager.Get(fighter.Type);

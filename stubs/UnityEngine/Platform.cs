@@ -45,6 +45,9 @@ namespace UnityEngine
         public static void Log(object message) { Send(LogType.Log, message); }
         public static void LogWarning(object message) { Send(LogType.Warning, message); }
         public static void LogError(object message) { Send(LogType.Error, message); }
+        public static void Log(object message, Object context) { Send(LogType.Log, message); }
+        public static void LogWarning(object message, Object context) { Send(LogType.Warning, message); }
+        public static void LogError(object message, Object context) { Send(LogType.Error, message); }
         public static void LogException(Exception exception) { logger.logHandler.LogException(exception, null); }
     }
 

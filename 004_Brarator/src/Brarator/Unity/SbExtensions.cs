@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -58,6 +59,25 @@ namespace Brarator.Unity {
         public static void Enable(this GameObject obj) {
             if ( obj != null && !obj.activeSelf )
                 obj.SetActive(true);
+        }
+
+        /// <summary>
+        /// bringToFront takes effect only when the object was inactive and is being switched on.
+        /// </summary>
+        public static void Enable(this GameObject obj, bool bringToFront) {
+            SbBehaviour.Enable(obj, bringToFront);
+        }
+
+        public static void SetEnabled(this IEnumerable<GameObject> objs, bool value) {
+            SbBehaviour.SetEnabled(objs, value);
+        }
+
+        public static void Enable(this IEnumerable<GameObject> objs) {
+            SbBehaviour.Enable(objs);
+        }
+
+        public static void Disable(this IEnumerable<GameObject> objs) {
+            SbBehaviour.Disable(objs);
         }
 
         public static void BringToFront(this GameObject obj) {
