@@ -955,7 +955,7 @@ public class BattleHudPanel : DirePanelBase
         if (weapon == attacker.Offhand && !attacker.CanCombatDashOffhand)
             return null;
 
-        if (!attacker.IsCombatActive || attacker.MyLoc is null || attacker.Facing is Direction.None)
+        if (!attacker.IsCombatActive || attacker.MyLoc is null || attacker.Facing is Direction.NULL)
             return null;
 
         var toRet = BattleHelper.GetDistanceToImpact(attacker.MyLoc, attacker.Facing, out var impactNode);

@@ -207,7 +207,7 @@ public class BuildSquadPanel : DirePanelBase
         foreach (var squad in sq.Values)
             if (!_mySquadsOnShow.Contains(squad))
             {
-                DireDungeonManager.TrySelectSquad(squad, isMyHero: true);
+                DireDungeonManager.TrySelectSquad(squad, true, true);
                 break;
             }
     }
@@ -238,10 +238,10 @@ public class BuildSquadPanel : DirePanelBase
         var maxItemLevel = d.MaxItemLevel;
         // A fighter whose item level exceeds the dungeon limit can still be chosen after the
         // player confirms.
-        if (!PitPlayer.TestMaxItemLevel(maxItemLevel, fighter, ref reason, "\nThey cannot join battles here! Select them anyway?"))
+        if (!PitPlayer.TestMaxItemLevel(maxItemLevel, fighter, out reason, "\nThey cannot join battles here! Select them anyway?"))
         {
             PopupManager.ShowAcceptDecline(
-                CurrencyType.None
+                (int)CurrencyType.None
               , "Item Too Powerful", reason
               , () => FinalSelectFighter(fighter)
               , null
@@ -344,7 +344,7 @@ public class BuildSquadPanel : DirePanelBase
     {
         IPitClient client = ClientManager.Client;
 
-        client.DoIncreaseCapSquads(isQuickBuy: false);
+        client.DoIncreaseCapSquads(false);
     }
 
     public void OnClick_Submit()

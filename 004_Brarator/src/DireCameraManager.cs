@@ -173,7 +173,7 @@ public class DireCameraManager : Brarator.Unity.SbManager<DireCameraManager>
         BattleCamera.OverrideTarget = closestPosition == null ? OrbitFocus.transform : closestPosition.transform;
     }
 
-    public static void SetBattleModeFocus(UnityEngine.GameObject orbitTarget, UnityEngine.GameObject lookAtTarget, bool forceForwardRotation, bool zoomFOV, bool isPriority = false)
+    public static void SetBattleModeFocus(UnityEngine.GameObject orbitTarget, UnityEngine.GameObject lookAtTarget, bool forceForwardRotation = false, bool zoomFOV = false, bool isPriority = false)
     {
         if (Instance == null)
         {

@@ -855,7 +855,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         }
     }
 
-    public static void TrySelectSquad(PitSquad squad, bool hideAllPanels, bool hideWorldMap)
+    public static void TrySelectSquad(PitSquad squad, bool hideAllPanels = false, bool hideWorldMap = false)
     {
         if (hideWorldMap)
             WorldMapManager.HideWorldMap();

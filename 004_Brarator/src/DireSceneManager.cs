@@ -380,7 +380,7 @@ public class DireSceneManager : SbManager<DireSceneManager>
         _sceneLoadRequests.Enqueue(new LoadBattleRequest(battle));
     }
 
-    public static void Load(string sceneName, object state, System.Action<object> onLoadComplete, bool blockUi)
+    public static void Load(string sceneName, object state = null, System.Action<object> onLoadComplete = null, bool blockUi = true)
     {
         _sceneLoadRequests.Enqueue(new LoadSceneRequest(sceneName, state, onLoadComplete, blockUi));
     }

@@ -72,7 +72,7 @@ public class DungeonHudPanel : DirePanelBase
 
     internal override void OnEnterPressed()
     {
-        UiManager.ShowChat();
+        UiManager.ShowChat(true);
     }
 
     protected override void OnPanelAwake()

@@ -152,7 +152,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
             return;
         }
 
-        Settings();
+        this.DirePanelBase_Settings(false);
     }
 
     public void Set(PitFighter fighter)

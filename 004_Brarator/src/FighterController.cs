@@ -658,7 +658,7 @@ public class FighterController : SbBehaviour
         FighterHealedTargetEventArgs e = (FighterHealedTargetEventArgs)state;
         e.DelayPrint = false;
         ShowCombatText(e.Damage + " HEALED", 0, Color.green, e.IsCritical);
-        DireCameraManager.SetBattleModeFocus(Top, Top, printTargetLose: true);
+        DireCameraManager.SetBattleModeFocus(Top, Top);
     }
 
     public void OnHastedTarget(FighterHastedTargetEventArgs e, FighterController target)
@@ -693,7 +693,7 @@ public class FighterController : SbBehaviour
         e.DelayPrint = false;
         string text = e.Haste + " HASTE";
         ShowCombatText(text, -e.Haste, SbManager<UiManager>.Instance.SpecialAbilityColor, e.IsCritical);
-        DireCameraManager.SetBattleModeFocus(Top, Top, printTargetLose: true);
+        DireCameraManager.SetBattleModeFocus(Top, Top);
     }
 
     public void OnDamagedTarget(FighterDamagedTargetEventArgs e, FighterController target)
@@ -759,7 +759,7 @@ public class FighterController : SbBehaviour
 
         DamageType damageType = e.Weapon.Enchant.GetDamage();
         ShowCombatText(e.Damage + " " + damageType, e.StunDuration, Color.red, e.IsCritical);
-        DireCameraManager.SetBattleModeFocus(Top, Top, printTargetLose: true);
+        DireCameraManager.SetBattleModeFocus(Top, Top);
 
         if (e.IsCritical)
         {
@@ -822,7 +822,7 @@ public class FighterController : SbBehaviour
 
     public void OnMyTurnBegins()
     {
-        _animator.SetKnockedDown(false);
+        _animator.SetKnockedDown(false, false, false);
     }
 
     private void FireKnockdown()
@@ -1006,7 +1006,7 @@ public class FighterController : SbBehaviour
             ShowCombatText("MISS", 0, Color.yellow, false);
         }
 
-        DireCameraManager.SetBattleModeFocus(Top, Top, printTargetLose: true);
+        DireCameraManager.SetBattleModeFocus(Top, Top);
     }
 
     public void OnMoved(FighterMovedEventArgs e)
@@ -1401,8 +1401,7 @@ public class FighterController : SbBehaviour
 
         DireCameraManager.SetBattleModeFocus(
             projectile.gameObject,
-            projectile.gameObject,
-            printTargetLose: false);
+            projectile.gameObject);
     }
 
     private static bool GetIsBlockBetweenFighters(FighterInstance a, FighterInstance b)

@@ -67,13 +67,12 @@ public class LoadBattleRequest : SceneLoaderBase
         Debug.Log("LoadBattleMapRequest.CreateFighters: " + Battle.Name);
         // Blocks again because LoadScene unblocks the UI when it ends.
         PopupManager.BlockUi("Loading Battle\n'" + Battle.Name + "'", null, null, 0);
-        foreach (var kvp in Battle.Fighters)
+        foreach (var myFighterInstance in Battle.Fighters.Values)
         {
             // Creates one fighter per frame so the screen keeps drawing during the load.
             yield return new WaitForEndOfFrame();
             try
             {
-                var myFighterInstance = kvp.Value;
                 Debug.Log($"DireBattleManager.LoadBattleCoroutine: Creating fighter ({myFighterInstance.Name})");
 
                 var myFighter = myFighterInstance.MyFighter;

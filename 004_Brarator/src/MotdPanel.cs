@@ -89,7 +89,7 @@ public class MotdPanel : DirePanelBase
 
 	internal override void OnEscapePressed()
 	{
-		Settings(false);
+		this.DirePanelBase_Settings(false);
 	}
 
 	internal override void OnTabPressed(SbTextInput activeInput)

@@ -58,7 +58,7 @@ public class NewPlayerGuidePanel : DirePanelBase
 
             if (quest != null && quest.IsLoaded)
             {
-                NewPlayerQuestButton.Set(quest);
+                NewPlayerQuestButton.Set(quest, null, true);
             }
             else
             {

@@ -88,8 +88,8 @@ public class PopupManager : SbManager<PopupManager>
     /// A negative progressPercent, or an empty progressBarText, hides the progress bar; the tip
     /// background is shown only when the tip has text.
     /// </summary>
-    public static void BlockUi(string text, string tip, 
-        string progressBarText, float progressPercent)
+    public static void BlockUi(string text, string tip = null, 
+        string progressBarText = null, float progressPercent = -1)
     {
         if (Instance == null)
             return;

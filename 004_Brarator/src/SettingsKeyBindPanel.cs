@@ -92,6 +92,6 @@ public class SettingsKeyBindPanel : DirePanelBase
 
 	public void OnClick_ResetToDefault()
 	{
-		PopupManager.ShowAcceptDecline(0, "Reset Keybinds", "Really reset keybindings?", UiManager.ResetKeybinds);
+		PopupManager.ShowAcceptDecline(0, "Reset Keybinds", "Really reset keybindings?", UiManager.ResetKeybinds, null);
 	}
 }

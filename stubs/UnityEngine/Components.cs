@@ -216,8 +216,8 @@ namespace UnityEngine
 
         public ShapeModule shape = new ShapeModule();
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play(bool withChildren = true) { foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.isPlaying = true; }
+        public void Stop(bool withChildren = true) { foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.isPlaying = false; }
     }
 
     public class Canvas : Behaviour

@@ -260,7 +260,7 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static long GetTotalReservedMemory() { return GC.GetGCMemoryInfo().TotalCommittedBytes; }
-        public static long GetTotalAllocatedMemory() { return GC.GetTotalMemory(false); }
+        public static uint GetTotalReservedMemory() { return (uint)GC.GetGCMemoryInfo().TotalCommittedBytes; }
+        public static uint GetTotalAllocatedMemory() { return (uint)GC.GetTotalMemory(false); }
     }
 }

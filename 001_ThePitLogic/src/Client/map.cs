@@ -152,7 +152,7 @@ namespace ThePit.Logic.Client
         void DoGuildLeave();
         void DoGuildLockdown();
         void DoGuildToggleSeeInvites();
-        void DoGuildHallEdit(Dungeons.DungeonNode node, GuildHallEdit edit, Direction dir, Battles.MapType map);
+        void DoGuildHallEdit(Dungeons.DungeonNode node, GuildHallEdit edit, Direction dir, Battles.MapType map = Battles.MapType.NULL);
         void DoGuildDeposit(int silvers);
         void DoSuperSetCaps(Players.PitPlayer player, int fighters, int items);
         void DoSuperAddMoney(Players.PitPlayer player, int amount);

@@ -309,7 +309,7 @@ namespace Brarator.Unity {
         /// <summary>
         /// Static wrappers return null or do nothing when no PanelManager instance exists.
         /// </summary>
-        public static SbPanel GetTopPanel(bool includeDisabled) {
+        public static SbPanel GetTopPanel(bool includeDisabled = false) {
             return Instance == null ? null : Instance.InternalGetTopPanel(includeDisabled);
         }
 

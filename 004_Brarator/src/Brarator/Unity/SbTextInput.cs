@@ -60,7 +60,7 @@ namespace Brarator.Unity
         /// With append, a space separates the old text from the new. An empty field is replaced
         /// instead, so no leading space appears.
         /// </summary>
-        public void ActivateInput(string text, bool append)
+        public void ActivateInput(string text, bool append = false)
         {
             if (append && !string.IsNullOrEmpty(Input.text))
             {
