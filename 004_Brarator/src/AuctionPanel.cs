@@ -65,7 +65,7 @@ public class AuctionPanel : DirePanelBase
         Reset();
         _item = item;
 
-        _itemButton.Set(_item);
+        _itemButton.Set(_item, true);
     }
 
 

@@ -210,7 +210,7 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
             ClientManager.Client.DoShopItemSearch(_query);
 
             var panel = PanelManager.ShowPanel<ItemListPanel>();
-            panel.Set("Item Auction Search", GetQueryItems(), state: null, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideNa: true, hideLevelRequirement: true, showRarity: false, missingResourcesItems: null);
+            panel.Set("Item Auction Search", GetQueryItems(), targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: true, clearFilters: true, allowFilters: false, onSelectCallback: null);
         }
         else
         {

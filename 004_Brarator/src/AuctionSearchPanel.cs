@@ -59,7 +59,7 @@ public class AuctionSearchPanel : DirePanelBase
         var fighters = client.Fighters.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
-        panel.Set("Auctions Ending Soon", fighters, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideWithoutFighterId: false, hideNa: true, single: true);
+        panel.Set("Auctions Ending Soon", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ public class AuctionSearchPanel : DirePanelBase
         var fighters = client.Fighters.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
-        panel.Set("My Guild Auctions", fighters, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideWithoutFighterId: false, hideNa: true, single: true);
+        panel.Set("My Guild Auctions", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
     
     /// <summary>
@@ -89,7 +89,7 @@ public class AuctionSearchPanel : DirePanelBase
         var fighters = player.RecentAuctionFighters.Values.Reverse();
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
-        panel.Set("Recent Fighter Auctions", fighters, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideWithoutFighterId: false, hideNa: true, single: true);
+        panel.Set("Recent Fighter Auctions", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ public class AuctionSearchPanel : DirePanelBase
         var fighters = player.Fighters.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
-        panel.Set("My Fighter Auctions", fighters, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideWithoutFighterId: false, hideNa: true, single: true);
+        panel.Set("My Fighter Auctions", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     public void OnClick_SearchItems()
@@ -111,8 +111,8 @@ public class AuctionSearchPanel : DirePanelBase
     }
 
     /// <summary>
-    /// Items list with showRarity on and hideNa off, unlike the item search results, which hide N/A
-    /// and omit rarity.
+    /// Items list with filters allowed and pinned items off, unlike the item search results, which
+    /// show pinned items and allow no filters.
     /// </summary>
     public void OnClick_EndingSoonItems()
     {
@@ -121,7 +121,7 @@ public class AuctionSearchPanel : DirePanelBase
         var items = client.Items.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
         
         var panel = PanelManager.ShowPanel<ItemListPanel>();
-        panel.Set("Auctions Ending Soon", items, state: null, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideNa: false, hideLevelRequirement: true, showRarity: true, missingResourcesItems: null);
+        panel.Set("Auctions Ending Soon", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     public void OnClick_GuildExclusiveItems()
@@ -134,7 +134,7 @@ public class AuctionSearchPanel : DirePanelBase
         var items = client.Items.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<ItemListPanel>();
-        panel.Set("My Guild Auctions", items, state: null, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideNa: false, hideLevelRequirement: true, showRarity: true, missingResourcesItems: null);
+        panel.Set("My Guild Auctions", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     public void OnClick_RecentItems()
@@ -143,7 +143,7 @@ public class AuctionSearchPanel : DirePanelBase
         var items = player.RecentAuctionItems.Values.Reverse();
 
         var panel = PanelManager.ShowPanel<ItemListPanel>();
-        panel.Set("Recent Item Auctions", items, state: null, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideNa: false, hideLevelRequirement: true, showRarity: true, missingResourcesItems: null);
+        panel.Set("Recent Item Auctions", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 
     public void OnClick_MyItems()
@@ -152,6 +152,6 @@ public class AuctionSearchPanel : DirePanelBase
         var items = player.Items.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<ItemListPanel>();
-        panel.Set("My Item Auctions", items, state: null, hideInsufficientResources: false, hideMaxLevelReached: false, hideLearned: false, hideNa: false, hideLevelRequirement: true, showRarity: true, missingResourcesItems: null);
+        panel.Set("My Item Auctions", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
     }
 }

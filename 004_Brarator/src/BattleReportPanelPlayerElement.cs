@@ -88,7 +88,7 @@ public class BattleReportPanelPlayerElement : SbBehaviour
 			}
 			var panelElement = _questElements[questIndex];
 			questIndex++;
-			panelElement.Set(base_quest, advance);
+			panelElement.Set(base_quest, advance, false);
 		}
 
 		// Reorders the children so that fighters come last, after loot and quests, matching the

@@ -102,7 +102,7 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         HideStats();
     }
     
-    public void Set(PitFighter fighter, Action<PitFighter> onClickCallback, bool isUpdateThread)
+    public void Set(PitFighter fighter, Action<PitFighter> onClickCallback = null, bool isUpdateThread = false)
     {
         Enable();
         // Stats are hidden only when the fighter changes, so rebinding the same fighter keeps them

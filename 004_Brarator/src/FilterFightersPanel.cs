@@ -102,8 +102,8 @@ public class FilterFightersPanel:FilterPanelBase
         UiManager.SetUiToggleButton(ClassHealerForeground, ClassHealerText, _query.Type == FighterType.Healer);
 
         UiManager.SetUiToggleButton(ToggleNonHumansForeground, ToggleNonHumansText, _query.NonHumansOnly);
-        // Hardcore is shown with its state text, unlike the plain class toggles.
-        UiManager.SetUiToggleButton(ToggleHardcoreForeground, ToggleHardcoreText, _query.Hardcore, displayState:true);
+        // Hardcore turns red when active, unlike the plain class toggles.
+        UiManager.SetUiToggleButton(ToggleHardcoreForeground, ToggleHardcoreText, _query.Hardcore, useRedForActiveForeground:true);
     }
 
     public void OnClick_Accept()

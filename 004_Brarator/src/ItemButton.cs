@@ -126,7 +126,7 @@ public class ItemButton : SbBehaviour
     /// When isUpdateThread is true the refresh is left to the next Unity Update, which reads the
     /// stored fields; otherwise the display is refreshed at once.
     /// </summary>
-    public void Set(PitItem item, bool showStats, Action<PitItem> onClickCallback, bool isUpdateThread)
+    public void Set(PitItem item, bool showStats, Action<PitItem> onClickCallback = null, bool isUpdateThread = false)
     {
         this.Enable();
         _item = item;

@@ -332,7 +332,7 @@ public class PlayerInspectPanel : DirePanelBase
 
     public void OnClick_Squads()
     {
-        UiManager.ShowSelectSquad(_player);
+        UiManager.ShowSelectSquad(_player, null);
     }
 
     public void OnClick_SuperUserActions()
@@ -360,13 +360,13 @@ public class PlayerInspectPanel : DirePanelBase
     public void OnClick_Fighters()
     {
         var panel = PanelManager.ShowPanel<FighterListPanel>();
-        panel.SetPlayerFighters(_player);
+        panel.SetPlayerFighters(_player, null);
     }
 
     public void OnClick_Items()
     {
         var panel = PanelManager.ShowPanel<ItemListPanel>();
-        panel.SetPlayerItems(_player);
+        panel.SetPlayerItems(_player, null, null);
     }
 
     public void OnClick_Armory()
@@ -397,7 +397,7 @@ public class PlayerInspectPanel : DirePanelBase
                 OnDeleteGateKeyCallback);
         else
             panel.Set(_player.Name + "'s Keychain",
-                GetPlayerKeychain());
+                GetPlayerKeychain(), null);
     }
 
     public void OnClick_MagicalSpell()

@@ -611,7 +611,7 @@ public class RecipeListPanel : DirePanelBase
             if (ft.CanUse(armor))
             {
                 if (str.Length > 0) { str += " - "; }
-                str += ft.GetName();
+                str += ft.GetName(RaceType.Human);
             }
         }
 
@@ -632,7 +632,7 @@ public class RecipeListPanel : DirePanelBase
             if (ft.CanUse(weapon, enchant))
             {
                 if (str.Length > 0) { str += " - "; }
-                str += ft.GetName();
+                str += ft.GetName(RaceType.Human);
             }
         }
 

@@ -68,7 +68,7 @@ public class SearchPanel : DirePanelBase
         var players = new PitPlayerQuery(() => select);
 
         var playerListPanel = Brarator.Unity.PanelManager.ShowPanel<PlayerListPanel>();
-        playerListPanel.Set("Player Search", players);
+        playerListPanel.Set("Player Search", players, null);
     }
 
     #endregion

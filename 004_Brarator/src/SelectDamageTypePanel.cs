@@ -26,7 +26,7 @@ public class SelectDamageTypePanel : DirePanelBase
     private Action<DamageType> _callback;
 
     public void Set(string title, string nullButtonText, Action<DamageType> callback,
-                    bool allowNull, bool allowPhysical)
+                    bool allowNull, bool allowPhysical = false)
     {
         TitleText.text = title;
         NullButtonText.text = nullButtonText;

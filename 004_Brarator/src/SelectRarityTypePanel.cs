@@ -21,7 +21,7 @@ public class SelectRarityTypePanel : DirePanelBase {
     /// allowNull decides whether the Null button is shown, so callers that need a real rarity never
     /// receive RarityType.NULL.
     /// </summary>
-    public void Set(Action<RarityType> callback, bool allowNull, bool useFighterNames) {
+    public void Set(Action<RarityType> callback, bool allowNull = false, bool useFighterNames = false) {
         _callback = callback;
         Brarator.Unity.SbBehaviour.SetEnabled(NullButton, allowNull);
 

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// building the list.
 /// </summary>
 public class SelectTextOption : ISelectTextOption {
-    public SelectTextOption(string text, string subtitle, object state, bool isSelected) {
+    public SelectTextOption(string text, string subtitle, object state, bool isSelected = false) {
         Text = text;
         Subtitle = subtitle;
         State = state;
