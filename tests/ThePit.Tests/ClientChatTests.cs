@@ -20,6 +20,7 @@ namespace ThePit.Tests
         [Fact]
         public void DireChatManagerKeepsLinesByChannelAndFiltersThemAsTheChatPanelAsks()
         {
+            new GameObject("client").AddComponent<ClientManager>();
             var manager = new GameObject("chat").AddComponent<DireChatManager>();
             var guild = Chat(ChatFilterType.Guild, "guild line");
             MessageManager.Publish(guild);
