@@ -8,8 +8,8 @@ using Xunit;
 
 namespace ThePit.Tests
 {
-    // One collection: the engine stand-in and MessageManager are static and not thread-safe.
-    [Collection("Client scripts")]
+    // One collection ("Engine"): the engine stand-in and MessageManager are static and not thread-safe.
+    [Collection("Engine")]
     public class ClientChatTests
     {
         static ShowChatEventArgs Chat(ChatFilterType channel, string text)

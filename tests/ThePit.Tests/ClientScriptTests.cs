@@ -6,7 +6,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     // One collection: the engine stand-in and MessageManager are static and not thread-safe.
-    [Collection("Client scripts")]
+    [Collection("Engine")]
     public class ClientScriptTests
     {
         class PingEventArgs : SbUnityEventArgs { }
