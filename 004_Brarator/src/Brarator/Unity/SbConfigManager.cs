@@ -23,7 +23,7 @@ namespace Brarator.Unity
         public bool IsSteamDeployment;
         public bool IsOpenApk;
         public uint SteamApplicationId;
-        public string ClientVersion = "v1.0.0";
+        public string ClientVersion = "1.0.0";
         public string TestServerIp;
 		public string LiveServerIp;
         public string MotdUrl;
