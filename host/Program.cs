@@ -140,15 +140,15 @@ namespace ThePit.Host
         }
 
         /// <summary>
-        /// Frames until the client is idle, so that piped scripts are deterministic: at least half a second, then until
-        /// no login, scene load or mode change is pending and no game event came for a quarter of a second (20 s at most).
+        /// Frames until the client is idle, so that piped scripts are deterministic: at least a third of a second, then
+        /// until no login, scene load or mode change is pending and no game event came for 10 frames (20 s at most).
         /// </summary>
         static void RunUntilIdle()
         {
             for (int frame = 0; frame < 20 * 60 && !Application.HostQuitRequested; frame++)
             {
                 Frame();
-                if (frame >= 30 && !Busy() && Time.frameCount - lastEventFrame >= 15) return;
+                if (frame >= 20 && !Busy() && Time.frameCount - lastEventFrame >= 10) return;
             }
         }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using NUtility.Shared;
 using NUtility.Shared.Logging;
@@ -14,44 +11,6 @@ using Xunit;
 
 namespace ThePit.Tests
 {
-    /// <summary>
-    /// The server stand-in (stubs/PitServer) as a separate process on a free port, with the lines
-    /// it prints; killed when the class's tests are done.
-    /// </summary>
-    public sealed class PitServerProcess : IDisposable
-    {
-        public readonly int Port;
-        readonly Process _process;
-        readonly List<string> _lines = new List<string>();
-
-        public PitServerProcess()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { typeof(Stubs.PitServer).Assembly.Location, "--port", Port.ToString(), "--super", "boss" })
-                info.ArgumentList.Add(arg);
-            _process = Process.Start(info);
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
-            _process.BeginOutputReadLine();
-            Assert.True(PitServerTests.Pump(null, () => HasLine("listening on 127.0.0.1:" + Port)), "the stand-in did not start");
-        }
-
-        public bool HasLine(string text)
-        {
-            lock (_lines) return _lines.Any(l => l.Contains(text));
-        }
-
-        public void Dispose()
-        {
-            _process.Kill();
-            _process.WaitForExit();
-        }
-    }
-
     public class PitServerTests : IClassFixture<PitServerProcess>
     {
         class Ui : IPitConsumer

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace ThePit.Tests
+{
+    /// <summary>
+    /// The server stand-in (stubs/PitServer) as a separate process on a free port, with the lines
+    /// it prints; killed when the class's tests are done.
+    /// </summary>
+    public sealed class PitServerProcess : IDisposable
+    {
+        public readonly int Port;
+        readonly Process _process;
+        readonly List<string> _lines = new List<string>();
+
+        public PitServerProcess()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            _process = JobRunner.Start(typeof(Stubs.PitServer).Assembly.Location, "--port", Port.ToString(), "--super", "boss");
+            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+            _process.ErrorDataReceived += (s, e) => { };
+            _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
+            Assert.True(JobRunner.WaitFor(() => HasLine("listening on 127.0.0.1:" + Port), 10), "the stand-in did not start");
+        }
+
+        public bool HasLine(string text)
+        {
+            lock (_lines) return _lines.Any(l => l.Contains(text));
+        }
+
+        public int LineCount
+        {
+            get { lock (_lines) return _lines.Count; }
+        }
+
+        public string[] LinesSince(int index)
+        {
+            lock (_lines) return _lines.Skip(index).ToArray();
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// What one run of the host gave: its standard output (each command echoed as "> line", and the
+    /// screens), its standard error (the engine's log) and the lines the server printed meanwhile.
+    /// </summary>
+    public sealed class JobRun
+    {
+        public string Output;
+        public string Log;
+        public string[] ServerLines;
+
+        /// <summary>
+        /// Each `screen` command's print, in order.
+        /// </summary>
+        public string[] Screens
+        {
+            get
+            {
+                return Output.Split("-- screen").Skip(1).Select(s => s.Substring(0, s.IndexOf("\n--\n", StringComparison.Ordinal))).ToArray();
+            }
+        }
+
+        public string LastScreen
+        {
+            get { return Screens.LastOrDefault() ?? string.Empty; }
+        }
+
+        public bool ServerGot(string text)
+        {
+            return ServerLines.Any(l => l.Contains(text));
+        }
+    }
+
+    /// <summary>
+    /// Runs one job the way a user does it: the host (host/) as a separate process against the
+    /// server stand-in, fed a script of host commands (screen, type Panel.Field text,
+    /// click Panel.Method [argument], wait seconds, quit).
+    /// </summary>
+    public static class JobRunner
+    {
+        /// <summary>
+        /// Runs the host with the script until it ends (60 s at most). dataDir is the folder of its
+        /// saved config; a new empty one when null. Pass the same folder to two runs to share it.
+        /// </summary>
+        public static JobRun Run(PitServerProcess server, string script, string dataDir = null)
+        {
+            dataDir = dataDir ?? NewDataDir();
+            int first = server.LineCount;
+            var process = Start(typeof(ThePit.Host.Program).Assembly.Location,
+                "--server", "127.0.0.1:" + server.Port, "--data", dataDir);
+            var output = new StringBuilder();
+            var log = new StringBuilder();
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Append(e.Data).Append('\n'); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            process.StandardInput.Write(script.Replace("\r", ""));
+            process.StandardInput.Close();
+            if (!process.WaitForExit(60000))
+            {
+                process.Kill();
+                Assert.Fail("the host did not end: " + output);
+            }
+            process.WaitForExit();
+            return new JobRun { Output = output.ToString(), Log = log.ToString(), ServerLines = server.LinesSince(first) };
+        }
+
+        /// <summary>
+        /// Script lines that create an account from the login panel: NewAccountPanel, the EULA
+        /// accepted (a new data folder shows it), the form filled and submitted, the success popup
+        /// closed. The login panel then holds the name and password.
+        /// </summary>
+        public static string NewAccount(string name, string password)
+        {
+            return "click MotdPanel.OnClick_NewAccount\n" +
+                   "click EulaPanel.OnClick_Accept\n" +
+                   "type NewAccountPanel.SbAccountName " + name + "\n" +
+                   "type NewAccountPanel.SbPassword1 " + password + "\n" +
+                   "type NewAccountPanel.SbPassword2 " + password + "\n" +
+                   "type NewAccountPanel.SbEmail " + name + "@example.com\n" +
+                   "click NewAccountPanel.OnClick_Submit\n" +
+                   "click PopupPanel.OnClick_Okay\n";
+        }
+
+        /// <summary>
+        /// Script lines that log in from the login panel.
+        /// </summary>
+        public static string Login(string name, string password)
+        {
+            return "type MotdPanel.SbAccountInput " + name + "\n" +
+                   "type MotdPanel.SbPasswordInput " + password + "\n" +
+                   "click MotdPanel.OnClick_Login\n";
+        }
+
+        public static string NewDataDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "thepit-host-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        internal static Process Start(string dll, params string[] args)
+        {
+            var info = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            info.ArgumentList.Add(dll);
+            foreach (var arg in args)
+                info.ArgumentList.Add(arg);
+            return Process.Start(info);
+        }
+
+        internal static bool WaitFor(Func<bool> condition, int seconds)
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < until; Thread.Sleep(10))
+                if (condition()) return true;
+            return false;
+        }
+    }
+}
