@@ -522,6 +522,7 @@ Requires a number (0 - 9)";
       // These reasons are expected or already reported (AuthFailed shows its own popup first), so
       // no extra popup is shown.
       case SbNetDisconnectReason.Shutdown:
+      case SbNetDisconnectReason.Logout:
       case SbNetDisconnectReason.NewConnection:
       case SbNetDisconnectReason.AuthFailed:
         break;
