@@ -21,11 +21,16 @@ namespace ThePit.Host
             return manager == null ? new SbPanel[0] : manager.GetAllPanels(false).Reverse().ToArray();
         }
 
-        static SbPanel FindPanel(string name)
+        /// <summary>A visible panel, else a row of a list on one (e.g. MailListButton[1]: the second active one, top panel first).</summary>
+        static MonoBehaviour FindPanel(string name)
         {
             var panel = VisiblePanels().LastOrDefault(p => p.GetType().Name == name);
-            if (panel == null) throw new ArgumentException("no visible panel " + name);
-            return panel;
+            if (panel != null) return panel;
+            int bracket = name.IndexOf('['), index = bracket < 0 ? 0 : int.Parse(name.Substring(bracket + 1).TrimEnd(']'));
+            var type = bracket < 0 ? name : name.Substring(0, bracket);
+            var row = VisiblePanels().Reverse().SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>()).Where(c => c.GetType().Name == type).ElementAtOrDefault(index);
+            if (row == null) throw new ArgumentException("no visible panel " + name);
+            return row;
         }
 
         /// <summary>
@@ -88,7 +93,7 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>click Panel.Method [argument]: calls the visible panel's (or list row's) button method as the wired button would.</summary>
         public static void Click(string target, string argument)
         {
             var panel = FindPanel(Before(target));
