@@ -176,7 +176,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SubmitPromoCodeRequest request) { }
         public void Execute(IServerSession session, SubmitMagicalSpellRequest request) { }
         public void Execute(IServerSession session, SetSettingsRequest request) { }
-        public void Execute(IServerSession session, SearchRequestPlayers request) { }
+        public void Execute(IServerSession session, SearchRequestPlayers request)
+        {
+            // The client lists the players it holds whose names start with the filter.
+            foreach (var account in _accounts.Where(a => a.Name.StartsWith(request.Filter, StringComparison.OrdinalIgnoreCase)))
+                session.Send(account.Player);
+        }
         public void Execute(IServerSession session, PlayerTogglePvPRequest request) { }
         public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
         public void Execute(IServerSession session, PlayerFriendRequest request) { }
@@ -320,9 +325,14 @@ namespace ThePit.Stubs
             var from = session.Player;
             var to = FindPlayer(request.ReceiverId);
             var item = from.Items.Values.FirstOrDefault(i => i.Id == request.ItemId);
-            if (to == null)
+            string text;
+            if (!from.CanSendMail(to, request.Silvers, item, out text))
+            {
+                session.Popup("Send Mail Failed", text, false);
                 return;
-            from.Money.Value -= request.Silvers;
+            }
+            // The silvers and the fee CanSendMail and the client count: none to staff, else 10, 50 with an item.
+            from.Money.Value -= request.Silvers + (to.StaffMember ? 0 : item == null ? 10 : 50);
             session.Send(from.Money);
             if (item != null)
             {
