@@ -71,15 +71,14 @@ namespace ThePit.Host
         }
 
         /// <summary>
-        /// type Panel.Field text: the field (SbTextInput or InputField) is selected, cleared and typed into, each
-        /// character through the field's validation, and left.
+        /// type Panel.Field text (or Panel.Part.Field): the field (SbTextInput or InputField) is selected, cleared and
+        /// typed into, each character through the field's validation, and left.
         /// </summary>
         public static void Type(string target, string text)
         {
-            var panel = FindPanel(Before(target));
-            var member = After(target);
-            var value = panel.GetType().GetField(member, BindingFlags.Public | BindingFlags.Instance)?.GetValue(panel)
-                ?? panel.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance)?.GetValue(panel);
+            string member;
+            var owner = Owner(target, out member);
+            var value = Member(owner, member);
             var input = value is SbTextInput sb ? sb.Input : value as InputField;
             if (input == null) throw new ArgumentException(target + " is not an input field");
             input.ActivateInputField();
@@ -88,19 +87,48 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method (or a part's, Panel.Part.Method) as the
+        /// wired button would.
+        /// </summary>
         public static void Click(string target, string argument)
         {
-            var panel = FindPanel(Before(target));
-            var name = After(target);
-            var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            string name;
+            var owner = Owner(target, out name);
+            var methods = owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
             if (methods.Length == 0) throw new ArgumentException("no button method " + target);
             var method = methods[0];
             var parameters = method.GetParameters();
             var args = parameters.Length == 0 ? null : new[] { Parse(parameters[0].ParameterType, argument) };
-            try { method.Invoke(panel, args); }
+            try { method.Invoke(owner, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        /// <summary>key NAME: presses a key (a UnityEngine.KeyCode, e.g. Return) for the next frame.</summary>
+        public static void Key(string name)
+        {
+            Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+        }
+
+        /// <summary>
+        /// Panel.Part.Member: the visible panel, then each part named (a public field or property, e.g. the chat
+        /// panel's ChatPanel.Input), and the last name's owner.
+        /// </summary>
+        static object Owner(string target, out string member)
+        {
+            var path = After(target).Split('.');
+            object owner = FindPanel(Before(target));
+            for (int i = 0; i < path.Length - 1; i++)
+                if ((owner = Member(owner, path[i])) == null) throw new ArgumentException("no part " + path[i] + " in " + target);
+            member = path[path.Length - 1];
+            return owner;
+        }
+
+        static object Member(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner)
+                ?? owner.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner);
         }
 
         static object Parse(Type type, string argument)
