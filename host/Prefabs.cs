@@ -78,6 +78,9 @@ namespace ThePit.Host
                 template.AddComponent<RectTransform>();
                 panelManager.PanelPrefabs.Add((SbPanel)AddScript(template, type, 0));
             }
+            // The event log, which no script names, sits on the panels over the world view: the main menu and the HUDs.
+            foreach (var hud in panelManager.PanelPrefabs.Where(p => p is MainMenuPanel || p is DungeonHudPanel || p is BattleHudPanel))
+                Blank(typeof(ChatEventLog), "ChatEventLog", hud.gameObject, 1, false);
 
             // Values a prefab holds that a blank one would not.
             var config = templates.Select(t => t.GetComponent<SbConfigManager>()).First(c => c != null);
