@@ -222,8 +222,12 @@ namespace ThePit.Stubs
                 return;
             var command = ShowChatCommand.Get(request.Channel, text);
             command.SetSourcePlayer(session.Player);
-            foreach (var s in LoggedIn)
-                s.Send(command);
+            // Guild lines go to the guild's members through the guild, the other channels to everyone.
+            if (request.Channel == ChatFilterType.Guild && session.Player.Guild != null)
+                session.Player.Guild.Send(command);
+            else
+                foreach (var s in LoggedIn)
+                    s.Send(command);
         }
 
         public void Execute(IServerSession session, InspectSquadRequest request) { }
