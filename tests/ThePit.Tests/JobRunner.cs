@@ -93,7 +93,7 @@ namespace ThePit.Tests
     /// <summary>
     /// Runs one job the way a user does it: the host (host/) as a separate process against the
     /// server stand-in, fed a script of host commands (screen, type Panel.Field text,
-    /// click Panel.Method [argument], wait seconds, quit).
+    /// click Panel.Method [argument], key KEY, wait seconds, quit).
     /// </summary>
     public static class JobRunner
     {
@@ -102,6 +102,16 @@ namespace ThePit.Tests
         /// saved config; a new empty one when null. Pass the same folder to two runs to share it.
         /// </summary>
         public static JobRun Run(PitServerProcess server, string script, string dataDir = null)
+        {
+            return Begin(server, script, dataDir)(string.Empty);
+        }
+
+        /// <summary>
+        /// Starts the host with the first part of a script and leaves it running (its frames go on while
+        /// it waits for more input); the function returned feeds it the rest and ends the run as Run does.
+        /// Runs begun side by side are clients of one server at once.
+        /// </summary>
+        public static Func<string, JobRun> Begin(PitServerProcess server, string script, string dataDir = null)
         {
             dataDir = dataDir ?? NewDataDir();
             int first = server.LineCount;
@@ -114,14 +124,19 @@ namespace ThePit.Tests
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             process.StandardInput.Write(script.Replace("\r", ""));
-            process.StandardInput.Close();
-            if (!process.WaitForExit(60000))
+            process.StandardInput.Flush();
+            return rest =>
             {
-                process.Kill();
-                Assert.Fail("the host did not end: " + output);
-            }
-            process.WaitForExit();
-            return new JobRun { Output = output.ToString(), Log = log.ToString(), ServerLines = server.LinesSince(first) };
+                process.StandardInput.Write(rest.Replace("\r", ""));
+                process.StandardInput.Close();
+                if (!process.WaitForExit(60000))
+                {
+                    process.Kill();
+                    Assert.Fail("the host did not end: " + output);
+                }
+                process.WaitForExit();
+                return new JobRun { Output = output.ToString(), Log = log.ToString(), ServerLines = server.LinesSince(first) };
+            };
         }
 
         /// <summary>
