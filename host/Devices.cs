@@ -88,11 +88,24 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would. click
+        /// Panel.Part.Method presses a button of a part: the component in the panel's field Part (e.g. SbInput.Submit),
+        /// else the first visible component of type Part in the panel (e.g. a list's PlayerButton.OnClick_Inspect).
+        /// </summary>
         public static void Click(string target, string argument)
         {
-            var panel = FindPanel(Before(target));
+            var found = FindPanel(Before(target));
+            object panel = found;
             var name = After(target);
+            if (name.Contains('.'))
+            {
+                var part = Before(name);
+                panel = found.GetType().GetField(part, BindingFlags.Public | BindingFlags.Instance)?.GetValue(found)
+                    ?? found.GetComponentsInChildren<Component>().FirstOrDefault(c => c.GetType().Name == part)
+                    ?? throw new ArgumentException("no visible " + part + " in " + Before(target));
+                name = After(name);
+            }
             var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
             if (methods.Length == 0) throw new ArgumentException("no button method " + target);
