@@ -111,6 +111,9 @@ namespace ThePit.Stubs
             var weapon = new WeaponItem { Id = ++_lastId, Type = WeaponType.Shortsword, Rarity = RarityType.R1, Level = 1 };
             weapon.Name = weapon.Type.GetName(weapon.Enchant);
             weapon.Location.Set(player);
+            // Starting data for the players job: a title to wear and a gate key to delete.
+            player.Titles.Add("Newcomer");
+            player.Keychain.Add("Pit Gate Key");
             return player;
         }
 
@@ -176,12 +179,54 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SubmitPromoCodeRequest request) { }
         public void Execute(IServerSession session, SubmitMagicalSpellRequest request) { }
         public void Execute(IServerSession session, SetSettingsRequest request) { }
-        public void Execute(IServerSession session, SearchRequestPlayers request) { }
-        public void Execute(IServerSession session, PlayerTogglePvPRequest request) { }
+        public void Execute(IServerSession session, SearchRequestPlayers request)
+        {
+            session.Send(_accounts.Select(a => a.Player)
+                .Where(p => p.Name.StartsWith(request.Filter, StringComparison.OrdinalIgnoreCase)).ToArray());
+        }
+
+        public void Execute(IServerSession session, PlayerTogglePvPRequest request)
+        {
+            string text;
+            if (!session.Player.CanTogglePvP(out text))
+            {
+                session.Popup("Toggle PvP Failed", text, false);
+                return;
+            }
+            session.Player.PvP = !session.Player.PvP;
+            PublishChange(session.Player);
+        }
+
         public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
-        public void Execute(IServerSession session, PlayerFriendRequest request) { }
-        public void Execute(IServerSession session, PlayerIgnoreRequest request) { }
-        public void Execute(IServerSession session, InspectPlayerRequest request) { }
+        public void Execute(IServerSession session, PlayerFriendRequest request)
+        {
+            var social = session.Player.Social;
+            var other = FindPlayer(request.PlayerId);
+            if (other == null)
+                return;
+            social.SetIsFriend(other, !social.IsFriend(other));
+            session.Send(social);
+        }
+
+        public void Execute(IServerSession session, PlayerIgnoreRequest request)
+        {
+            var social = session.Player.Social;
+            var other = FindPlayer(request.PlayerId);
+            if (other == null)
+                return;
+            social.SetIsIgnored(other, !social.IsIgnored(other));
+            session.Send(social);
+        }
+
+        public void Execute(IServerSession session, InspectPlayerRequest request)
+        {
+            var player = FindPlayer(request.PlayerId);
+            if (player == null)
+                return;
+            session.Send(player.Titles, player.Keychain);
+            session.Send(player.Items.Values.Cast<ISbNetSendable>().Concat(player.Fighters.Values));
+        }
+
         public void Execute(IServerSession session, AuctionSetItemRequest request) { }
         public void Execute(IServerSession session, AuctionSetFighterRequest request) { }
         public void Execute(IServerSession session, AuctionCancelItemRequest request) { }
@@ -197,7 +242,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, ItemScrapRequest request) { }
         public void Execute(IServerSession session, ItemUnbindRequest request) { }
         public void Execute(IServerSession session, ItemConsumeRequest request) { }
-        public void Execute(IServerSession session, DeleteGateKeyRequest request) { }
+        public void Execute(IServerSession session, DeleteGateKeyRequest request)
+        {
+            if (session.Player.Keychain.Remove(request.KeyName))
+                session.Send(session.Player.Keychain);
+        }
+
         public void Execute(IServerSession session, ItemEnhanceRequest request) { }
         public void Execute(IServerSession session, FightersRepairRequest request) { }
         public void Execute(IServerSession session, FighterReRollStatsRequest request) { }
@@ -213,7 +263,15 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterRandomNameRequest request) { }
         public void Execute(IServerSession session, FighterAscendRequest request) { }
         public void Execute(IServerSession session, FighterEnhanceRequest request) { }
-        public void Execute(IServerSession session, SetTitleRequest request) { }
+        public void Execute(IServerSession session, SetTitleRequest request)
+        {
+            // As the client's DoSetTitle: one's own titles, or any player's for a super user.
+            var player = FindPlayer(request.PlayerId);
+            if (player == null || (player != session.Player && !session.Player.SuperUser) || !player.Titles.Contains(request.Title))
+                return;
+            player.MyTitle = request.Title;
+            PublishChange(player);
+        }
 
         public void Execute(IServerSession session, ChatRequest request)
         {
