@@ -130,10 +130,12 @@ namespace ThePit.Host
             return owner;
         }
 
+        /// <summary>A public field or property, else the first visible component of that type under a component (a list row).</summary>
         static object Member(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner)
-                ?? owner.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner);
+                ?? owner.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner)
+                ?? (owner as Component)?.GetComponentsInChildren<Component>().FirstOrDefault(c => c.GetType().Name == name);
         }
 
         static object Parse(Type type, string argument)
