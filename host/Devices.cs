@@ -38,13 +38,7 @@ namespace ThePit.Host
             foreach (var panel in VisiblePanels())
             {
                 Console.WriteLine("[" + panel.GetType().Name + "]");
-                var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
-                foreach (var f in panel.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    var c = f.GetValue(panel) as Component;
-                    var g = c != null ? c.gameObject : f.GetValue(panel) as GameObject;
-                    if (g != null && !names.ContainsKey(g)) names[g] = f.Name;
-                }
+                var names = FieldNames(panel);
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
                     string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
@@ -56,6 +50,18 @@ namespace ThePit.Host
             if (popups != null && popups.BlockingOverlay.activeInHierarchy)
                 Console.WriteLine("[blocked] " + popups.BlockingOverlayText.text);
             Console.WriteLine("--");
+        }
+
+        static Dictionary<object, string> FieldNames(SbPanel panel)
+        {
+            var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+            foreach (var f in panel.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var c = f.GetValue(panel) as Component;
+                var g = c != null ? c.gameObject : f.GetValue(panel) as GameObject;
+                if (g != null && !names.ContainsKey(g)) names[g] = f.Name;
+            }
+            return names;
         }
 
         static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
@@ -88,18 +94,34 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would.
+        /// click Panel.Path.Method presses a button inside the panel (e.g. a list entry): Path is the object as `screen`
+        /// names it, with #N for the Nth of several such objects.
+        /// </summary>
         public static void Click(string target, string argument)
         {
             var panel = FindPanel(Before(target));
             var name = After(target);
-            var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            object receiver = panel;
+            int dot = name.LastIndexOf('.');
+            if (dot >= 0)
+            {
+                string path = name.Substring(0, dot), button = name = name.Substring(dot + 1);
+                int hash = path.LastIndexOf('#'), n = hash < 0 ? 1 : int.Parse(path.Substring(hash + 1));
+                if (hash >= 0) path = path.Substring(0, hash);
+                var names = FieldNames(panel);
+                receiver = panel.GetComponentsInChildren<MonoBehaviour>().Where(c => c != panel && Name(panel, c.gameObject, names) == path
+                    && c.GetType().GetMethods().Any(m => m.Name == button)).Skip(n - 1).FirstOrDefault();
+                if (receiver == null) throw new ArgumentException("no button " + target);
+            }
+            var methods = receiver.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
             if (methods.Length == 0) throw new ArgumentException("no button method " + target);
             var method = methods[0];
             var parameters = method.GetParameters();
             var args = parameters.Length == 0 ? null : new[] { Parse(parameters[0].ParameterType, argument) };
-            try { method.Invoke(panel, args); }
+            try { method.Invoke(receiver, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 

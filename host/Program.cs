@@ -15,7 +15,7 @@ namespace ThePit.Host
     {
         const float FrameTime = 1f / 60f;
         const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--verbose]\n" +
-            "commands (one a line on standard input): screen | type Panel.Field text | click Panel.Method [argument] | wait SECONDS | quit";
+            "commands (one a line on standard input): screen | type Panel.Field text | click Panel[.Path[#N]].Method [argument] | wait SECONDS | quit";
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         static volatile bool inputEnded;
