@@ -86,6 +86,20 @@ namespace ThePit.Host
             if (motdUrl != null) config.MotdUrl = motdUrl;
             templates.Select(t => t.GetComponent<SbLogManager>()).First(c => c != null).logHistorySize = 5000; // SbLogHandler's own default
             canvas.GetComponent<UiManager>().CanvasResolutionDefault = scaler.referenceResolution;
+            // The portrait camera renders into a texture of the portrait size (DirePortraitManager's 256 px), as big as the
+            // portrait art it is merged with.
+            templates.Select(t => t.GetComponent<DireCameraManager>()).First(c => c != null).PortraitCamera.targetTexture = new RenderTexture(256, 256, 24);
+            var editor = (EditFighterHudPanel)panelManager.PanelPrefabs.First(p => p is EditFighterHudPanel);
+            editor.PortraitBackgrounds = editor.PortraitBackgrounds.Select(t => new Texture2D(256, 256)).ToArray();
+            editor.FramePlayer = editor.FrameMinion = editor.FrameOfficer = editor.FrameLeader = new Texture2D(256, 256);
+            // The fighter models the character tables name: one blank character (PitCharacter and its animator) for all.
+            var model = UnityEngine.Engine.NewPrefab("FighterModel");
+            AddScript(model, typeof(PitCharacterAnimator), 1);
+            AddScript(model, typeof(PitCharacter), 1);
+            var models = templates.Select(t => t.GetComponent<DireFighterPrefabManager>()).First(m => m != null);
+            models.Fallback = model;
+            foreach (var byArmor in new[] { models.Default, models.Female }.SelectMany(r => r.GetType().GetFields().Select(f => f.GetValue(r))))
+                foreach (var f in byArmor.GetType().GetFields()) f.SetValue(byArmor, model);
 
             // Logging and the config first: the others read them as they wake.
             Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
