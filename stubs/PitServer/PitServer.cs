@@ -101,12 +101,7 @@ namespace ThePit.Stubs
             player.Caps.Fighters = PlayerCaps.FIGHTER_STARTING_MAX;
             player.Caps.Squads = PlayerCaps.SQUAD_STARTING_MAX;
 
-            var fighter = new PitFighter(isServer: true) { Id = ++_lastId, Type = FighterType.Warrior, Rarity = RarityType.R1 };
-            fighter.Name = fighter.Type.GetName(RaceType.Human);
-            fighter.Visuals.Race = RaceType.Human;
-            fighter.Visuals.Sex = SexType.Male;
-            fighter.Xp = 0;
-            fighter.Player = player;
+            NewFighter(player, FighterType.Warrior);
 
             var weapon = new WeaponItem { Id = ++_lastId, Type = WeaponType.Shortsword, Rarity = RarityType.R1, Level = 1 };
             weapon.Name = weapon.Type.GetName(weapon.Enchant);
@@ -141,6 +136,8 @@ namespace ThePit.Stubs
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
                 .Concat(player.Fighters.Values).Concat(player.Squads.Values));
+            foreach (var fighter in player.Fighters.Values.Where(f => f.PinnedOrder > 0))
+                session.Send(fighter.GetPinFighterCommand());
             session.Send(LoginSuccessCommand.Get(player.Id));
             session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
         }
@@ -193,25 +190,167 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, ItemRepairRequest request) { }
         public void Execute(IServerSession session, CraftItemRequest request) { }
         public void Execute(IServerSession session, ItemUnequipRequest request) { }
-        public void Execute(IServerSession session, ItemEquipSwapRequest request) { }
+
+        public void Execute(IServerSession session, ItemEquipSwapRequest request)
+        {
+            var player = session.Player;
+            var fighter = MyFighter(session, request.FighterId);
+            var item = player.Items.Values.OfType<EquipmentItem>().FirstOrDefault(i => i.Id == request.ItemId);
+            string text;
+            if (!player.CanEquipItemSwap(fighter, item, request.Slot, out text))
+                return;
+            var old = fighter.Equipment.Get(request.Slot);
+            switch (request.Slot)
+            {
+                case EquipmentSlot.MainHandWeapon: fighter.Equipment.MainHand = (WeaponItem)item; break;
+                case EquipmentSlot.OffhandWeapon: fighter.Equipment.Offhand = (WeaponItem)item; break;
+                case EquipmentSlot.Armor: fighter.Equipment.Armor = (ArmorItem)item; break;
+                case EquipmentSlot.Trinket: fighter.Equipment.Trinket = (TrinketItem)item; break;
+            }
+            // Equipping binds the item, as the client's warning says.
+            item.NoDrop = true;
+            if (old != null)
+                old.Location.Set(player);
+            session.Send(item, item.Location, fighter.Equipment);
+            if (old != null)
+                session.Send(old.Location);
+        }
+
         public void Execute(IServerSession session, ItemScrapRequest request) { }
         public void Execute(IServerSession session, ItemUnbindRequest request) { }
         public void Execute(IServerSession session, ItemConsumeRequest request) { }
         public void Execute(IServerSession session, DeleteGateKeyRequest request) { }
         public void Execute(IServerSession session, ItemEnhanceRequest request) { }
-        public void Execute(IServerSession session, FightersRepairRequest request) { }
+
+        public void Execute(IServerSession session, FightersRepairRequest request)
+        {
+            var player = session.Player;
+            foreach (var fighter in request.FighterIds.Select(id => MyFighter(session, id)).Where(f => f != null))
+            {
+                int cost, count;
+                fighter.GetRepairAllCost(out cost, out count);
+                if (cost > player.Money.Value)
+                    break;
+                player.Money.Value -= cost;
+                // The items GetRepairAllCost counts.
+                foreach (var item in fighter.Equipment.GetAll().Where(i => i.CanRepair && i.Rarity > RarityType.NULL))
+                {
+                    item.Durability = 100;
+                    PublishChange(item);
+                }
+            }
+            session.Send(player.Money);
+        }
+
         public void Execute(IServerSession session, FighterReRollStatsRequest request) { }
-        public void Execute(IServerSession session, FighterDismissRequest request) { }
-        public void Execute(IServerSession session, FighterHireRequest request) { }
-        public void Execute(IServerSession session, FighterSetVisualsRequest request) { }
-        public void Execute(IServerSession session, FighterSetPortraitRequest request) { }
-        public void Execute(IServerSession session, FighterSetNameRequest request) { }
-        public void Execute(IServerSession session, FighterToggleHelmRequest request) { }
-        public void Execute(IServerSession session, FighterToggleSexRequest request) { }
-        public void Execute(IServerSession session, FighterToggleAiRequest request) { }
-        public void Execute(IServerSession session, FighterToggleVanityRequest request) { }
+
+        public void Execute(IServerSession session, FighterDismissRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            string text;
+            if (fighter == null || !session.Player.CanDismissFighter(fighter, out text))
+                return;
+            fighter.Player = null;
+            PublishChange(fighter);
+        }
+
+        public void Execute(IServerSession session, FighterHireRequest request)
+        {
+            if (session.Player.Fighters.IsFull)
+                return;
+            var fighter = NewFighter(session.Player, request.Type);
+            fighter.IsHardcore = request.IsHardcore;
+            session.Send(fighter);
+            session.Send(ShowNewFighterCommand.Get(fighter));
+        }
+
+        public void Execute(IServerSession session, FighterSetVisualsRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            var visuals = fighter.Visuals;
+            visuals.SkinColor = request.SkinColor;
+            visuals.HairColor = request.HairColor;
+            visuals.HairType = request.HairType;
+            visuals.Pedestal = request.Pedestal;
+            visuals.Pose = request.Pose;
+            visuals.Voice = request.Voice;
+            visuals.HideWeapons = request.HideWeapons;
+            visuals.PortraitBackground = request.PortraitBackground;
+            PublishChange(visuals);
+        }
+
+        // The portrait files live on the game's portrait site; the stand-in only counts the version up.
+        public void Execute(IServerSession session, FighterSetPortraitRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Visuals.PortraitVersion++;
+            PublishChange(fighter.Visuals);
+        }
+
+        public void Execute(IServerSession session, FighterSetNameRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            string text;
+            if (fighter == null || !session.Player.CanChangeFighterName(fighter, request.Name, out text))
+                return;
+            fighter.Name = request.Name;
+            PublishChange(fighter);
+        }
+
+        public void Execute(IServerSession session, FighterToggleHelmRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Visuals.ShowHelm = !fighter.Visuals.ShowHelm;
+            PublishChange(fighter.Visuals);
+        }
+
+        public void Execute(IServerSession session, FighterToggleSexRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null || fighter.Race.GetRequiredSex() != SexType.NULL)
+                return;
+            fighter.Visuals.Sex = fighter.Sex == SexType.Female ? SexType.Male : SexType.Female;
+            PublishChange(fighter.Visuals);
+        }
+
+        public void Execute(IServerSession session, FighterToggleAiRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.AiControl = !fighter.AiControl;
+            PublishChange(fighter);
+        }
+
+        public void Execute(IServerSession session, FighterToggleVanityRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Visuals.ShowVanity = !fighter.Visuals.ShowVanity;
+            PublishChange(fighter.Visuals);
+        }
+
         public void Execute(IServerSession session, FighterRandomNameRequest request) { }
-        public void Execute(IServerSession session, FighterAscendRequest request) { }
+
+        public void Execute(IServerSession session, FighterAscendRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            string text;
+            if (fighter == null || !session.Player.CanAscend(fighter, out text))
+                return;
+            // As the warning says: every level and all XP go; the Xp setter keeps level 1 of the new count.
+            fighter.AscendCount++;
+            fighter.Xp = 0;
+            PublishChange(fighter);
+        }
+
         public void Execute(IServerSession session, FighterEnhanceRequest request) { }
         public void Execute(IServerSession session, SetTitleRequest request) { }
 
@@ -266,7 +405,17 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildHallEditRequest request) { }
         public void Execute(IServerSession session, GuildToggleSeeInvitesRequest request) { }
         public void Execute(IServerSession session, GuildDepositRequest request) { }
-        public void Execute(IServerSession session, CapIncreaseFightersRequest request) { }
+
+        public void Execute(IServerSession session, CapIncreaseFightersRequest request)
+        {
+            var player = session.Player;
+            if (!player.Caps.CanIncreaseFighters || player.Money.Value < player.Caps.IncreaseFightersCost)
+                return;
+            player.Money.Value -= player.Caps.IncreaseFightersCost;
+            player.Caps.IncreaseFighters();
+            session.Send(player.Caps, player.Money);
+        }
+
         public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
         public void Execute(IServerSession session, AuctionsEndingSoonRequest request) { }
@@ -280,7 +429,16 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SuperEchoRequest request) { }
         public void Execute(IServerSession session, SuperJoinGuildRequest request) { }
         public void Execute(IServerSession session, SuperSetCapsRequest request) { }
-        public void Execute(IServerSession session, SuperAddMoneyRequest request) { }
+
+        public void Execute(IServerSession session, SuperAddMoneyRequest request)
+        {
+            var player = FindPlayer(request.PlayerId);
+            if (!session.Player.SuperUser || player == null)
+                return;
+            player.Money.Value += request.Amount;
+            PublishChange(player.Money);
+        }
+
         public void Execute(IServerSession session, SuperRemoveMoneyRequest request) { }
         public void Execute(IServerSession session, SuperAddTitleRequest request) { }
         public void Execute(IServerSession session, SuperRemoveTitleRequest request) { }
@@ -393,9 +551,22 @@ namespace ThePit.Stubs
         }
 
         public void Execute(IServerSession session, PinItemRequest request) { }
-        public void Execute(IServerSession session, PinFighterRequest request) { }
+
+        public void Execute(IServerSession session, PinFighterRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter != null && fighter.PinnedOrder <= 0)
+                fighter.PinnedOrder = PitConstants.GetNextPinSortValue();
+        }
+
         public void Execute(IServerSession session, UnPinItemRequest request) { }
-        public void Execute(IServerSession session, UnPinFighterRequest request) { }
+
+        public void Execute(IServerSession session, UnPinFighterRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            if (fighter != null)
+                fighter.PinnedOrder = 0;
+        }
 
         #endregion
 
@@ -483,6 +654,34 @@ namespace ThePit.Stubs
         public IEnumerable<PitDungeon> GetDungeons()
         {
             return Enumerable.Empty<PitDungeon>();
+        }
+
+        #endregion
+
+        #region Fighters
+
+        /// <summary>
+        /// The fighter with that id when the sender owns it, or any fighter for a super user (the
+        /// client's own rule for acting on fighters); else null.
+        /// </summary>
+        PitFighter MyFighter(IServerSession session, int fighterId)
+        {
+            var fighter = _accounts.SelectMany(a => a.Player.Fighters.Values).FirstOrDefault(f => f.Id == fighterId);
+            return fighter != null && (fighter.Player == session.Player || session.Player.SuperUser) ? fighter : null;
+        }
+
+        /// <summary>
+        /// A level 1 common Human of that type with the type's name, for the new player and for hires.
+        /// </summary>
+        PitFighter NewFighter(PitPlayer player, FighterType type)
+        {
+            var fighter = new PitFighter(isServer: true) { Id = ++_lastId, Type = type, Rarity = RarityType.R1 };
+            fighter.Name = fighter.Type.GetName(RaceType.Human);
+            fighter.Visuals.Race = RaceType.Human;
+            fighter.Visuals.Sex = SexType.Male;
+            fighter.Xp = 0;
+            fighter.Player = player;
+            return fighter;
         }
 
         #endregion
