@@ -1,0 +1,56 @@
+using Xunit;
+
+namespace ThePit.Tests
+{
+    /// <summary>
+    /// The fighters job from the program's start: the starting fighter renamed through the list,
+    /// the inspect panel and FighterActionsPanel.
+    /// </summary>
+    public class FighterJobTests : IClassFixture<PitServerProcess>
+    {
+        const string Rename =
+            "click MainMenuPanel.DirePanelBase_MyFighters false\n" +
+            "click FighterListPanel.FighterListContainer.FighterButtonPrefab(Clone).OnClick\n" +
+            "click FighterInspectPanel.OnClick_ShowActions\n" +
+            "click FighterActionsPanel.OnClick_ChangeName\n";
+
+        readonly PitServerProcess _server;
+
+        public FighterJobTests(PitServerProcess server)
+        {
+            _server = server;
+        }
+
+        [Fact]
+        public void TheStartingFighterIsRenamedAndTheListShowsTheNewName()
+        {
+            // The 8,000 Silvers come through the super-user path (the stand-in makes "boss" one).
+            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+                "click MainMenuPanel.DirePanelBase_MyPlayer false\n" +
+                "click PlayerInspectPanel.OnClick_SuperUserActions\n" +
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" +
+                "click NumberEntryPanel.OnClick_9\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
+                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                Rename + "type TextEntryPanel.SbInput Brave Gus\nclick TextEntryPanel.SbInput.Submit\n" +
+                "screen\nclick PopupPanel.OnClick_Accept\nscreen\nquit\n");
+
+            Assert.Contains("Title: Change Fighter Name", run.Screens[0]);
+            Assert.Contains("'Brave Gus'", run.Screens[0]);
+            Assert.True(run.ServerGot("boss FighterSetNameRequest FighterId="), string.Join("\n", run.ServerLines));
+            Assert.True(run.ServerGot("Name=Brave Gus"), string.Join("\n", run.ServerLines));
+            Assert.Contains("FighterListContainer.FighterButtonPrefab(Clone).Title: Brave Gus", run.LastScreen);
+            Assert.DoesNotContain("Title: Warrior", run.LastScreen);
+        }
+
+        [Fact]
+        public void AnInvalidNameIsRefusedWithTheCodesMessage()
+        {
+            var run = JobRunner.Run(_server, JobRunner.NewAccount("dora", "secret12") + JobRunner.Login("dora", "secret12") +
+                Rename + "type TextEntryPanel.SbInput Bad1Name\nclick TextEntryPanel.SbInput.Submit\nscreen\nquit\n");
+
+            Assert.Contains("Title: Change Fighter Name Failed", run.LastScreen);
+            Assert.Contains("Fighter names may only contain letters!", run.LastScreen);
+            Assert.False(run.ServerGot("FighterSetNameRequest"), string.Join("\n", run.ServerLines));
+        }
+    }
+}
