@@ -43,13 +43,7 @@ namespace ThePit.Host
             foreach (var panel in VisiblePanels())
             {
                 Console.WriteLine("[" + panel.GetType().Name + "]");
-                var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
-                foreach (var f in panel.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    var c = f.GetValue(panel) as Component;
-                    var g = c != null ? c.gameObject : f.GetValue(panel) as GameObject;
-                    if (g != null && !names.ContainsKey(g)) names[g] = f.Name;
-                }
+                var names = FieldNames(panel);
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
                     string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
@@ -61,6 +55,18 @@ namespace ThePit.Host
             if (popups != null && popups.BlockingOverlay.activeInHierarchy)
                 Console.WriteLine("[blocked] " + popups.BlockingOverlayText.text);
             Console.WriteLine("--");
+        }
+
+        static Dictionary<object, string> FieldNames(SbPanel panel)
+        {
+            var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+            foreach (var f in panel.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var c = f.GetValue(panel) as Component;
+                var g = c != null ? c.gameObject : f.GetValue(panel) as GameObject;
+                if (g != null && !names.ContainsKey(g)) names[g] = f.Name;
+            }
+            return names;
         }
 
         static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
@@ -93,8 +99,9 @@ namespace ThePit.Host
         }
 
         /// <summary>
-        /// click Panel.Method [argument]: calls the visible panel's button method (or a part's, Panel.Part.Method, or a list row's, Row.Method) as the
-        /// wired button would.
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would; also a
+        /// part's (Panel.Part.Method), a list row's (Row.Method), or an object's inside the panel as `screen` names it
+        /// (Panel.Path.Method, with #N for the Nth of several such objects).
         /// </summary>
         public static void Click(string target, string argument)
         {
@@ -123,11 +130,24 @@ namespace ThePit.Host
         static object Owner(string target, out string member)
         {
             var path = After(target).Split('.');
-            object owner = FindPanel(Before(target));
-            for (int i = 0; i < path.Length - 1; i++)
-                if ((owner = Member(owner, path[i])) == null) throw new ArgumentException("no part " + path[i] + " in " + target);
+            var panel = FindPanel(Before(target));
+            object owner = panel;
             member = path[path.Length - 1];
-            return owner;
+            for (int i = 0; i < path.Length - 1 && owner != null; i++)
+                owner = Member(owner, path[i]);
+            return owner ?? ByScreenName(panel as SbPanel, After(target).Substring(0, After(target).LastIndexOf('.')), member)
+                ?? throw new ArgumentException("no part " + target);
+        }
+
+        /// <summary>The Nth object inside the panel that `screen` names path (path#N) and that has the member.</summary>
+        static object ByScreenName(SbPanel panel, string path, string member)
+        {
+            if (panel == null) return null;
+            int hash = path.LastIndexOf('#'), n = hash < 0 ? 1 : int.Parse(path.Substring(hash + 1));
+            if (hash >= 0) path = path.Substring(0, hash);
+            var names = FieldNames(panel);
+            return panel.GetComponentsInChildren<MonoBehaviour>().Where(c => c != panel && Name(panel, c.gameObject, names) == path
+                && c.GetType().GetMember(member).Length > 0).Skip(n - 1).FirstOrDefault();
         }
 
         /// <summary>A public field or property, else the first visible component of that type under a component (a list row).</summary>
