@@ -58,14 +58,13 @@ public class SearchPanel : DirePanelBase
         client.DoPlayerSearch(filter);
         
         // Matches are case-insensitive name prefixes, online players first, then by name.
-        var select = client.Players.Values
+        // The query reads Players.Values (a snapshot) each time, so it sees the player dictionary
+        // as it is when enumerated, with the server's matches, not as it was here.
+        PitPlayerQuery players = () => client.Players.Values
                             .Where(o => o.Name.StartsWith(filter,
                                        System.StringComparison.OrdinalIgnoreCase))
                             .OrderByDescending(o => o.OnlineStatus.IsOnline)
                             .ThenBy(o => o.Name);
-        // The query wraps a lazy LINQ sequence, so it sees the player dictionary as it is when
-        // enumerated, not as it was here.
-        var players = new PitPlayerQuery(() => select);
 
         var playerListPanel = Brarator.Unity.PanelManager.ShowPanel<PlayerListPanel>();
         playerListPanel.Set("Player Search", players, null);
