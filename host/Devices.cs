@@ -88,19 +88,49 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would;
+        /// click Panel.Widget.Method [argument] calls it on the panel's visible script of class Widget (Widget[n]: the n-th
+        /// from 0 in screen order), such as a list's entry button.
+        /// </summary>
         public static void Click(string target, string argument)
         {
             var panel = FindPanel(Before(target));
             var name = After(target);
-            var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            object owner = panel;
+            int dot = name.LastIndexOf('.');
+            if (dot > 0)
+            {
+                owner = Widget(panel, name.Substring(0, dot));
+                name = name.Substring(dot + 1);
+            }
+            var methods = owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
             if (methods.Length == 0) throw new ArgumentException("no button method " + target);
             var method = methods[0];
             var parameters = method.GetParameters();
             var args = parameters.Length == 0 ? null : new[] { Parse(parameters[0].ParameterType, argument) };
-            try { method.Invoke(panel, args); }
+            try { method.Invoke(owner, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        /// <summary>key KEY: presses the key (a KeyCode name, e.g. Return) for the next frame.</summary>
+        public static void Key(string name)
+        {
+            Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+        }
+
+        static Component Widget(SbPanel panel, string widget)
+        {
+            int n = 0, bracket = widget.IndexOf('[');
+            if (bracket > 0)
+            {
+                n = int.Parse(widget.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture);
+                widget = widget.Substring(0, bracket);
+            }
+            var found = panel.GetComponentsInChildren<Component>().Where(c => c.GetType().Name == widget).ElementAtOrDefault(n);
+            if (found == null) throw new ArgumentException("no visible " + widget + " in " + panel.GetType().Name);
+            return found;
         }
 
         static object Parse(Type type, string argument)

@@ -86,6 +86,9 @@ namespace ThePit.Host
             if (motdUrl != null) config.MotdUrl = motdUrl;
             templates.Select(t => t.GetComponent<SbLogManager>()).First(c => c != null).logHistorySize = 5000; // SbLogHandler's own default
             canvas.GetComponent<UiManager>().CanvasResolutionDefault = scaler.referenceResolution;
+            // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
+            foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
+                slider.maxValue = 255;
 
             // Logging and the config first: the others read them as they wake.
             Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
