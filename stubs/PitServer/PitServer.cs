@@ -8,6 +8,7 @@ using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
+using ThePit.Logic.Guilds;
 using ThePit.Logic.Items;
 using ThePit.Logic.Network;
 using ThePit.Logic.Network.Commands;
@@ -137,7 +138,10 @@ namespace ThePit.Stubs
             player.MySession = session;
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
+            session.Send(_guilds);
             session.Send(player);
+            if (player.Guild != null)
+                session.Send(player.Guild.GetSetPrivateMotdCommand());
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
                 .Concat(player.Fighters.Values).Concat(player.Squads.Values));
@@ -176,7 +180,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SubmitPromoCodeRequest request) { }
         public void Execute(IServerSession session, SubmitMagicalSpellRequest request) { }
         public void Execute(IServerSession session, SetSettingsRequest request) { }
-        public void Execute(IServerSession session, SearchRequestPlayers request) { }
+        public void Execute(IServerSession session, SearchRequestPlayers request)
+        {
+            // The same match as the client's list: the name starts with the filter.
+            session.Send(_accounts.Select(a => a.Player).Where(p => p.Name.StartsWith(request.Filter, StringComparison.OrdinalIgnoreCase)));
+        }
+
         public void Execute(IServerSession session, PlayerTogglePvPRequest request) { }
         public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
         public void Execute(IServerSession session, PlayerFriendRequest request) { }
@@ -249,23 +258,146 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
         public void Execute(IServerSession session, BattleActionRequest request) { }
-        public void Execute(IServerSession session, InspectGuildMembersRequest request) { }
-        public void Execute(IServerSession session, GuildCreateRequest request) { }
-        public void Execute(IServerSession session, GuildSetMotdRequest request) { }
-        public void Execute(IServerSession session, GuildChangeBannerRequest request) { }
-        public void Execute(IServerSession session, GuildInviteRequest request) { }
-        public void Execute(IServerSession session, GuildInviteAcceptRequest request) { }
-        public void Execute(IServerSession session, GuildInviteRejectRequest request) { }
-        public void Execute(IServerSession session, GuildLeaveRequest request) { }
+        public void Execute(IServerSession session, InspectGuildMembersRequest request)
+        {
+            var guild = FindGuild(request.GuildId);
+            if (guild != null)
+                session.Send(guild.Members.Values);
+        }
+
+        public void Execute(IServerSession session, GuildCreateRequest request)
+        {
+            var player = session.Player;
+            var name = request.Name.PrepareName(true);
+            string text;
+            if (player.Guild != null || !name.IsGuildNameValid(out text) || player.Money.Value < SilverCost.CREATE_GUILD ||
+                _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+                return;
+            var guild = new PitGuild { Id = ++_lastId, Name = name };
+            guild.GuildHallDungeon = new PitDungeon(true) { Id = ++_lastId, Name = "Hall of " + name };
+            _guilds.Add(guild);
+            player.Money.Value -= SilverCost.CREATE_GUILD;
+            PublishChange(player.Money);
+            SetGuild(player, guild, GuildRankType.Leader);
+            Send(guild);
+        }
+
+        public void Execute(IServerSession session, GuildSetMotdRequest request)
+        {
+            var guild = session.Player.Guild;
+            string text;
+            if (!session.Player.CanSetGuildMotd(out text))
+                return;
+            guild.PublicMotd = request.PublicMotd.PrepareGuildMotd();
+            guild.PrivateMotd = request.PrivateMotd.PrepareGuildMotd();
+            PublishChange(guild);
+            foreach (var member in guild.Members.Values)
+                member.Send(guild.GetSetPrivateMotdCommand());
+        }
+
+        public void Execute(IServerSession session, GuildChangeBannerRequest request)
+        {
+            var player = session.Player;
+            var guild = FindGuild(request.GuildId);
+            string text;
+            if (!player.CanChangeGuildBanner(guild, request.Banner, out text) || player.Money.Value < SilverCost.SET_GUILD_BANNER)
+                return;
+            player.Money.Value -= SilverCost.SET_GUILD_BANNER;
+            PublishChange(player.Money);
+            guild.Banner = request.Banner;
+            PublishChange(guild);
+        }
+
+        public void Execute(IServerSession session, GuildInviteRequest request)
+        {
+            var target = FindPlayer(request.PlayerId);
+            var guild = session.Player.Guild;
+            string text;
+            if (!session.Player.CanGuildInvite(target, out text))
+                return;
+            _invites.Add(Tuple.Create(target, guild));
+            // The invite names the guild, so the guild goes first.
+            target.Send(guild);
+            target.Send(ShowGuildInviteCommand.Get(guild));
+        }
+
+        public void Execute(IServerSession session, GuildInviteAcceptRequest request)
+        {
+            var guild = FindGuild(request.GuildId);
+            if (_invites.Remove(Tuple.Create(session.Player, guild)) && session.Player.Guild == null && !guild.IsFull)
+                SetGuild(session.Player, guild, GuildRankType.Recruit);
+        }
+
+        public void Execute(IServerSession session, GuildInviteRejectRequest request)
+        {
+            _invites.Remove(Tuple.Create(session.Player, FindGuild(request.GuildId)));
+        }
+
+        public void Execute(IServerSession session, GuildLeaveRequest request)
+        {
+            if (session.Player.Guild != null)
+                SetGuild(session.Player, null, GuildRankType.NULL);
+        }
+
         public void Execute(IServerSession session, GuildLockdownRequest request) { }
-        public void Execute(IServerSession session, GuildKickRequest request) { }
-        public void Execute(IServerSession session, GuildPromoteRequest request) { }
-        public void Execute(IServerSession session, GuildDemoteRequest request) { }
+
+        public void Execute(IServerSession session, GuildKickRequest request)
+        {
+            var target = FindPlayer(request.PlayerId);
+            string text;
+            if (session.Player.CanGuildAction(target, out text))
+                SetGuild(target, null, GuildRankType.NULL);
+        }
+
+        public void Execute(IServerSession session, GuildPromoteRequest request)
+        {
+            var me = session.Player;
+            var target = FindPlayer(request.PlayerId);
+            string text;
+            if (target == null || target.GuildRank >= GuildRankType.Leader || !me.CanGuildAction(target, out text))
+                return;
+            target.GuildRank++;
+            PublishChange(target);
+            // As the client warns: making a new Leader abandons guild ownership.
+            if (target.GuildRank == GuildRankType.Leader && me.Guild == target.Guild)
+            {
+                me.GuildRank = GuildRankType.Commander;
+                PublishChange(me);
+            }
+        }
+
+        public void Execute(IServerSession session, GuildDemoteRequest request)
+        {
+            var target = FindPlayer(request.PlayerId);
+            string text;
+            if (target == null || target.GuildRank <= GuildRankType.Recruit || target.GuildRank >= GuildRankType.Leader ||
+                !session.Player.CanGuildAction(target, out text))
+                return;
+            target.GuildRank--;
+            PublishChange(target);
+        }
+
         public void Execute(IServerSession session, GuildHallDeployRequest request) { }
         public void Execute(IServerSession session, GuildHallRecallRequest request) { }
         public void Execute(IServerSession session, GuildHallEditRequest request) { }
-        public void Execute(IServerSession session, GuildToggleSeeInvitesRequest request) { }
-        public void Execute(IServerSession session, GuildDepositRequest request) { }
+
+        public void Execute(IServerSession session, GuildToggleSeeInvitesRequest request)
+        {
+            session.Player.IgnoreGuildInvites = !session.Player.IgnoreGuildInvites;
+            PublishChange(session.Player);
+        }
+
+        public void Execute(IServerSession session, GuildDepositRequest request)
+        {
+            var player = session.Player;
+            if (player.Guild == null || request.Silvers <= 0 || request.Silvers > player.Money.Value)
+                return;
+            player.Money.Value -= request.Silvers;
+            player.Guild.Money.Value += request.Silvers;
+            PublishChange(player.Money);
+            PublishChange(player.Guild.Money);
+        }
+
         public void Execute(IServerSession session, CapIncreaseFightersRequest request) { }
         public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
@@ -280,7 +412,16 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SuperEchoRequest request) { }
         public void Execute(IServerSession session, SuperJoinGuildRequest request) { }
         public void Execute(IServerSession session, SuperSetCapsRequest request) { }
-        public void Execute(IServerSession session, SuperAddMoneyRequest request) { }
+
+        public void Execute(IServerSession session, SuperAddMoneyRequest request)
+        {
+            var player = FindPlayer(request.PlayerId);
+            if (!session.Player.SuperUser || player == null)
+                return;
+            player.Money.Value += request.Amount;
+            PublishChange(player.Money);
+        }
+
         public void Execute(IServerSession session, SuperRemoveMoneyRequest request) { }
         public void Execute(IServerSession session, SuperAddTitleRequest request) { }
         public void Execute(IServerSession session, SuperRemoveTitleRequest request) { }
@@ -483,6 +624,36 @@ namespace ThePit.Stubs
         public IEnumerable<PitDungeon> GetDungeons()
         {
             return Enumerable.Empty<PitDungeon>();
+        }
+
+        #endregion
+
+        #region Guilds
+
+        // Every guild of the run; the invites sent and not yet answered.
+        readonly List<PitGuild> _guilds = new List<PitGuild>();
+        readonly HashSet<Tuple<PitPlayer, PitGuild>> _invites = new HashSet<Tuple<PitPlayer, PitGuild>>();
+
+        PitGuild FindGuild(int guildId)
+        {
+            return _guilds.FirstOrDefault(g => g.Id == guildId);
+        }
+
+        /// <summary>
+        /// Moves the player into the guild (or out, with null) at the rank, keeps both guilds'
+        /// member counts and sends the change to whoever knows them.
+        /// </summary>
+        void SetGuild(PitPlayer player, PitGuild guild, GuildRankType rank)
+        {
+            var old = player.Guild;
+            player.Guild = guild;
+            player.GuildRank = rank;
+            PublishChange(player);
+            foreach (var g in new[] { old, guild }.Where(g => g != null))
+            {
+                g.Stats.MemberCount = g.Members.Count;
+                PublishChange(g);
+            }
         }
 
         #endregion

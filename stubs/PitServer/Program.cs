@@ -82,6 +82,8 @@ namespace ThePit.Stubs
         {
             if (value is byte[] bytes) return "byte[" + bytes.Length + "]";
             if (value is Array array) return "[" + string.Join(",", array.Cast<object>().Select(Format)) + "]";
+            if (value != null && value.GetType().IsClass && value.GetType().Namespace?.StartsWith("ThePit") == true)
+                return "{" + string.Join(" ", value.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Format(f.GetValue(value)))) + "}";
             return value == null ? "null" : value.ToString();
         }
     }
