@@ -1,0 +1,75 @@
+using System.Text;
+using Xunit;
+
+namespace ThePit.Tests
+{
+    /// <summary>
+    /// The guilds job from the program's start: the host against the server stand-in, driven
+    /// through the panels.
+    /// </summary>
+    public class GuildJobTests : IClassFixture<PitServerProcess>
+    {
+        readonly PitServerProcess _server;
+
+        public GuildJobTests(PitServerProcess server)
+        {
+            _server = server;
+        }
+
+        [Fact]
+        public void GuildCreatedInviteAcceptedAndMembersListShowsBoth()
+        {
+            // bob stays online in a second host while boss (the stand-in's super user) adds
+            // himself the guild's price, creates the guild and invites bob.
+            var bob = JobRunner.Start(typeof(ThePit.Host.Program).Assembly.Location,
+                "--server", "127.0.0.1:" + _server.Port, "--data", JobRunner.NewDataDir());
+            var output = new StringBuilder();
+            bob.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+            bob.ErrorDataReceived += (s, e) => { };
+            bob.BeginOutputReadLine();
+            bob.BeginErrorReadLine();
+            bob.StandardInput.Write(JobRunner.NewAccount("bob", "secret12") + JobRunner.Login("bob", "secret12") + "screen\n");
+            bob.StandardInput.Flush();
+            Assert.True(JobRunner.WaitFor(() => { lock (output) return output.ToString().Contains("MyPlayerName: bob"); }, 40), output.ToString());
+
+            var boss = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_2\nclick NumberEntryPanel.OnClick_5\n" +
+                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
+                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
+                "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
+                "click GuildListPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
+                "type SelectAlphaNumericPanel.SbInput bob\nkey Return\nwait 1\n" +
+                "click PlayerListPanel.PlayerButton.OnClick\nclick PlayerInspectPanel.OnClick_InviteToGuild\nquit\n");
+            Assert.True(boss.ServerGot("boss GuildCreateRequest Name=Iron Wolves"), string.Join("\n", boss.ServerLines));
+            Assert.True(boss.ServerGot("boss GuildInviteRequest"), boss.Output);
+
+            bob.StandardInput.Write("wait 1\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyPlayer false\n" +
+                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_Members\nwait 1\nscreen\nquit\n");
+            bob.StandardInput.Close();
+            Assert.True(bob.WaitForExit(60000), output.ToString());
+            bob.WaitForExit();
+
+            var screen = new JobRun { Output = output.ToString() }.LastScreen;
+            Assert.Contains("TitleText: Members of Iron Wolves", screen);
+            Assert.Contains("PlayerNameText: bob", screen);
+            Assert.Contains("LevelRankText: Level 0 - Recruit", screen);
+            Assert.Contains("PlayerNameText: boss", screen);
+            Assert.Contains("LevelRankText: Level 0 - Leader", screen);
+            Assert.True(_server.HasLine("bob GuildInviteAcceptRequest"));
+        }
+
+        [Fact]
+        public void InvalidGuildNameGivesTheRulesAndSendsNothing()
+        {
+            var run = JobRunner.Run(_server, JobRunner.NewAccount("dave", "secret12") + JobRunner.Login("dave", "secret12") +
+                "click MainMenuPanel.DirePanelBase_Guilds false\nclick GuildListPanel.OnClick_CreateGuild\n" +
+                "type TextEntryPanel.SbInput Wolves2\nkey Return\nkey Return\nscreen\nquit\n");
+
+            Assert.Contains("Title: Create Guild Failed", run.LastScreen);
+            Assert.Contains("Name may only contain letters and/or spaces!", run.LastScreen);
+            Assert.False(run.ServerGot("GuildCreateRequest"));
+        }
+    }
+}
