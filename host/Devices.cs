@@ -150,12 +150,17 @@ namespace ThePit.Host
                 && c.GetType().GetMember(member).Length > 0).Skip(n - 1).FirstOrDefault();
         }
 
-        /// <summary>A public field or property, else the first visible component of that type under a component (a list row).</summary>
+        /// <summary>
+        /// A public field or property, else a visible component of that type under a component (a list row; Type[n]: the
+        /// n-th from 0 in screen order).
+        /// </summary>
         static object Member(object owner, string name)
         {
+            int bracket = name.IndexOf('['), n = bracket < 0 ? 0 : int.Parse(name.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture);
+            var type = bracket < 0 ? name : name.Substring(0, bracket);
             return owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner)
                 ?? owner.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(owner)
-                ?? (owner as Component)?.GetComponentsInChildren<Component>().FirstOrDefault(c => c.GetType().Name == name);
+                ?? (owner as Component)?.GetComponentsInChildren<Component>().Where(c => c.GetType().Name == type).ElementAtOrDefault(n);
         }
 
         static object Parse(Type type, string argument)

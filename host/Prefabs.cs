@@ -103,6 +103,9 @@ namespace ThePit.Host
             models.Fallback = model;
             foreach (var byArmor in new[] { models.Default, models.Female }.SelectMany(r => r.GetType().GetFields().Select(f => f.GetValue(r))))
                 foreach (var f in byArmor.GetType().GetFields()) f.SetValue(byArmor, model);
+            // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
+            foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
+                slider.maxValue = 255;
 
             // Logging and the config first: the others read them as they wake.
             Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
