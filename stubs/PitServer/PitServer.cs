@@ -280,8 +280,24 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SuperEchoRequest request) { }
         public void Execute(IServerSession session, SuperJoinGuildRequest request) { }
         public void Execute(IServerSession session, SuperSetCapsRequest request) { }
-        public void Execute(IServerSession session, SuperAddMoneyRequest request) { }
-        public void Execute(IServerSession session, SuperRemoveMoneyRequest request) { }
+        public void Execute(IServerSession session, SuperAddMoneyRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player == null)
+                return;
+            player.Money.Value += request.Amount;
+            SendSuper(session, player.Money);
+        }
+
+        public void Execute(IServerSession session, SuperRemoveMoneyRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player == null)
+                return;
+            player.Money.Value -= request.Amount;
+            SendSuper(session, player.Money);
+        }
+
         public void Execute(IServerSession session, SuperAddTitleRequest request) { }
         public void Execute(IServerSession session, SuperRemoveTitleRequest request) { }
         public void Execute(IServerSession session, SuperGuildSetNameRequest request) { }
@@ -483,6 +499,23 @@ namespace ThePit.Stubs
         public IEnumerable<PitDungeon> GetDungeons()
         {
             return Enumerable.Empty<PitDungeon>();
+        }
+
+        #endregion
+
+        #region Super-user
+
+        /// <summary>The player a super request acts on; null when the sender is not a super user.</summary>
+        PitPlayer SuperTarget(IServerSession session, int playerId)
+        {
+            return session.Player != null && session.Player.SuperUser ? FindPlayer(playerId) : null;
+        }
+
+        /// <summary>A changed object goes to the sessions that know it and to the super user who changed it.</summary>
+        void SendSuper(IServerSession session, ISbNetSendable obj)
+        {
+            PublishChange(obj);
+            obj.SendTo(session);
         }
 
         #endregion
