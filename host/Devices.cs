@@ -47,7 +47,7 @@ namespace ThePit.Host
                 }
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
-                    string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+                    string text = TextOf(c);
                     if (string.IsNullOrEmpty(text)) continue;
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }
@@ -56,6 +56,11 @@ namespace ThePit.Host
             if (popups != null && popups.BlockingOverlay.activeInHierarchy)
                 Console.WriteLine("[blocked] " + popups.BlockingOverlayText.text);
             Console.WriteLine("--");
+        }
+
+        static string TextOf(Component c)
+        {
+            return c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
         }
 
         static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
@@ -88,18 +93,32 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would.
+        /// click Panel.Button.Method [text]: the same on the panel's first visible Button component (a list entry such
+        /// as DireButton or FighterButton) that shows text.
+        /// </summary>
         public static void Click(string target, string argument)
         {
             var panel = FindPanel(Before(target));
             var name = After(target);
-            var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            object receiver = panel;
+            if (name.Contains("."))
+            {
+                var type = Before(name);
+                name = After(name);
+                receiver = panel.GetComponentsInChildren<Component>().FirstOrDefault(c => c.GetType().Name == type &&
+                    (argument == null || c.GetComponentsInChildren<Component>().Any(t => (TextOf(t) ?? "").Contains(argument))));
+                if (receiver == null) throw new ArgumentException("no " + type + " showing " + argument + " in " + panel.GetType().Name);
+                argument = null;
+            }
+            var methods = receiver.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
             if (methods.Length == 0) throw new ArgumentException("no button method " + target);
             var method = methods[0];
             var parameters = method.GetParameters();
             var args = parameters.Length == 0 ? null : new[] { Parse(parameters[0].ParameterType, argument) };
-            try { method.Invoke(panel, args); }
+            try { method.Invoke(receiver, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 

@@ -15,7 +15,7 @@ namespace ThePit.Host
     {
         const float FrameTime = 1f / 60f;
         const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--verbose]\n" +
-            "commands (one a line on standard input): screen | type Panel.Field text | click Panel.Method [argument] | wait SECONDS | quit";
+            "commands (one a line on standard input): screen | type Panel.Field text | click Panel.Method [argument] | key KEYCODE | wait SECONDS | quit";
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         static volatile bool inputEnded;
@@ -101,6 +101,7 @@ namespace ThePit.Host
                     case "screen": Devices.Screen(); break;
                     case "type": Devices.Type(Part(parts, 1), parts.Length > 2 ? parts[2] : string.Empty); break;
                     case "click": Devices.Click(Part(parts, 1), parts.Length > 2 ? parts[2] : null); break;
+                    case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), Part(parts, 1), true)); break;
                     case "wait": RunFor(float.Parse(Part(parts, 1), System.Globalization.CultureInfo.InvariantCulture)); break;
                     default: throw new ArgumentException("unknown command " + parts[0] + "\n" + Usage);
                 }
