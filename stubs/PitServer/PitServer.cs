@@ -8,6 +8,7 @@ using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
+using ThePit.Logic.Guilds;
 using ThePit.Logic.Items;
 using ThePit.Logic.Network;
 using ThePit.Logic.Network.Commands;
@@ -276,10 +277,44 @@ namespace ThePit.Stubs
 
         // Super requests: each must check the sender's rights (session.StaffMember / Player.SuperUser).
         public void Execute(IServerSession session, SuperSilenceRequest request) { }
-        public void Execute(IServerSession session, SuperBanRequest request) { }
-        public void Execute(IServerSession session, SuperEchoRequest request) { }
-        public void Execute(IServerSession session, SuperJoinGuildRequest request) { }
-        public void Execute(IServerSession session, SuperSetCapsRequest request) { }
+        public void Execute(IServerSession session, SuperBanRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player == null)
+                return;
+            // The panel's BAN button reads UN-BAN once banned: the same request undoes it.
+            player.ModStatus.Banned = !player.ModStatus.Banned;
+            SendSuper(session, player.ModStatus);
+        }
+
+        public void Execute(IServerSession session, SuperEchoRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player == null)
+                return;
+            player.ModStatus.Echoed = !player.ModStatus.Echoed;
+            SendSuper(session, player.ModStatus);
+        }
+
+        public void Execute(IServerSession session, SuperJoinGuildRequest request)
+        {
+            var guild = SuperGuild(session, request.GuildId);
+            if (guild == null)
+                return;
+            session.Player.Guild = guild;
+            SendSuper(session, session.Player);
+        }
+
+        public void Execute(IServerSession session, SuperSetCapsRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player == null)
+                return;
+            player.Caps.Fighters = request.Fighters;
+            player.Caps.Items = request.Items;
+            SendSuper(session, player.Caps);
+        }
+
         public void Execute(IServerSession session, SuperAddMoneyRequest request)
         {
             var player = SuperTarget(session, request.PlayerId);
@@ -298,26 +333,172 @@ namespace ThePit.Stubs
             SendSuper(session, player.Money);
         }
 
-        public void Execute(IServerSession session, SuperAddTitleRequest request) { }
-        public void Execute(IServerSession session, SuperRemoveTitleRequest request) { }
-        public void Execute(IServerSession session, SuperGuildSetNameRequest request) { }
-        public void Execute(IServerSession session, SuperGuildClearMotdRequest request) { }
-        public void Execute(IServerSession session, SuperItemSetNameRequest request) { }
+        public void Execute(IServerSession session, SuperAddTitleRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player != null && player.Titles.Add(request.Title))
+                SendSuper(session, player.Titles);
+        }
+
+        public void Execute(IServerSession session, SuperRemoveTitleRequest request)
+        {
+            var player = SuperTarget(session, request.PlayerId);
+            if (player != null && player.Titles.Remove(request.Title))
+                SendSuper(session, player.Titles);
+        }
+
+        public void Execute(IServerSession session, SuperGuildSetNameRequest request)
+        {
+            var guild = SuperGuild(session, request.GuildId);
+            if (guild == null)
+                return;
+            guild.Name = request.Name;
+            SendSuper(session, guild);
+        }
+
+        public void Execute(IServerSession session, SuperGuildClearMotdRequest request)
+        {
+            var guild = SuperGuild(session, request.GuildId);
+            if (guild == null)
+                return;
+            guild.PublicMotd = string.Empty;
+            guild.PrivateMotd = string.Empty;
+            SendSuper(session, guild);
+            foreach (var member in guild.Members.Values)
+                member.Send(guild.GetSetPrivateMotdCommand());
+        }
+
+        public void Execute(IServerSession session, SuperItemSetNameRequest request)
+        {
+            var item = SuperItem(session, request.ItemId);
+            if (item == null)
+                return;
+            item.Name = request.Name;
+            SendSuper(session, item);
+        }
+
         public void Execute(IServerSession session, SuperFighterCloneRequest request) { }
         public void Execute(IServerSession session, SuperItemCloneRequest request) { }
-        public void Execute(IServerSession session, SuperFighterEnhanceRequest request) { }
-        public void Execute(IServerSession session, SuperItemEnhanceRequest request) { }
-        public void Execute(IServerSession session, SuperFighterMoveRequest request) { }
-        public void Execute(IServerSession session, SuperItemMoveRequest request) { }
-        public void Execute(IServerSession session, SuperFighterModStatRequest request) { }
-        public void Execute(IServerSession session, SuperFighterModRarityRequest request) { }
-        public void Execute(IServerSession session, SuperFighterModTypeRequest request) { }
-        public void Execute(IServerSession session, SuperFighterModRaceRequest request) { }
-        public void Execute(IServerSession session, SuperFighterModLevelRequest request) { }
-        public void Execute(IServerSession session, SuperItemModStatRequest request) { }
-        public void Execute(IServerSession session, SuperItemModRarityRequest request) { }
-        public void Execute(IServerSession session, SuperItemModLevelRequest request) { }
-        public void Execute(IServerSession session, SuperItemModEnchantRequest request) { }
+        public void Execute(IServerSession session, SuperFighterEnhanceRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Stats.RelicBonus = DungeonRelic.Get(request.RelicRarity, request.RelicStat);
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperItemEnhanceRequest request)
+        {
+            var item = SuperItem(session, request.ItemId) as EquipmentItem;
+            if (item == null)
+                return;
+            item.Stats.RelicBonus = DungeonRelic.Get(request.RelicRarity, request.RelicStat);
+            SendSuper(session, item);
+        }
+
+        public void Execute(IServerSession session, SuperFighterMoveRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            var to = FindPlayer(request.PlayerName);
+            if (fighter == null || to == null)
+                return;
+            fighter.Player = to;
+            SendSuper(session, fighter, to);
+        }
+
+        public void Execute(IServerSession session, SuperItemMoveRequest request)
+        {
+            var item = SuperItem(session, request.ItemId);
+            var to = FindPlayer(request.PlayerName);
+            if (item == null || to == null)
+                return;
+            item.Location.Set(to);
+            SendSuper(session, item, to);
+        }
+
+        public void Execute(IServerSession session, SuperFighterModStatRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Stats.Set(request.Stat, request.Value);
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperFighterModRarityRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Rarity = request.Rarity;
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperFighterModTypeRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Type = request.Type;
+            fighter.IsHardcore = request.IsHardcore;
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperFighterModRaceRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Visuals.Race = request.Race;
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperFighterModLevelRequest request)
+        {
+            var fighter = SuperFighter(session, request.FighterId);
+            if (fighter == null)
+                return;
+            fighter.Xp = LevelHelper.GetXp(request.Level, fighter.AscendCount);
+            SendSuper(session, fighter);
+        }
+
+        public void Execute(IServerSession session, SuperItemModStatRequest request)
+        {
+            var item = SuperItem(session, request.ItemId) as EquipmentItem;
+            if (item == null)
+                return;
+            item.Stats.Set(request.Stat, request.Value);
+            SendSuper(session, item);
+        }
+
+        public void Execute(IServerSession session, SuperItemModRarityRequest request)
+        {
+            var item = SuperItem(session, request.ItemId);
+            if (item == null)
+                return;
+            item.Rarity = request.Rarity;
+            SendSuper(session, item);
+        }
+
+        public void Execute(IServerSession session, SuperItemModLevelRequest request)
+        {
+            var item = SuperItem(session, request.ItemId);
+            if (item == null)
+                return;
+            item.Level = (byte)request.Level;
+            SendSuper(session, item);
+        }
+
+        public void Execute(IServerSession session, SuperItemModEnchantRequest request)
+        {
+            var item = SuperItem(session, request.ItemId) as EquipmentItem;
+            if (item == null)
+                return;
+            item.Enchant = request.Enchant;
+            SendSuper(session, item);
+        }
+
 
         // Mail requests run through the players' ServerPlayerMailbox.
         public void Execute(IServerSession session, MailGetPageRequest request)
@@ -505,17 +686,48 @@ namespace ThePit.Stubs
 
         #region Super-user
 
-        /// <summary>The player a super request acts on; null when the sender is not a super user.</summary>
-        PitPlayer SuperTarget(IServerSession session, int playerId)
+        /// <summary>Every player, for a super user's request; none for anyone else's.</summary>
+        IEnumerable<PitPlayer> SuperScope(IServerSession session)
         {
-            return session.Player != null && session.Player.SuperUser ? FindPlayer(playerId) : null;
+            return session.Player != null && session.Player.SuperUser ? _accounts.Select(a => a.Player) : Enumerable.Empty<PitPlayer>();
         }
 
-        /// <summary>A changed object goes to the sessions that know it and to the super user who changed it.</summary>
-        void SendSuper(IServerSession session, ISbNetSendable obj)
+        PitPlayer SuperTarget(IServerSession session, int playerId)
+        {
+            return SuperScope(session).FirstOrDefault(p => p.Id == playerId);
+        }
+
+        PitGuild SuperGuild(IServerSession session, int guildId)
+        {
+            return SuperScope(session).Select(p => p.Guild).FirstOrDefault(g => g != null && g.Id == guildId);
+        }
+
+        PitFighter SuperFighter(IServerSession session, int fighterId)
+        {
+            return SuperScope(session).SelectMany(p => p.Fighters.Values).FirstOrDefault(f => f.Id == fighterId);
+        }
+
+        PitItem SuperItem(IServerSession session, int itemId)
+        {
+            return SuperScope(session).SelectMany(p => p.Items.Values.Concat(p.Fighters.Values.SelectMany(f => f.Equipment.GetAll())))
+                .FirstOrDefault(i => i.Id == itemId);
+        }
+
+        PitPlayer FindPlayer(string name)
+        {
+            return _accounts.Where(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)).Select(a => a.Player).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// A changed object goes to the sessions that know it, to the super user who changed it and to its new
+        /// owner.
+        /// </summary>
+        void SendSuper(IServerSession session, ISbNetSendable obj, PitPlayer owner = null)
         {
             PublishChange(obj);
             obj.SendTo(session);
+            if (owner != null)
+                owner.Send(obj);
         }
 
         #endregion
