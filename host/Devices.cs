@@ -46,7 +46,7 @@ namespace ThePit.Host
                 var names = FieldNames(panel);
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
-                    string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+                    string text = TextOf(c);
                     if (string.IsNullOrEmpty(text)) continue;
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }
@@ -67,6 +67,11 @@ namespace ThePit.Host
                 if (g != null && !names.ContainsKey(g)) names[g] = f.Name;
             }
             return names;
+        }
+
+        static string TextOf(Component c)
+        {
+            return c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
         }
 
         static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
