@@ -45,6 +45,9 @@ namespace ThePit.Stubs
 
         public IBraratorLogger Logger { get; private set; }
 
+        /// <summary>The silvers a new account starts with (--silver); 0 by default.</summary>
+        public int StartingSilvers { get; set; }
+
         #region Sessions and accounts
 
         public void Add(PitServerSession session)
@@ -100,6 +103,7 @@ namespace ThePit.Stubs
             player.Caps.Items = PlayerCaps.ITEM_STARTING_MAX;
             player.Caps.Fighters = PlayerCaps.FIGHTER_STARTING_MAX;
             player.Caps.Squads = PlayerCaps.SQUAD_STARTING_MAX;
+            player.Money.Value = StartingSilvers; // --silver, for the jobs that spend silvers
 
             var fighter = new PitFighter(isServer: true) { Id = ++_lastId, Type = FighterType.Warrior, Rarity = RarityType.R1 };
             fighter.Name = fighter.Type.GetName(RaceType.Human);
@@ -141,6 +145,8 @@ namespace ThePit.Stubs
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
                 .Concat(player.Fighters.Values).Concat(player.Squads.Values));
+            foreach (var pinned in AllItems(player).Where(i => i.PinnedOrder > 0))
+                session.Send(pinned.GetPinItemCommand());
             session.Send(LoginSuccessCommand.Get(player.Id));
             session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
         }
@@ -190,16 +196,125 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterBidRequest request) { }
         public void Execute(IServerSession session, ItemBuyoutRequest request) { }
         public void Execute(IServerSession session, FighterBuyoutRequest request) { }
-        public void Execute(IServerSession session, ItemRepairRequest request) { }
+        public void Execute(IServerSession session, ItemRepairRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null && item.CanRepair)
+                Repair(session, item);
+        }
+
         public void Execute(IServerSession session, CraftItemRequest request) { }
-        public void Execute(IServerSession session, ItemUnequipRequest request) { }
-        public void Execute(IServerSession session, ItemEquipSwapRequest request) { }
-        public void Execute(IServerSession session, ItemScrapRequest request) { }
-        public void Execute(IServerSession session, ItemUnbindRequest request) { }
-        public void Execute(IServerSession session, ItemConsumeRequest request) { }
+
+        public void Execute(IServerSession session, ItemUnequipRequest request)
+        {
+            var player = session.Player;
+            var fighter = FindFighter(player, request.FighterId);
+            EquipmentItem item;
+            string text;
+            if (!player.CanUnequipItem(fighter, request.Slot, out item, out text))
+            {
+                session.Popup("Unequip Item Failed", text, false);
+                return;
+            }
+            item.Location.Set(player);
+            session.Send(fighter.Equipment, item);
+        }
+
+        public void Execute(IServerSession session, ItemEquipSwapRequest request)
+        {
+            var player = session.Player;
+            var fighter = FindFighter(player, request.FighterId);
+            var item = FindItem(player, request.ItemId) as EquipmentItem;
+            string text;
+            if (!player.CanEquipItemSwap(fighter, item, request.Slot, out text))
+            {
+                session.Popup("Equip Fighter Failed", text, false);
+                return;
+            }
+            var equipment = fighter.Equipment;
+            var old = equipment.Get(request.Slot);
+            switch (request.Slot)
+            {
+                case EquipmentSlot.MainHandWeapon: equipment.MainHand = (WeaponItem)item; break;
+                case EquipmentSlot.OffhandWeapon: equipment.Offhand = (WeaponItem)item; break;
+                case EquipmentSlot.Armor: equipment.Armor = (ArmorItem)item; break;
+                case EquipmentSlot.Trinket: equipment.Trinket = (TrinketItem)item; break;
+            }
+            // As the client warns: using an item binds it to the account.
+            item.NoDrop = true;
+            session.Send(equipment);
+            if (old != null)
+            {
+                old.Location.Set(player);
+                session.Send(old);
+            }
+        }
+
+        public void Execute(IServerSession session, ItemScrapRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId);
+            string text;
+            if (!player.CanScrapItem(item, out text))
+            {
+                session.Popup("Scrap Item Failed", text, false);
+                return;
+            }
+            var fighter = item.Location.Fighter;
+            player.Money.Value += item.ScrapValue;
+            DeleteItem(item, "scrapped");
+            session.Send(player.Money);
+            if (fighter != null)
+                session.Send(fighter.Equipment);
+        }
+
+        public void Execute(IServerSession session, ItemUnbindRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId);
+            string text;
+            if (!player.CanUnbindItem(item, out text))
+            {
+                session.Popup("Unbind Item Failed", text, false);
+                return;
+            }
+            player.Money.Value -= item.UnbindCost;
+            item.NoDrop = false;
+            session.Send(player.Money, item);
+        }
+
+        public void Execute(IServerSession session, ItemConsumeRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId) as ConsumableItem;
+            var target = (PitObject)FindItem(player, request.TargetId) ?? FindFighter(player, request.TargetId);
+            string text;
+            if (!player.CanUseItem(item, target, out text))
+            {
+                session.Popup("Use Item Failed", text, false);
+                return;
+            }
+            // Of the consumables only the repair kit's effect is in the project (its durability recovery).
+            if (item.Type != ConsumableType.RepairKit)
+                return;
+            var repaired = (PitItem)target;
+            repaired.Durability = (byte)Math.Min(100, repaired.Durability + ConsumableItem.GetRepairKitDurabilityRecovery(item.Rarity));
+            DeleteItem(item, "consumed");
+            session.Send(repaired);
+        }
+
         public void Execute(IServerSession session, DeleteGateKeyRequest request) { }
         public void Execute(IServerSession session, ItemEnhanceRequest request) { }
-        public void Execute(IServerSession session, FightersRepairRequest request) { }
+
+        public void Execute(IServerSession session, FightersRepairRequest request)
+        {
+            var player = session.Player;
+            // The items PitFighter.GetRepairAllCost counts.
+            foreach (var item in request.FighterIds.Select(id => FindFighter(player, id)).Where(f => f != null)
+                .SelectMany(f => f.Equipment.GetAll()).Where(i => i.CanRepair && i.Rarity > RarityType.NULL).ToArray())
+                Repair(session, item);
+        }
+
         public void Execute(IServerSession session, FighterReRollStatsRequest request) { }
         public void Execute(IServerSession session, FighterDismissRequest request) { }
         public void Execute(IServerSession session, FighterHireRequest request) { }
@@ -267,7 +382,18 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildToggleSeeInvitesRequest request) { }
         public void Execute(IServerSession session, GuildDepositRequest request) { }
         public void Execute(IServerSession session, CapIncreaseFightersRequest request) { }
-        public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
+
+        public void Execute(IServerSession session, CapIncreaseItemsRequest request)
+        {
+            var player = session.Player;
+            var caps = player.Caps;
+            if (!caps.CanIncreaseItems)
+                return;
+            player.Money.Value -= caps.IncreaseItemsCost;
+            caps.IncreaseItems();
+            session.Send(player.Money, caps);
+        }
+
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
         public void Execute(IServerSession session, AuctionsEndingSoonRequest request) { }
         public void Execute(IServerSession session, AuctionsGuildExclusiveRequest request) { }
@@ -392,9 +518,21 @@ namespace ThePit.Stubs
             session.Send(ClearMailboxCommand.Get(box.NewMailCount));
         }
 
-        public void Execute(IServerSession session, PinItemRequest request) { }
+        public void Execute(IServerSession session, PinItemRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null && item.PinnedOrder <= 0)
+                item.PinnedOrder = PitConstants.GetNextPinSortValue();
+        }
+
         public void Execute(IServerSession session, PinFighterRequest request) { }
-        public void Execute(IServerSession session, UnPinItemRequest request) { }
+        public void Execute(IServerSession session, UnPinItemRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null)
+                item.PinnedOrder = 0;
+        }
+
         public void Execute(IServerSession session, UnPinFighterRequest request) { }
 
         #endregion
@@ -483,6 +621,36 @@ namespace ThePit.Stubs
         public IEnumerable<PitDungeon> GetDungeons()
         {
             return Enumerable.Empty<PitDungeon>();
+        }
+
+        #endregion
+
+        #region Items
+
+        /// <summary>The player's items: in storage and worn by the player's fighters.</summary>
+        static IEnumerable<PitItem> AllItems(PitPlayer player)
+        {
+            return player.Items.Values.Concat(player.Fighters.Values.SelectMany(f => f.Equipment.GetAll()));
+        }
+
+        static PitItem FindItem(PitPlayer player, int itemId)
+        {
+            return AllItems(player).FirstOrDefault(i => i.Id == itemId);
+        }
+
+        static PitFighter FindFighter(PitPlayer player, int fighterId)
+        {
+            return player.Fighters.Values.FirstOrDefault(f => f.Id == fighterId);
+        }
+
+        /// <summary>Repairs the item to full durability for its cost (PitItem.GetRepairDurabilityCost).</summary>
+        static void Repair(IServerSession session, PitItem item)
+        {
+            int cost, points;
+            item.GetRepairDurabilityCost(out cost, out points);
+            session.Player.Money.Value -= cost;
+            item.Durability = 100;
+            session.Send(item, session.Player.Money);
         }
 
         #endregion

@@ -16,24 +16,26 @@ namespace ThePit.Stubs
     {
         public static int Main(string[] args)
         {
-            int port = 22665;
+            int port = 22665, silver = 0;
             var superUsers = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length)
                     port = int.Parse(args[++i]);
+                else if (args[i] == "--silver" && i + 1 < args.Length)
+                    silver = int.Parse(args[++i]);
                 else if (args[i] == "--super")
                     while (i + 1 < args.Length && !args[i + 1].StartsWith("--"))
                         superUsers.Add(args[++i]);
                 else
                 {
-                    Console.Error.WriteLine("usage: PitServer [--port N] [--super AccountName ...]");
+                    Console.Error.WriteLine("usage: PitServer [--port N] [--silver N] [--super AccountName ...]");
                     return 2;
                 }
             }
 
             var logger = new BraratorNullLogger();
-            var server = new PitServer(logger, superUsers);
+            var server = new PitServer(logger, superUsers) { StartingSilvers = silver };
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("PitServer stand-in (not the game's server) listening on 127.0.0.1:" + port);
