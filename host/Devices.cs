@@ -35,7 +35,8 @@ namespace ThePit.Host
 
         /// <summary>
         /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
-        /// named by the panel's field that references them, else by their object path; then the blocking overlay.
+        /// named by the panel's field that references them, else by their object path, and the state graphics shown; then the
+        /// blocking overlay.
         /// </summary>
         public static void Screen()
         {
@@ -46,7 +47,7 @@ namespace ThePit.Host
                 var names = FieldNames(panel);
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
-                    string text = TextOf(c);
+                    string text = TextOf(c) ?? (IsMarker(c) ? "(shown)" : null);
                     if (string.IsNullOrEmpty(text)) continue;
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }
@@ -72,6 +73,17 @@ namespace ThePit.Host
         static string TextOf(Component c)
         {
             return c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+        }
+
+        /// <summary>A plain object named as a state graphic (PinnedGraphic, BrokenIcon, NoDropLabel...): shown while active.</summary>
+        static bool IsMarker(Component c)
+        {
+            return c is Transform && c.gameObject.GetComponents<Component>().Length == 1 && c.transform.childCount == 0 && IsStateGraphic(c.gameObject.name);
+        }
+
+        public static bool IsStateGraphic(string name)
+        {
+            return name.EndsWith("Graphic") || name.EndsWith("Icon") || name.EndsWith("Label");
         }
 
         static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)

@@ -145,6 +145,8 @@ namespace ThePit.Stubs
                 .Concat(player.Fighters.Values).Concat(player.Squads.Values));
             foreach (var fighter in player.Fighters.Values.Where(f => f.PinnedOrder > 0))
                 session.Send(fighter.GetPinFighterCommand());
+            foreach (var pinned in AllItems(player).Where(i => i.PinnedOrder > 0))
+                session.Send(pinned.GetPinItemCommand());
             session.Send(LoginSuccessCommand.Get(player.Id));
             session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
         }
@@ -237,38 +239,113 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterBidRequest request) { }
         public void Execute(IServerSession session, ItemBuyoutRequest request) { }
         public void Execute(IServerSession session, FighterBuyoutRequest request) { }
-        public void Execute(IServerSession session, ItemRepairRequest request) { }
+        public void Execute(IServerSession session, ItemRepairRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null && item.CanRepair)
+                Repair(session, item);
+        }
+
         public void Execute(IServerSession session, CraftItemRequest request) { }
-        public void Execute(IServerSession session, ItemUnequipRequest request) { }
+
+        public void Execute(IServerSession session, ItemUnequipRequest request)
+        {
+            var player = session.Player;
+            var fighter = FindFighter(player, request.FighterId);
+            EquipmentItem item;
+            string text;
+            if (!player.CanUnequipItem(fighter, request.Slot, out item, out text))
+            {
+                session.Popup("Unequip Item Failed", text, false);
+                return;
+            }
+            item.Location.Set(player);
+            session.Send(fighter.Equipment, item);
+        }
 
         public void Execute(IServerSession session, ItemEquipSwapRequest request)
         {
             var player = session.Player;
-            var fighter = MyFighter(session, request.FighterId);
-            var item = player.Items.Values.OfType<EquipmentItem>().FirstOrDefault(i => i.Id == request.ItemId);
+            var fighter = FindFighter(player, request.FighterId);
+            var item = FindItem(player, request.ItemId) as EquipmentItem;
             string text;
             if (!player.CanEquipItemSwap(fighter, item, request.Slot, out text))
+            {
+                session.Popup("Equip Fighter Failed", text, false);
                 return;
-            var old = fighter.Equipment.Get(request.Slot);
+            }
+            var equipment = fighter.Equipment;
+            var old = equipment.Get(request.Slot);
             switch (request.Slot)
             {
-                case EquipmentSlot.MainHandWeapon: fighter.Equipment.MainHand = (WeaponItem)item; break;
-                case EquipmentSlot.OffhandWeapon: fighter.Equipment.Offhand = (WeaponItem)item; break;
-                case EquipmentSlot.Armor: fighter.Equipment.Armor = (ArmorItem)item; break;
-                case EquipmentSlot.Trinket: fighter.Equipment.Trinket = (TrinketItem)item; break;
+                case EquipmentSlot.MainHandWeapon: equipment.MainHand = (WeaponItem)item; break;
+                case EquipmentSlot.OffhandWeapon: equipment.Offhand = (WeaponItem)item; break;
+                case EquipmentSlot.Armor: equipment.Armor = (ArmorItem)item; break;
+                case EquipmentSlot.Trinket: equipment.Trinket = (TrinketItem)item; break;
             }
-            // Equipping binds the item, as the client's warning says.
+            // As the client warns: using an item binds it to the account.
             item.NoDrop = true;
+            session.Send(equipment);
             if (old != null)
+            {
                 old.Location.Set(player);
-            session.Send(item, item.Location, fighter.Equipment);
-            if (old != null)
-                session.Send(old.Location);
+                session.Send(old);
+            }
         }
 
-        public void Execute(IServerSession session, ItemScrapRequest request) { }
-        public void Execute(IServerSession session, ItemUnbindRequest request) { }
-        public void Execute(IServerSession session, ItemConsumeRequest request) { }
+        public void Execute(IServerSession session, ItemScrapRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId);
+            string text;
+            if (!player.CanScrapItem(item, out text))
+            {
+                session.Popup("Scrap Item Failed", text, false);
+                return;
+            }
+            var fighter = item.Location.Fighter;
+            player.Money.Value += item.ScrapValue;
+            DeleteItem(item, "scrapped");
+            session.Send(player.Money);
+            if (fighter != null)
+                session.Send(fighter.Equipment);
+        }
+
+        public void Execute(IServerSession session, ItemUnbindRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId);
+            string text;
+            if (!player.CanUnbindItem(item, out text))
+            {
+                session.Popup("Unbind Item Failed", text, false);
+                return;
+            }
+            player.Money.Value -= item.UnbindCost;
+            item.NoDrop = false;
+            session.Send(player.Money, item);
+        }
+
+        public void Execute(IServerSession session, ItemConsumeRequest request)
+        {
+            var player = session.Player;
+            var item = FindItem(player, request.ItemId) as ConsumableItem;
+            var target = (PitObject)FindItem(player, request.TargetId) ?? FindFighter(player, request.TargetId);
+            string text;
+            if (!player.CanUseItem(item, target, out text))
+            {
+                session.Popup("Use Item Failed", text, false);
+                return;
+            }
+            // Of the consumables only the repair kit's effect is in the project (its durability recovery).
+            if (item.Type != ConsumableType.RepairKit)
+                return;
+            var repaired = (PitItem)target;
+            repaired.Durability = (byte)Math.Min(100, repaired.Durability + ConsumableItem.GetRepairKitDurabilityRecovery(item.Rarity));
+            DeleteItem(item, "consumed");
+            session.Send(repaired);
+        }
+
         public void Execute(IServerSession session, DeleteGateKeyRequest request)
         {
             if (session.Player.Keychain.Remove(request.KeyName))
@@ -280,21 +357,10 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FightersRepairRequest request)
         {
             var player = session.Player;
-            foreach (var fighter in request.FighterIds.Select(id => MyFighter(session, id)).Where(f => f != null))
-            {
-                int cost, count;
-                fighter.GetRepairAllCost(out cost, out count);
-                if (cost > player.Money.Value)
-                    break;
-                player.Money.Value -= cost;
-                // The items GetRepairAllCost counts.
-                foreach (var item in fighter.Equipment.GetAll().Where(i => i.CanRepair && i.Rarity > RarityType.NULL))
-                {
-                    item.Durability = 100;
-                    PublishChange(item);
-                }
-            }
-            session.Send(player.Money);
+            // The items PitFighter.GetRepairAllCost counts.
+            foreach (var item in request.FighterIds.Select(id => FindFighter(player, id)).Where(f => f != null)
+                .SelectMany(f => f.Equipment.GetAll()).Where(i => i.CanRepair && i.Rarity > RarityType.NULL).ToArray())
+                Repair(session, item);
         }
 
         public void Execute(IServerSession session, FighterReRollStatsRequest request) { }
@@ -604,7 +670,17 @@ namespace ThePit.Stubs
             session.Send(player.Caps, player.Money);
         }
 
-        public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
+        public void Execute(IServerSession session, CapIncreaseItemsRequest request)
+        {
+            var player = session.Player;
+            var caps = player.Caps;
+            if (!caps.CanIncreaseItems)
+                return;
+            player.Money.Value -= caps.IncreaseItemsCost;
+            caps.IncreaseItems();
+            session.Send(player.Money, caps);
+        }
+
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
         public void Execute(IServerSession session, AuctionsEndingSoonRequest request) { }
         public void Execute(IServerSession session, AuctionsGuildExclusiveRequest request) { }
@@ -930,7 +1006,12 @@ namespace ThePit.Stubs
             session.Send(ClearMailboxCommand.Get(box.NewMailCount));
         }
 
-        public void Execute(IServerSession session, PinItemRequest request) { }
+        public void Execute(IServerSession session, PinItemRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null && item.PinnedOrder <= 0)
+                item.PinnedOrder = PitConstants.GetNextPinSortValue();
+        }
 
         public void Execute(IServerSession session, PinFighterRequest request)
         {
@@ -939,7 +1020,12 @@ namespace ThePit.Stubs
                 fighter.PinnedOrder = PitConstants.GetNextPinSortValue();
         }
 
-        public void Execute(IServerSession session, UnPinItemRequest request) { }
+        public void Execute(IServerSession session, UnPinItemRequest request)
+        {
+            var item = FindItem(session.Player, request.ItemId);
+            if (item != null)
+                item.PinnedOrder = 0;
+        }
 
         public void Execute(IServerSession session, UnPinFighterRequest request)
         {
@@ -1140,6 +1226,36 @@ namespace ThePit.Stubs
             obj.SendTo(session);
             if (owner != null)
                 owner.Send(obj);
+        }
+
+        #endregion
+
+        #region Items
+
+        /// <summary>The player's items: in storage and worn by the player's fighters.</summary>
+        static IEnumerable<PitItem> AllItems(PitPlayer player)
+        {
+            return player.Items.Values.Concat(player.Fighters.Values.SelectMany(f => f.Equipment.GetAll()));
+        }
+
+        static PitItem FindItem(PitPlayer player, int itemId)
+        {
+            return AllItems(player).FirstOrDefault(i => i.Id == itemId);
+        }
+
+        static PitFighter FindFighter(PitPlayer player, int fighterId)
+        {
+            return player.Fighters.Values.FirstOrDefault(f => f.Id == fighterId);
+        }
+
+        /// <summary>Repairs the item to full durability for its cost (PitItem.GetRepairDurabilityCost).</summary>
+        static void Repair(IServerSession session, PitItem item)
+        {
+            int cost, points;
+            item.GetRepairDurabilityCost(out cost, out points);
+            session.Player.Money.Value -= cost;
+            item.Durability = 100;
+            session.Send(item, session.Player.Money);
         }
 
         #endregion
