@@ -178,7 +178,17 @@ namespace ThePit.Stubs
 
         public void Execute(IServerSession session, SubmitPromoCodeRequest request) { }
         public void Execute(IServerSession session, SubmitMagicalSpellRequest request) { }
-        public void Execute(IServerSession session, SetSettingsRequest request) { }
+        public void Execute(IServerSession session, SetSettingsRequest request)
+        {
+            var settings = session.Player.Settings;
+            settings.ProfanityFilter = request.ProfanityFilter;
+            settings.ChatTimestamps = request.ChatTimestamps;
+            settings.DungeonCameraSnapback = request.DungeonCameraSnapback;
+            settings.AutoJoinBattles = request.AutoJoinBattles;
+            settings.FullLogEvents = request.FullLogEvents;
+            settings.OfflineAi = request.OfflineAi;
+            session.Send(settings);
+        }
         public void Execute(IServerSession session, SearchRequestPlayers request)
         {
             // The client lists the players it holds whose names start with the filter.
