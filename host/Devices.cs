@@ -35,7 +35,8 @@ namespace ThePit.Host
 
         /// <summary>
         /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
-        /// named by the panel's field that references them, else by their object path; then the blocking overlay.
+        /// named by the panel's field that references them, else by their object path (a toggle's label that is on ends in
+        /// [on]); then the blocking overlay.
         /// </summary>
         public static void Screen()
         {
@@ -53,6 +54,9 @@ namespace ThePit.Host
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
                     string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+                    // A toggle's label in UiManager's "on" colour (UiManager.SetUiToggleButton) shows as [on].
+                    if ((c is Text || c is TMP_Text) && UiManager.Instance != null && ((Graphic)c).color == UiManager.Instance.UiTextTogglesOn)
+                        text = (text + " [on]").TrimStart();
                     if (string.IsNullOrEmpty(text)) continue;
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }

@@ -88,7 +88,11 @@ namespace ThePit.Host
             config.LiveServerPort = serverPort;
             if (motdUrl != null) config.MotdUrl = motdUrl;
             templates.Select(t => t.GetComponent<SbLogManager>()).First(c => c != null).logHistorySize = 5000; // SbLogHandler's own default
-            canvas.GetComponent<UiManager>().CanvasResolutionDefault = scaler.referenceResolution;
+            var ui = canvas.GetComponent<UiManager>();
+            ui.CanvasResolutionDefault = scaler.referenceResolution;
+            // Toggle labels: on and off in two colours, as the prefab's are, so the screen can tell them apart.
+            ui.UiTextTogglesOn = new Color32(255, 214, 0, 255);
+            ui.UiTextTogglesOff = new Color32(128, 128, 128, 255);
 
             // Logging and the config first: the others read them as they wake.
             Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
