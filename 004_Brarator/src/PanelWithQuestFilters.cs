@@ -82,11 +82,11 @@ public abstract class PanelWithQuestFilters : DirePanelBase
 
         QuestFilterLevelText.text = _filter.Level.GetButtonText();
 
-        // Common counts as "no rarity filter", so the button only lights up from the next tier
-        // upward.
+        // Common, like the filter's unset NULL, counts as "no rarity filter", so the button only
+        // lights up from the next tier upward.
         UiManager.SetUiToggleButton(QuestFilterRarityForeground, QuestFilterRarityText,
-            _filter.Rarity != RarityType.R1);
-        QuestFilterRarityText.text = _filter.Rarity == RarityType.R1
+            _filter.Rarity > RarityType.R1);
+        QuestFilterRarityText.text = _filter.Rarity <= RarityType.R1
             ? "Any Rarity"
             : $"{_filter.Rarity.GetItemName()}+ ({_filter.Rarity})";
 
