@@ -13,6 +13,7 @@ using ThePit.Logic.Network;
 using ThePit.Logic.Network.Commands;
 using ThePit.Logic.Network.Requests;
 using ThePit.Logic.Players;
+using ThePit.Logic.Quests;
 
 namespace ThePit.Stubs
 {
@@ -114,6 +115,8 @@ namespace ThePit.Stubs
             // Starting data for the players job: a title to wear and a gate key to delete.
             player.Titles.Add("Newcomer");
             player.Keychain.Add("Pit Gate Key");
+            // Starting data for the quests job: one solo quest in the player's quest tracker.
+            NewQuest(player);
             return player;
         }
 
@@ -143,7 +146,7 @@ namespace ThePit.Stubs
             session.Send(player);
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
-                .Concat(player.Fighters.Values).Concat(player.Squads.Values));
+                .Concat(player.Fighters.Values).Concat(player.Squads.Values).Concat(QuestsOf(player)));
             session.Send(LoginSuccessCommand.Get(player.Id));
             session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
         }
@@ -307,7 +310,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadHarvestRequest request) { }
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
         public void Execute(IServerSession session, SquadSetCombatPriorityRequest request) { }
-        public void Execute(IServerSession session, InspectQuestRequest request) { }
+        public void Execute(IServerSession session, InspectQuestRequest request)
+        {
+            var quest = QuestsOf(session.Player).FirstOrDefault(q => q.Id == request.QuestId);
+            if (quest != null)
+                session.Send(quest.GetStoryCommand());
+        }
         public void Execute(IServerSession session, SquadSelectRequest request) { }
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
@@ -551,6 +559,35 @@ namespace ThePit.Stubs
         public IEnumerable<PitDungeon> GetDungeons()
         {
             return Enumerable.Empty<PitDungeon>();
+        }
+
+        #endregion
+
+        #region Quests
+
+        readonly List<PitQuest> _quests = new List<PitQuest>();
+
+        /// <summary>
+        /// A level 1 solo quest against the Outlaws with a dagger for reward and a story; the
+        /// player's quest tracker holds its (empty) progress.
+        /// </summary>
+        void NewQuest(PitPlayer player)
+        {
+            var reward = new WeaponItem { Id = ++_lastId, Type = WeaponType.Dagger, Rarity = RarityType.R1, Level = 1 };
+            reward.Name = reward.Type.GetName(reward.Enchant);
+            var quest = new PitQuest
+            {
+                Id = ++_lastId, Name = "Outlaws at the Gate", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
+                Rarity = RarityType.R1, Level = 1, RequiredPoints = 10, ExpireTimeUtc = DateTime.UtcNow.AddDays(7), RewardItem = reward,
+                Story = "Outlaws camp outside the Pit's gate. Drive them off and the dagger is yours.",
+            };
+            player.QuestTracker.Values = new[] { new QuestProgress { QuestId = quest.Id } };
+            _quests.Add(quest);
+        }
+
+        IEnumerable<PitQuest> QuestsOf(PitPlayer player)
+        {
+            return _quests.Where(player.QuestTracker.Contains);
         }
 
         #endregion
