@@ -14,6 +14,7 @@ using ThePit.Logic.Network;
 using ThePit.Logic.Network.Commands;
 using ThePit.Logic.Network.Requests;
 using ThePit.Logic.Players;
+using ThePit.Logic.Quests;
 
 namespace ThePit.Stubs
 {
@@ -110,6 +111,8 @@ namespace ThePit.Stubs
             // Starting data for the players job: a title to wear and a gate key to delete.
             player.Titles.Add("Newcomer");
             player.Keychain.Add("Pit Gate Key");
+            // Starting data for the quests job: one solo quest in the player's quest tracker.
+            NewQuest(player);
             return player;
         }
 
@@ -142,7 +145,7 @@ namespace ThePit.Stubs
                 session.Send(player.Guild.GetSetPrivateMotdCommand());
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
-                .Concat(player.Fighters.Values).Concat(player.Squads.Values));
+                .Concat(player.Fighters.Values).Concat(player.Squads.Values).Concat(QuestsOf(player)));
             foreach (var fighter in player.Fighters.Values.Where(f => f.PinnedOrder > 0))
                 session.Send(fighter.GetPinFighterCommand());
             foreach (var pinned in AllItems(player).Where(i => i.PinnedOrder > 0))
@@ -526,7 +529,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadHarvestRequest request) { }
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
         public void Execute(IServerSession session, SquadSetCombatPriorityRequest request) { }
-        public void Execute(IServerSession session, InspectQuestRequest request) { }
+        public void Execute(IServerSession session, InspectQuestRequest request)
+        {
+            var quest = QuestsOf(session.Player).FirstOrDefault(q => q.Id == request.QuestId);
+            if (quest != null)
+                session.Send(quest.GetStoryCommand());
+        }
         public void Execute(IServerSession session, SquadSelectRequest request) { }
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
@@ -1266,6 +1274,35 @@ namespace ThePit.Stubs
             session.Player.Money.Value -= cost;
             item.Durability = 100;
             session.Send(item, session.Player.Money);
+        }
+
+        #endregion
+
+        #region Quests
+
+        readonly List<PitQuest> _quests = new List<PitQuest>();
+
+        /// <summary>
+        /// A level 1 solo quest against the Outlaws with a dagger for reward and a story; the
+        /// player's quest tracker holds its (empty) progress.
+        /// </summary>
+        void NewQuest(PitPlayer player)
+        {
+            var reward = new WeaponItem { Id = ++_lastId, Type = WeaponType.Dagger, Rarity = RarityType.R1, Level = 1 };
+            reward.Name = reward.Type.GetName(reward.Enchant);
+            var quest = new PitQuest
+            {
+                Id = ++_lastId, Name = "Outlaws at the Gate", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
+                Rarity = RarityType.R1, Level = 1, RequiredPoints = 10, ExpireTimeUtc = DateTime.UtcNow.AddDays(7), RewardItem = reward,
+                Story = "Outlaws camp outside the Pit's gate. Drive them off and the dagger is yours.",
+            };
+            player.QuestTracker.Values = new[] { new QuestProgress { QuestId = quest.Id } };
+            _quests.Add(quest);
+        }
+
+        IEnumerable<PitQuest> QuestsOf(PitPlayer player)
+        {
+            return _quests.Where(player.QuestTracker.Contains);
         }
 
         #endregion
