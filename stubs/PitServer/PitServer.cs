@@ -137,6 +137,8 @@ namespace ThePit.Stubs
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
             session.Send(_guilds);
+            if (ConquestPrizeSilvers != null)
+                session.Send(SetConquestPrizeCommand.Get((float)(ConquestPayoutUtc - DateTime.UtcNow).TotalSeconds, ConquestPrizeSilvers.Value));
             session.Send(player);
             if (player.Guild != null)
                 session.Send(player.Guild.GetSetPrivateMotdCommand());
@@ -1141,6 +1143,17 @@ namespace ThePit.Stubs
             if (owner != null)
                 owner.Send(obj);
         }
+
+        #endregion
+
+        #region Conquest leaderboard
+
+        /// <summary>
+        /// The conquest prize and its payout time, as given with --conquest-prize (the first commit
+        /// has no prize rule); with none given, no prize is sent.
+        /// </summary>
+        public int? ConquestPrizeSilvers;
+        public DateTime ConquestPayoutUtc;
 
         #endregion
     }

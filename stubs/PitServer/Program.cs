@@ -18,6 +18,8 @@ namespace ThePit.Stubs
         {
             int port = 22665;
             var superUsers = new List<string>();
+            int? prize = null;
+            int payoutMinutes = 0;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length)
@@ -25,15 +27,20 @@ namespace ThePit.Stubs
                 else if (args[i] == "--super")
                     while (i + 1 < args.Length && !args[i + 1].StartsWith("--"))
                         superUsers.Add(args[++i]);
+                else if (args[i] == "--conquest-prize" && i + 2 < args.Length)
+                {
+                    prize = int.Parse(args[++i]);
+                    payoutMinutes = int.Parse(args[++i]);
+                }
                 else
                 {
-                    Console.Error.WriteLine("usage: PitServer [--port N] [--super AccountName ...]");
+                    Console.Error.WriteLine("usage: PitServer [--port N] [--super AccountName ...] [--conquest-prize SILVERS MINUTES]");
                     return 2;
                 }
             }
 
             var logger = new BraratorNullLogger();
-            var server = new PitServer(logger, superUsers);
+            var server = new PitServer(logger, superUsers) { ConquestPrizeSilvers = prize, ConquestPayoutUtc = DateTime.UtcNow.AddMinutes(payoutMinutes) };
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("PitServer stand-in (not the game's server) listening on 127.0.0.1:" + port);
