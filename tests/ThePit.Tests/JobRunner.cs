@@ -15,20 +15,25 @@ namespace ThePit.Tests
     /// The server stand-in (stubs/PitServer) as a separate process on a free port, with the lines
     /// it prints; killed when the class's tests are done.
     /// </summary>
-    public sealed class PitServerProcess : IDisposable
+    public class PitServerProcess : IDisposable
     {
         public readonly int Port;
         readonly Process _process;
         readonly List<string> _lines = new List<string>();
 
-        public PitServerProcess()
+        public PitServerProcess() : this(new string[0])
+        {
+        }
+
+        /// <summary>The stand-in with more options after --port and --super boss.</summary>
+        protected PitServerProcess(params string[] options)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            _process = JobRunner.Start(typeof(Stubs.PitServer).Assembly.Location, "--port", Port.ToString(), "--super", "boss");
+            _process = JobRunner.Start(typeof(Stubs.PitServer).Assembly.Location, new[] { "--port", Port.ToString(), "--super", "boss" }.Concat(options).ToArray());
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
