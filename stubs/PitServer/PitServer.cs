@@ -140,6 +140,8 @@ namespace ThePit.Stubs
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
             session.Send(_guilds);
+            if (ConquestPrizeSilvers != null)
+                session.Send(SetConquestPrizeCommand.Get((float)(ConquestPayoutUtc - DateTime.UtcNow).TotalSeconds, ConquestPrizeSilvers.Value));
             session.Send(player);
             if (player.Guild != null)
                 session.Send(player.Guild.GetSetPrivateMotdCommand());
@@ -1304,6 +1306,17 @@ namespace ThePit.Stubs
         {
             return _quests.Where(player.QuestTracker.Contains);
         }
+
+        #endregion
+
+        #region Conquest leaderboard
+
+        /// <summary>
+        /// The conquest prize and its payout time, as given with --conquest-prize (the first commit
+        /// has no prize rule); with none given, no prize is sent.
+        /// </summary>
+        public int? ConquestPrizeSilvers;
+        public DateTime ConquestPayoutUtc;
 
         #endregion
     }
