@@ -166,8 +166,8 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
         _query.Type = _query.Type == FighterType.Healer ? FighterType.NULL : FighterType.Healer;
     }
     /// <summary>
-    /// Sends the search to the server, then opens the list with the fighters already cached locally
-    /// that match the query.
+    /// Sends the search to the server, then opens the list with the fighters cached locally that
+    /// match the query, read each time the list is drawn, so the server's matches show.
     /// </summary>
     protected override void OnSubmit()
     {
@@ -184,6 +184,7 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
         // sorts them by the query's chosen order.
         var fighters = client.Fighters.Values.Where(o => o.IsForSale && _query.IsValid(o)).ToList();
         fighters.Sort(_query.Sort.GetCompareForFighters());
-        return fighters;
+        foreach (var fighter in fighters)
+            yield return fighter;
     }
 }

@@ -200,8 +200,8 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
     }
 
     /// <summary>
-    /// The server search is requested before the list is built, but the list reads whatever items
-    /// the client holds at this moment.
+    /// The server search is requested before the list is built; the list reads the items the
+    /// client holds each time it is drawn, so the server's matches show as they arrive.
     /// </summary>
     protected override void OnSubmit()
     {
@@ -220,13 +220,14 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
 
     /// <summary>
     /// Filters client-side to items for sale that pass the query, then sorts by the chosen order;
-    /// materialised so the sort is applied in place.
+    /// materialised so the sort is applied in place, anew on each enumeration.
     /// </summary>
     private IEnumerable<PitItem> GetQueryItems()
     {
         var client = ClientManager.Client;
         var items = client.Items.Values.Where(o => o.IsForSale && _query.IsValid(o)).ToList();
         items.Sort(_query.Sort.GetCompareForItems());
-        return items;
+        foreach (var item in items)
+            yield return item;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
 using ThePit.Logic.Client;
@@ -43,20 +44,35 @@ public class AuctionSearchPanel : DirePanelBase
         }
     }
 
+    /// <summary>
+    /// The client's fighters and items as they are when enumerated (Values is a snapshot).
+    /// </summary>
+    private static IEnumerable<PitFighter> Fighters()
+    {
+        foreach (var fighter in ClientManager.Client.Fighters.Values)
+            yield return fighter;
+    }
+
+    private static IEnumerable<PitItem> Items()
+    {
+        foreach (var item in ClientManager.Client.Items.Values)
+            yield return item;
+    }
+
     public void OnClick_SearchFighters()
     {
         PanelManager.ShowPanel<AuctionSearchFightersPanel>();
     }
 
     /// <summary>
-    /// Lists read the client cache right after the request, sorted so the earliest end time comes
-    /// first.
+    /// Lists read the client cache each time they are drawn, so the auctions the request brings
+    /// back show, sorted so the earliest end time comes first.
     /// </summary>
     public void OnClick_EndingSoonFighters()
     {
         var client = ClientManager.Client;
         client.DoShopEndingSoon();
-        var fighters = client.Fighters.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
+        var fighters = Fighters().Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
         panel.Set("Auctions Ending Soon", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -73,7 +89,7 @@ public class AuctionSearchPanel : DirePanelBase
             return;
         
         var myGuild = client.MyPlayer.Guild;
-        var fighters = client.Fighters.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
+        var fighters = Fighters().Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
         panel.Set("My Guild Auctions", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -118,7 +134,7 @@ public class AuctionSearchPanel : DirePanelBase
     {
         var client = ClientManager.Client;
         client.DoShopEndingSoon();
-        var items = client.Items.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
+        var items = Items().Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
         
         var panel = PanelManager.ShowPanel<ItemListPanel>();
         panel.Set("Auctions Ending Soon", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -131,7 +147,7 @@ public class AuctionSearchPanel : DirePanelBase
             return;
 
         var myGuild = client.MyPlayer.Guild;
-        var items = client.Items.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
+        var items = Items().Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<ItemListPanel>();
         panel.Set("My Guild Auctions", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
