@@ -229,14 +229,81 @@ namespace ThePit.Stubs
             session.Send(player.Items.Values.Cast<ISbNetSendable>().Concat(player.Fighters.Values));
         }
 
-        public void Execute(IServerSession session, AuctionSetItemRequest request) { }
-        public void Execute(IServerSession session, AuctionSetFighterRequest request) { }
-        public void Execute(IServerSession session, AuctionCancelItemRequest request) { }
-        public void Execute(IServerSession session, AuctionCancelFighterRequest request) { }
-        public void Execute(IServerSession session, ItemBidRequest request) { }
-        public void Execute(IServerSession session, FighterBidRequest request) { }
-        public void Execute(IServerSession session, ItemBuyoutRequest request) { }
-        public void Execute(IServerSession session, FighterBuyoutRequest request) { }
+        public void Execute(IServerSession session, AuctionSetItemRequest request)
+        {
+            var item = AuctionItem(request.ItemId);
+            string text;
+            if (session.Player.CanSetItemAuction(item, request.MinBid, request.Buyout, request.Days, request.MyGuildOnly, out text))
+                SetAuction(session, item.Auction, request.MinBid, request.Buyout, request.Days, request.MyGuildOnly);
+        }
+
+        public void Execute(IServerSession session, AuctionSetFighterRequest request)
+        {
+            var fighter = AuctionFighter(request.FighterId);
+            string text;
+            if (session.Player.CanSetFighterAuction(fighter, request.MinBid, request.Buyout, request.Days, request.MyGuildOnly, out text))
+                SetAuction(session, fighter.Auction, request.MinBid, request.Buyout, request.Days, request.MyGuildOnly);
+        }
+
+        public void Execute(IServerSession session, AuctionCancelItemRequest request)
+        {
+            var item = AuctionItem(request.ItemId);
+            string text;
+            if (session.Player.CanCancelAuction(item, out text))
+                ClearAuction(session, item.Auction);
+        }
+
+        public void Execute(IServerSession session, AuctionCancelFighterRequest request)
+        {
+            var fighter = AuctionFighter(request.FighterId);
+            string text;
+            if (session.Player.CanCancelAuction(fighter, out text))
+                ClearAuction(session, fighter.Auction);
+        }
+
+        public void Execute(IServerSession session, ItemBidRequest request)
+        {
+            var item = AuctionItem(request.ItemId);
+            string text;
+            if (session.Player.CanBidOnItem(item, request.MaxBid, out text))
+                Bid(session, item.Auction, request.MaxBid);
+        }
+
+        public void Execute(IServerSession session, FighterBidRequest request)
+        {
+            var fighter = AuctionFighter(request.FighterId);
+            string text;
+            if (session.Player.CanBidOnFighter(fighter, request.MaxBid, out text))
+                Bid(session, fighter.Auction, request.MaxBid);
+        }
+
+        public void Execute(IServerSession session, ItemBuyoutRequest request)
+        {
+            var buyer = session.Player;
+            var item = AuctionItem(request.ItemId);
+            int cost;
+            string text;
+            if (buyer.Items.IsFull || !buyer.CanBuyoutItem(item, out cost, out text) || cost > buyer.Money.Value)
+                return;
+            Sell(session, item.Auction, item.Location.Player, cost);
+            item.Location.Set(buyer);
+            PublishChange(item.Location);
+            session.Send(item);
+        }
+
+        public void Execute(IServerSession session, FighterBuyoutRequest request)
+        {
+            var buyer = session.Player;
+            var fighter = AuctionFighter(request.FighterId);
+            int cost;
+            string text;
+            if (buyer.Fighters.IsFull || !buyer.CanBuyoutFighter(fighter, out cost, out text) || cost > buyer.Money.Value)
+                return;
+            Sell(session, fighter.Auction, fighter.Player, cost);
+            fighter.Player = buyer;
+            PublishChange(fighter);
+            session.Send(fighter);
+        }
         public void Execute(IServerSession session, ItemRepairRequest request) { }
         public void Execute(IServerSession session, CraftItemRequest request) { }
         public void Execute(IServerSession session, ItemUnequipRequest request) { }
@@ -606,10 +673,27 @@ namespace ThePit.Stubs
 
         public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
-        public void Execute(IServerSession session, AuctionsEndingSoonRequest request) { }
-        public void Execute(IServerSession session, AuctionsGuildExclusiveRequest request) { }
-        public void Execute(IServerSession session, SearchRequestFighters request) { }
-        public void Execute(IServerSession session, SearchRequestItems request) { }
+        // Every auction the player may bid on: none exclusive to another guild.
+        public void Execute(IServerSession session, AuctionsEndingSoonRequest request)
+        {
+            session.Send(ForSale(g => g == null || g == session.Player.Guild));
+        }
+
+        public void Execute(IServerSession session, AuctionsGuildExclusiveRequest request)
+        {
+            if (session.Player.Guild != null)
+                session.Send(ForSale(g => g == session.Player.Guild));
+        }
+
+        public void Execute(IServerSession session, SearchRequestFighters request)
+        {
+            session.Send(_accounts.SelectMany(a => a.Player.Fighters.Values).Where(f => f.IsForSale && request.Query.IsValid(f)));
+        }
+
+        public void Execute(IServerSession session, SearchRequestItems request)
+        {
+            session.Send(_accounts.SelectMany(a => a.Player.Items.Values).Where(i => i.IsForSale && request.Query.IsValid(i)));
+        }
 
         // Super requests: each must check the sender's rights (session.StaffMember / Player.SuperUser).
         public void Execute(IServerSession session, SuperSilenceRequest request) { }
@@ -1140,6 +1224,75 @@ namespace ThePit.Stubs
             obj.SendTo(session);
             if (owner != null)
                 owner.Send(obj);
+        }
+
+        #endregion
+
+        #region Auctions
+
+        PitItem AuctionItem(int itemId)
+        {
+            return _accounts.SelectMany(a => a.Player.Items.Values).FirstOrDefault(i => i.Id == itemId);
+        }
+
+        PitFighter AuctionFighter(int fighterId)
+        {
+            return _accounts.SelectMany(a => a.Player.Fighters.Values).FirstOrDefault(f => f.Id == fighterId);
+        }
+
+        /// <summary>Every item and fighter for sale whose auction's exclusive guild passes the test.</summary>
+        IEnumerable<ISbNetSendable> ForSale(Func<PitGuild, bool> guild)
+        {
+            var players = _accounts.Select(a => a.Player).ToList();
+            return players.SelectMany(p => p.Items.Values).Where(i => i.IsForSale && guild(i.Auction.ExclusiveGuild)).Cast<ISbNetSendable>()
+                .Concat(players.SelectMany(p => p.Fighters.Values).Where(f => f.IsForSale && guild(f.Auction.ExclusiveGuild)));
+        }
+
+        /// <summary>
+        /// The auction shows the changed state to whoever knows it and to the sender (a seller, bidder or buyer).
+        /// </summary>
+        void SendAuction(IServerSession session, ISbNetSendable auction)
+        {
+            PublishChange(auction);
+            session.Send(auction);
+        }
+
+        void SetAuction<T>(IServerSession session, AuctionComponent<T> auction, int minBid, int buyout, double days, bool myGuildOnly) where T : PitObject
+        {
+            auction.CurrentBid = minBid;
+            auction.Buyout = buyout;
+            auction.EndTimeUtc = DateTime.UtcNow.AddDays(days);
+            auction.ExclusiveGuild = myGuildOnly ? session.Player.Guild : null;
+            SendAuction(session, auction);
+        }
+
+        void ClearAuction<T>(IServerSession session, AuctionComponent<T> auction) where T : PitObject
+        {
+            auction.Clear();
+            SendAuction(session, auction);
+        }
+
+        /// <summary>
+        /// A new bidder's bid stands at the auction's minimum next bid; the top bidder only raises the max bid.
+        /// 001 has no code for what a bid does with silver, so none moves.
+        /// </summary>
+        void Bid<T>(IServerSession session, AuctionComponent<T> auction, int maxBid) where T : PitObject
+        {
+            if (auction.Bidder != session.Player)
+                auction.CurrentBid = auction.MinNextBid;
+            auction.MaxBid = maxBid;
+            auction.Bidder = session.Player;
+            SendAuction(session, auction);
+        }
+
+        /// <summary>The buyer pays the cost CanBuyout counts to the seller, and the auction ends.</summary>
+        void Sell<T>(IServerSession session, AuctionComponent<T> auction, PitPlayer seller, int cost) where T : PitObject
+        {
+            session.Player.Money.Value -= cost;
+            seller.Money.Value += cost;
+            PublishChange(seller.Money);
+            session.Send(session.Player.Money);
+            ClearAuction(session, auction);
         }
 
         #endregion
