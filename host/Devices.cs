@@ -35,7 +35,8 @@ namespace ThePit.Host
 
         /// <summary>
         /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
-        /// named by the panel's field that references them, else by their object path; then the blocking overlay.
+        /// named by the panel's field that references them, else by their object path; then the status bar, the Steam overlay
+        /// and the blocking overlay.
         /// </summary>
         public static void Screen()
         {
@@ -51,6 +52,10 @@ namespace ThePit.Host
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }
             }
+            var ui = UiManager.Instance;
+            if (ui != null && ui.StatusBar.activeInHierarchy)
+                Console.WriteLine("[StatusBar] " + string.Join(" | ", new[] { ui.StatusBarSilversText, ui.StatusBarSkullsText, ui.StatusBarLocationText }.Select(t => t.text)));
+            if (SteamDistribution.Waiting != null) Console.WriteLine("[Steam overlay] " + SteamDistribution.Waiting);
             var popups = PopupManager.Instance;
             if (popups != null && popups.BlockingOverlay.activeInHierarchy)
                 Console.WriteLine("[blocked] " + popups.BlockingOverlayText.text);

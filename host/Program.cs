@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Brarator.Unity;
+using Brarator.Unity.Purchasing;
 using ThePit.Logic.Events;
 using UnityEngine;
 
@@ -14,8 +15,8 @@ namespace ThePit.Host
     public static class Program
     {
         const float FrameTime = 1f / 60f;
-        const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--verbose]\n" +
-            "commands (one a line on standard input): screen | type Panel[.Part].Field text | click Panel[.Part[n]|.Path[#N]].Method [argument] | key KEY | wait SECONDS | quit";
+        const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--steam APPID] [--product ID=NAME]... [--verbose]\n" +
+            "commands (one a line on standard input): screen | type Panel[.Part].Field text | click Panel[.Part[n]|.Path[#N]].Method [argument] | key KEY | steam | wait SECONDS | quit";
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         static volatile bool inputEnded;
@@ -26,11 +27,19 @@ namespace ThePit.Host
         public static int Main(string[] args)
         {
             string server = "127.0.0.1:22665", data = Path.Combine(Directory.GetCurrentDirectory(), "data"), motd = null;
+            uint? steam = null;
+            var products = new System.Collections.Generic.List<SbIapManager.IapProduct>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server" && i + 1 < args.Length) server = args[++i];
                 else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--motd" && i + 1 < args.Length) motd = args[++i];
+                else if (args[i] == "--steam" && i + 1 < args.Length) steam = uint.Parse(args[++i]);
+                else if (args[i] == "--product" && i + 1 < args.Length)
+                {
+                    var p = args[++i];
+                    products.Add(new SbIapManager.IapProduct { Id = p.Split('=')[0], Name = p.Substring(p.IndexOf('=') + 1) });
+                }
                 else if (args[i] == "--verbose") verbose = true;
                 else
                 {
@@ -52,6 +61,8 @@ namespace ThePit.Host
             Application.persistentDataPath = Path.GetFullPath(data);
 
             Prefabs.Build(server.Substring(0, colon), port, motd);
+            Prefabs.Managers.Select(t => t.GetComponent<SbIapManager>()).First(c => c != null).Products = products.ToArray();
+            if (steam != null) SteamDistribution.Build(steam.Value);
             Prefabs.Start();
             MessageManager.Subscribe<GameEventArgs>(lines, e => lastEventFrame = Time.frameCount);
 
@@ -102,6 +113,7 @@ namespace ThePit.Host
                     case "type": Devices.Type(Part(parts, 1), parts.Length > 2 ? parts[2] : string.Empty); break;
                     case "click": Devices.Click(Part(parts, 1), parts.Length > 2 ? parts[2] : null); break;
                     case "key": Devices.Key(Part(parts, 1)); break;
+                    case "steam": SteamDistribution.Answer(); break;
                     case "wait": RunFor(float.Parse(Part(parts, 1), System.Globalization.CultureInfo.InvariantCulture)); break;
                     default: throw new ArgumentException("unknown command " + parts[0] + "\n" + Usage);
                 }
