@@ -100,10 +100,11 @@ namespace ThePit.Tests
         /// <summary>
         /// Runs the host with the script until it ends (60 s at most). dataDir is the folder of its
         /// saved config; a new empty one when null. Pass the same folder to two runs to share it.
+        /// hostArgs are the host's other options (e.g. --steam APPID).
         /// </summary>
-        public static JobRun Run(PitServerProcess server, string script, string dataDir = null)
+        public static JobRun Run(PitServerProcess server, string script, string dataDir = null, params string[] hostArgs)
         {
-            return Begin(server, script, dataDir)(string.Empty);
+            return Begin(server, script, dataDir, hostArgs)(string.Empty);
         }
 
         /// <summary>
@@ -111,12 +112,12 @@ namespace ThePit.Tests
         /// it waits for more input); the function returned feeds it the rest and ends the run as Run does.
         /// Runs begun side by side are clients of one server at once.
         /// </summary>
-        public static Func<string, JobRun> Begin(PitServerProcess server, string script, string dataDir = null)
+        public static Func<string, JobRun> Begin(PitServerProcess server, string script, string dataDir = null, params string[] hostArgs)
         {
             dataDir = dataDir ?? NewDataDir();
             int first = server.LineCount;
             var process = Start(typeof(ThePit.Host.Program).Assembly.Location,
-                "--server", "127.0.0.1:" + server.Port, "--data", dataDir);
+                new[] { "--server", "127.0.0.1:" + server.Port, "--data", dataDir }.Concat(hostArgs).ToArray());
             var output = new StringBuilder();
             var log = new StringBuilder();
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
