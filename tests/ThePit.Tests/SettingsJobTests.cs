@@ -36,7 +36,7 @@ namespace ThePit.Tests
                 "click SettingsPanel.OnClick_Gameplay\nclick SettingsGameplayPanel.OnClick_ToggleChatTimestamps\nscreen\n" +
                 "click PopupPanel.OnClick_Okay\nclick SettingsGameplayPanel.OnClick_GoBackToSettings\n" +
                 "click SettingsPanel.OnClick_Sound\nscreen\nclick SettingsSoundPanel.OnClick_GoBackToSettings\n" +
-                "click SettingsPanel.OnClick_Keybind\nscreen\nquit\n", data, "file://" + motd);
+                "click SettingsPanel.OnClick_Keybind\nscreen\nquit\n", data, "--motd", "file://" + motd);
 
             var screens = run.Screens;
             Assert.Contains("MotdText: Arena opens at dawn", screens[0]);
