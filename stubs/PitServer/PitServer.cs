@@ -6,6 +6,7 @@ using NUtility.Shared;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
+using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Guilds;
@@ -238,7 +239,31 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, ItemBuyoutRequest request) { }
         public void Execute(IServerSession session, FighterBuyoutRequest request) { }
         public void Execute(IServerSession session, ItemRepairRequest request) { }
-        public void Execute(IServerSession session, CraftItemRequest request) { }
+        public void Execute(IServerSession session, CraftItemRequest request)
+        {
+            var player = session.Player;
+            var recipe = ItemRecipe.AllRecipe.FirstOrDefault(r => r.Id == request.RecipeId);
+            string text;
+            if (!player.CanCraftItem(recipe, request.Level, out text))
+            {
+                session.Popup("Craft Item Failed", text, false);
+                return;
+            }
+            var cost = recipe.GetCraftingCost();
+            if (cost > player.Money.Value)
+                return;
+            player.Money.Value -= cost;
+            player.Crafting.RemoveMaterials(recipe);
+            if (recipe.CraftingCooldownMinutes > 0 && recipe.IsMasterwork)
+                player.Crafting.NextMasterworkCraftTimeUtc = DateTime.UtcNow.AddMinutes(recipe.CraftingCooldownMinutes);
+            else if (recipe.CraftingCooldownMinutes > 0)
+                player.Crafting.NextCraftTimeUtc = DateTime.UtcNow.AddMinutes(recipe.CraftingCooldownMinutes);
+            player.Stats.DbObj.IncrementCrafting(recipe.Rarity);
+            var item = NewItem(recipe, request.Level);
+            item.Location.Set(player);
+            session.Send(player.Money, player.Crafting, item);
+            session.Send(ShowNewItemCommand.Get(item, 0));
+        }
         public void Execute(IServerSession session, ItemUnequipRequest request) { }
 
         public void Execute(IServerSession session, ItemEquipSwapRequest request)
@@ -1092,6 +1117,35 @@ namespace ThePit.Stubs
                 g.Stats.MemberCount = g.Members.Count;
                 PublishChange(g);
             }
+        }
+
+        #endregion
+
+        #region Crafting
+
+        /// <summary>
+        /// The item a recipe makes, of the project's item classes: its type, meta, rarity and name at the level.
+        /// A material stack holds as many as a harvest of that rarity gives (ResourceActionsPanel's "+rarity").
+        /// </summary>
+        PitItem NewItem(ItemRecipe recipe, int level)
+        {
+            PitItem item;
+            switch (recipe.ItemType)
+            {
+                case PitItemType.Weapon: item = new WeaponItem { Type = recipe.WeaponMeta, Enchant = recipe.EnchantMeta, Name = recipe.Name }; break;
+                case PitItemType.Armor: item = new ArmorItem { Type = recipe.ArmorMeta, Enchant = recipe.EnchantMeta, Name = recipe.Name }; break;
+                case PitItemType.Trinket: item = new TrinketItem { Type = recipe.TrinketMeta, Enchant = recipe.EnchantMeta, Name = recipe.Name }; break;
+                default:
+                    var count = recipe.ConsumableMeta == ConsumableType.Crafting ? (int)recipe.Rarity : 0;
+                    item = new ConsumableItem { Type = recipe.ConsumableMeta, CraftingMeta = recipe.CraftingMeta, RaceMeta = recipe.RaceMeta,
+                        PetMeta = recipe.PetMeta, CountMeta = count,
+                        Name = recipe.ConsumableMeta.GetName(recipe.Rarity, recipe.PetMeta, recipe.RaceMeta, recipe.CraftingMeta, count) };
+                    break;
+            }
+            item.Id = ++_lastId;
+            item.Rarity = recipe.Rarity;
+            item.Level = (byte)level;
+            return item;
         }
 
         #endregion
