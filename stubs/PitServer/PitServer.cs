@@ -300,7 +300,22 @@ namespace ThePit.Stubs
                 session.Send(session.Player.Keychain);
         }
 
-        public void Execute(IServerSession session, ItemEnhanceRequest request) { }
+        public void Execute(IServerSession session, ItemEnhanceRequest request)
+        {
+            var player = session.Player;
+            var item = player.Fighters.Values.SelectMany(f => f.Equipment.GetAll()).FirstOrDefault(i => i.Id == request.ItemId);
+            var relic = DungeonRelic.Get(request.RelicRarity, request.RelicStat);
+            string text;
+            if (!player.CanEnhanceItem(item, relic, out text))
+            {
+                session.Popup("Enhance Item Failed", text, false);
+                return;
+            }
+            if (!PayRelicEnhance(player, relic))
+                return;
+            item.Stats.RelicBonus = relic;
+            PublishChange(item);
+        }
 
         public void Execute(IServerSession session, FightersRepairRequest request)
         {
@@ -431,7 +446,21 @@ namespace ThePit.Stubs
             PublishChange(fighter);
         }
 
-        public void Execute(IServerSession session, FighterEnhanceRequest request) { }
+        public void Execute(IServerSession session, FighterEnhanceRequest request)
+        {
+            var fighter = MyFighter(session, request.FighterId);
+            var relic = DungeonRelic.Get(request.RelicRarity, request.RelicStat);
+            string text;
+            if (!session.Player.CanEnhanceFighter(fighter, relic, out text))
+            {
+                session.Popup("Enhance Fighter Failed", text, false);
+                return;
+            }
+            if (!PayRelicEnhance(session.Player, relic))
+                return;
+            fighter.Stats.RelicBonus = relic;
+            PublishChange(fighter);
+        }
         public void Execute(IServerSession session, SetTitleRequest request)
         {
             // As the client's DoSetTitle: one's own titles, or any player's for a super user.
@@ -1146,6 +1175,17 @@ namespace ThePit.Stubs
             item.Rarity = recipe.Rarity;
             item.Level = (byte)level;
             return item;
+        }
+
+        /// <summary>Takes the relic's enhance price (SilverCost.GetRelicEnhanceCost) when the player has it.</summary>
+        bool PayRelicEnhance(PitPlayer player, DungeonRelic relic)
+        {
+            var cost = relic.Rarity.GetRelicEnhanceCost();
+            if (cost > player.Money.Value)
+                return false;
+            player.Money.Value -= cost;
+            PublishChange(player.Money);
+            return true;
         }
 
         #endregion
