@@ -22,7 +22,7 @@ namespace ThePit.Host
     /// </summary>
     public static class Prefabs
     {
-        const int MaxDepth = 3;
+        const int MaxDepth = 4;
         const int ArrayLength = 3;
 
         static readonly Assembly EngineAssembly = typeof(UnityEngine.Object).Assembly;
