@@ -29,6 +29,32 @@ namespace ThePit.Host
         }
 
         /// <summary>
+        /// What a click names: the top visible panel of that class, else the first active object of that class in the
+        /// visible panels (top first), then elsewhere in the scene (the world map's markers); "Class[text]" takes the
+        /// first that shows text.
+        /// </summary>
+        static MonoBehaviour FindTarget(string name)
+        {
+            string filter = null;
+            int open = name.IndexOf('[');
+            if (open > 0 && name.EndsWith("]"))
+            {
+                filter = name.Substring(open + 1, name.Length - open - 2);
+                name = name.Substring(0, open);
+            }
+            var target = VisiblePanels().Reverse().SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>())
+                .Concat(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy))
+                .FirstOrDefault(b => b.GetType().Name == name && (filter == null || b.GetComponentsInChildren<Component>().Any(c => TextOf(c)?.Contains(filter) == true)));
+            if (target == null) throw new ArgumentException("no visible " + name + (filter == null ? "" : " showing " + filter));
+            return target;
+        }
+
+        static string TextOf(Component c)
+        {
+            return c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+        }
+
+        /// <summary>
         /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
         /// named by the panel's field that references them, else by their object path; then the blocking overlay.
         /// </summary>
@@ -47,7 +73,7 @@ namespace ThePit.Host
                 }
                 foreach (var c in panel.GetComponentsInChildren<Component>())
                 {
-                    string text = c is Text t ? t.text : c is TMP_Text tmp ? tmp.text : c is InputField input ? input.text : null;
+                    string text = TextOf(c);
                     if (string.IsNullOrEmpty(text)) continue;
                     Console.WriteLine("  " + Name(panel, c.gameObject, names) + ": " + text.Replace("\n", "\n    "));
                 }
@@ -88,10 +114,13 @@ namespace ThePit.Host
             input.DeactivateInputField();
         }
 
-        /// <summary>click Panel.Method [argument]: calls the visible panel's button method as the wired button would.</summary>
+        /// <summary>
+        /// click Panel.Method [argument]: calls the visible panel's button method as the wired button would; a list's
+        /// button (Class[text].Method) or a scene object's the same way.
+        /// </summary>
         public static void Click(string target, string argument)
         {
-            var panel = FindPanel(Before(target));
+            var panel = FindTarget(Before(target));
             var name = After(target);
             var methods = panel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
@@ -114,14 +143,14 @@ namespace ThePit.Host
 
         static string Before(string target)
         {
-            int dot = target.IndexOf('.');
+            int dot = target.LastIndexOf('.');
             if (dot < 0) throw new ArgumentException("expected Panel.Member, got " + target);
             return target.Substring(0, dot);
         }
 
         static string After(string target)
         {
-            return target.Substring(target.IndexOf('.') + 1);
+            return target.Substring(target.LastIndexOf('.') + 1);
         }
     }
 }
