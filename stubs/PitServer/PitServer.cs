@@ -6,6 +6,8 @@ using NUtility.Shared;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
+using ThePit.Logic.Battles;
+using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
@@ -41,6 +43,7 @@ namespace ThePit.Stubs
         {
             Logger = logger;
             _superUsers = new HashSet<string>(superUsers, StringComparer.OrdinalIgnoreCase);
+            Dungeon = NewDungeon();
         }
 
         public IBraratorLogger Logger { get; private set; }
@@ -111,6 +114,17 @@ namespace ThePit.Stubs
             var weapon = new WeaponItem { Id = ++_lastId, Type = WeaponType.Shortsword, Rarity = RarityType.R1, Level = 1 };
             weapon.Name = weapon.Type.GetName(weapon.Enchant);
             weapon.Location.Set(player);
+
+            // Squads take three fighters and the build panel lists the player's hero first: a hero and an archer join
+            // the warrior, and the dungeon's checkpoint is on the player's map.
+            foreach (var type in new[] { FighterType.Hero, FighterType.Archer })
+            {
+                var more = new PitFighter(isServer: true) { Id = ++_lastId, Type = type, Rarity = RarityType.R1, Name = type.GetName(RaceType.Human) };
+                more.Visuals.Race = RaceType.Human;
+                more.Visuals.Sex = SexType.Male;
+                more.Player = player;
+            }
+            player.Map.AddCheckpoint(Dungeon.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
             return player;
         }
 
@@ -137,6 +151,7 @@ namespace ThePit.Stubs
             player.MySession = session;
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
+            session.Send(Dungeon);
             session.Send(player);
             session.Send(player.Titles, player.Keychain);
             session.Send(player.Items.Values.Cast<ISbNetSendable>()
@@ -227,13 +242,44 @@ namespace ThePit.Stubs
         }
 
         public void Execute(IServerSession session, InspectSquadRequest request) { }
-        public void Execute(IServerSession session, SquadDeployRequest request) { }
+        public void Execute(IServerSession session, SquadDeployRequest request)
+        {
+            var player = session.Player;
+            var node = GetDungeons().Where(d => d.Id == request.CheckpointDungeonId).Select(d => d.GetNode(request.CheckpointX, request.CheckpointY)).FirstOrDefault();
+            var fighters = new[] { request.FighterIdA, request.FighterIdB, request.FighterIdC }
+                .Select(id => player.Fighters.Values.FirstOrDefault(f => f.Id == id)).ToArray();
+            string text = player.Map.ContainsCheckpoint(node) ? null : "You have not explored that checkpoint!";
+            if (text != null || !player.CanDeploySquad(node, fighters[0], fighters[1], fighters[2], out text) ||
+                !PitUtility.ValidateSquad(3, 3, true, player, fighters, out text))
+            {
+                session.Popup("Deploy Squad Failed", text, false);
+                return;
+            }
+            var squad = new PitSquad(isServer: true)
+            {
+                Id = ++_lastId, Name = GreekLetters.GetUniqueName(Squads.Count), Player = player,
+                LeaderRace = fighters[0].Visuals.Race, LeaderSex = fighters[0].Visuals.Sex,
+            };
+            squad.MyDungeon = node.Dungeon;
+            squad.Node = node;
+            foreach (var fighter in fighters)
+                fighter.Squad = squad;
+            squad.State.GoIdle(false);
+            Squads.Add(squad);
+            // Each fighter sends its squad first, and the squad its player and dungeon.
+            session.Send(fighters);
+        }
         public void Execute(IServerSession session, SquadAttackRequest request) { }
         public void Execute(IServerSession session, SquadDestroyResourceRequest request) { }
         public void Execute(IServerSession session, SquadExitRequest request) { }
         public void Execute(IServerSession session, SquadGuardRequest request) { }
         public void Execute(IServerSession session, SquadUnGuardRequest request) { }
-        public void Execute(IServerSession session, SquadMoveRequest request) { }
+        public void Execute(IServerSession session, SquadMoveRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad != null)
+                squad.State.SetMoveTarget(request.NodeX == byte.MaxValue ? null : squad.MyDungeon.GetNode(request.NodeX, request.NodeY), request.Option, true);
+        }
         public void Execute(IServerSession session, SquadFollowRequest request) { }
         public void Execute(IServerSession session, SquadSearchRequest request) { }
         public void Execute(IServerSession session, SquadCancelActionRequest request) { }
@@ -245,7 +291,17 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
         public void Execute(IServerSession session, SquadSetCombatPriorityRequest request) { }
         public void Execute(IServerSession session, InspectQuestRequest request) { }
-        public void Execute(IServerSession session, SquadSelectRequest request) { }
+        public void Execute(IServerSession session, SquadSelectRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null || !squad.GetCanSelect(session.Player))
+                return;
+            session.SelectedSquad = squad;
+            if (session.SelectedDungeon != squad.MyDungeon)
+                session.OnNewDungeon(squad.MyDungeon, new HashSet<ISbNetSendable>());
+            Show(session);
+            session.Send(DungeonEnterCommand.Get(squad));
+        }
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
         public void Execute(IServerSession session, BattleActionRequest request) { }
@@ -425,6 +481,112 @@ namespace ThePit.Stubs
 
         #endregion
 
+        #region Dungeons and squads
+
+        /// <summary>The stand-in's one dungeon and every squad deployed in it.</summary>
+        public readonly PitDungeon Dungeon;
+        public readonly List<PitSquad> Squads = new List<PitSquad>();
+        readonly DungeonPathfinder _pathfinder = new DungeonPathfinder();
+
+        /// <summary>
+        /// A few rooms in the middle of the grid: a quick-travel checkpoint, the hall beside it, a wood supply (full,
+        /// ready to harvest) east of the hall and a relic north of it.
+        /// </summary>
+        PitDungeon NewDungeon()
+        {
+            var dungeon = new PitDungeon(isServer: true)
+            {
+                Id = ++_lastId, Name = "Old Mine", Level = 1, Region = "Lowlands", MapX = 10, MapY = 10,
+                WorldMapVisualMap = MapType.Cave, WorldMapVisualWeather = MapWeather.Normal,
+            };
+            var gate = dungeon.GetCenterNode();
+            var hall = gate.Connect(Direction.E);
+            var mine = hall.Connect(Direction.E);
+            var shrine = hall.Connect(Direction.N);
+            foreach (var (node, name) in new[] { (gate, "Gate"), (hall, "Hall"), (mine, "Mine"), (shrine, "Shrine") })
+            {
+                node.Name = name;
+                node.Map = MapType.Cave;
+                node.Weather = MapWeather.Normal;
+            }
+            gate.Checkpoint = CheckpointType.QuickTravel;
+            mine.Resource = DungeonResource.Get(RarityType.R1, CraftingMaterial.Wood);
+            mine.Resource.PercentFull = 100;
+            shrine.Relic = DungeonRelic.Get(RarityType.R1, StatType.Attack);
+            return dungeon;
+        }
+
+        static PitSquad MySquad(IServerSession session, int squadId)
+        {
+            return session.Player.Squads.Values.FirstOrDefault(s => s.Id == squadId);
+        }
+
+        /// <summary>
+        /// Sends a session what its player's squads in its dungeon see: each room in sight the first time, and each
+        /// squad in those rooms, with its room and state, the first time it is in sight.
+        /// </summary>
+        void Show(IServerSession session)
+        {
+            var tested = new HashSet<ISbNetSendable>();
+            var sight = session.Player.Squads.Values.Where(s => s.Node != null && s.MyDungeon == session.SelectedDungeon)
+                .SelectMany(s => s.Node.GetVisibleNodes()).Distinct().ToArray();
+            foreach (var node in sight.Where(n => !session.HasSeenNode(n)))
+                session.TryRefresh(node, tested);
+            foreach (var squad in sight.SelectMany(n => n.Squads.Values).Where(s => session.MyVisibleSquads.Add(s)).ToArray())
+            {
+                squad.SendTo(session, tested);
+                session.Send(squad.GetSetNodeCommand());
+                session.Send(squad.State.GetSetStateCommand());
+            }
+        }
+
+        /// <summary>
+        /// Called from the game loop: an idle squad with a move or follow target starts a step toward it, which takes
+        /// the squad's move time; a finished step puts the squad, and the relic or resource it moves, in the next room.
+        /// </summary>
+        public void Update()
+        {
+            bool moved = false;
+            foreach (var squad in Squads.ToArray())
+            {
+                var state = squad.State;
+                var from = squad.Node;
+                if (state.IsMoving && !state.ActionTime.IsActive)
+                {
+                    var to = from.GetNeighbor(state.Action.GetDirection());
+                    if (state.Action.IsMovingRelic() && from.Relic != null)
+                        from.Relic.Node = to;
+                    if (state.Action.IsMovingResource() && from.Resource != null)
+                        from.Resource.Node = to;
+                    squad.Node = to;
+                    squad.MyDungeon.SendToWatchers(to, squad.GetSetNodeCommand());
+                    OnNodePrivateChanged(from);
+                    OnNodePrivateChanged(to);
+                    state.GoIdle(false);
+                    moved = true;
+                }
+                if (!state.IsIdle)
+                    continue;
+                var target = state.FollowTarget != null ? state.FollowTarget.Node : state.MoveTarget;
+                var step = target == null || target == squad.Node || target.Dungeon != squad.MyDungeon ? null : _pathfinder.GetNextStep(squad.Node, target);
+                if (step != null)
+                {
+                    var dir = squad.Node.GetNeighborDirection(step);
+                    state.SetMoveAction(dir, squad.GetMoveTime(state.MoveOption), state.MoveOption);
+                    squad.MyDungeon.SendToWatchers(squad.Node, squad.GetShowMoveCommand(dir));
+                }
+                else if (state.MoveTarget != null)
+                    state.SetMoveTarget(null, state.MoveOption, true);
+                if (step != null || squad.Node != from)
+                    state.Publish();
+            }
+            if (moved)
+                foreach (var s in LoggedIn.Where(s => s.SelectedDungeon != null))
+                    Show(s);
+        }
+
+        #endregion
+
         #region Broadcast
 
         public void Send(ISbNetCommand command)
@@ -482,7 +644,7 @@ namespace ThePit.Stubs
 
         public IEnumerable<PitDungeon> GetDungeons()
         {
-            return Enumerable.Empty<PitDungeon>();
+            return new[] { Dungeon };
         }
 
         #endregion

@@ -96,6 +96,7 @@ namespace ThePit.Stubs
         {
             MyVisibleNodes.Add(node);
             Send(node.GetSetLayoutCommand(), tested);
+            Send(node.GetSetPrivateCommand(), tested);
         }
 
         public bool HasSeenNode(DungeonNode node) { return MyVisibleNodes.Contains(node); }
@@ -105,6 +106,7 @@ namespace ThePit.Stubs
         {
             _selectedDungeon = dungeon;
             MyVisibleNodes.Clear();
+            MyVisibleSquads.Clear();
             if (dungeon != null)
                 dungeon.SendTo(this, tested);
         }

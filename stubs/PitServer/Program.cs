@@ -62,6 +62,7 @@ namespace ThePit.Stubs
                         catch (Exception e) { Console.Error.WriteLine(request.GetType().Name + ": " + e); }
                     }
                 }
+                server.Update();
                 Thread.Sleep(16);
             }
         }

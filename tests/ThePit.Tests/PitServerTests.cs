@@ -66,7 +66,7 @@ namespace ThePit.Tests
             Assert.NotNull(ui.Get<LoginSuccessEventArgs>());
             Assert.Equal("alice", client.MyPlayer.Name);
             Assert.False(client.MyPlayer.SuperUser);
-            Assert.Single(client.MyPlayer.Fighters.Values);
+            Assert.Equal(3, client.MyPlayer.Fighters.Count);
             Assert.Single(client.MyPlayer.Items.Values);
             Assert.True(_server.HasLine("- AccountCreateRequest ServerNetworkVersion=59 Blob=byte["));
             Assert.True(_server.HasLine("- AccountLoginRequest ServerNetworkVersion=59 Blob=byte["));
