@@ -92,7 +92,7 @@ namespace ThePit.Host
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) return true;
             Console.WriteLine("> " + line);
-            var parts = line.Split(new[] { ' ' }, 3);
+            var parts = Split(line);
             try
             {
                 switch (parts[0])
@@ -111,6 +111,25 @@ namespace ThePit.Host
             }
             Console.Out.Flush();
             return true;
+        }
+
+        /// <summary>The command, its target and the rest; a target's [text] may hold spaces (Class[some text].Method).</summary>
+        static string[] Split(string line)
+        {
+            var parts = new System.Collections.Generic.List<string>();
+            int start = 0, depth = 0;
+            for (int i = 0; i < line.Length && parts.Count < 2; i++)
+            {
+                if (line[i] == '[') depth++;
+                else if (line[i] == ']') depth--;
+                else if (line[i] == ' ' && depth == 0)
+                {
+                    parts.Add(line.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            parts.Add(line.Substring(start));
+            return parts.ToArray();
         }
 
         static string Part(string[] parts, int i)
