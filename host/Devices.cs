@@ -55,13 +55,15 @@ namespace ThePit.Host
         }
 
         /// <summary>
-        /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
-        /// named by the panel's field that references them, else by their object path; then the blocking overlay.
+        /// The world map's dungeon markers while it shows, then each visible panel (bottom first, top last): the texts
+        /// their Text, TMP_Text and InputField children show, named by the field that references them, else by their
+        /// object path; then the blocking overlay.
         /// </summary>
         public static void Screen()
         {
             Console.WriteLine("-- screen (bottom first, top last)");
-            foreach (var panel in VisiblePanels())
+            var markers = WorldMapManager.WorldMapIsVisible ? UnityEngine.Object.FindObjectsOfType<WorldMapDungeon>().Where(m => m.gameObject.activeInHierarchy) : new WorldMapDungeon[0];
+            foreach (var panel in markers.Cast<MonoBehaviour>().Concat(VisiblePanels()))
             {
                 Console.WriteLine("[" + panel.GetType().Name + "]");
                 var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
@@ -84,7 +86,7 @@ namespace ThePit.Host
             Console.WriteLine("--");
         }
 
-        static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
+        static string Name(MonoBehaviour panel, GameObject g, Dictionary<object, string> names)
         {
             var path = new List<string>();
             for (var t = g.transform; t != null && t != panel.transform; t = t.parent)
