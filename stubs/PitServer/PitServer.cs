@@ -192,7 +192,20 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SubmitMagicalSpellRequest request) { }
         public void Execute(IServerSession session, SetSettingsRequest request) { }
         public void Execute(IServerSession session, SearchRequestPlayers request) { }
-        public void Execute(IServerSession session, PlayerTogglePvPRequest request) { }
+
+        public void Execute(IServerSession session, PlayerTogglePvPRequest request)
+        {
+            var player = session.Player;
+            string text;
+            if (!player.CanTogglePvP(out text))
+            {
+                session.Popup("Toggle PvP Failed", text, false);
+                return;
+            }
+            player.PvP = !player.PvP;
+            PublishChange(player);
+        }
+
         public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
         public void Execute(IServerSession session, PlayerFriendRequest request) { }
         public void Execute(IServerSession session, PlayerIgnoreRequest request) { }
@@ -241,7 +254,13 @@ namespace ThePit.Stubs
                 s.Send(command);
         }
 
-        public void Execute(IServerSession session, InspectSquadRequest request) { }
+        public void Execute(IServerSession session, InspectSquadRequest request)
+        {
+            var squad = Squads.FirstOrDefault(s => s.Id == request.SquadId);
+            if (squad != null)
+                session.Send(squad.Fighters);
+        }
+
         public void Execute(IServerSession session, SquadDeployRequest request)
         {
             var player = session.Player;
@@ -257,7 +276,7 @@ namespace ThePit.Stubs
             }
             var squad = new PitSquad(isServer: true)
             {
-                Id = ++_lastId, Name = GreekLetters.GetUniqueName(Squads.Count), Player = player,
+                Id = ++_lastId, Name = GreekLetters.GetUniqueName(_deployed++), Player = player,
                 LeaderRace = fighters[0].Visuals.Race, LeaderSex = fighters[0].Visuals.Sex,
             };
             squad.MyDungeon = node.Dungeon;
@@ -269,28 +288,107 @@ namespace ThePit.Stubs
             // Each fighter sends its squad first, and the squad its player and dungeon.
             session.Send(fighters);
         }
-        public void Execute(IServerSession session, SquadAttackRequest request) { }
+
+        public void Execute(IServerSession session, SquadAttackRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            var enemy = Squads.FirstOrDefault(s => s.Id == request.EnemySquadId);
+            string text;
+            // The pending attack is where a battle starts (the battles job).
+            if (session.Player.CanSquadAttack(squad, enemy, out text))
+                squad.Server.SetPendingAttackTarget(enemy);
+            else
+                session.Popup("Attack Failed", text, false);
+        }
+
         public void Execute(IServerSession session, SquadDestroyResourceRequest request) { }
-        public void Execute(IServerSession session, SquadExitRequest request) { }
-        public void Execute(IServerSession session, SquadGuardRequest request) { }
-        public void Execute(IServerSession session, SquadUnGuardRequest request) { }
+
+        public void Execute(IServerSession session, SquadExitRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (!session.Player.CanSquadExit(squad, out text))
+            {
+                session.Popup("Recall Squad Failed", text, false);
+                return;
+            }
+            squad.MyDungeon.SendToWatchers(squad.Node, DeleteSquadCommand.Get(squad.Id));
+            var fighters = squad.Fighters.ToArray();
+            foreach (var fighter in fighters)
+                fighter.Squad = null;
+            squad.OnDelete();
+            Squads.Remove(squad);
+            session.Send(fighters);
+            if (session.SelectedSquad == squad)
+            {
+                session.SelectedSquad = null;
+                session.Send(DungeonExitCommand.Get());
+            }
+        }
+
+        public void Execute(IServerSession session, SquadGuardRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (!session.Player.CanSquadGuard(squad, out text))
+            {
+                session.Popup("Guard Failed", text, false);
+                return;
+            }
+            squad.State.SetAction(SquadAction.IdleAndGuarding);
+            squad.State.Publish();
+        }
+
+        public void Execute(IServerSession session, SquadUnGuardRequest request)
+        {
+            var squad = Squads.FirstOrDefault(s => s.Id == request.SquadId);
+            if (session.Player.CanSquadUnGuard(squad))
+                squad.State.StopGuarding();
+        }
+
         public void Execute(IServerSession session, SquadMoveRequest request)
         {
             var squad = MySquad(session, request.SquadId);
             if (squad != null)
                 squad.State.SetMoveTarget(request.NodeX == byte.MaxValue ? null : squad.MyDungeon.GetNode(request.NodeX, request.NodeY), request.Option, true);
         }
-        public void Execute(IServerSession session, SquadFollowRequest request) { }
+
+        public void Execute(IServerSession session, SquadFollowRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad != null)
+                squad.State.SetFollowTarget(Squads.FirstOrDefault(s => s.Id == request.TargetId), true);
+        }
+
         public void Execute(IServerSession session, SquadSearchRequest request) { }
-        public void Execute(IServerSession session, SquadCancelActionRequest request) { }
+
+        public void Execute(IServerSession session, SquadCancelActionRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null || !squad.State.CanCancelAction)
+                return;
+            squad.Server.SetPendingAttackTarget(null);
+            squad.State.CancelAllAction();
+        }
+
         public void Execute(IServerSession session, SquadStudyResourceRequest request) { }
         public void Execute(IServerSession session, SquadStudyRelicRequest request) { }
         public void Execute(IServerSession session, SquadTeleportResourceRequest request) { }
         public void Execute(IServerSession session, SquadTeleportRelicRequest request) { }
         public void Execute(IServerSession session, SquadHarvestRequest request) { }
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
-        public void Execute(IServerSession session, SquadSetCombatPriorityRequest request) { }
+
+        public void Execute(IServerSession session, SquadSetCombatPriorityRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null)
+                return;
+            squad.CombatPriority = request.CombatPriority;
+            PublishChange(squad);
+        }
+
         public void Execute(IServerSession session, InspectQuestRequest request) { }
+
         public void Execute(IServerSession session, SquadSelectRequest request)
         {
             var squad = MySquad(session, request.SquadId);
@@ -302,6 +400,7 @@ namespace ThePit.Stubs
             Show(session);
             session.Send(DungeonEnterCommand.Get(squad));
         }
+
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
         public void Execute(IServerSession session, BattleActionRequest request) { }
@@ -324,7 +423,19 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildDepositRequest request) { }
         public void Execute(IServerSession session, CapIncreaseFightersRequest request) { }
         public void Execute(IServerSession session, CapIncreaseItemsRequest request) { }
-        public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
+
+        public void Execute(IServerSession session, CapIncreaseSquadsRequest request)
+        {
+            var player = session.Player;
+            var caps = player.Caps;
+            var cost = caps.IncreaseSquadsCost;
+            if (!caps.CanIncreaseSquads || player.Money.Value < cost)
+                return;
+            player.Money.Value -= cost;
+            caps.Squads = caps.NextSquadsCap;
+            session.Send(player.Money, caps);
+        }
+
         public void Execute(IServerSession session, AuctionsEndingSoonRequest request) { }
         public void Execute(IServerSession session, AuctionsGuildExclusiveRequest request) { }
         public void Execute(IServerSession session, SearchRequestFighters request) { }
@@ -487,6 +598,7 @@ namespace ThePit.Stubs
         public readonly PitDungeon Dungeon;
         public readonly List<PitSquad> Squads = new List<PitSquad>();
         readonly DungeonPathfinder _pathfinder = new DungeonPathfinder();
+        int _deployed;
 
         /// <summary>
         /// A few rooms in the middle of the grid: a quick-travel checkpoint, the hall beside it, a wood supply (full,

@@ -27,7 +27,7 @@ namespace ThePit.Tests
         {
             var run = JobRunner.Run(_server, ToBuildSquad("erin") +
                 "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nscreen\nclick DungeonHudPanel.OnClick_East\nwait 2.5\nscreen\nquit\n");
+                "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nclick DungeonHudPanel.OnClick_East\nwait 3\nscreen\nquit\n");
 
             Assert.Contains("[DungeonHudPanel]", run.Screens[0]);
             Assert.Contains("TextSubtitle: Old Mine [9 / 9]", run.Screens[0]);
