@@ -21,27 +21,42 @@ namespace ThePit.Host
             return manager == null ? new SbPanel[0] : manager.GetAllPanels(false).Reverse().ToArray();
         }
 
-        /// <summary>A visible panel, else a row of a list on one (e.g. MailListButton[1]: the second active one, top panel first).</summary>
+        /// <summary>
+        /// What a click or type names: the top visible panel of that class, else the first active object of that class in
+        /// the visible panels (top first), then elsewhere in the scene (the world map's markers). "Class[n]" takes the
+        /// n-th (from 0), "Class[text]" the first that shows text.
+        /// </summary>
         static MonoBehaviour FindPanel(string name)
         {
             var panel = VisiblePanels().LastOrDefault(p => p.GetType().Name == name);
             if (panel != null) return panel;
-            int bracket = name.IndexOf('['), index = bracket < 0 ? 0 : int.Parse(name.Substring(bracket + 1).TrimEnd(']'));
-            var type = bracket < 0 ? name : name.Substring(0, bracket);
-            var row = VisiblePanels().Reverse().SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>()).Where(c => c.GetType().Name == type).ElementAtOrDefault(index);
-            if (row == null) throw new ArgumentException("no visible panel " + name);
-            return row;
+            string filter = null;
+            int open = name.IndexOf('['), index = 0;
+            if (open > 0 && name.EndsWith("]"))
+            {
+                filter = name.Substring(open + 1, name.Length - open - 2);
+                name = name.Substring(0, open);
+                if (int.TryParse(filter, out index)) filter = null;
+            }
+            var target = VisiblePanels().Reverse().SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>())
+                .Concat(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy))
+                .Where(b => b.GetType().Name == name && (filter == null || b.GetComponentsInChildren<Component>().Any(c => TextOf(c)?.Contains(filter) == true)))
+                .ElementAtOrDefault(index);
+            if (target == null) throw new ArgumentException("no visible " + name + (filter == null ? "" : " showing " + filter));
+            return target;
         }
 
         /// <summary>
-        /// Each visible panel (bottom first, top last) and the texts its Text, TMP_Text and InputField children show,
+        /// The world map's dungeon markers while it shows, then each visible panel (bottom first, top last), and the texts
+        /// their Text, TMP_Text and InputField children show,
         /// named by the panel's field that references them, else by their object path (a toggle's label that is on ends in
         /// [on]), and the state graphics shown; then the status bar, the Steam overlay and the blocking overlay.
         /// </summary>
         public static void Screen()
         {
             Console.WriteLine("-- screen (bottom first, top last)");
-            foreach (var panel in VisiblePanels())
+            var markers = WorldMapManager.WorldMapIsVisible ? UnityEngine.Object.FindObjectsOfType<WorldMapDungeon>().Where(m => m.gameObject.activeInHierarchy) : new WorldMapDungeon[0];
+            foreach (var panel in markers.Cast<MonoBehaviour>().Concat(VisiblePanels()))
             {
                 Console.WriteLine("[" + panel.GetType().Name + "]");
                 var names = FieldNames(panel);
@@ -65,7 +80,7 @@ namespace ThePit.Host
             Console.WriteLine("--");
         }
 
-        static Dictionary<object, string> FieldNames(SbPanel panel)
+        static Dictionary<object, string> FieldNames(MonoBehaviour panel)
         {
             var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
             foreach (var f in panel.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -93,7 +108,7 @@ namespace ThePit.Host
             return name.EndsWith("Graphic") || name.EndsWith("Icon") || name.EndsWith("Label");
         }
 
-        static string Name(SbPanel panel, GameObject g, Dictionary<object, string> names)
+        static string Name(MonoBehaviour panel, GameObject g, Dictionary<object, string> names)
         {
             var path = new List<string>();
             for (var t = g.transform; t != null && t != panel.transform; t = t.parent)
@@ -159,12 +174,12 @@ namespace ThePit.Host
             member = path[path.Length - 1];
             for (int i = 0; i < path.Length - 1 && owner != null; i++)
                 owner = Member(owner, path[i]);
-            return owner ?? ByScreenName(panel as SbPanel, After(target).Substring(0, After(target).LastIndexOf('.')), member)
+            return owner ?? ByScreenName(panel, After(target).Substring(0, After(target).LastIndexOf('.')), member)
                 ?? throw new ArgumentException("no part " + target);
         }
 
         /// <summary>The Nth object inside the panel that `screen` names path (path#N) and that has the member.</summary>
-        static object ByScreenName(SbPanel panel, string path, string member)
+        static object ByScreenName(MonoBehaviour panel, string path, string member)
         {
             if (panel == null) return null;
             int hash = path.LastIndexOf('#'), n = hash < 0 ? 1 : int.Parse(path.Substring(hash + 1));

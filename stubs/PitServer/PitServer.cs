@@ -6,6 +6,7 @@ using NUtility.Shared;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
+using ThePit.Logic.Battles;
 using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
@@ -44,6 +45,7 @@ namespace ThePit.Stubs
         {
             Logger = logger;
             _superUsers = new HashSet<string>(superUsers, StringComparer.OrdinalIgnoreCase);
+            Dungeon = NewDungeon();
         }
 
         public IBraratorLogger Logger { get; private set; }
@@ -114,6 +116,11 @@ namespace ThePit.Stubs
             player.Keychain.Add("Pit Gate Key");
             // Starting data for the quests job: one solo quest in the player's quest tracker.
             NewQuest(player);
+            // Squads take three fighters and the build panel lists the player's hero first: a hero and an archer join
+            // the warrior, and the dungeon's checkpoint is on the player's map.
+            foreach (var type in new[] { FighterType.Hero, FighterType.Archer })
+                NewFighter(player, type);
+            player.Map.AddCheckpoint(Dungeon.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
             return player;
         }
 
@@ -140,6 +147,7 @@ namespace ThePit.Stubs
             player.MySession = session;
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
+            session.Send(Dungeon);
             session.Send(_guilds);
             if (ConquestPrizeSilvers != null)
                 session.Send(SetConquestPrizeCommand.Get((float)(ConquestPayoutUtc - DateTime.UtcNow).TotalSeconds, ConquestPrizeSilvers.Value));
@@ -635,31 +643,158 @@ namespace ThePit.Stubs
                     s.Send(command);
         }
 
-        public void Execute(IServerSession session, InspectSquadRequest request) { }
-        public void Execute(IServerSession session, SquadDeployRequest request) { }
-        public void Execute(IServerSession session, SquadAttackRequest request) { }
+        public void Execute(IServerSession session, InspectSquadRequest request)
+        {
+            var squad = Squads.FirstOrDefault(s => s.Id == request.SquadId);
+            if (squad != null)
+                session.Send(squad.Fighters);
+        }
+
+        public void Execute(IServerSession session, SquadDeployRequest request)
+        {
+            var player = session.Player;
+            var node = GetDungeons().Where(d => d.Id == request.CheckpointDungeonId).Select(d => d.GetNode(request.CheckpointX, request.CheckpointY)).FirstOrDefault();
+            var fighters = new[] { request.FighterIdA, request.FighterIdB, request.FighterIdC }
+                .Select(id => player.Fighters.Values.FirstOrDefault(f => f.Id == id)).ToArray();
+            string text = player.Map.ContainsCheckpoint(node) ? null : "You have not explored that checkpoint!";
+            if (text != null || !player.CanDeploySquad(node, fighters[0], fighters[1], fighters[2], out text) ||
+                !PitUtility.ValidateSquad(3, 3, true, player, fighters, out text))
+            {
+                session.Popup("Deploy Squad Failed", text, false);
+                return;
+            }
+            var squad = new PitSquad(isServer: true)
+            {
+                Id = ++_lastId, Name = GreekLetters.GetUniqueName(_deployed++), Player = player,
+                LeaderRace = fighters[0].Visuals.Race, LeaderSex = fighters[0].Visuals.Sex,
+            };
+            squad.MyDungeon = node.Dungeon;
+            squad.Node = node;
+            foreach (var fighter in fighters)
+                fighter.Squad = squad;
+            squad.State.GoIdle(false);
+            Squads.Add(squad);
+            // Each fighter sends its squad first, and the squad its player and dungeon.
+            session.Send(fighters);
+        }
+
+        public void Execute(IServerSession session, SquadAttackRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            var enemy = Squads.FirstOrDefault(s => s.Id == request.EnemySquadId);
+            string text;
+            // The pending attack is where a battle starts (the battles job).
+            if (session.Player.CanSquadAttack(squad, enemy, out text))
+                squad.Server.SetPendingAttackTarget(enemy);
+            else
+                session.Popup("Attack Failed", text, false);
+        }
+
         public void Execute(IServerSession session, SquadDestroyResourceRequest request) { }
-        public void Execute(IServerSession session, SquadExitRequest request) { }
-        public void Execute(IServerSession session, SquadGuardRequest request) { }
-        public void Execute(IServerSession session, SquadUnGuardRequest request) { }
-        public void Execute(IServerSession session, SquadMoveRequest request) { }
-        public void Execute(IServerSession session, SquadFollowRequest request) { }
+
+        public void Execute(IServerSession session, SquadExitRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (!session.Player.CanSquadExit(squad, out text))
+            {
+                session.Popup("Recall Squad Failed", text, false);
+                return;
+            }
+            squad.MyDungeon.SendToWatchers(squad.Node, DeleteSquadCommand.Get(squad.Id));
+            var fighters = squad.Fighters.ToArray();
+            foreach (var fighter in fighters)
+                fighter.Squad = null;
+            squad.OnDelete();
+            Squads.Remove(squad);
+            session.Send(fighters);
+            if (session.SelectedSquad == squad)
+            {
+                session.SelectedSquad = null;
+                session.Send(DungeonExitCommand.Get());
+            }
+        }
+
+        public void Execute(IServerSession session, SquadGuardRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (!session.Player.CanSquadGuard(squad, out text))
+            {
+                session.Popup("Guard Failed", text, false);
+                return;
+            }
+            squad.State.SetAction(SquadAction.IdleAndGuarding);
+            squad.State.Publish();
+        }
+
+        public void Execute(IServerSession session, SquadUnGuardRequest request)
+        {
+            var squad = Squads.FirstOrDefault(s => s.Id == request.SquadId);
+            if (session.Player.CanSquadUnGuard(squad))
+                squad.State.StopGuarding();
+        }
+
+        public void Execute(IServerSession session, SquadMoveRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad != null)
+                squad.State.SetMoveTarget(request.NodeX == byte.MaxValue ? null : squad.MyDungeon.GetNode(request.NodeX, request.NodeY), request.Option, true);
+        }
+
+        public void Execute(IServerSession session, SquadFollowRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad != null)
+                squad.State.SetFollowTarget(Squads.FirstOrDefault(s => s.Id == request.TargetId), true);
+        }
+
         public void Execute(IServerSession session, SquadSearchRequest request) { }
-        public void Execute(IServerSession session, SquadCancelActionRequest request) { }
+
+        public void Execute(IServerSession session, SquadCancelActionRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null || !squad.State.CanCancelAction)
+                return;
+            squad.Server.SetPendingAttackTarget(null);
+            squad.State.CancelAllAction();
+        }
+
         public void Execute(IServerSession session, SquadStudyResourceRequest request) { }
         public void Execute(IServerSession session, SquadStudyRelicRequest request) { }
         public void Execute(IServerSession session, SquadTeleportResourceRequest request) { }
         public void Execute(IServerSession session, SquadTeleportRelicRequest request) { }
         public void Execute(IServerSession session, SquadHarvestRequest request) { }
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
-        public void Execute(IServerSession session, SquadSetCombatPriorityRequest request) { }
+
+        public void Execute(IServerSession session, SquadSetCombatPriorityRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null)
+                return;
+            squad.CombatPriority = request.CombatPriority;
+            PublishChange(squad);
+        }
+
         public void Execute(IServerSession session, InspectQuestRequest request)
         {
             var quest = QuestsOf(session.Player).FirstOrDefault(q => q.Id == request.QuestId);
             if (quest != null)
                 session.Send(quest.GetStoryCommand());
         }
-        public void Execute(IServerSession session, SquadSelectRequest request) { }
+
+        public void Execute(IServerSession session, SquadSelectRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            if (squad == null || !squad.GetCanSelect(session.Player))
+                return;
+            session.SelectedSquad = squad;
+            if (session.SelectedDungeon != squad.MyDungeon)
+                session.OnNewDungeon(squad.MyDungeon, new HashSet<ISbNetSendable>());
+            Show(session);
+            session.Send(DungeonEnterCommand.Get(squad));
+        }
+
         public void Execute(IServerSession session, BattleJoinRequest request) { }
         public void Execute(IServerSession session, BattleExitRequest request) { }
         public void Execute(IServerSession session, BattleActionRequest request) { }
@@ -823,7 +958,18 @@ namespace ThePit.Stubs
             session.Send(player.Money, caps);
         }
 
-        public void Execute(IServerSession session, CapIncreaseSquadsRequest request) { }
+        public void Execute(IServerSession session, CapIncreaseSquadsRequest request)
+        {
+            var player = session.Player;
+            var caps = player.Caps;
+            var cost = caps.IncreaseSquadsCost;
+            if (!caps.CanIncreaseSquads || player.Money.Value < cost)
+                return;
+            player.Money.Value -= cost;
+            caps.Squads = caps.NextSquadsCap;
+            session.Send(player.Money, caps);
+        }
+
         // Every auction the player may bid on: none exclusive to another guild.
         public void Execute(IServerSession session, AuctionsEndingSoonRequest request)
         {
@@ -1221,6 +1367,113 @@ namespace ThePit.Stubs
 
         #endregion
 
+        #region Dungeons and squads
+
+        /// <summary>The stand-in's one dungeon and every squad deployed in it.</summary>
+        public readonly PitDungeon Dungeon;
+        public readonly List<PitSquad> Squads = new List<PitSquad>();
+        readonly DungeonPathfinder _pathfinder = new DungeonPathfinder();
+        int _deployed;
+
+        /// <summary>
+        /// A few rooms in the middle of the grid: a quick-travel checkpoint, the hall beside it, a wood supply (full,
+        /// ready to harvest) east of the hall and a relic north of it.
+        /// </summary>
+        PitDungeon NewDungeon()
+        {
+            var dungeon = new PitDungeon(isServer: true)
+            {
+                Id = ++_lastId, Name = "Old Mine", Level = 1, Region = "Lowlands", MapX = 10, MapY = 10,
+                WorldMapVisualMap = MapType.Cave, WorldMapVisualWeather = MapWeather.Normal,
+            };
+            var gate = dungeon.GetCenterNode();
+            var hall = gate.Connect(Direction.E);
+            var mine = hall.Connect(Direction.E);
+            var shrine = hall.Connect(Direction.N);
+            foreach (var (node, name) in new[] { (gate, "Gate"), (hall, "Hall"), (mine, "Mine"), (shrine, "Shrine") })
+            {
+                node.Name = name;
+                node.Map = MapType.Cave;
+                node.Weather = MapWeather.Normal;
+            }
+            gate.Checkpoint = CheckpointType.QuickTravel;
+            mine.Resource = DungeonResource.Get(RarityType.R1, CraftingMaterial.Wood);
+            mine.Resource.PercentFull = 100;
+            shrine.Relic = DungeonRelic.Get(RarityType.R1, StatType.Attack);
+            return dungeon;
+        }
+
+        static PitSquad MySquad(IServerSession session, int squadId)
+        {
+            return session.Player.Squads.Values.FirstOrDefault(s => s.Id == squadId);
+        }
+
+        /// <summary>
+        /// Sends a session what its player's squads in its dungeon see: each room in sight the first time, and each
+        /// squad in those rooms, with its room and state, the first time it is in sight.
+        /// </summary>
+        void Show(IServerSession session)
+        {
+            var tested = new HashSet<ISbNetSendable>();
+            var sight = session.Player.Squads.Values.Where(s => s.Node != null && s.MyDungeon == session.SelectedDungeon)
+                .SelectMany(s => s.Node.GetVisibleNodes()).Distinct().ToArray();
+            foreach (var node in sight.Where(n => !session.HasSeenNode(n)))
+                session.TryRefresh(node, tested);
+            foreach (var squad in sight.SelectMany(n => n.Squads.Values).Where(s => session.MyVisibleSquads.Add(s)).ToArray())
+            {
+                squad.SendTo(session, tested);
+                session.Send(squad.GetSetNodeCommand());
+                session.Send(squad.State.GetSetStateCommand());
+            }
+        }
+
+        /// <summary>
+        /// Called from the game loop: an idle squad with a move or follow target starts a step toward it, which takes
+        /// the squad's move time; a finished step puts the squad, and the relic or resource it moves, in the next room.
+        /// </summary>
+        public void Update()
+        {
+            bool moved = false;
+            foreach (var squad in Squads.ToArray())
+            {
+                var state = squad.State;
+                var from = squad.Node;
+                if (state.IsMoving && !state.ActionTime.IsActive)
+                {
+                    var to = from.GetNeighbor(state.Action.GetDirection());
+                    if (state.Action.IsMovingRelic() && from.Relic != null)
+                        from.Relic.Node = to;
+                    if (state.Action.IsMovingResource() && from.Resource != null)
+                        from.Resource.Node = to;
+                    squad.Node = to;
+                    squad.MyDungeon.SendToWatchers(to, squad.GetSetNodeCommand());
+                    OnNodePrivateChanged(from);
+                    OnNodePrivateChanged(to);
+                    state.GoIdle(false);
+                    moved = true;
+                }
+                if (!state.IsIdle)
+                    continue;
+                var target = state.FollowTarget != null ? state.FollowTarget.Node : state.MoveTarget;
+                var step = target == null || target == squad.Node || target.Dungeon != squad.MyDungeon ? null : _pathfinder.GetNextStep(squad.Node, target);
+                if (step != null)
+                {
+                    var dir = squad.Node.GetNeighborDirection(step);
+                    state.SetMoveAction(dir, squad.GetMoveTime(state.MoveOption), state.MoveOption);
+                    squad.MyDungeon.SendToWatchers(squad.Node, squad.GetShowMoveCommand(dir));
+                }
+                else if (state.MoveTarget != null)
+                    state.SetMoveTarget(null, state.MoveOption, true);
+                if (step != null || squad.Node != from)
+                    state.Publish();
+            }
+            if (moved)
+                foreach (var s in LoggedIn.Where(s => s.SelectedDungeon != null))
+                    Show(s);
+        }
+
+        #endregion
+
         #region Broadcast
 
         public void Send(ISbNetCommand command)
@@ -1278,7 +1531,7 @@ namespace ThePit.Stubs
 
         public IEnumerable<PitDungeon> GetDungeons()
         {
-            return Enumerable.Empty<PitDungeon>();
+            return new[] { Dungeon };
         }
 
         #endregion
