@@ -10,7 +10,7 @@ namespace ThePit.Tests
     {
         const string Rename =
             "click MainMenuPanel.DirePanelBase_MyFighters false\n" +
-            "click FighterListPanel.FighterListContainer.FighterButtonPrefab(Clone).OnClick\n" +
+            "click FighterButton[Warrior].OnClick\n" +
             "click FighterInspectPanel.OnClick_ShowActions\n" +
             "click FighterActionsPanel.OnClick_ChangeName\n";
 

@@ -54,9 +54,9 @@ namespace ThePit.Tests
             var screen = new JobRun { Output = output.ToString() }.LastScreen;
             Assert.Contains("TitleText: Members of Iron Wolves", screen);
             Assert.Contains("PlayerNameText: bob", screen);
-            Assert.Contains("LevelRankText: Level 0 - Recruit", screen);
+            Assert.Contains("LevelRankText: Level 1 - Recruit", screen);
             Assert.Contains("PlayerNameText: boss", screen);
-            Assert.Contains("LevelRankText: Level 0 - Leader", screen);
+            Assert.Contains("LevelRankText: Level 1 - Leader", screen);
             Assert.True(_server.HasLine("bob GuildInviteAcceptRequest"));
         }
 

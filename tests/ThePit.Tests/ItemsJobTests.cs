@@ -21,7 +21,7 @@ namespace ThePit.Tests
                 "click MainMenuPanel.DirePanelBase_MyItems false\n" +
                 "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick_Inspect\n" +
                 "click ItemActionsPanel.OnClick_UseItem\n" +
-                "click FighterListPanel.FighterListContainer.FighterButtonPrefab(Clone).OnClick\n" +
+                "click FighterButton[Warrior].OnClick\n" +
                 "click PopupPanel.OnClick_Accept\n" +
                 "screen\n" +
                 "click FighterInspectPanel.Weapon1.OnClick\n" +
