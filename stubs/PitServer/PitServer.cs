@@ -46,6 +46,7 @@ namespace ThePit.Stubs
             Logger = logger;
             _superUsers = new HashSet<string>(superUsers, StringComparer.OrdinalIgnoreCase);
             Dungeon = NewDungeon();
+            Keep = NewKeep();
         }
 
         public IBraratorLogger Logger { get; private set; }
@@ -121,6 +122,8 @@ namespace ThePit.Stubs
             foreach (var type in new[] { FighterType.Hero, FighterType.Archer })
                 NewFighter(player, type);
             player.Map.AddCheckpoint(Dungeon.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
+            // The conquest and guild-hall jobs: the level 10 keep's checkpoint is on the map too.
+            player.Map.AddCheckpoint(Keep.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
             return player;
         }
 
@@ -147,7 +150,7 @@ namespace ThePit.Stubs
             player.MySession = session;
             player.OnlineStatus.IsOnline = true;
             session.AuthSuccess(string.Empty);
-            session.Send(Dungeon);
+            session.Send(GetDungeons());
             session.Send(_guilds);
             if (ConquestPrizeSilvers != null)
                 session.Send(SetConquestPrizeCommand.Get((float)(ConquestPayoutUtc - DateTime.UtcNow).TotalSeconds, ConquestPrizeSilvers.Value));
@@ -223,6 +226,7 @@ namespace ThePit.Stubs
             }
             session.Player.PvP = !session.Player.PvP;
             PublishChange(session.Player);
+            UpdateSkullReady(session.Player);
         }
 
         public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
@@ -673,6 +677,7 @@ namespace ThePit.Stubs
             foreach (var fighter in fighters)
                 fighter.Squad = squad;
             squad.State.GoIdle(false);
+            squad.IsSkullReady = IsSkullReady(squad);
             Squads.Add(squad);
             // Each fighter sends its squad first, and the squad its player and dungeon.
             session.Send(fighters);
@@ -765,7 +770,32 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadTeleportResourceRequest request) { }
         public void Execute(IServerSession session, SquadTeleportRelicRequest request) { }
         public void Execute(IServerSession session, SquadHarvestRequest request) { }
-        public void Execute(IServerSession session, SquadCaptureTerritoryRequest request) { }
+        public void Execute(IServerSession session, SquadCaptureTerritoryRequest request)
+        {
+            var player = session.Player;
+            var squad = MySquad(session, request.SquadId);
+            int cost;
+            string text;
+            if (!player.CanSquadCaptureTerritory(squad, out cost, out text))
+            {
+                session.Popup("Capture Tile", text, false);
+                return;
+            }
+            // Another guild's tile is only released early, for the cost the client accepted.
+            if (cost > 0)
+            {
+                if (!request.UncaptureWithSilvers || cost > player.Money.Value)
+                    return;
+                player.Money.Value -= cost;
+                session.Send(player.Money);
+            }
+            var node = squad.Node;
+            var old = node.TerritoryGuild;
+            node.TerritoryGuild = cost > 0 ? null : player.Guild;
+            OnNodePrivateChanged(node);
+            foreach (var guild in new[] { old, node.TerritoryGuild }.Where(g => g != null))
+                SendConquest(guild);
+        }
 
         public void Execute(IServerSession session, SquadSetCombatPriorityRequest request)
         {
@@ -1531,7 +1561,7 @@ namespace ThePit.Stubs
 
         public IEnumerable<PitDungeon> GetDungeons()
         {
-            return new[] { Dungeon };
+            return new[] { Dungeon, Keep };
         }
 
         #endregion
@@ -1817,6 +1847,66 @@ namespace ThePit.Stubs
             PublishChange(seller.Money);
             session.Send(session.Player.Money);
             ClearAuction(session, auction);
+        }
+
+        #endregion
+
+        #region Conquest and guild halls
+
+        /// <summary>
+        /// The level 10 keep, made like the Old Mine: a respawn checkpoint, a map exit west of it to the Old Mine's
+        /// gate, and two rooms east (a guild hall may stand two rooms from a checkpoint: IsNearProtectedTile).
+        /// </summary>
+        public readonly PitDungeon Keep;
+
+        PitDungeon NewKeep()
+        {
+            var dungeon = new PitDungeon(isServer: true)
+            {
+                Id = ++_lastId, Name = "Iron Keep", Level = 10, Region = "Highlands", MapX = 14, MapY = 10,
+                WorldMapVisualMap = MapType.Castle, WorldMapVisualWeather = MapWeather.Normal,
+            };
+            var gate = dungeon.GetCenterNode();
+            var stairs = gate.Connect(Direction.W);
+            var hall = gate.Connect(Direction.E);
+            var yard = hall.Connect(Direction.E);
+            foreach (var (node, name) in new[] { (gate, "Gate"), (stairs, "Stairs"), (hall, "Hall"), (yard, "Yard") })
+            {
+                node.Name = name;
+                node.Map = MapType.Castle;
+                node.Weather = MapWeather.Normal;
+            }
+            gate.Checkpoint = CheckpointType.Respawn;
+            stairs.PortalDestination = Dungeon.GetCenterNode();
+            return dungeon;
+        }
+
+        /// <summary>
+        /// 001 has the server set a squad's skull readiness; it counts as PitBattleFighters counts a team's: any
+        /// of its fighters skull ready (PitFighter.IsSkullReady).
+        /// </summary>
+        static bool IsSkullReady(PitSquad squad)
+        {
+            return squad.Fighters.Any(f => f.IsSkullReady);
+        }
+
+        void UpdateSkullReady(PitPlayer player)
+        {
+            foreach (var squad in player.Squads.Values)
+            {
+                squad.IsSkullReady = IsSkullReady(squad);
+                PublishChange(squad);
+            }
+        }
+
+        /// <summary>
+        /// The guild's conquest goes to everyone (the leaderboard lists every guild holding tiles).
+        /// </summary>
+        void SendConquest(PitGuild guild)
+        {
+            // The stand-in's answer for a capture: a guild's tile count is the number of nodes it holds.
+            guild.Conquest.TileCount = guild.Conquest.Nodes.Count;
+            Send(guild.Conquest);
         }
 
         #endregion

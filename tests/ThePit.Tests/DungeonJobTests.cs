@@ -19,7 +19,7 @@ namespace ThePit.Tests
         {
             return JobRunner.NewAccount(name, "secret12") + JobRunner.Login(name, "secret12") +
                 "click MainMenuPanel.DirePanelBase_CreateSquad true\n" +
-                "click CheckpointButton.OnClick\n";
+                "click CheckpointButton[Old Mine].OnClick\n";
         }
 
         [Fact]
