@@ -1,12 +1,21 @@
+using System.Linq;
 using Xunit;
 
 namespace ThePit.Tests
 {
+    /// <summary>The stand-in with rhea as a second super user, for the relic test's silvers.</summary>
+    public sealed class CraftingServer : PitServerProcess
+    {
+        public CraftingServer() : base("--super", "rhea")
+        {
+        }
+    }
+
     /// <summary>
     /// The crafting job from the program's start: a stack of Wood (a 25-silver recipe of ItemRecipe)
-    /// crafted from the item list's recipe list.
+    /// crafted from the item list's recipe list, and a relic's enhance of a fighter and its item.
     /// </summary>
-    public class CraftingJobTests : IClassFixture<PitServerProcess>
+    public class CraftingJobTests : IClassFixture<CraftingServer>
     {
         // Items, Craft Item, category Crafting Resource, material Wood (the list's second, after PvP Skulls), its recipe.
         const string CraftWood =
@@ -14,9 +23,9 @@ namespace ThePit.Tests
             "click RecipeListPanel.OnClick_Category\nclick SelectTextListPanel.DireButton[0].OnClick\n" +
             "click SelectTextListPanel.DireButton[1].OnClick\nclick RecipeListPanel.RecipeButton[0].OnClick\nscreen\n";
 
-        readonly PitServerProcess _server;
+        readonly CraftingServer _server;
 
-        public CraftingJobTests(PitServerProcess server)
+        public CraftingJobTests(CraftingServer server)
         {
             _server = server;
         }
@@ -38,6 +47,35 @@ namespace ThePit.Tests
             Assert.Contains("ItemListContainer.ItemButtonPrefab(Clone).Title: Wood x1", run.LastScreen);
             Assert.Contains("CapText: 2 Items", run.LastScreen);
             Assert.Contains("SuperStatusText: 25 Silvers", run.LastScreen);
+        }
+
+        [Fact]
+        public void TheOldMinesRelicEnhancesTheWarriorAndHisSword()
+        {
+            // rhea gives herself the two enhances' 10 silvers, arms the Warrior and walks a squad to the relic
+            // (a room east and one north); the Warrior and then his Shortsword are enhanced from RelicActionsPanel.
+            var run = JobRunner.Run(_server, JobRunner.NewAccount("rhea", "secret12") + JobRunner.Login("rhea", "secret12") +
+                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_1\nclick NumberEntryPanel.OnClick_0\n" +
+                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyItems false\n" +
+                "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick_Inspect\nclick ItemActionsPanel.OnClick_UseItem\n" +
+                "click FighterButton[Warrior].OnClick\nclick PopupPanel.OnClick_Accept\n" +
+                "click MainMenuPanel.DirePanelBase_CreateSquad true\nclick CheckpointButton[Old Mine].OnClick\n" +
+                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
+                "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_North\nwait 3\n" +
+                "click DungeonTreasureListButton.OnClick\nclick RelicActionsPanel.OnClick_EnhanceFighter\nclick FighterButton[Warrior].OnClick\n" +
+                "screen\nclick PopupPanel.OnClick_Accept\nclick RelicActionsPanel.OnClick_EnhanceItem\n" +
+                "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick\nclick PopupPanel.OnClick_Accept\nwait 1\n" +
+                "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_InspectFighters\nclick FighterButton[Warrior].OnClick\n" +
+                "click FighterInspectPanel.Weapon1.OnClick\nscreen\nquit\n");
+
+            Assert.Contains("Title: Enhance Fighter\n  Text: Warrior", run.Screens[0]);
+            Assert.Contains("Apply Relic Bonus of +0.1 Attack?\n  SilverCostText: Costs 5 Silvers", run.Screens[0]);
+            foreach (var request in new[] { "rhea FighterEnhanceRequest FighterId=", "rhea ItemEnhanceRequest ItemId=" })
+                Assert.True(run.ServerLines.Any(l => l.StartsWith(request) && l.EndsWith(" RelicRarity=R1 RelicStat=Attack")), string.Join("\n", run.ServerLines));
+            Assert.Contains("FighterName: Warrior\n  ClassText: Initiate Level 1 Human Warrior\n  EnhancedText: Enhanced with +0.1 Attack", run.LastScreen);
+            Assert.Contains("EnhancedText: Enhanced with +0.1 Attack\n  ScrapValue: 3 Silvers Scrap Value\n  ItemName: Shortsword", run.LastScreen);
+            Assert.Contains("[StatusBar] 0 Silvers", run.LastScreen);
         }
 
         [Fact]
