@@ -22,32 +22,57 @@ namespace ThePit.Tests
             _server = server;
         }
 
-        [Fact]
-        public void BoardShowsThePrizeAndNoGuildWithoutTilesNorError()
+        // Equips the item list's first stored item on the Warrior; a super user's rarity change of a Warrior's weapon.
+        const string ArmWarrior = "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick_Inspect\n" +
+            "click ItemActionsPanel.OnClick_UseItem\nclick FighterButton[Warrior].OnClick\nclick PopupPanel.OnClick_Accept\n";
+
+        static string SetRarity(string weapon, string rarity)
         {
-            // boss, the stand-in's super user, adds himself the guild's price and creates the guild.
-            var boss = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            return "click FighterInspectPanel." + weapon + ".OnClick\nclick ItemInspectPanel.OnClick_ShowActions\n" +
+                "click ItemActionsPanel.OnClick_SuperUser\nclick ItemSuperUserPanel.OnClick_SetRarity\nclick SelectRarityTypePanel.OnClick_" + rarity + "\n";
+        }
+
+        [Fact]
+        public void AGuildsCapturedTileShowsOnAnotherAccountsBoard()
+        {
+            // carol, in no guild yet, opens the board; then she mails boss her Shortsword.
+            var data = JobRunner.NewDataDir();
+            var carol = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.NewAccount("carol", "secret12") +
+                JobRunner.Login("carol", "secret12") + "click MainMenuPanel.DirePanelBase_TerritoryLeaderboard false\nwait 1\nscreen\n" +
+                "click MainMenuPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
+                "type SelectAlphaNumericPanel.SbInput boss\nclick SbTextInput.Submit\nwait 1.5\nclick PlayerButton.OnClick_Mail\n" +
+                "type CreateMailPanel.SbInputSubject Sword\nclick CreateMailPanel.OnClick_Item\n" +
+                "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick\nclick PopupPanel.OnClick_Okay\n" +
+                "click CreateMailPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\nquit\n", data);
+            var empty = carol.Screens[0];
+            Assert.Contains("TotalPrizeText: 10,000 Guild Silvers Prize", empty);
+            Assert.Contains("TotalPointsText: 0 Total Captured Tiles", empty);
+            Assert.DoesNotContain("LeaderboardButtonPrefab", empty);
+            Assert.DoesNotContain("[PopupPanel]", empty);
+
+            // boss, the stand-in's super user, pays for the guild, makes the Warrior skull worthy (the two swords at
+            // Ultimate and Heroic, 6 + 4 rarity), deploys at the level 10 keep's gate, turns PvP on and captures the tile.
+            var boss = JobRunner.Run(_server, JobRunner.Login("boss", "secret12") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_2\nclick NumberEntryPanel.OnClick_5\n" +
                 "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
                 "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
-                "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\nquit\n");
-            Assert.True(boss.ServerGot("boss GuildCreateRequest Name=Iron Wolves"), boss.Output);
+                "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
+                "click MainMenuPanel.DirePanelBase_MyMailbox false\nclick MailListButton.OnClick_Read\nclick ReadMailPanel.OnClick_TakeAttached\n" +
+                "click MainMenuPanel.DirePanelBase_MyItems false\n" + ArmWarrior + ArmWarrior + SetRarity("Weapon1", "R6") + SetRarity("Weapon2", "R4") +
+                "click MainMenuPanel.DirePanelBase_CreateSquad false\nclick CheckpointButton[Iron Keep].OnClick\n" +
+                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
+                "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_TogglePvP\n" +
+                "click PopupPanel.OnClick_Accept\nwait 1\nclick SquadActionsPanel.OnClick_CaptureTerritory\nwait 1\nquit\n");
+            Assert.True(boss.ServerGot("boss SquadCaptureTerritoryRequest"), boss.Output + string.Join("\n", boss.ServerLines));
 
-            // carol, in no guild, opens the board and then the guild list.
-            var carol = JobRunner.Run(_server, JobRunner.NewAccount("carol", "secret12") + JobRunner.Login("carol", "secret12") +
-                "click MainMenuPanel.DirePanelBase_TerritoryLeaderboard false\nwait 1\nscreen\n" +
-                "click MainMenuPanel.DirePanelBase_Guilds false\nscreen\nquit\n");
-            var board = carol.Screens[0];
-            Assert.Contains("TotalPrizeText: 10,000 Guild Silvers Prize", board);
-            Assert.Contains("NextPayoutText: Next Payout in 5", board);
-            // The guild holds no tile yet, and the board lists only guilds holding at least one.
-            Assert.Contains("TotalPointsText: 0 Total Captured Tiles", board);
-            Assert.DoesNotContain("Iron Wolves", board);
-            Assert.DoesNotContain("PopupPanel", board);
-            Assert.Contains("GuildInfo: 0 Relics - 0 Treasures - 0 Conquest", carol.LastScreen);
-            Assert.Contains("Title: Iron Wolves", carol.LastScreen);
+            var board = JobRunner.Run(_server, JobRunner.Login("carol", "secret12") +
+                "click MainMenuPanel.DirePanelBase_TerritoryLeaderboard false\nwait 1\nscreen\nquit\n", data).LastScreen;
+            Assert.Contains("TotalPointsText: 1 Total Captured Tiles", board);
+            Assert.Contains("TitleText: <Iron Wolves>\n  ListContainer.LeaderboardButtonPrefab(Clone).RankText: #1", board);
+            Assert.Contains("PointsText: 1 Captured Tiles (100% Victory)", board);
+            Assert.Contains("PrizeText: 10,000 Silvers Prize", board);
         }
     }
 }
