@@ -47,16 +47,18 @@ namespace ThePit.Host
         }
 
         /// <summary>
-        /// The world map's dungeon markers while it shows, then each visible panel (bottom first, top last), and the texts
-        /// their Text, TMP_Text and InputField children show,
-        /// named by the panel's field that references them, else by their object path (a toggle's label that is on ends in
+        /// The world map's dungeon markers while it shows, the battle's health bars and floating texts, then each visible
+        /// panel (bottom first, top last), and the texts their Text, TMP_Text and InputField children show, named by the panel's field that references them, else by their object path (a toggle's label that is on ends in
         /// [on]), and the state graphics shown; then the status bar, the Steam overlay and the blocking overlay.
         /// </summary>
         public static void Screen()
         {
             Console.WriteLine("-- screen (bottom first, top last)");
             var markers = WorldMapManager.WorldMapIsVisible ? UnityEngine.Object.FindObjectsOfType<WorldMapDungeon>().Where(m => m.gameObject.activeInHierarchy) : new WorldMapDungeon[0];
-            foreach (var panel in markers.Cast<MonoBehaviour>().Concat(VisiblePanels()))
+            // The battle scene's health bars and floating texts over its fighters, while they show.
+            var overlays = UnityEngine.Object.FindObjectsOfType<FighterHealthBar>().Cast<MonoBehaviour>()
+                .Concat(UnityEngine.Object.FindObjectsOfType<FighterFloatingText>()).Where(o => o.gameObject.activeInHierarchy);
+            foreach (var panel in markers.Cast<MonoBehaviour>().Concat(overlays).Concat(VisiblePanels()))
             {
                 Console.WriteLine("[" + panel.GetType().Name + "]");
                 var names = FieldNames(panel);

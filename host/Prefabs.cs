@@ -234,8 +234,9 @@ namespace ThePit.Host
                 GameObject go;
                 if (asset) go = UnityEngine.Engine.NewPrefab(name);
                 else (go = new GameObject(name)).transform.SetParent(owner.transform, false);
-                // The parts of a UI object, and the prefabs it names, are UI objects too.
-                if (owner.GetComponent<RectTransform>() != null) go.AddComponent<RectTransform>();
+                // The parts of a UI object, and the prefabs it names, are UI objects too, as is a script's own object when
+                // the script shows texts or images (a health bar the manager places on the screen).
+                if (owner.GetComponent<RectTransform>() != null || HasUiFields(t)) go.AddComponent<RectTransform>();
                 // A state graphic (PinnedGraphic, BrokenIcon...) is hidden in the prefab until its script shows it.
                 if (t == typeof(GameObject)) { go.SetActive(!Devices.IsStateGraphic(name)); return go; }
                 if (typeof(Transform).IsAssignableFrom(t)) return t == typeof(Transform) ? go.transform : go.AddComponent(t);
