@@ -7,6 +7,7 @@ using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
+using ThePit.Logic.Client.BattleReports;
 using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
@@ -121,6 +122,9 @@ namespace ThePit.Stubs
             foreach (var type in new[] { FighterType.Hero, FighterType.Archer })
                 NewFighter(player, type);
             player.Map.AddCheckpoint(Dungeon.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
+            // Starting data for the battles job: the starting fighters wear the gear a battle's FighterInstance needs.
+            foreach (var fighter in player.Fighters.Values)
+                Equip(fighter);
             return player;
         }
 
@@ -225,7 +229,16 @@ namespace ThePit.Stubs
             PublishChange(session.Player);
         }
 
-        public void Execute(IServerSession session, ToggleBattleAiRequest request) { }
+        public void Execute(IServerSession session, ToggleBattleAiRequest request)
+        {
+            // As the client's DoToggleBattleAiControl; a toggled player's fighters count as AI-controlled (FighterInstance.ToggledAi).
+            var battle = session.Battle;
+            if (battle == null)
+                return;
+            bool on = !battle.ToggledAiPlayers.Remove(session.Player) && battle.ToggledAiPlayers.Add(session.Player);
+            foreach (var fighter in battle.Fighters.GetFightersByPlayer(session.Player) ?? new HashSet<FighterInstance>())
+                fighter.ToggledAi = on;
+        }
         public void Execute(IServerSession session, PlayerFriendRequest request)
         {
             var social = session.Player.Social;
@@ -683,9 +696,11 @@ namespace ThePit.Stubs
             var squad = MySquad(session, request.SquadId);
             var enemy = Squads.FirstOrDefault(s => s.Id == request.EnemySquadId);
             string text;
-            // The pending attack is where a battle starts (the battles job).
             if (session.Player.CanSquadAttack(squad, enemy, out text))
+            {
                 squad.Server.SetPendingAttackTarget(enemy);
+                StartBattle(squad);
+            }
             else
                 session.Popup("Attack Failed", text, false);
         }
@@ -795,9 +810,53 @@ namespace ThePit.Stubs
             session.Send(DungeonEnterCommand.Get(squad));
         }
 
-        public void Execute(IServerSession session, BattleJoinRequest request) { }
-        public void Execute(IServerSession session, BattleExitRequest request) { }
-        public void Execute(IServerSession session, BattleActionRequest request) { }
+        public void Execute(IServerSession session, BattleJoinRequest request)
+        {
+            var battle = _battles.FirstOrDefault(b => b.Id == request.BattleId);
+            if (battle != null)
+                Join(session, battle);
+        }
+
+        public void Execute(IServerSession session, BattleExitRequest request)
+        {
+            var battle = session.Battle;
+            if (battle == null)
+                return;
+            var mine = battle.Fighters.GetFightersByPlayer(session.Player);
+            // Giving up is a death (as BattleFighterExitCommand applies it on the client).
+            if (request.GiveUp && mine != null)
+                foreach (var fighter in mine)
+                {
+                    fighter.MyBattleReport.GaveUp = true;
+                    fighter.SetHealth(0);
+                    fighter.SetActionTime(0);
+                    fighter.MyLoc.SetFighter(null);
+                    SendToBattle(battle, BattleFighterExitCommand.Get(fighter, true, false));
+                }
+            session.Battle = null;
+            session.Send(BattleExitCommand.Get());
+            // The stand-in has no AI to fight on, so the battle ends when no player is left in it.
+            if (!LoggedIn.Any(s => s.Battle == battle))
+                EndBattle(battle);
+        }
+
+        public void Execute(IServerSession session, BattleActionRequest request)
+        {
+            var battle = session.Battle;
+            var fighter = battle == null ? null : battle.ActiveFighter;
+            // As the client's DoBattleAction: the active fighter, controlled by the sender and not by the AI, can act.
+            if (fighter == null || fighter.Id != request.FighterId || fighter.Controller != session.Player || fighter.IsAiControlled || !fighter.CanTakeAction)
+                return;
+            if (Act(battle, fighter, request.Action))
+                NextTurn(battle, fighter);
+            else
+            {
+                // Not applied: the turn is handed back so the client can act again.
+                var command = new SetBattleActiveFighterCommand();
+                command.Set(fighter);
+                session.Send(command);
+            }
+        }
         public void Execute(IServerSession session, InspectGuildMembersRequest request)
         {
             var guild = FindGuild(request.GuildId);
@@ -1400,6 +1459,8 @@ namespace ThePit.Stubs
             mine.Resource = DungeonResource.Get(RarityType.R1, CraftingMaterial.Wood);
             mine.Resource.PercentFull = 100;
             shrine.Relic = DungeonRelic.Get(RarityType.R1, StatType.Attack);
+            // The battles job's opponent: the mine's spawn point and the AI squad it spawned there.
+            Spawn(mine, new PitSpawnPoint { Faction = DireFaction.TheBane, AiType = FighterAiType.Minion, MinionRaceOverride = RaceType.Skeleton });
             return dungeon;
         }
 
@@ -1559,6 +1620,8 @@ namespace ThePit.Stubs
             fighter.Visuals.Sex = SexType.Male;
             fighter.Xp = 0;
             fighter.Player = player;
+            // Health is the one stat a battle cannot do without (FighterInstance divides by it): PitConstants' base and per-level health.
+            fighter.Stats.MaxHealth = PitConstants.BASE_MAX_HEALTH + PitConstants.MAX_HEALTH_PER_LVL * fighter.Level;
             return fighter;
         }
 
@@ -1817,6 +1880,330 @@ namespace ThePit.Stubs
             PublishChange(seller.Money);
             session.Send(session.Player.Money);
             ClearAuction(session, auction);
+        }
+
+        #endregion
+
+        #region Battles
+
+        // The stand-in keeps no shot clock; the HUD offers a turn while it reads 1 or more (and shows it from 90).
+        const int ShotClockSeconds = 120;
+        // 001 has no battle map generator: the stand-in's maps are open squares of the size DireBattleManager's notes use.
+        const int BattleMapSize = 10;
+
+        readonly List<PitBattle> _battles = new List<PitBattle>();
+
+        /// <summary>Level 1 common gear of the fighter's class: a battle's FighterInstance needs a main hand and armor.</summary>
+        void Equip(PitFighter fighter)
+        {
+            bool archer = fighter.Type == FighterType.Archer;
+            fighter.Equipment.MainHand = NewGear(new WeaponItem { Type = archer ? WeaponType.Shortbow : WeaponType.Longsword });
+            if (!archer)
+                fighter.Equipment.Offhand = NewGear(new WeaponItem { Type = WeaponType.KiteShield });
+            fighter.Equipment.Armor = NewGear(new ArmorItem { Type = archer ? ArmorType.Leather : ArmorType.Mail });
+        }
+
+        T NewGear<T>(T item) where T : EquipmentItem
+        {
+            item.Id = ++_lastId;
+            item.Rarity = RarityType.R1;
+            item.Level = 1;
+            item.Name = item is WeaponItem weapon ? weapon.Type.GetName(weapon.Enchant) : (item as ArmorItem).Type.GetName();
+            return item;
+        }
+
+        /// <summary>The node's spawn point and the idle AI squad of its faction's minions it spawned there.</summary>
+        void Spawn(DungeonNode node, PitSpawnPoint spawn)
+        {
+            spawn.Validate(node.Name);
+            node.Server.Spawn = spawn;
+            var ai = new PitPlayer(isServer: true) { Id = ++_lastId, Name = spawn.Faction.GetName(), Faction = spawn.Faction };
+            var squad = new PitSquad(isServer: true) { Id = ++_lastId, Name = ai.Name, Player = ai, AiType = spawn.AiType, LeaderRace = spawn.MinionRaceOverride };
+            squad.MyDungeon = node.Dungeon;
+            squad.Node = node;
+            squad.Server.MySpawnNode = node;
+            foreach (var type in new[] { FighterType.Warrior, FighterType.Archer })
+            {
+                var fighter = NewFighter(ai, type);
+                fighter.AiType = spawn.AiType;
+                fighter.Visuals.Race = spawn.MinionRaceOverride;
+                fighter.Name = type.GetName(spawn.MinionRaceOverride);
+                Equip(fighter);
+                fighter.Squad = squad;
+            }
+            squad.State.GoIdle(false);
+            Squads.Add(squad);
+        }
+
+        /// <summary>
+        /// The squad's pending attack starts a battle on an open map of its room's kind: each squad is a team, in a
+        /// row facing the other two tiles away, the attacker's first fighter acting first. Each player in it is asked
+        /// to join (or joins at once with AutoJoinBattles).
+        /// </summary>
+        void StartBattle(PitSquad attacker)
+        {
+            var enemy = attacker.Server.PendingAttackTarget;
+            attacker.Server.SetPendingAttackTarget(null);
+            var node = attacker.Node;
+            var blocking = Enumerable.Range(0, BattleMapSize).Select(i => new bool[BattleMapSize]).ToArray();
+            var battle = new PitBattle(++_lastId, attacker.Name + " vs " + enemy.Name, new BattleMap(node.Map, node.Weather, blocking), node.Dungeon, false, true);
+            var fighters = new List<FighterInstance>();
+            foreach (var squad in new[] { attacker, enemy })
+            {
+                int team = squad == attacker ? 0 : 1, x = (BattleMapSize - squad.FighterCount) / 2;
+                foreach (var f in squad.Fighters)
+                {
+                    var instance = new FighterInstance(f, f.Guild, battle, team, f.MainHand, f.Offhand, f.Armor, f.Trinket,
+                        (int)f.GetStatTotal(StatType.MaxHealth), f.GetStatTotal(StatType.Defense), f.GetStatTotal(StatType.Magic), f.GetStatTotal(StatType.Luck),
+                        f.GetStatTotal(StatType.Attack), f.GetStatTotal(StatType.Aim), f.GetStatTotal(StatType.Deflect), f.GetStatTotal(StatType.Evasion),
+                        f.GetResistTotal(DamageType.Fire), f.GetResistTotal(DamageType.Frost), f.GetResistTotal(DamageType.Lightning),
+                        f.GetResistTotal(DamageType.Poison), f.GetResistTotal(DamageType.Disease), f.GetResistTotal(DamageType.Holy), f.IsSkullReady);
+                    var loc = battle.Map.GetNode(x++, battle.Map.Center.Y + (team == 0 ? -1 : 1));
+                    instance.SetMyLoc(loc);
+                    loc.SetFighter(instance);
+                    instance.Facing = team == 0 ? Direction.N : Direction.S;
+                    f.Instance = instance;
+                    fighters.Add(instance);
+                }
+                squad.BattleStatus.BattleId = battle.Id;
+                PublishChange(squad.BattleStatus);
+                squad.State.SetAction(squad.IsGuarding ? SquadAction.FightingAndGuarding : SquadAction.FightingNotGuarding);
+                squad.State.Publish();
+            }
+            battle.SetCurrentFighters(fighters, fighters[0].Id, ShotClockSeconds, fighters[0].Controller);
+            _battles.Add(battle);
+            foreach (var player in fighters.Select(f => f.MyOwner).Distinct().Where(p => !p.IsAI))
+            {
+                player.BattleStatus.BattleId = battle.Id;
+                PublishChange(player.BattleStatus);
+                if (!player.IsConnected)
+                    continue;
+                if (player.Settings.AutoJoinBattles)
+                    Join(player.MySession, battle);
+                else
+                    player.MySession.Send(ShowBattleJoinPromptCommand.Get(node, battle.Id, battle.Name));
+            }
+        }
+
+        /// <summary>Sends the battle, its fighters (with their squads, players and gear) and the entry.</summary>
+        void Join(IServerSession session, PitBattle battle)
+        {
+            session.Battle = battle;
+            session.Send(battle.Fighters.Values.Select(f => f.MyFighter).ToArray());
+            var set = new SetBattleCommand();
+            set.Set(battle);
+            session.Send(set);
+            var fighters = new SetBattleFightersCommand();
+            fighters.Set(battle);
+            session.Send(fighters);
+            session.Send(BattleEnterCommand.Get());
+        }
+
+        void SendToBattle(PitBattle battle, ISbNetCommand command)
+        {
+            foreach (var s in LoggedIn.Where(s => s.Battle == battle))
+                s.Send(command);
+        }
+
+        static void MoveTo(FighterInstance fighter, BattleNode node)
+        {
+            fighter.MyLoc.SetFighter(null);
+            node.SetFighter(fighter);
+            fighter.SetMyLoc(node);
+        }
+
+        /// <summary>
+        /// Applies one action of the active fighter with 001's rules and sends the command that shows it; false when
+        /// 001 has no code for its effect (haste, alternate attacks).
+        /// </summary>
+        bool Act(PitBattle battle, FighterInstance f, FighterAction action)
+        {
+            bool free = f.FreeTurnMoveAction;
+            if (action.IsBattleAction())
+            {
+                // Moves, dashes, evades, blinks, shadow steps and taunts: only those GetBattleActions offers, at its cost.
+                var offered = f.GetBattleActions().FirstOrDefault(a => a.Action == action);
+                if (offered == null)
+                    return false;
+                f.AddActionTime(offered.Cost);
+                if (action.IsBlink() || action.IsShadowStep() || action.IsTaunt())
+                    f.SpecialActionsRemaining--;
+                if (action.IsTaunt())
+                {
+                    offered.TargetFighter.Facing = action.GetDirection(f.Facing);
+                    SendToBattle(battle, BattleFighterTauntedCommand.Get(f, offered.TargetFighter, offered.Cost, 0));
+                    return true;
+                }
+                var pushed = offered.Node.Fighter;
+                if (pushed != null)
+                {
+                    var beyond = offered.Node.GetNeighbor(action.GetDirection(f.Facing));
+                    MoveTo(pushed, beyond);
+                    SendToBattle(battle, BattleFighterPushedCommand.Get(f, pushed, beyond));
+                }
+                MoveTo(f, offered.Node);
+                SendToBattle(battle, action.IsDash() ? (ISbNetCommand)BattleFighterDashedCommand.Get(f, offered.Node, offered.Cost, action)
+                    : BattleFighterMovedCommand.Get(f, action, f.Facing, offered.Node));
+                return true;
+            }
+            switch (action)
+            {
+                case FighterAction.TurnLeft:
+                case FighterAction.TurnRight:
+                    f.Facing = action == FighterAction.TurnLeft ? f.Facing.QuadLeft() : f.Facing.QuadRight();
+                    f.AddActionTime(free ? 0 : PitBattle.TIME_COST_NO_FREE_ACTION);
+                    SendToBattle(battle, BattleFighterTurnedCommand.Get(f, action, f.Facing));
+                    return true;
+                case FighterAction.Wait1:
+                case FighterAction.Wait3:
+                    // As the HUD's wait button says: one turn with the free action left, two without.
+                    f.AddActionTime(action == FighterAction.Wait3 ? 3 : free ? 1 : PitBattle.TIME_COST_NO_FREE_ACTION);
+                    SendToBattle(battle, BattleFighterWaitCommand.Get(f));
+                    return true;
+                case FighterAction.Guard5:
+                case FighterAction.Guard10:
+                    f.SetIsGuarding(true);
+                    f.AddActionTime(action.GetGuardDuration());
+                    SendToBattle(battle, BattleFighterGuardCommand.Get(f));
+                    return true;
+                case FighterAction.Rest5:
+                case FighterAction.Rest10:
+                    int health = f.Health;
+                    f.SetHealth(health + f.MaxHealth * f.GetRestHealingPercent(action) / 100);
+                    f.AddActionTime(action.GetRestDuration());
+                    f.MyBattleReport.HealingTaken += f.Health - health;
+                    SendToBattle(battle, BattleFighterRestCommand.Get(f, f.Health - health));
+                    return true;
+                case FighterAction.UseMainHand:
+                case FighterAction.UseOffhand:
+                    return Attack(battle, f, action == FighterAction.UseMainHand ? f.MainHand : f.Offhand);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// An attack on GetAttackTarget's target, after a combat dash when none is in reach. The roll is the one the
+        /// HUD's to-hit shows ((bonus + 109) * 5 / 6 %): -10 to 109, a hit from a final roll of 1 (FighterCombatEventArgs).
+        /// A hit does the damage the HUD shows for the weapon (MaxDamage), a heal its MaxHealing; time is the attack speed.
+        /// </summary>
+        bool Attack(PitBattle battle, FighterInstance f, WeaponItem weapon)
+        {
+            if (weapon == null)
+                return false;
+            bool volley, pointBlank;
+            var target = BattleHelper.GetAttackTarget(f, weapon, f.Facing, out volley, out pointBlank);
+            int steps = 0;
+            var dash = target == null && f.CanCombatDash(weapon) ? f.GetCombatDashTarget(weapon.IsTwoTileRange, out steps) : null;
+            if (dash != null && BattleHelper.GetAttackTarget(f, dash, weapon, f.Facing, out volley, out pointBlank) != null)
+            {
+                MoveTo(f, dash);
+                SendToBattle(battle, BattleFighterDashedCommand.Get(f, dash, 0, BattleHelper.GetDashAction(steps)));
+                target = BattleHelper.GetAttackTarget(f, weapon, f.Facing, out volley, out pointBlank);
+            }
+            int time = f.GetAttackSpeed(weapon), roll = _random.Next(-10, 110);
+            if (target == null)
+            {
+                f.AddActionTime(time - weapon.AttackMissTimeReduction);
+                SendToBattle(battle, BattleAttackMissedCommand.Get(f, weapon));
+                return true;
+            }
+            float hit, luck, flank, defense, evasion, resist, final;
+            f.MyBattleReport.AddRoll(roll);
+            if (target.TeamId == f.TeamId && weapon.CanHeal)
+            {
+                BattleHelper.GetHealAttackMods(f, target, weapon, false, roll, out luck, out hit, out final);
+                int health = target.Health;
+                target.SetHealth(health + weapon.MaxHealing);
+                f.AddActionTime(time);
+                f.MyBattleReport.HealingDone += target.Health - health;
+                target.MyBattleReport.HealingTaken += target.Health - health;
+                SendToBattle(battle, BattleAttackHealedTargetCommand.Get(f, target, weapon, target.Health - health, roll, luck, hit, time));
+                return true;
+            }
+            if (weapon.CanHaste)
+                return false;
+            BattleHelper.GetAttackMods(f, target, weapon, false, volley, pointBlank, roll, out hit, out luck, out flank, out defense, out evasion, out resist, out final);
+            if (final < 1)
+            {
+                f.AddActionTime(time - weapon.AttackMissTimeReduction);
+                SendToBattle(battle, BattleAttackMissedTargetCommand.Get(f, target, weapon, false, roll, luck, flank, defense, evasion, resist, hit, time));
+                return true;
+            }
+            f.AddActionTime(time);
+            target.SetHealth(target.Health - weapon.MaxDamage);
+            f.MyBattleReport.DamageDone += weapon.MaxDamage;
+            target.MyBattleReport.DamageTaken += weapon.MaxDamage;
+            if (target.IsDead && !target.MyBattleReport.WasKilled)
+            {
+                target.MyBattleReport.WasKilled = true;
+                f.MyBattleReport.TotalKills++;
+            }
+            SendToBattle(battle, BattleAttackDamagedTargetCommand.Get(f, target, weapon, false, weapon.MaxDamage, roll, luck, flank, hit, defense, evasion, resist, time, 0, target.Health));
+            return true;
+        }
+
+        readonly Random _random = new Random();
+
+        /// <summary>
+        /// The battle ends when one team is left standing; else the fighter with the least action time takes the turn
+        /// (the one that just acted first), every clock counted down by as much, as SetBattleActiveFighterCommand does.
+        /// </summary>
+        void NextTurn(PitBattle battle, FighterInstance previous)
+        {
+            if (battle.Fighters.Values.Where(f => f.IsCombatActive).Select(f => f.TeamId).Distinct().Count() <= 1)
+            {
+                foreach (var s in LoggedIn.Where(s => s.Battle == battle).ToArray())
+                {
+                    s.Battle = null;
+                    s.Send(BattleExitCommand.Get());
+                }
+                EndBattle(battle);
+                return;
+            }
+            var next = battle.Fighters.Values.Where(f => f.IsCombatActive).OrderBy(f => f.ActionTime).ThenBy(f => f == previous ? 0 : 1).First();
+            int ticks = next.ActionTime;
+            foreach (var f in battle.Fighters.Values.Where(f => f.ActionTime > 0))
+                f.SetActionTime(Math.Max(0, f.ActionTime - ticks));
+            battle.SetActiveFighter(next, ShotClockSeconds, next != previous, next.Controller);
+            var command = new SetBattleActiveFighterCommand();
+            command.Set(next);
+            SendToBattle(battle, command);
+        }
+
+        /// <summary>
+        /// The squads go back to their rooms' idle state, and each player in the battle gets its BattleReport: every
+        /// player's fighters' reports (FighterInstance.MyBattleReport), the winners being the team left standing.
+        /// </summary>
+        void EndBattle(PitBattle battle)
+        {
+            _battles.Remove(battle);
+            var standing = battle.Fighters.Values.Where(f => f.IsCombatActive).Select(f => f.TeamId).Distinct().ToArray();
+            var node = battle.Fighters.Squads.First().Node;
+            var report = new BattleReport { BattleName = battle.Name, DungeonId = battle.Dungeon.Id, NodeX = node.X, NodeY = node.Y, PvP = battle.IsPvP };
+            foreach (var fighters in battle.Fighters.Values.GroupBy(f => f.MyOwner))
+            {
+                var player = new BattleReportPlayer { PlayerId = fighters.Key.Id, Winner = standing.Length == 1 && fighters.First().TeamId == standing[0] };
+                foreach (var f in fighters)
+                {
+                    player.Fighters[f.Id] = f.MyBattleReport;
+                    f.MyFighter.Instance = null;
+                }
+                report.PlayerReports[player.PlayerId] = player;
+            }
+            foreach (var squad in battle.Fighters.Squads)
+            {
+                squad.BattleStatus.BattleId = int.MinValue;
+                PublishChange(squad.BattleStatus);
+                squad.State.GoIdle();
+            }
+            var command = new ShowBattleReportCommand { Report = report };
+            foreach (var player in battle.Fighters.Values.Select(f => f.MyOwner).Distinct().Where(p => !p.IsAI))
+            {
+                player.BattleStatus.BattleId = int.MinValue;
+                PublishChange(player.BattleStatus);
+                if (player.IsConnected)
+                    player.MySession.Send(command);
+            }
         }
 
         #endregion
