@@ -25,8 +25,9 @@ namespace ThePit.Tests
                 "type SelectAlphaNumericPanel.SbInput boss\nclick SbTextInput.Submit\nwait 1.5\nclick PlayerButton.OnClick_Mail\n" +
                 "type CreateMailPanel.SbInputSubject Hello boss\ntype CreateMailPanel.SbInputBody See you at the pit\n" +
                 "click CreateMailPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\nquit\n", data);
-            // boss is the stand-in's first player: id 2, after its dungeon's 1.
-            Assert.True(send.ServerGot("mia MailSendRequest ReceiverId=2 Subject=Hello boss Body=See you at the pit Silvers=0"),
+            // boss is the stand-in's first player: id 11, after its dungeon's 1 and the dungeon's AI squad (2-10: its player,
+            // squad, two fighters and their five items).
+            Assert.True(send.ServerGot("mia MailSendRequest ReceiverId=11 Subject=Hello boss Body=See you at the pit Silvers=0"),
                 send.Output + string.Join("\n", send.ServerLines));
 
             var read = JobRunner.Run(_server, JobRunner.Login("boss", "secret12") + "screen\n" +
