@@ -1892,6 +1892,7 @@ namespace ThePit.Stubs
         const int BattleMapSize = 10;
 
         readonly List<PitBattle> _battles = new List<PitBattle>();
+        readonly Random _random = new Random();
 
         /// <summary>Level 1 common gear of the fighter's class: a battle's FighterInstance needs a main hand and armor.</summary>
         void Equip(PitFighter fighter)
@@ -2050,6 +2051,7 @@ namespace ThePit.Stubs
             {
                 case FighterAction.TurnLeft:
                 case FighterAction.TurnRight:
+                    // Free while the turn's free action (FreeTurnMoveAction) is left, else PitBattle's cost without it.
                     f.Facing = action == FighterAction.TurnLeft ? f.Facing.QuadLeft() : f.Facing.QuadRight();
                     f.AddActionTime(free ? 0 : PitBattle.TIME_COST_NO_FREE_ACTION);
                     SendToBattle(battle, BattleFighterTurnedCommand.Get(f, action, f.Facing));
@@ -2141,8 +2143,6 @@ namespace ThePit.Stubs
             SendToBattle(battle, BattleAttackDamagedTargetCommand.Get(f, target, weapon, false, weapon.MaxDamage, roll, luck, flank, hit, defense, evasion, resist, time, 0, target.Health));
             return true;
         }
-
-        readonly Random _random = new Random();
 
         /// <summary>
         /// The battle ends when one team is left standing; else the fighter with the least action time takes the turn
