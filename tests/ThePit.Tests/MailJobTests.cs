@@ -25,8 +25,9 @@ namespace ThePit.Tests
                 "type SelectAlphaNumericPanel.SbInput boss\nclick SbTextInput.Submit\nwait 1.5\nclick PlayerButton.OnClick_Mail\n" +
                 "type CreateMailPanel.SbInputSubject Hello boss\ntype CreateMailPanel.SbInputBody See you at the pit\n" +
                 "click CreateMailPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\nquit\n", data);
-            // boss is the stand-in's first player: id 3, after its two dungeons' 1 and 2.
-            Assert.True(send.ServerGot("mia MailSendRequest ReceiverId=3 Subject=Hello boss Body=See you at the pit Silvers=0"),
+            // boss is the stand-in's first player: id 12, after its dungeon's 1, the dungeon's AI squad (2-10: its player,
+            // squad, two fighters and their five items) and the keep's 11.
+            Assert.True(send.ServerGot("mia MailSendRequest ReceiverId=12 Subject=Hello boss Body=See you at the pit Silvers=0"),
                 send.Output + string.Join("\n", send.ServerLines));
 
             var read = JobRunner.Run(_server, JobRunner.Login("boss", "secret12") + "screen\n" +
