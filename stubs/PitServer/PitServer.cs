@@ -1479,12 +1479,7 @@ namespace ThePit.Stubs
             var hall = gate.Connect(Direction.E);
             var mine = hall.Connect(Direction.E);
             var shrine = hall.Connect(Direction.N);
-            foreach (var (node, name) in new[] { (gate, "Gate"), (hall, "Hall"), (mine, "Mine"), (shrine, "Shrine") })
-            {
-                node.Name = name;
-                node.Map = MapType.Cave;
-                node.Weather = MapWeather.Normal;
-            }
+            NameRooms(MapType.Cave, (gate, "Gate"), (hall, "Hall"), (mine, "Mine"), (shrine, "Shrine"));
             gate.Checkpoint = CheckpointType.QuickTravel;
             mine.Resource = DungeonResource.Get(RarityType.R1, CraftingMaterial.Wood);
             mine.Resource.PercentFull = 100;
@@ -1492,6 +1487,16 @@ namespace ThePit.Stubs
             // The battles job's opponent: the mine's spawn point and the AI squad it spawned there.
             Spawn(mine, new PitSpawnPoint { Faction = DireFaction.TheBane, AiType = FighterAiType.Minion, MinionRaceOverride = RaceType.Skeleton });
             return dungeon;
+        }
+
+        static void NameRooms(MapType map, params (DungeonNode node, string name)[] rooms)
+        {
+            foreach (var (node, name) in rooms)
+            {
+                node.Name = name;
+                node.Map = map;
+                node.Weather = MapWeather.Normal;
+            }
         }
 
         static PitSquad MySquad(IServerSession session, int squadId)
@@ -1752,8 +1757,7 @@ namespace ThePit.Stubs
 
         PitItem SuperItem(IServerSession session, int itemId)
         {
-            return SuperScope(session).SelectMany(p => p.Items.Values.Concat(p.Fighters.Values.SelectMany(f => f.Equipment.GetAll())))
-                .FirstOrDefault(i => i.Id == itemId);
+            return SuperScope(session).SelectMany(AllItems).FirstOrDefault(i => i.Id == itemId);
         }
 
         PitPlayer FindPlayer(string name)
@@ -1933,12 +1937,7 @@ namespace ThePit.Stubs
             var stairs = gate.Connect(Direction.W);
             var hall = gate.Connect(Direction.E);
             var yard = hall.Connect(Direction.E);
-            foreach (var (node, name) in new[] { (gate, "Gate"), (stairs, "Stairs"), (hall, "Hall"), (yard, "Yard") })
-            {
-                node.Name = name;
-                node.Map = MapType.Castle;
-                node.Weather = MapWeather.Normal;
-            }
+            NameRooms(MapType.Castle, (gate, "Gate"), (stairs, "Stairs"), (hall, "Hall"), (yard, "Yard"));
             gate.Checkpoint = CheckpointType.Respawn;
             stairs.PortalDestination = Dungeon.GetCenterNode();
             return dungeon;
