@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
 using ThePit.Logic.Client;
@@ -44,21 +43,6 @@ public class AuctionSearchPanel : DirePanelBase
         }
     }
 
-    /// <summary>
-    /// The client's fighters and items as they are when enumerated (Values is a snapshot).
-    /// </summary>
-    private static IEnumerable<PitFighter> Fighters()
-    {
-        foreach (var fighter in ClientManager.Client.Fighters.Values)
-            yield return fighter;
-    }
-
-    private static IEnumerable<PitItem> Items()
-    {
-        foreach (var item in ClientManager.Client.Items.Values)
-            yield return item;
-    }
-
     public void OnClick_SearchFighters()
     {
         PanelManager.ShowPanel<AuctionSearchFightersPanel>();
@@ -72,7 +56,7 @@ public class AuctionSearchPanel : DirePanelBase
     {
         var client = ClientManager.Client;
         client.DoShopEndingSoon();
-        var fighters = Fighters().Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
+        var fighters = client.Fighters.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
         panel.Set("Auctions Ending Soon", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -89,7 +73,7 @@ public class AuctionSearchPanel : DirePanelBase
             return;
         
         var myGuild = client.MyPlayer.Guild;
-        var fighters = Fighters().Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
+        var fighters = client.Fighters.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<FighterListPanel>();
         panel.Set("My Guild Auctions", fighters, allowSorting: false, showMyFighterListOptions: false, showPinnedFighters: false, showHeroesFirst: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -134,7 +118,7 @@ public class AuctionSearchPanel : DirePanelBase
     {
         var client = ClientManager.Client;
         client.DoShopEndingSoon();
-        var items = Items().Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
+        var items = client.Items.Values.Where(o => o.IsForSale).OrderBy(o => o.Auction.EndTimeUtc);
         
         var panel = PanelManager.ShowPanel<ItemListPanel>();
         panel.Set("Auctions Ending Soon", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);
@@ -147,7 +131,7 @@ public class AuctionSearchPanel : DirePanelBase
             return;
 
         var myGuild = client.MyPlayer.Guild;
-        var items = Items().Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
+        var items = client.Items.Values.Where(o => o.IsForSale && o.Auction.ExclusiveGuild == myGuild).OrderBy(o => o.Auction.EndTimeUtc);
 
         var panel = PanelManager.ShowPanel<ItemListPanel>();
         panel.Set("My Guild Auctions", items, targetItem: null, allowSorting: false, showAddCapButton: false, showCraftItemButton: false, showPinnedItems: false, clearFilters: true, allowFilters: true, onSelectCallback: null);

@@ -58,13 +58,14 @@ public class SearchPanel : DirePanelBase
         client.DoPlayerSearch(filter);
         
         // Matches are case-insensitive name prefixes, online players first, then by name.
-        // The query reads the player dictionary when enumerated, not as it was here, so the
-        // players the search answer brings show.
-        PitPlayerQuery players = () => client.Players.Values
+        var select = client.Players.Values
                             .Where(o => o.Name.StartsWith(filter,
                                        System.StringComparison.OrdinalIgnoreCase))
                             .OrderByDescending(o => o.OnlineStatus.IsOnline)
                             .ThenBy(o => o.Name);
+        // The query wraps a lazy LINQ sequence, so it sees the player dictionary as it is when
+        // enumerated, not as it was here.
+        var players = new PitPlayerQuery(() => select);
 
         var playerListPanel = Brarator.Unity.PanelManager.ShowPanel<PlayerListPanel>();
         playerListPanel.Set("Player Search", players, null);

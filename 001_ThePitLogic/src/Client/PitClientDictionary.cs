@@ -10,12 +10,17 @@ namespace ThePit.Logic.Client
 
         /// <summary>
         /// Snapshot of the values, built lazily on first read and dropped on every Add or Remove,
-        /// so callers can enumerate it while the dictionary changes.
+        /// so callers can enumerate it while the dictionary changes. Each enumeration of Values
+        /// reads the snapshot of its own time, so a query kept for later sees the later values.
         /// </summary>
         private T[] _externalValues;
         public IEnumerable<T> Values
         {
-            get { return _externalValues ?? (_externalValues = _values.Values.ToArray()); }
+            get
+            {
+                foreach (var value in _externalValues ?? (_externalValues = _values.Values.ToArray()))
+                    yield return value;
+            }
         }
         
         public bool Contains(int id)
