@@ -113,8 +113,8 @@ public class AuctionSearchItemsPanel : AuctionSearchPanelBase
         UiManager.SetUiToggleButton(FighterForeground, FighterText, _query.Fighter != FighterType.NULL);
         UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.NULL);
 
-        // For flasks, quills and magic books a resist stat is labelled by its damage name; all
-        // other categories show the stat's own name.
+        // For weapons a resist stat is labelled by its damage name; all other categories show
+        // the stat's own name.
         switch (_query.Category)
         {
             case ItemCategory.MagicWeapon:

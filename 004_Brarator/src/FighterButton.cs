@@ -141,7 +141,7 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         Title.text = _fighter.LongName;
 
         var sub = _fighter.Race.GetName() + " " + _fighter.Type.GetName(_fighter.Race);
-        // The rarity prefix is added only to non-monster fighters whose AI type is below Minion.
+        // The rarity prefix is added only to non-hero fighters whose AI type is below Minion.
         if (_fighter.Type != FighterType.Hero &&
             _fighter.AiType < FighterAiType.Minion)
         {

@@ -90,7 +90,7 @@ public class FilterItemsPanel:FilterPanelBase
         UiManager.SetUiToggleButton(StatForeground, StatText, _query.Stat != StatType.NULL);
         UiManager.SetUiToggleButton(CategoryForeground, CategoryText, _query.Category != ItemCategory.NULL);
 
-        // For aura, buff, curse and mark items, a resist stat is labelled by its damage type
+        // For weapons, a resist stat is labelled by its damage type
         // instead of the stat name.
         switch(_query.Category)
         {

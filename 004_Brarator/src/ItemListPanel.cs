@@ -259,13 +259,13 @@ public class ItemListPanel : DirePanelBase
 
             if (this._onSelectCallback == null)
             {
-                button.Set(item, !this.HideStats, null, true);
+                button.Set(item, !this.HideStats, null);
             }
             else
             {
                 // The lambda adds this panel to the item passed back, so the callback knows which
                 // list it came from.
-                button.Set(item, !this.HideStats, o => { this._onSelectCallback.Invoke(o, this); }, true);
+                button.Set(item, !this.HideStats, o => { this._onSelectCallback.Invoke(o, this); });
             }
 
 
@@ -332,7 +332,7 @@ public class ItemListPanel : DirePanelBase
             rTrans.pivot = new Vector2(0.5f, 0.5f);
             rTrans.localPosition = Vector3.zero;
             
-            this._targetItemButton.Set(this._targetItem, true, null, true);
+            this._targetItemButton.Set(this._targetItem, true);
         }
         else
         {

@@ -54,7 +54,7 @@ namespace Utility.Example
             Thread.Sleep(500);
             fileLog.Dispose();
             Console.WriteLine(File.ReadAllText(fileLog.FilePath).TrimEnd());
-            foreach (string file in Directory.GetFiles(folder))
+            foreach (string file in Directory.GetFiles(fileLog.FolderName))
                 Console.WriteLine(Path.GetFileName(file) + ": " + new FileInfo(file).Length + " bytes");
 
             Console.WriteLine("== Fuzzy lookup");

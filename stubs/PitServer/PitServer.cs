@@ -1,4 +1,4 @@
-// Stand-in for the game's server, not the real one: accounts in memory, login with the player's data, mail and chat.
+// Stand-in for the game's server, not the real one: the requests, applied to the players, guilds and dungeons it keeps in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,8 +98,8 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// A new player with the starting caps, one fighter and one weapon of the project's own
-        /// classes, so the fighter and item screens have something to act on.
+        /// A new player with the starting caps, a Warrior, a Hero, an Archer and a Shortsword of the
+        /// project's own classes, and the starting data below, so the jobs' screens have something to act on.
         /// </summary>
         PitPlayer NewPlayer(string name)
         {

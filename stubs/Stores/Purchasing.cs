@@ -1,4 +1,4 @@
-// Stand-in for the Unity in-app purchasing SDK (not the real thing): every purchase answers unpaid unless a test says otherwise.
+// Stand-in for the Unity in-app purchasing SDK (not the real thing): every purchase answers unpaid.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -6,20 +6,6 @@ using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing
 {
-    /// What only a test sets: nothing in the program turns it on.
-    public static class StandIn
-    {
-        /// When true, the next purchase (the built-in store's, or the Steam answer) is paid; it turns itself off after.
-        public static bool NextPurchaseSucceeds { get; set; }
-
-        internal static bool TakePaid()
-        {
-            bool paid = NextPurchaseSucceeds;
-            NextPurchaseSucceeds = false;
-            return paid;
-        }
-    }
-
     public enum ProductType { Consumable, NonConsumable, Subscription }
     public enum PurchaseProcessingResult { Complete, Pending }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
@@ -60,7 +46,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
-        void InitiatePurchase(string productId);
         void InitiatePurchase(string productId, string payload);
     }
 
@@ -100,37 +85,10 @@ namespace UnityEngine.Purchasing
         /// Sets the store up with the products; the listener hears OnInitialized or OnInitializeFailed.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var controller = new Controller(listener, builder.binder.store ?? new BuiltInStore(), builder.products);
+            var controller = new Controller(listener, builder.binder.store, builder.products);
             controller.store.Initialize(controller);
             controller.store.RetrieveProducts(new ReadOnlyCollection<ProductDefinition>(builder.products));
         }
-    }
-
-    /// The platform store: it has every product and charges nothing.
-    class BuiltInStore : IStore
-    {
-        IStoreCallback callback;
-        int orders;
-
-        public void Initialize(IStoreCallback c) { callback = c; }
-
-        public void RetrieveProducts(ReadOnlyCollection<ProductDefinition> products)
-        {
-            callback.OnProductsRetrieved(products.Select(p => new ProductDescription(p.storeSpecificId, new ProductMetadata())).ToList());
-        }
-
-        public void Purchase(ProductDefinition product, string developerPayload)
-        {
-            if (!StandIn.TakePaid())
-            {
-                callback.OnPurchaseFailed(new PurchaseFailureDescription(product.storeSpecificId, PurchaseFailureReason.PaymentDeclined, "Not paid"));
-                return;
-            }
-            var tx = "standin-" + ++orders;
-            callback.OnPurchaseSucceeded(product.storeSpecificId, "{\"Store\":\"StandIn\",\"TransactionID\":\"" + tx + "\",\"Payload\":\"" + developerPayload + "\"}", tx);
-        }
-
-        public void FinishTransaction(ProductDefinition product, string transactionId) { }
     }
 
     class Controller : IStoreController, IStoreCallback, IExtensionProvider
@@ -156,8 +114,6 @@ namespace UnityEngine.Purchasing
             if (products.Length == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
             else listener.OnInitialized(this, this);
         }
-
-        public void InitiatePurchase(string productId) { InitiatePurchase(productId, ""); }
 
         public void InitiatePurchase(string productId, string payload)
         {
@@ -221,9 +177,8 @@ namespace UnityEngine.Purchasing.Extension
 
     public class ProductDescription
     {
-        public ProductDescription(string id, ProductMetadata metadata) { storeSpecificId = id; this.metadata = metadata; }
+        public ProductDescription(string id, ProductMetadata metadata) { storeSpecificId = id; }
         public string storeSpecificId { get; private set; }
-        public ProductMetadata metadata { get; private set; }
     }
 
     public class PurchaseFailureDescription
@@ -232,11 +187,9 @@ namespace UnityEngine.Purchasing.Extension
         {
             this.productId = productId;
             this.reason = reason;
-            this.message = message;
         }
 
         public string productId { get; private set; }
         public PurchaseFailureReason reason { get; private set; }
-        public string message { get; private set; }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Steamworks SDK (not the real thing): callbacks, and Steam's answer to a purchase, which is unpaid.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Purchasing;
 
 namespace Steamworks
 {
@@ -57,14 +56,13 @@ namespace Steamworks
     /// What the Steam overlay would do: the host calls it once the game has asked Steam for an order.
     public static class SteamStandIn
     {
-        /// Answers order orderId of app appId: not authorized, unless a test set StandIn.NextPurchaseSucceeds.
+        /// Answers order orderId of app appId: not authorized.
         public static void AnswerMicroTxn(uint appId, ulong orderId)
         {
             Callback<MicroTxnAuthorizationResponse_t>.Dispatch(new MicroTxnAuthorizationResponse_t
             {
                 m_unAppID = appId,
-                m_ulOrderID = orderId,
-                m_bAuthorized = (byte)(StandIn.TakePaid() ? 1 : 0)
+                m_ulOrderID = orderId
             });
         }
     }

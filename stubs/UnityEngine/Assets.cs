@@ -145,15 +145,13 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public Sprite() : this(new Texture2D(1, 1)) { }
-        Sprite(Texture2D t) { texture = t; rect = new Rect(0, 0, t.width, t.height); }
+        Sprite(Texture2D t) { texture = t; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite(texture) { rect = rect, pivot = pivot };
+            return new Sprite(texture);
         }
     }
 
@@ -187,10 +185,7 @@ namespace UnityEngine
     public class AssetBundle : Object { }
 
     [Serializable]
-    public struct Hash128
-    {
-        public ulong u64_0, u64_1;
-    }
+    public struct Hash128 { }
 
     public static class Resources
     {

@@ -82,14 +82,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public float mass = 1;
-        public Vector3 velocity;
 
-        /// The stand-in simulates no physics: the push only changes velocity.
-        public void AddForceAtPosition(Vector3 force, Vector3 position)
-        {
-            if (!isKinematic) velocity += force * (0.02f / mass);
-        }
+        /// The stand-in simulates no physics: the push does nothing.
+        public void AddForceAtPosition(Vector3 force, Vector3 position) { }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -118,16 +113,13 @@ namespace UnityEngine
         }
 
         public void SetFloat(int id, float value) { parameters[id] = value; }
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public float GetFloat(int id) { object v; return parameters.TryGetValue(id, out v) ? (float)v : 0f; }
         public void SetInteger(int id, int value) { parameters[id] = value; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetBool(int id, bool value) { parameters[id] = value; }
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetTrigger(int id) { parameters[id] = true; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { parameters[id] = false; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
     }
 
     public class AudioSource : Behaviour
@@ -215,9 +207,10 @@ namespace UnityEngine
         }
 
         public ShapeModule shape = new ShapeModule();
-        public bool isPlaying { get; private set; }
-        public void Play(bool withChildren = true) { foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.isPlaying = true; }
-        public void Stop(bool withChildren = true) { foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.isPlaying = false; }
+
+        /// The stand-in draws no particles: playing and stopping change nothing.
+        public void Play(bool withChildren = true) { }
+        public void Stop(bool withChildren = true) { }
     }
 
     public class Canvas : Behaviour

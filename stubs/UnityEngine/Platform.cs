@@ -80,11 +80,8 @@ namespace UnityEngine
         /// Set once a script asked to quit; the host ends its frame loop on it.
         public static bool HostQuitRequested { get; private set; }
 
-        /// The last address a script asked the system browser to open.
-        public static string HostOpenedUrl { get; private set; }
-
         public static void Quit() { HostQuitRequested = true; }
-        public static void OpenURL(string url) { HostOpenedUrl = url; Debug.Log("OpenURL: " + url); }
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         /// The stand-in has nothing drawn: the screenshot is a blank screen-sized picture.
         public static void CaptureScreenshot(string filename)
@@ -161,54 +158,32 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
     }
 
-    /// The host stands in for the input devices: a key it presses is down for the next frame and held while it says.
+    /// The host stands in for the input devices: a key it presses is down for the next frame.
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), once = new HashSet<KeyCode>();
-        static readonly List<Touch> touches = new List<Touch>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
 
         /// Presses key for the next frame: GetKeyDown and GetKey are true during it.
-        public static void HostPressKey(KeyCode key) { down.Add(key); once.Add(key); }
-
-        /// Holds key (GetKey true) until released; pressing it also makes GetKeyDown true for the next frame.
-        public static void HostHoldKey(KeyCode key, bool hold)
-        {
-            if (hold && held.Add(key)) down.Add(key);
-            if (!hold) held.Remove(key);
-        }
-
-        /// Sets an axis (e.g. "Mouse ScrollWheel") for the next frame.
-        public static void HostSetAxis(string axisName, float value) { axes[axisName] = value; }
-
-        /// Puts a touch on the screen for the next frame.
-        public static void HostTouch(Touch touch) { touches.Add(touch); }
+        public static void HostPressKey(KeyCode key) { down.Add(key); }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key) || once.Contains(key); }
+        public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static int touchCount { get { return touches.Count; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
+        public static float GetAxis(string axisName) { return 0f; }
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 
-        internal static void EndFrame()
-        {
-            down.Clear();
-            once.Clear();
-            touches.Clear();
-            axes.Clear();
-        }
+        internal static void EndFrame() { down.Clear(); }
     }
 
     public enum ShadowQuality { Disable, HardOnly, All }
 
     public static class QualitySettings
     {
-        public static int level { get; private set; }
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     public static class Caching
@@ -244,15 +219,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 }
 

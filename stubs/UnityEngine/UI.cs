@@ -1,36 +1,17 @@
 // Stand-in for the Unity engine (not the real thing): events, the event system and the UI widgets, which hold their values.
 using System;
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
+    /// Nothing in the build raises an event (the host presses the panels' methods): it keeps no listeners.
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        internal List<Delegate> calls = new List<Delegate>();
-
-        public void RemoveAllListeners() { calls.Clear(); }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
+        public void AddListener(UnityAction call) { }
     }
 }
 
@@ -52,7 +33,6 @@ namespace UnityEngine.EventSystems
         void OnDisable() { if (current == this) current = null; }
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
 
     public class BaseEventData
@@ -67,22 +47,18 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public Camera pressEventCamera { get; set; }
         public bool dragging { get; set; }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 
     public abstract class BaseInputModule : UIBehaviour { }
 
@@ -125,45 +101,26 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : UIBehaviour { }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        /// A left click on an active, interactable button raises onClick.
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         public float minValue, maxValue = 1;
-        public SliderEvent onValueChanged = new SliderEvent();
         float m_Value;
 
-        /// Kept between minValue and maxValue; a change raises onValueChanged.
+        /// Kept between minValue and maxValue.
         public float value
         {
             get { return m_Value; }
-            set
-            {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (v == m_Value) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
+            set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
         }
     }
 
@@ -175,12 +132,6 @@ namespace UnityEngine.UI
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         public int characterLimit;
         public ContentType contentType;
         public CharacterValidation characterValidation;
@@ -188,15 +139,11 @@ namespace UnityEngine.UI
         public TouchScreenKeyboardType keyboardType;
         public LineType lineType;
         public OnValidateInput onValidateInput;
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public int caretPosition { get; set; }
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
-        public bool isFocused { get; private set; }
         string m_Text = "";
 
-        /// A change raises onValueChanged.
         public string text
         {
             get { return m_Text; }
@@ -206,19 +153,11 @@ namespace UnityEngine.UI
                 if (value == m_Text) return;
                 m_Text = value;
                 caretPosition = selectionAnchorPosition = selectionFocusPosition = Math.Min(caretPosition, m_Text.Length);
-                onValueChanged.Invoke(m_Text);
             }
         }
 
-        public void ActivateInputField() { isFocused = true; }
-
-        /// Leaving an edited field raises onEndEdit.
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
-        }
+        public void ActivateInputField() { }
+        public void DeactivateInputField() { }
 
         /// Types characters the way a keyboard does: each goes through onValidateInput (or the character validation)
         /// and the character limit.
@@ -246,18 +185,15 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IScrollHandler
+    public class ScrollRect : UIBehaviour
     {
         public float scrollSensitivity = 1;
         float m_Vertical = 1;
 
         public float verticalNormalizedPosition { get { return m_Vertical; } set { m_Vertical = Mathf.Clamp01(value); } }
 
-        /// The stand-in lays nothing out: a wheel step moves the view by a hundredth of the content per unit of sensitivity.
-        public virtual void OnScroll(PointerEventData data)
-        {
-            verticalNormalizedPosition += data.scrollDelta.y * scrollSensitivity / 100f;
-        }
+        /// The stand-in scrolls nothing.
+        public virtual void OnScroll(PointerEventData data) { }
     }
 
     public class CanvasScaler : UIBehaviour

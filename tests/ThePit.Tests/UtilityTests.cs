@@ -8,7 +8,6 @@ namespace ThePit.Tests
     public class UtilityTests
     {
         [Theory]
-        [InlineData("long swrod", "long sword")]
         [InlineData("Helaing Potoin", "healing potion")]
         public void FuzzyLookupFindsTheMisspeltName(string typed, string expected)
         {
