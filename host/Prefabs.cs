@@ -107,6 +107,9 @@ namespace ThePit.Host
             models.Fallback = model;
             foreach (var byArmor in new[] { models.Default, models.Female }.SelectMany(r => r.GetType().GetFields().Select(f => f.GetValue(r))))
                 foreach (var f in byArmor.GetType().GetFields()) f.SetValue(byArmor, model);
+            // The chat lines' input boxes clear when a line is sent.
+            foreach (var chat in panelManager.PanelPrefabs.SelectMany(p => p.GetComponentsInChildren<ChatInputBar>(true)))
+                chat.InputControl.ClearOnSubmit = true;
             // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
             foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
                 slider.maxValue = 255;
@@ -258,7 +261,54 @@ namespace ThePit.Host
                 if (go.GetComponent(beside) == null) AddScript(go, beside, depth);
             var c = go.AddComponent(t);
             Fill(c, go, depth, false, "");
+            Nest(c);
             return c;
+        }
+
+        /// <summary>
+        /// Parts a script hides with the container they sit in, where the names do not show it: Class.Part, container.
+        /// </summary>
+        static readonly Dictionary<string, string> Containers = new Dictionary<string, string>
+        {
+            { "ReadMailPanel.AttachedSilversContainer", "AttachmentContainer" },
+            { "ReadMailPanel.AttachedItemContainer", "AttachmentContainer" },
+            { "ItemButton.AuctionExpireTime", "PriceContainer" },
+            { "FighterButton.AuctionExpireTime", "PriceContainer" },
+            { "DungeonHudPanel.ActionStatusText", "ActionBarContainer" },
+        };
+
+        /// <summary>
+        /// Puts a script's parts inside the container its code hides them with, as the prefab holds them: X... inside
+        /// XContainer, XText inside X or XButton, and the parts Containers names.
+        /// </summary>
+        static void Nest(Component script)
+        {
+            var parts = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+                .Select(f => new { f.Name, Object = f.GetValue(script) is Component c ? c.gameObject : f.GetValue(script) as GameObject })
+                .Where(p => p.Object != null && p.Object.transform.parent == script.transform).ToArray();
+            foreach (var part in parts)
+            {
+                string listed;
+                Containers.TryGetValue(script.GetType().Name + "." + part.Name, out listed);
+                var container = parts.Where(p => p != part && (p.Name == listed || Holds(p.Name, part.Name)))
+                    .OrderBy(p => p.Name == listed ? 0 : 1).ThenByDescending(p => p.Name.Length).FirstOrDefault();
+                // A list's scroll view (XScroll) holds its rows' container (XContainer), not the other way round.
+                if (container == null || part.Object.GetComponent<ScrollRect>() != null || Inside(container.Object.transform, part.Object.transform)) continue;
+                part.Object.transform.SetParent(container.Object.transform, false);
+            }
+        }
+
+        static bool Holds(string container, string part)
+        {
+            var stem = container.EndsWith("Container") ? container.Substring(0, container.Length - 9) : "";
+            return stem != "" && part.StartsWith(stem) || part == container + "Text" || part.EndsWith("Text") && container == part.Substring(0, part.Length - 4) + "Button";
+        }
+
+        static bool Inside(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent)
+                if (t == ancestor) return true;
+            return false;
         }
 
         /// <summary>The T of each GetComponent&lt;T&gt;() a script calls on itself (ldarg.0; call Component.GetComponent).</summary>

@@ -15,7 +15,7 @@ namespace ThePit.Host
     public static class Program
     {
         const float FrameTime = 1f / 60f;
-        const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--steam APPID] [--product ID=NAME]... [--verbose]\n" +
+        const string Usage = "usage: Host [--server HOST:PORT] [--data FOLDER] [--motd URL] [--url Field=URL]... [--steam APPID] [--product ID=NAME]... [--verbose]\n" +
             "commands (one a line on standard input): screen | type Panel[.Part].Field text | click Panel[.Part[n]|.Path[#N]].Method [argument] | key KEY | steam | wait SECONDS | quit";
 
         static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
@@ -29,11 +29,13 @@ namespace ThePit.Host
             string server = "127.0.0.1:22665", data = Path.Combine(Directory.GetCurrentDirectory(), "data"), motd = null;
             uint? steam = null;
             var products = new System.Collections.Generic.List<SbIapManager.IapProduct>();
+            var urls = new System.Collections.Generic.List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server" && i + 1 < args.Length) server = args[++i];
                 else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--motd" && i + 1 < args.Length) motd = args[++i];
+                else if (args[i] == "--url" && i + 1 < args.Length && args[i + 1].Split('=')[0].EndsWith("Url") && typeof(SbConfigManager).GetField(args[i + 1].Split('=')[0]) != null) urls.Add(args[++i]);
                 else if (args[i] == "--steam" && i + 1 < args.Length) steam = uint.Parse(args[++i]);
                 else if (args[i] == "--product" && i + 1 < args.Length)
                 {
@@ -62,6 +64,9 @@ namespace ThePit.Host
 
             Prefabs.Build(server.Substring(0, colon), port, motd);
             Prefabs.Managers.Select(t => t.GetComponent<SbIapManager>()).First(c => c != null).Products = products.ToArray();
+            // SbConfigManager's addresses (EulaUrl, WikiUrl, ...), prefab values.
+            foreach (var url in urls)
+                typeof(SbConfigManager).GetField(url.Split('=')[0]).SetValue(Prefabs.Managers.Select(t => t.GetComponent<SbConfigManager>()).First(c => c != null), url.Substring(url.IndexOf('=') + 1));
             if (steam != null) SteamDistribution.Build(steam.Value);
             Prefabs.Start();
             MessageManager.Subscribe<GameEventArgs>(lines, e => lastEventFrame = Time.frameCount);

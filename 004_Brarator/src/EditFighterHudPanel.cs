@@ -180,6 +180,9 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
     {
         if (_activeController != null)
         {
+            // Destroy takes effect at the frame's end: the preview stops now, or its next Update would
+            // rebuild it from this panel with no fighter (RaceType.NULL).
+            _activeController.enabled = false;
             Destroy(_activeController.gameObject);
         }
 

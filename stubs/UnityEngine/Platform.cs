@@ -80,11 +80,9 @@ namespace UnityEngine
         /// Set once a script asked to quit; the host ends its frame loop on it.
         public static bool HostQuitRequested { get; private set; }
 
-        /// The last address a script asked the system browser to open.
-        public static string HostOpenedUrl { get; private set; }
-
         public static void Quit() { HostQuitRequested = true; }
-        public static void OpenURL(string url) { HostOpenedUrl = url; Debug.Log("OpenURL: " + url); }
+        /// The system browser would show the address: it is printed on standard output, where the screen is.
+        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 
         /// The stand-in has nothing drawn: the screenshot is a blank screen-sized picture.
         public static void CaptureScreenshot(string filename)

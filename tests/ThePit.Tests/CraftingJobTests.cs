@@ -68,7 +68,7 @@ namespace ThePit.Tests
                 "screen\nquit\n");
 
             Assert.Contains("Title: Enhance Fighter\n  Text: Warrior", run.Screens[0]);
-            Assert.Contains("Apply Relic Bonus of +0.1 Attack?\n  SilverCostText: Costs 5 Silvers", run.Screens[0]);
+            Assert.Contains("Apply Relic Bonus of +0.1 Attack?\n  CancelButtonText: Cancel\n  SilverCostText: Costs 5 Silvers", run.Screens[0]);
             foreach (var request in new[] { "rhea FighterEnhanceRequest FighterId=", "rhea ItemEnhanceRequest ItemId=" })
                 Assert.True(run.ServerLines.Any(l => l.StartsWith(request) && l.EndsWith(" RelicRarity=R1 RelicStat=Attack")), string.Join("\n", run.ServerLines));
             Assert.Contains("FighterName: Warrior\n  ClassText: Initiate Level 1 Human Warrior\n  EnhancedText: Enhanced with +0.1 Attack", run.Screens[1]);
