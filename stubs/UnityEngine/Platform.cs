@@ -81,7 +81,8 @@ namespace UnityEngine
         public static bool HostQuitRequested { get; private set; }
 
         public static void Quit() { HostQuitRequested = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        /// The system browser would show the address: it is printed on standard output, where the screen is.
+        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 
         /// The stand-in has nothing drawn: the screenshot is a blank screen-sized picture.
         public static void CaptureScreenshot(string filename)
