@@ -128,6 +128,8 @@ namespace ThePit.Stubs
             // Starting data for the battles job: the starting fighters wear the gear a battle's FighterInstance needs.
             foreach (var fighter in player.Fighters.Values)
                 Equip(fighter);
+            // Seed data for the repair jobs (nothing in 001 wears items down): the Warrior's armor begins worn.
+            player.Fighters.Values.First(f => f.Type == FighterType.Warrior).Equipment.Armor.Durability = 60;
             return player;
         }
 
@@ -470,7 +472,15 @@ namespace ThePit.Stubs
                 session.Popup("Use Item Failed", text, false);
                 return;
             }
-            // Of the consumables only the repair kit's effect is in the project (its durability recovery).
+            // Of the consumables the project has the effects of crafting supplies (their CountMeta of their CraftingMeta
+            // added to the player's) and of the repair kit (its durability recovery).
+            if (item.Type == ConsumableType.Crafting)
+            {
+                player.Crafting.Set(item.CraftingMeta, player.Crafting.Get(item.CraftingMeta) + item.CountMeta);
+                DeleteItem(item, "consumed");
+                session.Send(player.Crafting);
+                return;
+            }
             if (item.Type != ConsumableType.RepairKit)
                 return;
             var repaired = (PitItem)target;
@@ -525,11 +535,14 @@ namespace ThePit.Stubs
 
         public void Execute(IServerSession session, FighterHireRequest request)
         {
-            if (session.Player.Fighters.IsFull)
+            var player = session.Player;
+            var cost = request.IsHardcore ? SilverCost.HIRE_HARDCORE_FIGHTER : SilverCost.HIRE_NORMAL_FIGHTER;
+            if (player.Fighters.IsFull || cost > player.Money.Value)
                 return;
-            var fighter = NewFighter(session.Player, request.Type);
+            player.Money.Value -= cost;
+            var fighter = NewFighter(player, request.Type);
             fighter.IsHardcore = request.IsHardcore;
-            session.Send(fighter);
+            session.Send(player.Money, fighter);
             session.Send(ShowNewFighterCommand.Get(fighter));
         }
 
@@ -554,8 +567,10 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterSetPortraitRequest request)
         {
             var fighter = MyFighter(session, request.FighterId);
-            if (fighter == null)
+            if (fighter == null || SilverCost.SET_PORTRAIT > session.Player.Money.Value)
                 return;
+            session.Player.Money.Value -= SilverCost.SET_PORTRAIT;
+            session.Send(session.Player.Money);
             fighter.Visuals.PortraitVersion++;
             PublishChange(fighter.Visuals);
         }
@@ -564,8 +579,11 @@ namespace ThePit.Stubs
         {
             var fighter = MyFighter(session, request.FighterId);
             string text;
-            if (fighter == null || !session.Player.CanChangeFighterName(fighter, request.Name, out text))
+            if (fighter == null || !session.Player.CanChangeFighterName(fighter, request.Name, out text) ||
+                SilverCost.FIGHTER_NAME_CHANGE > session.Player.Money.Value)
                 return;
+            session.Player.Money.Value -= SilverCost.FIGHTER_NAME_CHANGE;
+            session.Send(session.Player.Money);
             fighter.Name = request.Name;
             PublishChange(fighter);
         }
@@ -600,8 +618,12 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterToggleVanityRequest request)
         {
             var fighter = MyFighter(session, request.FighterId);
-            if (fighter == null)
+            // As the client's DoFighterToggleVanity: turning it on costs SHOW_VANITY; off is free, but not for the hero.
+            var cost = fighter == null || fighter.Visuals.ShowVanity ? 0 : SilverCost.SHOW_VANITY;
+            if (fighter == null || cost > session.Player.Money.Value || (cost == 0 && fighter == session.Player.Fighters.MyHero))
                 return;
+            session.Player.Money.Value -= cost;
+            session.Send(session.Player.Money);
             fighter.Visuals.ShowVanity = !fighter.Visuals.ShowVanity;
             PublishChange(fighter.Visuals);
         }
@@ -769,7 +791,15 @@ namespace ThePit.Stubs
                 squad.State.SetFollowTarget(Squads.FirstOrDefault(s => s.Id == request.TargetId), true);
         }
 
-        public void Execute(IServerSession session, SquadSearchRequest request) { }
+        public void Execute(IServerSession session, SquadSearchRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (session.Player.CanSquadSearch(squad, out text))
+                SetSquadAction(squad, SquadAction.Searching);
+            else
+                session.Popup("Search Failed", text, false);
+        }
 
         public void Execute(IServerSession session, SquadCancelActionRequest request)
         {
@@ -784,7 +814,15 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadStudyRelicRequest request) { }
         public void Execute(IServerSession session, SquadTeleportResourceRequest request) { }
         public void Execute(IServerSession session, SquadTeleportRelicRequest request) { }
-        public void Execute(IServerSession session, SquadHarvestRequest request) { }
+        public void Execute(IServerSession session, SquadHarvestRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            string text;
+            if (session.Player.CanSquadHarvestResource(squad, squad?.Node?.Resource, out text))
+                SetSquadAction(squad, SquadAction.Harvesting);
+            else
+                session.Popup("Harvest Failed", text, false);
+        }
         public void Execute(IServerSession session, SquadCaptureTerritoryRequest request)
         {
             var player = session.Player;
@@ -1105,10 +1143,8 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SuperJoinGuildRequest request)
         {
             var guild = SuperGuild(session, request.GuildId);
-            if (guild == null)
-                return;
-            session.Player.Guild = guild;
-            SendSuper(session, session.Player);
+            if (guild != null)
+                SetGuild(session.Player, guild, GuildRankType.Recruit);
         }
 
         public void Execute(IServerSession session, SuperSetCapsRequest request)
@@ -1329,8 +1365,8 @@ namespace ThePit.Stubs
                 session.Popup("Send Mail Failed", text, false);
                 return;
             }
-            // The silvers and the fee CanSendMail and the client count: none to staff, else 10, 50 with an item.
-            from.Money.Value -= request.Silvers + (to.StaffMember ? 0 : item == null ? 10 : 50);
+            // The silvers and the fee CanSendMail and the client count: none to staff, else SilverCost's with or without an item.
+            from.Money.Value -= request.Silvers + (to.StaffMember ? 0 : item == null ? SilverCost.SEND_MAIL_FEE_NO_ITEM : SilverCost.SEND_MAIL_FEE_WITH_ITEM);
             session.Send(from.Money);
             if (item != null)
             {
@@ -1342,6 +1378,11 @@ namespace ThePit.Stubs
 
         public void Execute(IServerSession session, MailSendGuildRequest request)
         {
+            string text;
+            if (!session.Player.CanSendGuildMail(FindGuild(request.GuildId), out text))
+                return;
+            session.Player.Money.Value -= SilverCost.SEND_MAIL_FEE_GUILD;
+            session.Send(session.Player.Money);
             foreach (var to in _accounts.Select(a => a.Player).Where(p => p.Guild != null && p.Guild.Id == request.GuildId && p.GuildRank >= request.MinRank))
                 Deliver(to, session.Player, request.Subject, request.Body, 0, null, request.ExpireInDays);
         }
@@ -1497,6 +1538,16 @@ namespace ThePit.Stubs
                 node.Map = map;
                 node.Weather = MapWeather.Normal;
             }
+        }
+
+        /// <summary>
+        /// Sets a squad's timed action and sends its state. 001 has no duration and no outcome for a search or a
+        /// harvest: the action runs until cancelled and yields nothing.
+        /// </summary>
+        static void SetSquadAction(PitSquad squad, SquadAction action)
+        {
+            squad.State.SetAction(action, 0);
+            squad.State.Publish();
         }
 
         static PitSquad MySquad(IServerSession session, int squadId)
@@ -1823,7 +1874,7 @@ namespace ThePit.Stubs
             reward.Name = reward.Type.GetName(reward.Enchant);
             var quest = new PitQuest
             {
-                Id = ++_lastId, Name = "Outlaws at the Gate", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
+                Id = ++_lastId, Name = "The Conquest of Dire", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
                 Rarity = RarityType.R1, Level = 1, RequiredPoints = 10, ExpireTimeUtc = DateTime.UtcNow.AddDays(7), RewardItem = reward,
                 Story = "Outlaws camp outside the Pit's gate. Drive them off and the dagger is yours.",
             };
@@ -1889,28 +1940,50 @@ namespace ThePit.Stubs
 
         void ClearAuction<T>(IServerSession session, AuctionComponent<T> auction) where T : PitObject
         {
+            GiveBidBack(session, auction);
             auction.Clear();
             SendAuction(session, auction);
         }
 
         /// <summary>
-        /// A new bidder's bid stands at the auction's minimum next bid; the top bidder only raises the max bid.
-        /// 001 has no code for what a bid does with silver, so none moves.
+        /// A new bidder's bid stands at the auction's minimum next bid; the top bidder only raises the max bid. The top
+        /// bidder's CurrentBid is committed (CanBuyout charges them only the rest): taken when they lead, given back
+        /// when they are outbid or the sale is cancelled.
         /// </summary>
         void Bid<T>(IServerSession session, AuctionComponent<T> auction, int maxBid) where T : PitObject
         {
             if (auction.Bidder != session.Player)
-                auction.CurrentBid = auction.MinNextBid;
+            {
+                var bid = auction.MinNextBid;
+                if (bid > session.Player.Money.Value)
+                    return;
+                GiveBidBack(session, auction);
+                auction.CurrentBid = bid;
+                session.Player.Money.Value -= bid;
+                session.Send(session.Player.Money);
+            }
             auction.MaxBid = maxBid;
             auction.Bidder = session.Player;
             SendAuction(session, auction);
         }
 
-        /// <summary>The buyer pays the cost CanBuyout counts to the seller, and the auction ends.</summary>
+        /// <summary>The top bidder's committed bid goes back to them, unless they are the sender (a buyer's goes to the seller).</summary>
+        void GiveBidBack<T>(IServerSession session, AuctionComponent<T> auction) where T : PitObject
+        {
+            if (auction.Bidder == null || auction.Bidder == session.Player)
+                return;
+            auction.Bidder.Money.Value += auction.CurrentBid;
+            PublishChange(auction.Bidder.Money);
+        }
+
+        /// <summary>
+        /// The buyer pays the cost CanBuyout counts, the seller gets the buyout (with the buyer's committed bid), and
+        /// the auction ends.
+        /// </summary>
         void Sell<T>(IServerSession session, AuctionComponent<T> auction, PitPlayer seller, int cost) where T : PitObject
         {
             session.Player.Money.Value -= cost;
-            seller.Money.Value += cost;
+            seller.Money.Value += cost + (auction.Bidder == session.Player ? auction.CurrentBid : 0);
             PublishChange(seller.Money);
             session.Send(session.Player.Money);
             ClearAuction(session, auction);

@@ -25,9 +25,9 @@ namespace ThePit.Tests
 
             var screens = run.Screens;
             Assert.Equal(3, screens.Length);
-            Assert.Contains("QuestNameText: Outlaws at the Gate", screens[0]);
+            Assert.Contains("QuestNameText: The Conquest of Dire", screens[0]);
             Assert.Contains("QuestFilterRarityText: Any Rarity", screens[0]);
-            Assert.Contains("[QuestInspectPanel]\n  QuestNameText: Outlaws at the Gate", screens[1]);
+            Assert.Contains("[QuestInspectPanel]\n  QuestNameText: The Conquest of Dire", screens[1]);
             Assert.Contains("RewardContainer.ButtonPrefab(Clone).Title: Dagger", screens[1]);
             Assert.Contains("[StoryPanel]\n  StoryText: Outlaws camp outside", screens[1]);
             Assert.True(run.ServerGot("quinn InspectQuestRequest QuestId="), string.Join("\n", run.ServerLines));
