@@ -107,8 +107,9 @@ public class MapRefContainer
             case MapType.Underwater:
             case MapType.DeathShip: return Boat;
 
-            // All tiered PvP training, tournament and horde maps reuse the guild hall scenes.
+            // All tiered PvP training, tournament and horde maps reuse the guild hall scenes, and so do the guild hall's rooms.
             case MapType.GuildHall: 
+            case MapType room when Array.IndexOf(ThePit.Logic.PitConstants.GuildHallMapTypes, room) >= 0:
             case MapType.Tier1_PvpTraining:
             case MapType.Tier1_Tournament:
             case MapType.Tier1_Horde:

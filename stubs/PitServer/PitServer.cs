@@ -7,6 +7,7 @@ using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
+using ThePit.Logic.Client;
 using ThePit.Logic.Client.BattleReports;
 using ThePit.Logic.Crafting;
 using ThePit.Logic.Dungeons;
@@ -903,7 +904,7 @@ namespace ThePit.Stubs
                 _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
                 return;
             var guild = new PitGuild { Id = ++_lastId, Name = name };
-            guild.GuildHallDungeon = new PitDungeon(true) { Id = ++_lastId, Name = "Hall of " + name };
+            NewGuildHall(guild);
             _guilds.Add(guild);
             player.Money.Value -= SilverCost.CREATE_GUILD;
             PublishChange(player.Money);
@@ -968,7 +969,19 @@ namespace ThePit.Stubs
                 SetGuild(session.Player, null, GuildRankType.NULL);
         }
 
-        public void Execute(IServerSession session, GuildLockdownRequest request) { }
+        public void Execute(IServerSession session, GuildLockdownRequest request)
+        {
+            var player = session.Player;
+            string text;
+            if (!player.CanLockdownGuild(out text) || player.Money.Value < SilverCost.GUILD_LOCKDOWN)
+                return;
+            player.Money.Value -= SilverCost.GUILD_LOCKDOWN;
+            PublishChange(player.Money);
+            // As the client's offer says: "Lockdown active for 7.0 hours every 24 hours".
+            player.Guild.LockdownEndTimeUtc = DateTime.UtcNow.AddHours(7);
+            player.Guild.NextLockdownTimeUtc = DateTime.UtcNow.AddHours(24);
+            PublishChange(player.Guild);
+        }
 
         public void Execute(IServerSession session, GuildKickRequest request)
         {
@@ -1006,9 +1019,88 @@ namespace ThePit.Stubs
             PublishChange(target);
         }
 
-        public void Execute(IServerSession session, GuildHallDeployRequest request) { }
-        public void Execute(IServerSession session, GuildHallRecallRequest request) { }
-        public void Execute(IServerSession session, GuildHallEditRequest request) { }
+        public void Execute(IServerSession session, GuildHallDeployRequest request)
+        {
+            var player = session.Player;
+            var node = GetDungeons().Where(d => d.Id == request.DungeonId).Select(d => d.GetNode(request.NodeX, request.NodeY)).FirstOrDefault();
+            DungeonNode entrance, exit, exitDestination;
+            string text;
+            if (!player.CanDeployGuildHallServer(node, out entrance, out exit, out exitDestination, out text))
+            {
+                session.Popup("Place Guild Hall Failed", text, false);
+                return;
+            }
+            var guild = player.Guild;
+            if (guild.Money.Value < SilverCost.DEPLOY_GUILD_HALL)
+                return;
+            guild.Money.Value -= SilverCost.DEPLOY_GUILD_HALL;
+            node.PortalDestination = entrance;
+            exit.PortalDestination = exitDestination;
+            guild.DeployDungeon = node.Dungeon;
+            PublishChange(guild.Money);
+            PublishChange(guild);
+            OnNodeLayoutChanged(node);
+            OnNodeLayoutChanged(exit);
+        }
+
+        public void Execute(IServerSession session, GuildHallRecallRequest request)
+        {
+            var guild = session.Player.Guild;
+            string text;
+            if (!session.Player.CanRecallGuildHall(out text))
+                return;
+            foreach (var portal in guild.GuildHallDungeon.PortalNodes.Concat(new[] { guild.EntranceNode }).ToArray())
+            {
+                portal.PortalDestination = null;
+                OnNodeLayoutChanged(portal);
+            }
+            guild.DeployDungeon = null;
+            PublishChange(guild);
+        }
+
+        public void Execute(IServerSession session, GuildHallEditRequest request)
+        {
+            var player = session.Player;
+            var node = GetDungeons().Where(d => d.Id == request.DungeonId).Select(d => d.GetNode(request.NodeX, request.NodeY)).FirstOrDefault();
+            string text;
+            if (!player.CanEditGuildHall(node, request.Edit, request.Dir, request.Map, out text))
+            {
+                session.Popup("Edit Guild Hall Failed", text, false);
+                return;
+            }
+            var guild = player.Guild;
+            var cost = request.Edit.GetCost(node, request.Dir, request.Map);
+            // 001 has no code that says what a swap exchanges, so a swap is only printed.
+            if (cost > guild.Money.Value || request.Edit == GuildHallEdit.SwapRoom)
+                return;
+            guild.Money.Value -= cost;
+            var target = node.GetNeighbor(request.Dir);
+            var changed = new HashSet<DungeonNode> { node };
+            if (request.Edit == GuildHallEdit.DestroyRoom)
+            {
+                changed.UnionWith(target.Neighbors);
+                AddRooms(guild.Stats, target.Map, -1);
+                target.Reset(true);
+            }
+            else if (request.Edit == GuildHallEdit.TogglePath && target != null)
+                node.SetIsConnected(request.Dir, false);
+            else
+            {
+                target = node.Connect(request.Dir);
+                if (request.Edit == GuildHallEdit.BuildRoom)
+                {
+                    target.SetAsGuildHall(request.Map);
+                    AddRooms(guild.Stats, request.Map, 1);
+                }
+            }
+            changed.Add(target);
+            PublishChange(guild.Money);
+            PublishChange(guild.Stats);
+            foreach (var changedNode in changed)
+                OnNodeLayoutChanged(changedNode);
+            foreach (var s in LoggedIn.Where(s => s.SelectedDungeon == node.Dungeon))
+                Show(s);
+        }
         public void Execute(IServerSession session, GuildToggleSeeInvitesRequest request)
         {
             session.Player.IgnoreGuildInvites = !session.Player.IgnoreGuildInvites;
@@ -1627,7 +1719,7 @@ namespace ThePit.Stubs
 
         public IEnumerable<PitDungeon> GetDungeons()
         {
-            return new[] { Dungeon, Keep };
+            return new[] { Dungeon, Keep }.Concat(_guilds.Select(g => g.GuildHallDungeon));
         }
 
         #endregion
@@ -1682,6 +1774,14 @@ namespace ThePit.Stubs
             var old = player.Guild;
             player.Guild = guild;
             player.GuildRank = rank;
+            // The guild's hall checkpoint is on its members' maps (CheckpointListPanel lists guild halls first).
+            if (old != null)
+                player.Map.RemoveCheckpoints(old.GuildHallDungeon);
+            if (guild != null)
+            {
+                player.Send(guild.GuildHallDungeon);
+                player.Map.AddCheckpoint(guild.GuildHallDungeon.EnabledNodes.First(n => n.Checkpoint != CheckpointType.NULL));
+            }
             PublishChange(player);
             foreach (var g in new[] { old, guild }.Where(g => g != null))
             {
@@ -1941,6 +2041,30 @@ namespace ThePit.Stubs
             gate.Checkpoint = CheckpointType.Respawn;
             stairs.PortalDestination = Dungeon.GetCenterNode();
             return dungeon;
+        }
+
+        /// <summary>
+        /// Seed data: a new guild's hall, the plainest rooms that GetCenterNode and CanDeployGuildHallServer's portal
+        /// checks need: the reliquary at the centre (the members' checkpoint), the entrance foyer north of it (where
+        /// the entrance leads) and the exit foyer north of that (the exit to the room beside the entrance).
+        /// </summary>
+        void NewGuildHall(PitGuild guild)
+        {
+            var hall = new PitDungeon(isServer: true) { Id = ++_lastId, Name = "Hall of " + guild.Name, Region = string.Empty };
+            var reliquary = hall.GetCenterNode().SetAsGuildHall(MapType.GuildHallReliquary);
+            var foyer = reliquary.Connect(Direction.N).SetAsGuildHall(MapType.GuildHallEntrance);
+            foyer.Connect(Direction.N).SetAsGuildHall(MapType.GuildHallEntrance);
+            reliquary.Checkpoint = CheckpointType.Respawn;
+            guild.GuildHallDungeon = hall;
+            AddRooms(guild.Stats, MapType.GuildHallReliquary, 1);
+            AddRooms(guild.Stats, MapType.GuildHallEntrance, 2);
+        }
+
+        /// <summary>Adds to the guild's count of a room type, through GuildStats' own property for it (GuildHallCount + the type's name).</summary>
+        static void AddRooms(GuildStats stats, MapType map, int count)
+        {
+            var property = typeof(GuildStats).GetProperty(map.ToString().Replace("GuildHall", "GuildHallCount"));
+            property.SetValue(stats, (int)property.GetValue(stats) + count);
         }
 
         /// <summary>

@@ -16,11 +16,21 @@ namespace ThePit.Tests
             _server = server;
         }
 
+        // A squad of the starting fighters sent from the checkpoint list to a dungeon (or guild hall) of that name.
+        static string Squad(string checkpoint)
+        {
+            return "click MainMenuPanel.DirePanelBase_CreateSquad false\nclick CheckpointButton[" + checkpoint + "].OnClick\n" +
+                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
+                "click PopupPanel.OnClick_Accept\nwait 1\n";
+        }
+
         [Fact]
         public void GuildCreatedInviteAcceptedAndMembersListShowsBoth()
         {
             // bob stays online in a second host while boss (the stand-in's super user) adds
-            // himself the guild's price, creates the guild and invites bob.
+            // himself the guild's, the hall's and a barracks' price, creates the guild, gives it the
+            // hall's and the barracks' price, places the hall from the Iron Keep's yard, builds the
+            // barracks east of the hall's reliquary with a squad sent there, and invites bob.
             var bob = JobRunner.Start(typeof(ThePit.Host.Program).Assembly.Location,
                 "--server", "127.0.0.1:" + _server.Port, "--data", JobRunner.NewDataDir());
             var output = new StringBuilder();
@@ -34,16 +44,30 @@ namespace ThePit.Tests
 
             var boss = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_2\nclick NumberEntryPanel.OnClick_5\n" +
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_6\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
                 "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
                 "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
-                "click GuildListPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
+                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_DonateSilvers\n" +
+                "click NumberEntryPanel.OnClick_3\nclick NumberEntryPanel.OnClick_5\nclick NumberEntryPanel.OnClick_0\n" +
+                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_Submit\n" +
+                "click PopupPanel.OnClick_Accept\n" + Squad("Iron Keep") +
+                "click DungeonHudPanel.OnClick_East\nwait 4\nclick DungeonHudPanel.OnClick_East\nwait 4\n" +
+                "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_DeployGuildHall\nclick PopupPanel.OnClick_Accept\n" +
+                "wait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_ExitDungeon\nwait 1\n" + Squad("Iron Wolves") +
+                "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_BuildGuildRoom\n" +
+                "click ModifyGuildHallPanel.OnClick_BuildRoom\nclick SelectDirectionPanel.OnClick_E\n" +
+                "click SelectGuildHallRoomPanel.OnClick_GuildHallBarracks\nclick PopupPanel.OnClick_Accept\nwait 1\n" +
+                "click ModifyGuildHallPanel.OnClick_BuildRoom\nclick SelectDirectionPanel.OnClick_W\nscreen\n" +
+                "click SelectGuildHallRoomPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
                 "type SelectAlphaNumericPanel.SbInput bob\nkey Return\nwait 1\n" +
                 "click PlayerListPanel.PlayerButton.OnClick\nclick PlayerInspectPanel.OnClick_InviteToGuild\nquit\n");
             Assert.True(boss.ServerGot("boss GuildCreateRequest Name=Iron Wolves"), string.Join("\n", boss.ServerLines));
             Assert.True(boss.ServerGot("boss GuildInviteRequest"), boss.Output);
+            Assert.True(boss.ServerGot("boss GuildHallDeployRequest"), string.Join("\n", boss.ServerLines));
+            Assert.True(boss.ServerGot("Edit=BuildRoom Dir=E Map=GuildHallBarracks"), string.Join("\n", boss.ServerLines));
+            Assert.Contains("MaxRoomGuildHallBarracks: 1 / 6 Built", boss.LastScreen);
 
             bob.StandardInput.Write("wait 1\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyPlayer false\n" +
                 "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_Members\nwait 1\nscreen\nquit\n");
