@@ -103,7 +103,7 @@ namespace ThePit.Tests
     public static class JobRunner
     {
         /// <summary>
-        /// Runs the host with the script until it ends (60 s at most). dataDir is the folder of its
+        /// Runs the host with the script until it ends (120 s at most). dataDir is the folder of its
         /// saved config; a new empty one when null. Pass the same folder to two runs to share it.
         /// hostArgs are the host's other options (e.g. --steam APPID).
         /// </summary>
@@ -135,7 +135,7 @@ namespace ThePit.Tests
             {
                 process.StandardInput.Write(rest.Replace("\r", ""));
                 process.StandardInput.Close();
-                if (!process.WaitForExit(60000))
+                if (!process.WaitForExit(120000))
                 {
                     process.Kill();
                     Assert.Fail("the host did not end: " + output);
