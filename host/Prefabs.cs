@@ -107,6 +107,9 @@ namespace ThePit.Host
             models.Fallback = model;
             foreach (var byArmor in new[] { models.Default, models.Female }.SelectMany(r => r.GetType().GetFields().Select(f => f.GetValue(r))))
                 foreach (var f in byArmor.GetType().GetFields()) f.SetValue(byArmor, model);
+            // A battle health bar's numbers sit in its text variant and hide with it (FighterHealthBar shows one variant).
+            var bar = templates.Select(t => t.GetComponent<FighterHealthBarManager>()).First(m => m != null).FighterHealthBarPrefab;
+            bar.HealthBarText.transform.SetParent(bar.HealthBarWithText.transform, false);
             // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
             foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
                 slider.maxValue = 255;

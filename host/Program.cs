@@ -173,7 +173,8 @@ namespace ThePit.Host
 
         /// <summary>
         /// Frames until the client is idle, so that piped scripts are deterministic: at least a third of a second, then
-        /// until no login, scene load or mode change is pending and no game event came for 10 frames (20 s at most).
+        /// until no login, scene load or mode change is pending, the battle scene has played the events it got (its
+        /// fighters' moves, attacks and floating-text pauses) and no game event came for 10 frames (20 s at most).
         /// </summary>
         static void RunUntilIdle()
         {
@@ -187,8 +188,14 @@ namespace ThePit.Host
         static bool Busy()
         {
             return ClientManager.Instance == null || PanelManager.Instance == null || ClientManager.IsConnecting
-                || UiManager.IsLoadPending || UiManager.IsModeChangePending;
+                || UiManager.IsLoadPending || UiManager.IsModeChangePending || DireBattleManager.Instance != null
+                && (((System.Collections.ICollection)BattleEvents.GetValue(DireBattleManager.Instance)).Count > 0
+                    || DireBattleManager.GetAllFighterControllers().Any(f => !f.SkipEvents && !f.CanExecuteEvents));
         }
+
+        // DireBattleManager's queue of the battle events it has yet to play.
+        static readonly System.Reflection.FieldInfo BattleEvents =
+            typeof(DireBattleManager).GetField("_events", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
         /// <summary>Writes the log lines it is asked to show to standard error and hands every line on.</summary>
         sealed class HostLog : ILogHandler

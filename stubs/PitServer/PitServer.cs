@@ -1524,11 +1524,13 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// Called from the game loop: an idle squad with a move or follow target starts a step toward it, which takes
-        /// the squad's move time; a finished step puts the squad, and the relic or resource it moves, in the next room.
+        /// Called from the game loop: the battles' AI turns (PlayAiTurns); an idle squad with a move or follow target
+        /// starts a step toward it, which takes the squad's move time; a finished step puts the squad, and the relic or
+        /// resource it moves, in the next room.
         /// </summary>
         public void Update()
         {
+            PlayAiTurns();
             bool moved = false;
             foreach (var squad in Squads.ToArray())
             {
@@ -2257,6 +2259,22 @@ namespace ThePit.Stubs
             var command = new SetBattleActiveFighterCommand();
             command.Set(next);
             SendToBattle(battle, command);
+        }
+
+        /// <summary>
+        /// Called from the game loop: 001 holds no battle AI, so an AI-controlled active fighter (the AI squad's, or a
+        /// player's under AI control) takes a wait, the plainest action a fighter has, applied as a player's
+        /// BattleActionRequest is, and the turn goes on. Only while a player still controls a fighter standing in the
+        /// battle: with waits alone no one would end it.
+        /// </summary>
+        void PlayAiTurns()
+        {
+            foreach (var battle in _battles.ToArray())
+            {
+                var f = battle.ActiveFighter;
+                if (f != null && f.IsAiControlled && battle.Fighters.Values.Any(o => o.IsCombatActive && !o.IsAiControlled) && Act(battle, f, FighterAction.Wait1))
+                    NextTurn(battle, f);
+            }
         }
 
         /// <summary>
