@@ -2289,7 +2289,7 @@ namespace ThePit.Logic.Client
             _net.Send(request);
         }
         
-        public void DoGuildHallEdit(DungeonNode node, GuildHallEdit edit, Direction dir, Battles.MapType map = Battles.MapType.NULL)
+        public void DoGuildHallEdit(DungeonNode node, GuildHallEdit edit, Direction dir, Battles.MapType map)
         {
             var desc = edit.GetDescription(dir, map);
 
