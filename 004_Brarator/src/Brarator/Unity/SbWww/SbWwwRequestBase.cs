@@ -68,11 +68,6 @@ namespace Brarator.Unity.SbWww
             }
         }
 
-        public float progress
-        {
-            get { return _timedOut ? 0f : Progress_Internal(); }
-        }
-
         public void SetTimeout(float seconds)
         {
             _timeoutSeconds = seconds;
