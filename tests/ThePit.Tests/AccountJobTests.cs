@@ -18,8 +18,7 @@ namespace ThePit.Tests
         [Fact]
         public void NewAccountAndLoginBringTheMainMenuWithThePlayer()
         {
-            var run = JobRunner.Run(_server, "screen\n" + JobRunner.NewAccount("carol", "secret12") +
-                JobRunner.Login("carol", "secret12") + "screen\nquit\n");
+            var run = JobRunner.Run(_server, "screen\n" + JobRunner.NewAccountAndLogin("carol") + "screen\nquit\n");
 
             var screens = run.Screens;
             Assert.Equal(2, screens.Length);

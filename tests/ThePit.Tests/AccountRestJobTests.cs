@@ -33,7 +33,7 @@ namespace ThePit.Tests
         public void RememberedPasswordFillsTheLoginOnTheNextStart()
         {
             var data = JobRunner.NewDataDir();
-            JobRunner.Run(_server, JobRunner.NewAccount("frank", "secret12") + JobRunner.Login("frank", "secret12") + "quit\n", data);
+            JobRunner.Run(_server, JobRunner.NewAccountAndLogin("frank") + "quit\n", data);
             var run = JobRunner.Run(_server, "screen\nclick MotdPanel.OnClick_Login\nscreen\nquit\n", data);
 
             Assert.Contains("SbAccountInput.Input: frank", run.Screens[0]);

@@ -26,7 +26,7 @@ namespace ThePit.Tests
         [Fact]
         public void ItemSoldFoundBySearchAndBidOnABidAboveTheSilverIsRefused()
         {
-            var seller = JobRunner.Run(_server, JobRunner.NewAccount("sella", "secret12") + JobRunner.Login("sella", "secret12") +
+            var seller = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("sella") +
                 "click MainMenuPanel.DirePanelBase_MyItems false\nclick ItemListPanel.ItemButton.OnClick\nclick ItemInspectPanel.OnClick_Buy\n" +
                 "click AuctionPanel.OnClick_BidButton\n" + Digits("500") + "click AuctionPanel.OnClick_BuyoutButton\n" + Digits("900") +
                 "click AuctionPanel.OnClick_SubmitAuctionButton\nclick PopupPanel.OnClick_Okay\nclick SelectNumberPanel.OnClick_Submit 3\n" +
@@ -35,7 +35,7 @@ namespace ThePit.Tests
             Assert.True(seller.ServerGot(" MinBid=500 Buyout=900 Days=3 MyGuildOnly=False"), string.Join("\n", seller.ServerLines));
             Assert.Contains("TitleText: My Item Auction", seller.LastScreen);
 
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + Digits("700") + "click PopupPanel.OnClick_Accept\n" +
                 "click PlayerSuperUserPanel.DirePanelBase_Market true\nclick AuctionSearchPanel.OnClick_SearchItems\n" +

@@ -21,7 +21,7 @@ namespace ThePit.Tests
         [Fact]
         public void AttackStartsABattleTheFightersActTheAiWaitsAndGivingUpBringsTheDefeatReport()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("gil", "secret12") + JobRunner.Login("gil", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("gil") +
                 "click MainMenuPanel.DirePanelBase_CreateSquad true\nclick CheckpointButton[Old Mine].OnClick\n" +
                 "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
                 "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_East\nwait 3\n" +

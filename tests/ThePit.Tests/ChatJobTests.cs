@@ -28,12 +28,12 @@ namespace ThePit.Tests
         public void ALineTypedByOneAccountShowsInAnothersChatPanelUnlessItsChannelIsFilteredOut()
         {
             // gina opens the full chat panel and says hello, which tells the test she is logged in.
-            var gina = JobRunner.Begin(_server, JobRunner.NewAccount("gina", "secret12") + JobRunner.Login("gina", "secret12") +
+            var gina = JobRunner.Begin(_server, JobRunner.NewAccountAndLogin("gina") +
                 "click MainMenuPanel.DirePanelBase_ToggleQuickChat\nkey Return\ntype ChatPanel.Input.InputControl hi all\nkey Return\n");
             Assert.True(JobRunner.WaitFor(() => _server.HasLine("gina ChatRequest Channel=World Text=hi all"), 60), "gina did not chat");
 
             // hank presses Enter on an empty quick chat line, then sends one.
-            var hank = JobRunner.Run(_server, JobRunner.NewAccount("hank", "secret12") + JobRunner.Login("hank", "secret12") +
+            var hank = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("hank") +
                 "key Return\nkey Return\ntype QuickChatPanel.Input.InputControl\nkey Return\n" +
                 "type QuickChatPanel.Input.InputControl hello gina\nkey Return\nquit\n");
             Assert.Equal(new[] { "hank ChatRequest Channel=World Text=hello gina" }, hank.ServerLines.Where(l => l.Contains("ChatRequest")));

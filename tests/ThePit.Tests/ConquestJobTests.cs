@@ -34,7 +34,7 @@ namespace ThePit.Tests
         {
             // carol, in no guild yet, opens the board.
             var data = JobRunner.NewDataDir();
-            var empty = JobRunner.Run(_server, JobRunner.NewAccount("carol", "secret12") + JobRunner.Login("carol", "secret12") +
+            var empty = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("carol") +
                 "click MainMenuPanel.DirePanelBase_TerritoryLeaderboard false\nwait 1\nscreen\nquit\n", data).LastScreen;
             Assert.Contains("TotalPrizeText: 10,000 Guild Silvers Prize", empty);
             Assert.Contains("TotalPointsText: 0 Total Captured Tiles", empty);
@@ -44,7 +44,7 @@ namespace ThePit.Tests
             // boss, the stand-in's super user, pays for the guild, makes the Warrior skull worthy (his sword and shield
             // raised to Ultimate and Heroic: 6 + 4 + 1 rarity), deploys at the level 10 keep's gate, turns PvP on and
             // captures the tile.
-            var boss = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var boss = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_2\nclick NumberEntryPanel.OnClick_5\n" +
                 "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +

@@ -35,7 +35,7 @@ namespace ThePit.Tests
         {
             // The silvers come through the super-user path (the stand-in makes "boss" one).
             // The item list redraws every 30 frames, hence the wait.
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_5\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
@@ -54,7 +54,7 @@ namespace ThePit.Tests
         {
             // rhea gives herself the two enhances' 10 silvers and walks a squad to the relic (a room east and one
             // north); the Warrior and then the Archer's Shortbow are enhanced from RelicActionsPanel.
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("rhea", "secret12") + JobRunner.Login("rhea", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("rhea") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_1\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
@@ -79,7 +79,7 @@ namespace ThePit.Tests
         [Fact]
         public void CraftingWithoutTheSilversIsRefused()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("cora", "secret12") + JobRunner.Login("cora", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("cora") +
                 CraftWood + "quit\n");
 
             Assert.Contains("Title: Craft Item\n  Text: That costs 25 Silvers!\n    (You don't have any)", run.LastScreen);

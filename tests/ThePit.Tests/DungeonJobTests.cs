@@ -17,7 +17,7 @@ namespace ThePit.Tests
 
         static string ToBuildSquad(string name)
         {
-            return JobRunner.NewAccount(name, "secret12") + JobRunner.Login(name, "secret12") +
+            return JobRunner.NewAccountAndLogin(name) +
                 "click MainMenuPanel.DirePanelBase_CreateSquad true\n" +
                 "click CheckpointButton[Old Mine].OnClick\n";
         }

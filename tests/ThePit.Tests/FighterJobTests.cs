@@ -25,7 +25,7 @@ namespace ThePit.Tests
         public void TheStartingFighterIsRenamedAndTheListShowsTheNewName()
         {
             // The 8,000 Silvers come through the super-user path (the stand-in makes "boss" one).
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\n" +
                 "click PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" +
@@ -45,7 +45,7 @@ namespace ThePit.Tests
         [Fact]
         public void AnInvalidNameIsRefusedWithTheCodesMessage()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("dora", "secret12") + JobRunner.Login("dora", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("dora") +
                 Rename + "type TextEntryPanel.SbInput Bad1Name\nclick TextEntryPanel.SbInput.Submit\nscreen\nquit\n");
 
             Assert.Contains("Title: Change Fighter Name Failed", run.LastScreen);

@@ -38,11 +38,11 @@ namespace ThePit.Tests
             bob.ErrorDataReceived += (s, e) => { };
             bob.BeginOutputReadLine();
             bob.BeginErrorReadLine();
-            bob.StandardInput.Write(JobRunner.NewAccount("bob", "secret12") + JobRunner.Login("bob", "secret12") + "screen\n");
+            bob.StandardInput.Write(JobRunner.NewAccountAndLogin("bob") + "screen\n");
             bob.StandardInput.Flush();
             Assert.True(JobRunner.WaitFor(() => { lock (output) return output.ToString().Contains("MyPlayerName: bob"); }, 40), output.ToString());
 
-            var boss = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var boss = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_6\nclick NumberEntryPanel.OnClick_0\n" +
                 "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
@@ -87,7 +87,7 @@ namespace ThePit.Tests
         [Fact]
         public void InvalidGuildNameGivesTheRulesAndSendsNothing()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("dave", "secret12") + JobRunner.Login("dave", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("dave") +
                 "click MainMenuPanel.DirePanelBase_Guilds false\nclick GuildListPanel.OnClick_CreateGuild\n" +
                 "type TextEntryPanel.SbInput Wolves2\nkey Return\nkey Return\nscreen\nquit\n");
 

@@ -17,7 +17,7 @@ namespace ThePit.Tests
         [Fact]
         public void StartingWeaponIsEquippedAndAnEquippedItemCannotBeUnbound()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("ivy", "secret12") + JobRunner.Login("ivy", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("ivy") +
                 "click MainMenuPanel.DirePanelBase_MyItems false\n" +
                 "click ItemListPanel.ItemListContainer.ItemButtonPrefab(Clone).OnClick_Inspect\n" +
                 "click ItemActionsPanel.OnClick_UseItem\n" +

@@ -172,6 +172,14 @@ namespace ThePit.Tests
                    "click MotdPanel.OnClick_Login\n";
         }
 
+        /// <summary>
+        /// Script lines that create an account with the password secret12 and log in with it.
+        /// </summary>
+        public static string NewAccountAndLogin(string name)
+        {
+            return NewAccount(name, "secret12") + Login(name, "secret12");
+        }
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "thepit-host-" + Guid.NewGuid().ToString("N"));

@@ -19,8 +19,7 @@ namespace ThePit.Tests
         public void AMailSentToAnotherPlayerIsListedReadAndDeleted()
         {
             var data = JobRunner.NewDataDir();
-            var send = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.NewAccount("mia", "secret12") +
-                JobRunner.Login("mia", "secret12") +
+            var send = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.NewAccountAndLogin("mia") +
                 "click MainMenuPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
                 "type SelectAlphaNumericPanel.SbInput boss\nclick SbTextInput.Submit\nwait 1.5\nclick PlayerButton.OnClick_Mail\n" +
                 "type CreateMailPanel.SbInputSubject Hello boss\ntype CreateMailPanel.SbInputBody See you at the pit\n" +
@@ -46,7 +45,7 @@ namespace ThePit.Tests
         [Fact]
         public void MailToEveryoneWithAnEmptySubjectIsRefused()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyMailbox false\nclick MailListPanel.OnClick_MailEveryone\n" +
                 "type CreateMailPanel.SbInputBody Server news\nclick CreateMailPanel.OnClick_Submit\nclick PopupPanel.OnClick_Okay\n" +
                 "click SelectNumberPanel.OnClick_Submit 7\nscreen\nquit\n");

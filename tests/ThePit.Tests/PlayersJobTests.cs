@@ -20,7 +20,7 @@ namespace ThePit.Tests
         public void SecondAccountIsFoundInspectedAndMadeAFriend()
         {
             JobRunner.Run(_server, JobRunner.NewAccount("finn", "secret12") + "quit\n");
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("gwen", "secret12") + JobRunner.Login("gwen", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("gwen") +
                 SearchByName + "type SelectAlphaNumericPanel.SbInput fin\nclick SelectAlphaNumericPanel.SbInput.Submit\nwait 2\nscreen\n" +
                 "click PlayerListPanel.PlayerButton.OnClick_Inspect\nclick PlayerInspectPanel.OnClick_Fighters\nwait 2\nscreen\n" +
                 "click FighterListPanel.Hide\nclick PlayerInspectPanel.OnClick_ToggleWatched\nclick PlayerInspectPanel.Hide\n" +
@@ -41,7 +41,7 @@ namespace ThePit.Tests
         [Fact]
         public void EmptySearchIsRefused()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("hank", "secret12") + JobRunner.Login("hank", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("hank") +
                 SearchByName + "click SelectAlphaNumericPanel.SbInput.Submit\nscreen\nquit\n");
 
             Assert.Contains("Title: Search Failed", run.LastScreen);

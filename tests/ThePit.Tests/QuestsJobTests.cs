@@ -18,7 +18,7 @@ namespace ThePit.Tests
         [Fact]
         public void StartingQuestIsListedInspectedAndFilteredOut()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("quinn", "secret12") + JobRunner.Login("quinn", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("quinn") +
                 "click MainMenuPanel.DirePanelBase_MyQuests false\nscreen\nclick QuestListPanel.QuestButton.OnClick\n" +
                 "click QuestInspectPanel.OnClick_Story\nwait 1\nscreen\nclick StoryPanel.Hide\nclick QuestInspectPanel.Hide\n" +
                 "click QuestListPanel.OnClick_QuestToggleCommunity\nscreen\nquit\n");

@@ -22,7 +22,7 @@ namespace ThePit.Tests
         public void GameplayReachesTheServerAndSoundAndKeysSurviveARestart()
         {
             var data = JobRunner.NewDataDir();
-            var first = JobRunner.Run(_server, JobRunner.NewAccount("sam", "secret12") + JobRunner.Login("sam", "secret12") +
+            var first = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("sam") +
                 "click MainMenuPanel.DirePanelBase_Settings false\nclick SettingsPanel.OnClick_Gameplay\n" +
                 "click SettingsGameplayPanel.OnClick_ToggleChatTimestamps\nclick SettingsGameplayPanel.OnClick_GoBackToSettings\n" +
                 "click SettingsPanel.OnClick_Sound\nclick SettingsSoundPanel.OnClick_SetMusicMAX\nclick SettingsSoundPanel.OnClick_GoBackToSettings\n" +

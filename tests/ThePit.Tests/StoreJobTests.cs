@@ -24,7 +24,7 @@ namespace ThePit.Tests
             var buy = "click MainMenuPanel.DirePanelBase_Settings false\nclick SettingsPanel.DirePanelBase_BuySilvers true\n" +
                 "click SelectTextListPanel.DireButton.OnClick\n";
             var data = JobRunner.NewDataDir();
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("carol", "secret12") + JobRunner.Login("carol", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("carol") +
                 relogin + relogin + "screen\n" + buy + "screen\n" + buy + "click PopupPanel.OnClick_Okay\nscreen\n" +
                 "steam\nclick PopupPanel.OnClick_Okay\nscreen\nquit\n", data, "--steam", "480", "--product", "silvers_500=500 Silvers");
 

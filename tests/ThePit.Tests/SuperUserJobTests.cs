@@ -21,7 +21,7 @@ namespace ThePit.Tests
         {
             JobRunner.Run(_server, JobRunner.NewAccount("eve", "secret12") + "quit\n");
             // boss reaches eve's panel through the owner of the fighter he gives her.
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("boss", "secret12") + JobRunner.Login("boss", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 "click MainMenuPanel.DirePanelBase_MyFighters\nclick FighterListPanel.FighterButton.OnClick\n" +
                 "click FighterInspectPanel.OnClick_ShowActions\nclick FighterActionsPanel.OnClick_SuperUser\n" +
                 "click FighterSuperUserPanel.OnClick_GiveToPlayer\ntype TextEntryPanel.SbInput eve\nkey Return\nkey Return\n" +
@@ -39,7 +39,7 @@ namespace ThePit.Tests
         [Fact]
         public void OrdinaryAccountIsRefusedByTheClient()
         {
-            var run = JobRunner.Run(_server, JobRunner.NewAccount("fred", "secret12") + JobRunner.Login("fred", "secret12") +
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("fred") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_5\n" +
                 "click NumberEntryPanel.OnClick_Submit\nscreen\nquit\n");
