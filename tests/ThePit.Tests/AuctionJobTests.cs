@@ -15,20 +15,12 @@ namespace ThePit.Tests
             _server = server;
         }
 
-        static string Digits(string number)
-        {
-            var script = string.Empty;
-            foreach (var digit in number)
-                script += "click NumberEntryPanel.OnClick_" + digit + "\n";
-            return script + "click NumberEntryPanel.OnClick_Submit\n";
-        }
-
         [Fact]
         public void ItemSoldFoundBySearchAndBidOnABidAboveTheSilverIsRefused()
         {
             var seller = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("sella") +
                 "click MainMenuPanel.DirePanelBase_MyItems false\nclick ItemListPanel.ItemButton.OnClick\nclick ItemInspectPanel.OnClick_Buy\n" +
-                "click AuctionPanel.OnClick_BidButton\n" + Digits("500") + "click AuctionPanel.OnClick_BuyoutButton\n" + Digits("900") +
+                "click AuctionPanel.OnClick_BidButton\n" + JobRunner.Digits(500) + "click AuctionPanel.OnClick_BuyoutButton\n" + JobRunner.Digits(900) +
                 "click AuctionPanel.OnClick_SubmitAuctionButton\nclick PopupPanel.OnClick_Okay\nclick SelectNumberPanel.OnClick_Submit 3\n" +
                 "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nquit\n");
             Assert.True(seller.ServerGot("sella AuctionSetItemRequest ItemId="), string.Join("\n", seller.ServerLines));
@@ -36,14 +28,13 @@ namespace ThePit.Tests
             Assert.Contains("TitleText: My Item Auction", seller.LastScreen);
 
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + Digits("700") + "click PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(700) +
                 "click PlayerSuperUserPanel.DirePanelBase_Market true\nclick AuctionSearchPanel.OnClick_SearchItems\n" +
                 "click AuctionSearchItemsPanel.OnClick_SelectCategory\nclick SelectTextListPanel.DireButton[15].OnClick\n" +
                 "click AuctionSearchItemsPanel.OnClick_Submit\nwait 1\nscreen\n" +
                 "click ItemListPanel.ItemButton.OnClick\nclick ItemInspectPanel.OnClick_Buy\n" +
-                "click AuctionPanel.OnClick_BidButton\n" + Digits("800") + "screen\nclick PopupPanel.OnClick_Cancel\n" +
-                "click AuctionPanel.OnClick_BidButton\n" + Digits("600") + "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nquit\n");
+                "click AuctionPanel.OnClick_BidButton\n" + JobRunner.Digits(800) + "screen\nclick PopupPanel.OnClick_Cancel\n" +
+                "click AuctionPanel.OnClick_BidButton\n" + JobRunner.Digits(600) + "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nquit\n");
 
             Assert.True(run.ServerGot("boss SearchRequestItems Query={Rarity=NULL Category=MeleeWeapon"), string.Join("\n", run.ServerLines));
             Assert.Contains("TitleText: Item Auction Search\n  ItemListContainer.ItemButtonPrefab(Clone).Title: Shortsword", run.Screens[0]);

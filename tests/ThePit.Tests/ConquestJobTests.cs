@@ -45,10 +45,7 @@ namespace ThePit.Tests
             // raised to Ultimate and Heroic: 6 + 4 + 1 rarity), deploys at the level 10 keep's gate, turns PvP on and
             // captures the tile.
             var boss = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_2\nclick NumberEntryPanel.OnClick_5\n" +
-                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(25000) +
                 "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
                 "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
                 "click MainMenuPanel.DirePanelBase_MyFighters false\nclick FighterButton[Warrior].OnClick\n" +

@@ -36,9 +36,7 @@ namespace ThePit.Tests
             // The silvers come through the super-user path (the stand-in makes "boss" one).
             // The item list redraws every 30 frames, hence the wait.
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_5\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(50) +
                 CraftWood + "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nquit\n");
 
             Assert.Contains("Title: Craft Item\n  Text: Wood\n    Common Crafting Resource", run.Screens[0]);
@@ -55,9 +53,7 @@ namespace ThePit.Tests
             // rhea gives herself the two enhances' 10 silvers and walks a squad to the relic (a room east and one
             // north); the Warrior and then the Archer's Shortbow are enhanced from RelicActionsPanel.
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("rhea") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_1\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(10) +
                 "click MainMenuPanel.DirePanelBase_CreateSquad true\nclick CheckpointButton[Old Mine].OnClick\n" +
                 "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
                 "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_North\nwait 3\n" +

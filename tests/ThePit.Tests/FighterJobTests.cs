@@ -26,11 +26,7 @@ namespace ThePit.Tests
         {
             // The 8,000 Silvers come through the super-user path (the stand-in makes "boss" one).
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\n" +
-                "click PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" +
-                "click NumberEntryPanel.OnClick_9\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(9000) +
                 Rename + "type TextEntryPanel.SbInput Brave Gus\nclick TextEntryPanel.SbInput.Submit\n" +
                 "screen\nclick PopupPanel.OnClick_Accept\nscreen\nquit\n");
 

@@ -43,15 +43,10 @@ namespace ThePit.Tests
             Assert.True(JobRunner.WaitFor(() => { lock (output) return output.ToString().Contains("MyPlayerName: bob"); }, 40), output.ToString());
 
             var boss = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_6\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\n" +
+                JobRunner.AddMoney(60000) +
                 "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
                 "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
-                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_DonateSilvers\n" +
-                "click NumberEntryPanel.OnClick_3\nclick NumberEntryPanel.OnClick_5\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_Submit\n" +
+                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_DonateSilvers\n" + JobRunner.Digits(35000) +
                 "click PopupPanel.OnClick_Accept\n" + Squad("Iron Keep") +
                 "click DungeonHudPanel.OnClick_East\nwait 4\nclick DungeonHudPanel.OnClick_East\nwait 4\n" +
                 "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_DeployGuildHall\nclick PopupPanel.OnClick_Accept\n" +

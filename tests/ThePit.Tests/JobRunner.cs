@@ -180,6 +180,27 @@ namespace ThePit.Tests
             return NewAccount(name, "secret12") + Login(name, "secret12");
         }
 
+        /// <summary>
+        /// Script lines that enter a number on NumberEntryPanel and submit it.
+        /// </summary>
+        public static string Digits(int number)
+        {
+            var script = string.Empty;
+            foreach (var digit in number.ToString())
+                script += "click NumberEntryPanel.OnClick_" + digit + "\n";
+            return script + "click NumberEntryPanel.OnClick_Submit\n";
+        }
+
+        /// <summary>
+        /// Script lines of a super user's Add Money to himself, from the main menu through his own player's
+        /// PlayerSuperUserPanel.
+        /// </summary>
+        public static string AddMoney(int silvers)
+        {
+            return "click MainMenuPanel.DirePanelBase_MyPlayer false\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + Digits(silvers) + "click PopupPanel.OnClick_Accept\n";
+        }
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "thepit-host-" + Guid.NewGuid().ToString("N"));

@@ -26,8 +26,7 @@ namespace ThePit.Tests
                 "click FighterInspectPanel.OnClick_ShowActions\nclick FighterActionsPanel.OnClick_SuperUser\n" +
                 "click FighterSuperUserPanel.OnClick_GiveToPlayer\ntype TextEntryPanel.SbInput eve\nkey Return\nkey Return\n" +
                 "click FighterInspectPanel.OnClick_Owner\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_5\nclick NumberEntryPanel.OnClick_0\n" +
-                "click NumberEntryPanel.OnClick_0\nclick NumberEntryPanel.OnClick_Submit\nclick PopupPanel.OnClick_Accept\nscreen\nquit\n");
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + JobRunner.Digits(500) + "click PopupPanel.OnClick_Accept\nscreen\nquit\n");
 
             Assert.True(run.ServerLines.Any(l => l.StartsWith("boss SuperAddMoneyRequest PlayerId=") && l.EndsWith(" Amount=500")),
                 string.Join("\n", run.ServerLines));
@@ -41,8 +40,7 @@ namespace ThePit.Tests
         {
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("fred") +
                 "click MainMenuPanel.DirePanelBase_MyPlayer\nclick PlayerInspectPanel.OnClick_SuperUserActions\n" +
-                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\nclick NumberEntryPanel.OnClick_5\n" +
-                "click NumberEntryPanel.OnClick_Submit\nscreen\nquit\n");
+                "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + JobRunner.Digits(5) + "screen\nquit\n");
 
             Assert.True(run.ServerGot("fred InspectPlayerRequest"), string.Join("\n", run.ServerLines));
             Assert.False(run.ServerGot("SuperAddMoneyRequest"), string.Join("\n", run.ServerLines));
