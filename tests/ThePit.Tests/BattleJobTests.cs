@@ -22,9 +22,7 @@ namespace ThePit.Tests
         public void AttackStartsABattleTheFightersActTheAiWaitsAndGivingUpBringsTheDefeatReport()
         {
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("gil") +
-                "click MainMenuPanel.DirePanelBase_CreateSquad true\nclick CheckpointButton[Old Mine].OnClick\n" +
-                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_East\nwait 3\n" +
+                JobRunner.Squad("Old Mine") + "click DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_East\nwait 3\n" +
                 "click DungeonHudPanel.EnemySquadsContainer.EnemyButtonPrefab(Clone).OnClick\nclick SquadActionsPanel.OnClick_Attack\nwait 2\n" +
                 "click BattleHudPanel.OnClick_Dash5\nclick BattleHudPanel.OnClick_Forward\nclick BattleHudPanel.OnClick_Weapon1\nscreen\n" +
                 "click BattleHudPanel.OnClick_Weapon1\nscreen\nclick BattleHudPanel.OnClick_Weapon1\n" +

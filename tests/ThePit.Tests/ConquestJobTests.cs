@@ -50,9 +50,7 @@ namespace ThePit.Tests
                 "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
                 "click MainMenuPanel.DirePanelBase_MyFighters false\nclick FighterButton[Warrior].OnClick\n" +
                 SetRarity("Weapon1", "R6") + SetRarity("Weapon2", "R4") +
-                "click MainMenuPanel.DirePanelBase_CreateSquad false\nclick CheckpointButton[Iron Keep].OnClick\n" +
-                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_TogglePvP\n" +
+                JobRunner.Squad("Iron Keep") + "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_TogglePvP\n" +
                 "click PopupPanel.OnClick_Accept\nwait 1\nclick SquadActionsPanel.OnClick_CaptureTerritory\nwait 1\nquit\n");
             Assert.True(boss.ServerGot("boss SquadCaptureTerritoryRequest"), boss.Output + string.Join("\n", boss.ServerLines));
 

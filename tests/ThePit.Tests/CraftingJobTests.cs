@@ -54,9 +54,7 @@ namespace ThePit.Tests
             // north); the Warrior and then the Archer's Shortbow are enhanced from RelicActionsPanel.
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("rhea") +
                 JobRunner.AddMoney(10) +
-                "click MainMenuPanel.DirePanelBase_CreateSquad true\nclick CheckpointButton[Old Mine].OnClick\n" +
-                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_North\nwait 3\n" +
+                JobRunner.Squad("Old Mine") + "click DungeonHudPanel.OnClick_East\nwait 3\nclick DungeonHudPanel.OnClick_North\nwait 3\n" +
                 "click DungeonTreasureListButton.OnClick\nclick RelicActionsPanel.OnClick_EnhanceFighter\nclick FighterButton[Warrior].OnClick\n" +
                 "screen\nclick PopupPanel.OnClick_Accept\nclick RelicActionsPanel.OnClick_EnhanceItem\nclick ItemButton[Shortbow].OnClick\n" +
                 "click PopupPanel.OnClick_Accept\nwait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_InspectFighters\n" +

@@ -15,19 +15,11 @@ namespace ThePit.Tests
             _server = server;
         }
 
-        static string ToBuildSquad(string name)
-        {
-            return JobRunner.NewAccountAndLogin(name) +
-                "click MainMenuPanel.DirePanelBase_CreateSquad true\n" +
-                "click CheckpointButton[Old Mine].OnClick\n";
-        }
-
         [Fact]
         public void SquadOfTheStartingFightersIsDeployedAndMovesEast()
         {
-            var run = JobRunner.Run(_server, ToBuildSquad("erin") +
-                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nwait 1\nscreen\nclick DungeonHudPanel.OnClick_East\nwait 3\nscreen\nquit\n");
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("erin") + JobRunner.Squad("Old Mine") +
+                "screen\nclick DungeonHudPanel.OnClick_East\nwait 3\nscreen\nquit\n");
 
             Assert.Contains("[DungeonHudPanel]", run.Screens[0]);
             Assert.Contains("TextSubtitle: Old Mine [9 / 9]", run.Screens[0]);
@@ -40,7 +32,8 @@ namespace ThePit.Tests
         [Fact]
         public void DeployWithNoFighterIsRefused()
         {
-            var run = JobRunner.Run(_server, ToBuildSquad("fred") + "click BuildSquadPanel.OnClick_Submit\nscreen\nquit\n");
+            var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("fred") + "click MainMenuPanel.DirePanelBase_CreateSquad true\n" +
+                "click CheckpointButton[Old Mine].OnClick\nclick BuildSquadPanel.OnClick_Submit\nscreen\nquit\n");
 
             Assert.Contains("[BuildSquadPanel]", run.LastScreen);
             Assert.Contains("Title: Deploy Squad Failed", run.LastScreen);

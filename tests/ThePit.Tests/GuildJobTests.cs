@@ -16,14 +16,6 @@ namespace ThePit.Tests
             _server = server;
         }
 
-        // A squad of the starting fighters sent from the checkpoint list to a dungeon (or guild hall) of that name.
-        static string Squad(string checkpoint)
-        {
-            return "click MainMenuPanel.DirePanelBase_CreateSquad false\nclick CheckpointButton[" + checkpoint + "].OnClick\n" +
-                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
-                "click PopupPanel.OnClick_Accept\nwait 1\n";
-        }
-
         [Fact]
         public void GuildCreatedInviteAcceptedAndMembersListShowsBoth()
         {
@@ -47,10 +39,10 @@ namespace ThePit.Tests
                 "click PlayerSuperUserPanel.DirePanelBase_Guilds true\nclick GuildListPanel.OnClick_CreateGuild\n" +
                 "type TextEntryPanel.SbInput Iron Wolves\nkey Return\nkey Return\nclick PopupPanel.OnClick_Accept\n" +
                 "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_DonateSilvers\n" + JobRunner.Digits(35000) +
-                "click PopupPanel.OnClick_Accept\n" + Squad("Iron Keep") +
+                "click PopupPanel.OnClick_Accept\n" + JobRunner.Squad("Iron Keep") +
                 "click DungeonHudPanel.OnClick_East\nwait 4\nclick DungeonHudPanel.OnClick_East\nwait 4\n" +
                 "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_DeployGuildHall\nclick PopupPanel.OnClick_Accept\n" +
-                "wait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_ExitDungeon\nwait 1\n" + Squad("Iron Wolves") +
+                "wait 1\nclick DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_ExitDungeon\nwait 1\n" + JobRunner.Squad("Iron Wolves") +
                 "click DungeonSquadListButton.OnClick\nclick SquadActionsPanel.OnClick_BuildGuildRoom\n" +
                 "click ModifyGuildHallPanel.OnClick_BuildRoom\nclick SelectDirectionPanel.OnClick_E\n" +
                 "click SelectGuildHallRoomPanel.OnClick_GuildHallBarracks\nclick PopupPanel.OnClick_Accept\nwait 1\n" +

@@ -201,6 +201,17 @@ namespace ThePit.Tests
                 "click PlayerSuperUserPanel.OnClick_SuperAddMoney\n" + Digits(silvers) + "click PopupPanel.OnClick_Accept\n";
         }
 
+        /// <summary>
+        /// Script lines that send a squad of the starting fighters from the main menu's checkpoint list to the dungeon (or
+        /// guild hall) of that name.
+        /// </summary>
+        public static string Squad(string checkpoint)
+        {
+            return "click MainMenuPanel.DirePanelBase_CreateSquad false\nclick CheckpointButton[" + checkpoint + "].OnClick\n" +
+                "click FighterButton[Hero].OnClick\nclick FighterButton[Warrior].OnClick\nclick FighterButton[Archer].OnClick\n" +
+                "click PopupPanel.OnClick_Accept\nwait 1\n";
+        }
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "thepit-host-" + Guid.NewGuid().ToString("N"));
