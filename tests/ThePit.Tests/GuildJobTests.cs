@@ -1,4 +1,4 @@
-using System.Text;
+using System.Linq;
 using Xunit;
 
 namespace ThePit.Tests
@@ -23,16 +23,9 @@ namespace ThePit.Tests
             // himself the guild's, the hall's and a barracks' price, creates the guild, gives it the
             // hall's and the barracks' price, places the hall from the Iron Keep's yard, builds the
             // barracks east of the hall's reliquary with a squad sent there, and invites bob.
-            var bob = JobRunner.Start(typeof(ThePit.Host.Program).Assembly.Location,
-                "--server", "127.0.0.1:" + _server.Port, "--data", JobRunner.NewDataDir());
-            var output = new StringBuilder();
-            bob.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
-            bob.ErrorDataReceived += (s, e) => { };
-            bob.BeginOutputReadLine();
-            bob.BeginErrorReadLine();
-            bob.StandardInput.Write(JobRunner.NewAccountAndLogin("bob") + "screen\n");
-            bob.StandardInput.Flush();
-            Assert.True(JobRunner.WaitFor(() => { lock (output) return output.ToString().Contains("MyPlayerName: bob"); }, 40), output.ToString());
+            int first = _server.LineCount;
+            var bob = JobRunner.Begin(_server, JobRunner.NewAccountAndLogin("bob"));
+            Assert.True(JobRunner.WaitFor(() => _server.LinesSince(first).Any(l => l.Contains("AccountLoginRequest")), 40), "bob did not log in");
 
             var boss = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
                 JobRunner.AddMoney(60000) +
@@ -56,13 +49,8 @@ namespace ThePit.Tests
             Assert.True(boss.ServerGot("Edit=BuildRoom Dir=E Map=GuildHallBarracks"), string.Join("\n", boss.ServerLines));
             Assert.Contains("MaxRoomGuildHallBarracks: 1 / 6 Built", boss.LastScreen);
 
-            bob.StandardInput.Write("wait 1\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyPlayer false\n" +
-                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_Members\nwait 1\nscreen\nquit\n");
-            bob.StandardInput.Close();
-            Assert.True(bob.WaitForExit(60000), output.ToString());
-            bob.WaitForExit();
-
-            var screen = new JobRun { Output = output.ToString() }.LastScreen;
+            var screen = bob("wait 1\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyPlayer false\n" +
+                "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_Members\nwait 1\nscreen\nquit\n").LastScreen;
             Assert.Contains("TitleText: Members of Iron Wolves", screen);
             Assert.Contains("PlayerNameText: bob", screen);
             Assert.Contains("LevelRankText: Level 1 - Recruit", screen);
