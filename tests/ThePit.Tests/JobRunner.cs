@@ -65,12 +65,11 @@ namespace ThePit.Tests
 
     /// <summary>
     /// What one run of the host gave: its standard output (each command echoed as "> line", and the
-    /// screens), its standard error (the engine's log) and the lines the server printed meanwhile.
+    /// screens) and the lines the server printed meanwhile.
     /// </summary>
     public sealed class JobRun
     {
         public string Output;
-        public string Log;
         public string[] ServerLines;
 
         /// <summary>
@@ -124,9 +123,8 @@ namespace ThePit.Tests
             var process = Start(typeof(ThePit.Host.Program).Assembly.Location,
                 new[] { "--server", "127.0.0.1:" + server.Port, "--data", dataDir }.Concat(hostArgs).ToArray());
             var output = new StringBuilder();
-            var log = new StringBuilder();
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
-            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Append(e.Data).Append('\n'); };
+            process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             process.StandardInput.Write(script.Replace("\r", ""));
@@ -141,7 +139,7 @@ namespace ThePit.Tests
                     Assert.Fail("the host did not end: " + output);
                 }
                 process.WaitForExit();
-                return new JobRun { Output = output.ToString(), Log = log.ToString(), ServerLines = server.LinesSince(first) };
+                return new JobRun { Output = output.ToString(), ServerLines = server.LinesSince(first) };
             };
         }
 
