@@ -1185,7 +1185,7 @@ namespace ThePit.Stubs
             if (!caps.CanIncreaseSquads || player.Money.Value < cost)
                 return;
             player.Money.Value -= cost;
-            caps.Squads = caps.NextSquadsCap;
+            caps.IncreaseSquads();
             session.Send(player.Money, caps);
         }
 
