@@ -368,10 +368,8 @@ namespace ThePit.Stubs
                 session.Popup("Craft Item Failed", text, false);
                 return;
             }
-            var cost = recipe.GetCraftingCost();
-            if (cost > player.Money.Value)
+            if (!Pay(player, recipe.GetCraftingCost()))
                 return;
-            player.Money.Value -= cost;
             player.Crafting.RemoveMaterials(recipe);
             if (recipe.CraftingCooldownMinutes > 0 && recipe.IsMasterwork)
                 player.Crafting.NextMasterworkCraftTimeUtc = DateTime.UtcNow.AddMinutes(recipe.CraftingCooldownMinutes);
@@ -380,7 +378,7 @@ namespace ThePit.Stubs
             player.Stats.DbObj.IncrementCrafting(recipe.Rarity);
             var item = NewItem(recipe, request.Level);
             item.Location.Set(player);
-            session.Send(player.Money, player.Crafting, item);
+            session.Send(player.Crafting, item);
             session.Send(ShowNewItemCommand.Get(item, 0));
         }
 
@@ -507,7 +505,7 @@ namespace ThePit.Stubs
                 session.Popup("Enhance Item Failed", text, false);
                 return;
             }
-            if (!PayRelicEnhance(player, relic))
+            if (!Pay(player, relic.Rarity.GetRelicEnhanceCost()))
                 return;
             item.Stats.RelicBonus = relic;
             PublishChange(item);
@@ -538,12 +536,11 @@ namespace ThePit.Stubs
         {
             var player = session.Player;
             var cost = request.IsHardcore ? SilverCost.HIRE_HARDCORE_FIGHTER : SilverCost.HIRE_NORMAL_FIGHTER;
-            if (player.Fighters.IsFull || cost > player.Money.Value)
+            if (player.Fighters.IsFull || !Pay(player, cost))
                 return;
-            player.Money.Value -= cost;
             var fighter = NewFighter(player, request.Type);
             fighter.IsHardcore = request.IsHardcore;
-            session.Send(player.Money, fighter);
+            session.Send(fighter);
             session.Send(ShowNewFighterCommand.Get(fighter));
         }
 
@@ -568,10 +565,8 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterSetPortraitRequest request)
         {
             var fighter = MyFighter(session, request.FighterId);
-            if (fighter == null || SilverCost.SET_PORTRAIT > session.Player.Money.Value)
+            if (fighter == null || !Pay(session.Player, SilverCost.SET_PORTRAIT))
                 return;
-            session.Player.Money.Value -= SilverCost.SET_PORTRAIT;
-            session.Send(session.Player.Money);
             fighter.Visuals.PortraitVersion++;
             PublishChange(fighter.Visuals);
         }
@@ -581,10 +576,8 @@ namespace ThePit.Stubs
             var fighter = MyFighter(session, request.FighterId);
             string text;
             if (fighter == null || !session.Player.CanChangeFighterName(fighter, request.Name, out text) ||
-                SilverCost.FIGHTER_NAME_CHANGE > session.Player.Money.Value)
+                !Pay(session.Player, SilverCost.FIGHTER_NAME_CHANGE))
                 return;
-            session.Player.Money.Value -= SilverCost.FIGHTER_NAME_CHANGE;
-            session.Send(session.Player.Money);
             fighter.Name = request.Name;
             PublishChange(fighter);
         }
@@ -621,10 +614,8 @@ namespace ThePit.Stubs
             var fighter = MyFighter(session, request.FighterId);
             // As the client's DoFighterToggleVanity: turning it on costs SHOW_VANITY; off is free, but not for the hero.
             var cost = fighter == null || fighter.Visuals.ShowVanity ? 0 : SilverCost.SHOW_VANITY;
-            if (fighter == null || cost > session.Player.Money.Value || (cost == 0 && fighter == session.Player.Fighters.MyHero))
+            if (fighter == null || (cost == 0 && fighter == session.Player.Fighters.MyHero) || !Pay(session.Player, cost))
                 return;
-            session.Player.Money.Value -= cost;
-            session.Send(session.Player.Money);
             fighter.Visuals.ShowVanity = !fighter.Visuals.ShowVanity;
             PublishChange(fighter.Visuals);
         }
@@ -653,7 +644,7 @@ namespace ThePit.Stubs
                 session.Popup("Enhance Fighter Failed", text, false);
                 return;
             }
-            if (!PayRelicEnhance(session.Player, relic))
+            if (!Pay(session.Player, relic.Rarity.GetRelicEnhanceCost()))
                 return;
             fighter.Stats.RelicBonus = relic;
             PublishChange(fighter);
@@ -836,13 +827,8 @@ namespace ThePit.Stubs
                 return;
             }
             // Another guild's tile is only released early, for the cost the client accepted.
-            if (cost > 0)
-            {
-                if (!request.UncaptureWithSilvers || cost > player.Money.Value)
-                    return;
-                player.Money.Value -= cost;
-                session.Send(player.Money);
-            }
+            if (cost > 0 && (!request.UncaptureWithSilvers || !Pay(player, cost)))
+                return;
             var node = squad.Node;
             var old = node.TerritoryGuild;
             node.TerritoryGuild = cost > 0 ? null : player.Guild;
@@ -938,14 +924,12 @@ namespace ThePit.Stubs
             var player = session.Player;
             var name = request.Name.PrepareName(true);
             string text;
-            if (player.Guild != null || !name.IsGuildNameValid(out text) || player.Money.Value < SilverCost.CREATE_GUILD ||
-                _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+            if (player.Guild != null || !name.IsGuildNameValid(out text) ||
+                _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)) || !Pay(player, SilverCost.CREATE_GUILD))
                 return;
             var guild = new PitGuild { Id = ++_lastId, Name = name };
             NewGuildHall(guild);
             _guilds.Add(guild);
-            player.Money.Value -= SilverCost.CREATE_GUILD;
-            PublishChange(player.Money);
             SetGuild(player, guild, GuildRankType.Leader);
             Send(guild);
         }
@@ -968,10 +952,8 @@ namespace ThePit.Stubs
             var player = session.Player;
             var guild = FindGuild(request.GuildId);
             string text;
-            if (!player.CanChangeGuildBanner(guild, request.Banner, out text) || player.Money.Value < SilverCost.SET_GUILD_BANNER)
+            if (!player.CanChangeGuildBanner(guild, request.Banner, out text) || !Pay(player, SilverCost.SET_GUILD_BANNER))
                 return;
-            player.Money.Value -= SilverCost.SET_GUILD_BANNER;
-            PublishChange(player.Money);
             guild.Banner = request.Banner;
             PublishChange(guild);
         }
@@ -1011,10 +993,8 @@ namespace ThePit.Stubs
         {
             var player = session.Player;
             string text;
-            if (!player.CanLockdownGuild(out text) || player.Money.Value < SilverCost.GUILD_LOCKDOWN)
+            if (!player.CanLockdownGuild(out text) || !Pay(player, SilverCost.GUILD_LOCKDOWN))
                 return;
-            player.Money.Value -= SilverCost.GUILD_LOCKDOWN;
-            PublishChange(player.Money);
             // As the client's offer says: "Lockdown active for 7.0 hours every 24 hours".
             player.Guild.LockdownEndTimeUtc = DateTime.UtcNow.AddHours(7);
             player.Guild.NextLockdownTimeUtc = DateTime.UtcNow.AddHours(24);
@@ -1159,34 +1139,30 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, CapIncreaseFightersRequest request)
         {
             var player = session.Player;
-            if (!player.Caps.CanIncreaseFighters || player.Money.Value < player.Caps.IncreaseFightersCost)
+            if (!player.Caps.CanIncreaseFighters || !Pay(player, player.Caps.IncreaseFightersCost))
                 return;
-            player.Money.Value -= player.Caps.IncreaseFightersCost;
             player.Caps.IncreaseFighters();
-            session.Send(player.Caps, player.Money);
+            session.Send(player.Caps);
         }
 
         public void Execute(IServerSession session, CapIncreaseItemsRequest request)
         {
             var player = session.Player;
             var caps = player.Caps;
-            if (!caps.CanIncreaseItems)
+            if (!caps.CanIncreaseItems || !Pay(player, caps.IncreaseItemsCost))
                 return;
-            player.Money.Value -= caps.IncreaseItemsCost;
             caps.IncreaseItems();
-            session.Send(player.Money, caps);
+            session.Send(caps);
         }
 
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request)
         {
             var player = session.Player;
             var caps = player.Caps;
-            var cost = caps.IncreaseSquadsCost;
-            if (!caps.CanIncreaseSquads || player.Money.Value < cost)
+            if (!caps.CanIncreaseSquads || !Pay(player, caps.IncreaseSquadsCost))
                 return;
-            player.Money.Value -= cost;
             caps.IncreaseSquads();
-            session.Send(player.Money, caps);
+            session.Send(caps);
         }
 
         // Every auction the player may bid on: none exclusive to another guild.
@@ -1872,10 +1848,9 @@ namespace ThePit.Stubs
             return item;
         }
 
-        /// <summary>Takes the relic's enhance price (SilverCost.GetRelicEnhanceCost) when the player has it.</summary>
-        bool PayRelicEnhance(PitPlayer player, DungeonRelic relic)
+        /// <summary>Takes the cost from the player when the player has it, and sends the player's money.</summary>
+        bool Pay(PitPlayer player, int cost)
         {
-            var cost = relic.Rarity.GetRelicEnhanceCost();
             if (cost > player.Money.Value)
                 return false;
             player.Money.Value -= cost;
