@@ -111,9 +111,7 @@ namespace ThePit.Stubs
 
             NewFighter(player, FighterType.Warrior);
 
-            var weapon = new WeaponItem { Id = ++_lastId, Type = WeaponType.Shortsword, Rarity = RarityType.R1, Level = 1 };
-            weapon.Name = weapon.Type.GetName(weapon.Enchant);
-            weapon.Location.Set(player);
+            NewGear(new WeaponItem { Type = WeaponType.Shortsword }).Location.Set(player);
             // Starting data for the players job: a title to wear and a gate key to delete.
             player.Titles.Add("Newcomer");
             player.Keychain.Add("Pit Gate Key");
@@ -1947,8 +1945,7 @@ namespace ThePit.Stubs
         /// </summary>
         void NewQuest(PitPlayer player)
         {
-            var reward = new WeaponItem { Id = ++_lastId, Type = WeaponType.Dagger, Rarity = RarityType.R1, Level = 1 };
-            reward.Name = reward.Type.GetName(reward.Enchant);
+            var reward = NewGear(new WeaponItem { Type = WeaponType.Dagger });
             var quest = new PitQuest
             {
                 Id = ++_lastId, Name = "The Conquest of Dire", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
