@@ -684,7 +684,7 @@ namespace ThePit.Stubs
             var player = session.Player;
             var node = GetDungeons().Where(d => d.Id == request.CheckpointDungeonId).Select(d => d.GetNode(request.CheckpointX, request.CheckpointY)).FirstOrDefault();
             var fighters = new[] { request.FighterIdA, request.FighterIdB, request.FighterIdC }
-                .Select(id => player.Fighters.Values.FirstOrDefault(f => f.Id == id)).ToArray();
+                .Select(id => FindFighter(player, id)).ToArray();
             string text = player.Map.ContainsCheckpoint(node) ? null : "You have not explored that checkpoint!";
             if (text != null || !player.CanDeploySquad(node, fighters[0], fighters[1], fighters[2], out text) ||
                 !PitUtility.ValidateSquad(3, 3, true, player, fighters, out text))
