@@ -1699,8 +1699,7 @@ namespace ThePit.Stubs
 
         public void Send(ISbNetSendable obj)
         {
-            foreach (var s in LoggedIn)
-                obj.SendTo(s);
+            obj.SendTo(LoggedIn);
         }
 
         public void Send(ChatFilterType channel, string text, ISbNetSendable contextA, ISbNetSendable contextB = null, ISbNetSendable contextC = null)
@@ -1721,8 +1720,7 @@ namespace ThePit.Stubs
 
         public void PublishChange(ISbNetSendable obj)
         {
-            foreach (var s in LoggedIn.Where(s => s.IsKnown(obj)))
-                obj.SendTo(s);
+            obj.SendTo(LoggedIn.Where(s => s.IsKnown(obj)));
         }
 
         public void DeleteItem(PitItem item, string reason)
