@@ -703,7 +703,6 @@ namespace ThePit.Stubs
                 fighter.Squad = squad;
             squad.State.GoIdle(false);
             squad.IsSkullReady = IsSkullReady(squad);
-            Squads.Add(squad);
             // Each fighter sends its squad first, and the squad its player and dungeon.
             session.Send(fighters);
         }
@@ -738,7 +737,6 @@ namespace ThePit.Stubs
             foreach (var fighter in fighters)
                 fighter.Squad = null;
             squad.OnDelete();
-            Squads.Remove(squad);
             session.Send(fighters);
             if (session.SelectedSquad == squad)
             {
@@ -1565,9 +1563,9 @@ namespace ThePit.Stubs
 
         #region Dungeons and squads
 
-        /// <summary>The stand-in's one dungeon and every squad deployed in it.</summary>
+        /// <summary>The Old Mine; and every squad, as the dungeons' own Squads hold them.</summary>
         public readonly PitDungeon Dungeon;
-        public readonly List<PitSquad> Squads = new List<PitSquad>();
+        IEnumerable<PitSquad> Squads { get { return GetDungeons().SelectMany(d => d.Squads.Values); } }
         readonly DungeonPathfinder _pathfinder = new DungeonPathfinder();
         int _deployed;
 
@@ -2191,7 +2189,6 @@ namespace ThePit.Stubs
                 fighter.Squad = squad;
             }
             squad.State.GoIdle(false);
-            Squads.Add(squad);
         }
 
         /// <summary>
