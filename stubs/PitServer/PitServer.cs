@@ -327,7 +327,7 @@ namespace ThePit.Stubs
             var item = AuctionItem(request.ItemId);
             int cost;
             string text;
-            if (buyer.Items.IsFull || !buyer.CanBuyoutItem(item, out cost, out text) || cost > buyer.Money.Value)
+            if (buyer.Items.IsFull || !buyer.CanBuyoutItem(item, out cost, out text) || !Pay(buyer, cost))
                 return;
             Sell(session, item.Auction, item.Location.Player, cost);
             item.Location.Set(buyer);
@@ -341,7 +341,7 @@ namespace ThePit.Stubs
             var fighter = AuctionFighter(request.FighterId);
             int cost;
             string text;
-            if (buyer.Fighters.IsFull || !buyer.CanBuyoutFighter(fighter, out cost, out text) || cost > buyer.Money.Value)
+            if (buyer.Fighters.IsFull || !buyer.CanBuyoutFighter(fighter, out cost, out text) || !Pay(buyer, cost))
                 return;
             Sell(session, fighter.Auction, fighter.Player, cost);
             fighter.Player = buyer;
@@ -2025,12 +2025,10 @@ namespace ThePit.Stubs
             if (auction.Bidder != session.Player)
             {
                 var bid = auction.MinNextBid;
-                if (bid > session.Player.Money.Value)
+                if (!Pay(session.Player, bid))
                     return;
                 GiveBidBack(session, auction);
                 auction.CurrentBid = bid;
-                session.Player.Money.Value -= bid;
-                session.Send(session.Player.Money);
             }
             auction.MaxBid = maxBid;
             auction.Bidder = session.Player;
@@ -2047,15 +2045,13 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// The buyer pays the cost CanBuyout counts, the seller gets the buyout (with the buyer's committed bid), and
-        /// the auction ends.
+        /// The buyer having paid the cost CanBuyout counts, the seller gets the buyout (with the buyer's committed bid),
+        /// and the auction ends.
         /// </summary>
         void Sell<T>(IServerSession session, AuctionComponent<T> auction, PitPlayer seller, int cost) where T : PitObject
         {
-            session.Player.Money.Value -= cost;
             seller.Money.Value += cost + (auction.Bidder == session.Player ? auction.CurrentBid : 0);
             PublishChange(seller.Money);
-            session.Send(session.Player.Money);
             ClearAuction(session, auction);
         }
 
