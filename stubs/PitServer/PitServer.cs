@@ -111,9 +111,7 @@ namespace ThePit.Stubs
 
             NewFighter(player, FighterType.Warrior);
 
-            var weapon = new WeaponItem { Id = ++_lastId, Type = WeaponType.Shortsword, Rarity = RarityType.R1, Level = 1 };
-            weapon.Name = weapon.Type.GetName(weapon.Enchant);
-            weapon.Location.Set(player);
+            NewGear(new WeaponItem { Type = WeaponType.Shortsword }).Location.Set(player);
             // Starting data for the players job: a title to wear and a gate key to delete.
             player.Titles.Add("Newcomer");
             player.Keychain.Add("Pit Gate Key");
@@ -329,7 +327,7 @@ namespace ThePit.Stubs
             var item = AuctionItem(request.ItemId);
             int cost;
             string text;
-            if (buyer.Items.IsFull || !buyer.CanBuyoutItem(item, out cost, out text) || cost > buyer.Money.Value)
+            if (buyer.Items.IsFull || !buyer.CanBuyoutItem(item, out cost, out text) || !Pay(buyer, cost))
                 return;
             Sell(session, item.Auction, item.Location.Player, cost);
             item.Location.Set(buyer);
@@ -343,7 +341,7 @@ namespace ThePit.Stubs
             var fighter = AuctionFighter(request.FighterId);
             int cost;
             string text;
-            if (buyer.Fighters.IsFull || !buyer.CanBuyoutFighter(fighter, out cost, out text) || cost > buyer.Money.Value)
+            if (buyer.Fighters.IsFull || !buyer.CanBuyoutFighter(fighter, out cost, out text) || !Pay(buyer, cost))
                 return;
             Sell(session, fighter.Auction, fighter.Player, cost);
             fighter.Player = buyer;
@@ -368,10 +366,8 @@ namespace ThePit.Stubs
                 session.Popup("Craft Item Failed", text, false);
                 return;
             }
-            var cost = recipe.GetCraftingCost();
-            if (cost > player.Money.Value)
+            if (!Pay(player, recipe.GetCraftingCost()))
                 return;
-            player.Money.Value -= cost;
             player.Crafting.RemoveMaterials(recipe);
             if (recipe.CraftingCooldownMinutes > 0 && recipe.IsMasterwork)
                 player.Crafting.NextMasterworkCraftTimeUtc = DateTime.UtcNow.AddMinutes(recipe.CraftingCooldownMinutes);
@@ -380,7 +376,7 @@ namespace ThePit.Stubs
             player.Stats.DbObj.IncrementCrafting(recipe.Rarity);
             var item = NewItem(recipe, request.Level);
             item.Location.Set(player);
-            session.Send(player.Money, player.Crafting, item);
+            session.Send(player.Crafting, item);
             session.Send(ShowNewItemCommand.Get(item, 0));
         }
 
@@ -507,7 +503,7 @@ namespace ThePit.Stubs
                 session.Popup("Enhance Item Failed", text, false);
                 return;
             }
-            if (!PayRelicEnhance(player, relic))
+            if (!Pay(player, relic.Rarity.GetRelicEnhanceCost()))
                 return;
             item.Stats.RelicBonus = relic;
             PublishChange(item);
@@ -538,12 +534,11 @@ namespace ThePit.Stubs
         {
             var player = session.Player;
             var cost = request.IsHardcore ? SilverCost.HIRE_HARDCORE_FIGHTER : SilverCost.HIRE_NORMAL_FIGHTER;
-            if (player.Fighters.IsFull || cost > player.Money.Value)
+            if (player.Fighters.IsFull || !Pay(player, cost))
                 return;
-            player.Money.Value -= cost;
             var fighter = NewFighter(player, request.Type);
             fighter.IsHardcore = request.IsHardcore;
-            session.Send(player.Money, fighter);
+            session.Send(fighter);
             session.Send(ShowNewFighterCommand.Get(fighter));
         }
 
@@ -568,10 +563,8 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, FighterSetPortraitRequest request)
         {
             var fighter = MyFighter(session, request.FighterId);
-            if (fighter == null || SilverCost.SET_PORTRAIT > session.Player.Money.Value)
+            if (fighter == null || !Pay(session.Player, SilverCost.SET_PORTRAIT))
                 return;
-            session.Player.Money.Value -= SilverCost.SET_PORTRAIT;
-            session.Send(session.Player.Money);
             fighter.Visuals.PortraitVersion++;
             PublishChange(fighter.Visuals);
         }
@@ -581,10 +574,8 @@ namespace ThePit.Stubs
             var fighter = MyFighter(session, request.FighterId);
             string text;
             if (fighter == null || !session.Player.CanChangeFighterName(fighter, request.Name, out text) ||
-                SilverCost.FIGHTER_NAME_CHANGE > session.Player.Money.Value)
+                !Pay(session.Player, SilverCost.FIGHTER_NAME_CHANGE))
                 return;
-            session.Player.Money.Value -= SilverCost.FIGHTER_NAME_CHANGE;
-            session.Send(session.Player.Money);
             fighter.Name = request.Name;
             PublishChange(fighter);
         }
@@ -621,10 +612,8 @@ namespace ThePit.Stubs
             var fighter = MyFighter(session, request.FighterId);
             // As the client's DoFighterToggleVanity: turning it on costs SHOW_VANITY; off is free, but not for the hero.
             var cost = fighter == null || fighter.Visuals.ShowVanity ? 0 : SilverCost.SHOW_VANITY;
-            if (fighter == null || cost > session.Player.Money.Value || (cost == 0 && fighter == session.Player.Fighters.MyHero))
+            if (fighter == null || (cost == 0 && fighter == session.Player.Fighters.MyHero) || !Pay(session.Player, cost))
                 return;
-            session.Player.Money.Value -= cost;
-            session.Send(session.Player.Money);
             fighter.Visuals.ShowVanity = !fighter.Visuals.ShowVanity;
             PublishChange(fighter.Visuals);
         }
@@ -653,7 +642,7 @@ namespace ThePit.Stubs
                 session.Popup("Enhance Fighter Failed", text, false);
                 return;
             }
-            if (!PayRelicEnhance(session.Player, relic))
+            if (!Pay(session.Player, relic.Rarity.GetRelicEnhanceCost()))
                 return;
             fighter.Stats.RelicBonus = relic;
             PublishChange(fighter);
@@ -695,7 +684,7 @@ namespace ThePit.Stubs
             var player = session.Player;
             var node = GetDungeons().Where(d => d.Id == request.CheckpointDungeonId).Select(d => d.GetNode(request.CheckpointX, request.CheckpointY)).FirstOrDefault();
             var fighters = new[] { request.FighterIdA, request.FighterIdB, request.FighterIdC }
-                .Select(id => player.Fighters.Values.FirstOrDefault(f => f.Id == id)).ToArray();
+                .Select(id => FindFighter(player, id)).ToArray();
             string text = player.Map.ContainsCheckpoint(node) ? null : "You have not explored that checkpoint!";
             if (text != null || !player.CanDeploySquad(node, fighters[0], fighters[1], fighters[2], out text) ||
                 !PitUtility.ValidateSquad(3, 3, true, player, fighters, out text))
@@ -714,7 +703,6 @@ namespace ThePit.Stubs
                 fighter.Squad = squad;
             squad.State.GoIdle(false);
             squad.IsSkullReady = IsSkullReady(squad);
-            Squads.Add(squad);
             // Each fighter sends its squad first, and the squad its player and dungeon.
             session.Send(fighters);
         }
@@ -749,7 +737,6 @@ namespace ThePit.Stubs
             foreach (var fighter in fighters)
                 fighter.Squad = null;
             squad.OnDelete();
-            Squads.Remove(squad);
             session.Send(fighters);
             if (session.SelectedSquad == squad)
             {
@@ -836,13 +823,8 @@ namespace ThePit.Stubs
                 return;
             }
             // Another guild's tile is only released early, for the cost the client accepted.
-            if (cost > 0)
-            {
-                if (!request.UncaptureWithSilvers || cost > player.Money.Value)
-                    return;
-                player.Money.Value -= cost;
-                session.Send(player.Money);
-            }
+            if (cost > 0 && (!request.UncaptureWithSilvers || !Pay(player, cost)))
+                return;
             var node = squad.Node;
             var old = node.TerritoryGuild;
             node.TerritoryGuild = cost > 0 ? null : player.Guild;
@@ -938,14 +920,12 @@ namespace ThePit.Stubs
             var player = session.Player;
             var name = request.Name.PrepareName(true);
             string text;
-            if (player.Guild != null || !name.IsGuildNameValid(out text) || player.Money.Value < SilverCost.CREATE_GUILD ||
-                _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+            if (player.Guild != null || !name.IsGuildNameValid(out text) ||
+                _guilds.Any(g => g.Name.Equals(name, StringComparison.OrdinalIgnoreCase)) || !Pay(player, SilverCost.CREATE_GUILD))
                 return;
             var guild = new PitGuild { Id = ++_lastId, Name = name };
             NewGuildHall(guild);
             _guilds.Add(guild);
-            player.Money.Value -= SilverCost.CREATE_GUILD;
-            PublishChange(player.Money);
             SetGuild(player, guild, GuildRankType.Leader);
             Send(guild);
         }
@@ -968,10 +948,8 @@ namespace ThePit.Stubs
             var player = session.Player;
             var guild = FindGuild(request.GuildId);
             string text;
-            if (!player.CanChangeGuildBanner(guild, request.Banner, out text) || player.Money.Value < SilverCost.SET_GUILD_BANNER)
+            if (!player.CanChangeGuildBanner(guild, request.Banner, out text) || !Pay(player, SilverCost.SET_GUILD_BANNER))
                 return;
-            player.Money.Value -= SilverCost.SET_GUILD_BANNER;
-            PublishChange(player.Money);
             guild.Banner = request.Banner;
             PublishChange(guild);
         }
@@ -1011,10 +989,8 @@ namespace ThePit.Stubs
         {
             var player = session.Player;
             string text;
-            if (!player.CanLockdownGuild(out text) || player.Money.Value < SilverCost.GUILD_LOCKDOWN)
+            if (!player.CanLockdownGuild(out text) || !Pay(player, SilverCost.GUILD_LOCKDOWN))
                 return;
-            player.Money.Value -= SilverCost.GUILD_LOCKDOWN;
-            PublishChange(player.Money);
             // As the client's offer says: "Lockdown active for 7.0 hours every 24 hours".
             player.Guild.LockdownEndTimeUtc = DateTime.UtcNow.AddHours(7);
             player.Guild.NextLockdownTimeUtc = DateTime.UtcNow.AddHours(24);
@@ -1159,34 +1135,30 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, CapIncreaseFightersRequest request)
         {
             var player = session.Player;
-            if (!player.Caps.CanIncreaseFighters || player.Money.Value < player.Caps.IncreaseFightersCost)
+            if (!player.Caps.CanIncreaseFighters || !Pay(player, player.Caps.IncreaseFightersCost))
                 return;
-            player.Money.Value -= player.Caps.IncreaseFightersCost;
             player.Caps.IncreaseFighters();
-            session.Send(player.Caps, player.Money);
+            session.Send(player.Caps);
         }
 
         public void Execute(IServerSession session, CapIncreaseItemsRequest request)
         {
             var player = session.Player;
             var caps = player.Caps;
-            if (!caps.CanIncreaseItems)
+            if (!caps.CanIncreaseItems || !Pay(player, caps.IncreaseItemsCost))
                 return;
-            player.Money.Value -= caps.IncreaseItemsCost;
             caps.IncreaseItems();
-            session.Send(player.Money, caps);
+            session.Send(caps);
         }
 
         public void Execute(IServerSession session, CapIncreaseSquadsRequest request)
         {
             var player = session.Player;
             var caps = player.Caps;
-            var cost = caps.IncreaseSquadsCost;
-            if (!caps.CanIncreaseSquads || player.Money.Value < cost)
+            if (!caps.CanIncreaseSquads || !Pay(player, caps.IncreaseSquadsCost))
                 return;
-            player.Money.Value -= cost;
-            caps.Squads = caps.NextSquadsCap;
-            session.Send(player.Money, caps);
+            caps.IncreaseSquads();
+            session.Send(caps);
         }
 
         // Every auction the player may bid on: none exclusive to another guild.
@@ -1591,9 +1563,9 @@ namespace ThePit.Stubs
 
         #region Dungeons and squads
 
-        /// <summary>The stand-in's one dungeon and every squad deployed in it.</summary>
+        /// <summary>The Old Mine; and every squad, as the dungeons' own Squads hold them.</summary>
         public readonly PitDungeon Dungeon;
-        public readonly List<PitSquad> Squads = new List<PitSquad>();
+        IEnumerable<PitSquad> Squads { get { return GetDungeons().SelectMany(d => d.Squads.Values); } }
         readonly DungeonPathfinder _pathfinder = new DungeonPathfinder();
         int _deployed;
 
@@ -1725,8 +1697,7 @@ namespace ThePit.Stubs
 
         public void Send(ISbNetSendable obj)
         {
-            foreach (var s in LoggedIn)
-                obj.SendTo(s);
+            obj.SendTo(LoggedIn);
         }
 
         public void Send(ChatFilterType channel, string text, ISbNetSendable contextA, ISbNetSendable contextB = null, ISbNetSendable contextC = null)
@@ -1747,8 +1718,7 @@ namespace ThePit.Stubs
 
         public void PublishChange(ISbNetSendable obj)
         {
-            foreach (var s in LoggedIn.Where(s => s.IsKnown(obj)))
-                obj.SendTo(s);
+            obj.SendTo(LoggedIn.Where(s => s.IsKnown(obj)));
         }
 
         public void DeleteItem(PitItem item, string reason)
@@ -1872,10 +1842,9 @@ namespace ThePit.Stubs
             return item;
         }
 
-        /// <summary>Takes the relic's enhance price (SilverCost.GetRelicEnhanceCost) when the player has it.</summary>
-        bool PayRelicEnhance(PitPlayer player, DungeonRelic relic)
+        /// <summary>Takes the cost from the player when the player has it, and sends the player's money.</summary>
+        bool Pay(PitPlayer player, int cost)
         {
-            var cost = relic.Rarity.GetRelicEnhanceCost();
             if (cost > player.Money.Value)
                 return false;
             player.Money.Value -= cost;
@@ -1972,8 +1941,7 @@ namespace ThePit.Stubs
         /// </summary>
         void NewQuest(PitPlayer player)
         {
-            var reward = new WeaponItem { Id = ++_lastId, Type = WeaponType.Dagger, Rarity = RarityType.R1, Level = 1 };
-            reward.Name = reward.Type.GetName(reward.Enchant);
+            var reward = NewGear(new WeaponItem { Type = WeaponType.Dagger });
             var quest = new PitQuest
             {
                 Id = ++_lastId, Name = "The Conquest of Dire", QuestType = PitQuestType.Solo, Faction = DireFaction.TheOutlaws,
@@ -2057,12 +2025,10 @@ namespace ThePit.Stubs
             if (auction.Bidder != session.Player)
             {
                 var bid = auction.MinNextBid;
-                if (bid > session.Player.Money.Value)
+                if (!Pay(session.Player, bid))
                     return;
                 GiveBidBack(session, auction);
                 auction.CurrentBid = bid;
-                session.Player.Money.Value -= bid;
-                session.Send(session.Player.Money);
             }
             auction.MaxBid = maxBid;
             auction.Bidder = session.Player;
@@ -2079,15 +2045,13 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// The buyer pays the cost CanBuyout counts, the seller gets the buyout (with the buyer's committed bid), and
-        /// the auction ends.
+        /// The buyer having paid the cost CanBuyout counts, the seller gets the buyout (with the buyer's committed bid),
+        /// and the auction ends.
         /// </summary>
         void Sell<T>(IServerSession session, AuctionComponent<T> auction, PitPlayer seller, int cost) where T : PitObject
         {
-            session.Player.Money.Value -= cost;
             seller.Money.Value += cost + (auction.Bidder == session.Player ? auction.CurrentBid : 0);
             PublishChange(seller.Money);
-            session.Send(session.Player.Money);
             ClearAuction(session, auction);
         }
 
@@ -2221,7 +2185,6 @@ namespace ThePit.Stubs
                 fighter.Squad = squad;
             }
             squad.State.GoIdle(false);
-            Squads.Add(squad);
         }
 
         /// <summary>
