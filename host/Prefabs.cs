@@ -110,9 +110,6 @@ namespace ThePit.Host
             // The chat lines' input boxes clear when a line is sent.
             foreach (var chat in panelManager.PanelPrefabs.SelectMany(p => p.GetComponentsInChildren<ChatInputBar>(true)))
                 chat.InputControl.ClearOnSubmit = true;
-            // A battle health bar's numbers sit in its text variant and hide with it (FighterHealthBar shows one variant).
-            var bar = templates.Select(t => t.GetComponent<FighterHealthBarManager>()).First(m => m != null).FighterHealthBarPrefab;
-            bar.HealthBarText.transform.SetParent(bar.HealthBarWithText.transform, false);
             // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
             foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
                 slider.maxValue = 255;
@@ -278,6 +275,8 @@ namespace ThePit.Host
             { "ItemButton.AuctionExpireTime", "PriceContainer" },
             { "FighterButton.AuctionExpireTime", "PriceContainer" },
             { "DungeonHudPanel.ActionStatusText", "ActionBarContainer" },
+            // A battle health bar's numbers sit in its text variant and hide with it (FighterHealthBar shows one variant).
+            { "FighterHealthBar.HealthBarText", "HealthBarWithText" },
         };
 
         /// <summary>
