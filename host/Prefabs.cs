@@ -44,6 +44,12 @@ namespace ThePit.Host
         /// <summary>The manager templates SbBootstrapper instantiates, the canvas (with the UI managers) among them.</summary>
         public static GameObject[] Managers { get; private set; }
 
+        /// <summary>The manager template's script of type T, whose prefab values the host sets.</summary>
+        public static T Manager<T>() where T : Component
+        {
+            return Managers.Select(t => t.GetComponent<T>()).First(c => c != null);
+        }
+
         /// <summary>
         /// Builds every template: one per concrete SbManager subclass (those with UI fields on the canvas, which also
         /// holds PanelManager.PanelContainer) and one per concrete SbPanel subclass for PanelManager.PanelPrefabs.
@@ -70,6 +76,8 @@ namespace ThePit.Host
                 AddScript(owner, type, 0);
             }
             templates.Add(canvas);
+            // Logging and the config first: the others read them as they wake.
+            Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
 
             var panelManager = canvas.GetComponent<PanelManager>();
             foreach (var type in panels)
@@ -83,11 +91,11 @@ namespace ThePit.Host
                 Blank(typeof(ChatEventLog), "ChatEventLog", hud.gameObject, 1, false);
 
             // Values a prefab holds that a blank one would not.
-            var config = templates.Select(t => t.GetComponent<SbConfigManager>()).First(c => c != null);
+            var config = Manager<SbConfigManager>();
             config.LiveServerIp = serverIp;
             config.LiveServerPort = serverPort;
             if (motdUrl != null) config.MotdUrl = motdUrl;
-            templates.Select(t => t.GetComponent<SbLogManager>()).First(c => c != null).logHistorySize = 5000; // SbLogHandler's own default
+            Manager<SbLogManager>().logHistorySize = 5000; // SbLogHandler's own default
             var ui = canvas.GetComponent<UiManager>();
             ui.CanvasResolutionDefault = scaler.referenceResolution;
             // Toggle labels: on and off in two colours, as the prefab's are, so the screen can tell them apart.
@@ -95,7 +103,7 @@ namespace ThePit.Host
             ui.UiTextTogglesOff = new Color32(128, 128, 128, 255);
             // The portrait camera renders into a texture of the portrait size (DirePortraitManager's 256 px), as big as the
             // portrait art it is merged with.
-            templates.Select(t => t.GetComponent<DireCameraManager>()).First(c => c != null).PortraitCamera.targetTexture = new RenderTexture(256, 256, 24);
+            Manager<DireCameraManager>().PortraitCamera.targetTexture = new RenderTexture(256, 256, 24);
             var editor = (EditFighterHudPanel)panelManager.PanelPrefabs.First(p => p is EditFighterHudPanel);
             editor.PortraitBackgrounds = editor.PortraitBackgrounds.Select(t => new Texture2D(256, 256)).ToArray();
             editor.FramePlayer = editor.FrameMinion = editor.FrameOfficer = editor.FrameLeader = new Texture2D(256, 256);
@@ -103,7 +111,7 @@ namespace ThePit.Host
             var model = UnityEngine.Engine.NewPrefab("FighterModel");
             AddScript(model, typeof(PitCharacterAnimator), 1);
             AddScript(model, typeof(PitCharacter), 1);
-            var models = templates.Select(t => t.GetComponent<DireFighterPrefabManager>()).First(m => m != null);
+            var models = Manager<DireFighterPrefabManager>();
             models.Fallback = model;
             foreach (var byArmor in new[] { models.Default, models.Female }.SelectMany(r => r.GetType().GetFields().Select(f => f.GetValue(r))))
                 foreach (var f in byArmor.GetType().GetFields()) f.SetValue(byArmor, model);
@@ -113,9 +121,6 @@ namespace ThePit.Host
             // The banner editor's colour sliders span a colour byte: GuildBannerPanel reads and sets them as bytes.
             foreach (var slider in panelManager.PanelPrefabs.OfType<GuildBannerPanel>().SelectMany(p => p.GetComponentsInChildren<Slider>(true)))
                 slider.maxValue = 255;
-
-            // Logging and the config first: the others read them as they wake.
-            Managers = templates.OrderBy(t => t.GetComponent<SbLogManager>() != null ? 0 : t.GetComponent<SbConfigManager>() != null ? 1 : 2).ToArray();
         }
 
         static bool IsManager(Type t)

@@ -63,10 +63,10 @@ namespace ThePit.Host
             Application.persistentDataPath = Path.GetFullPath(data);
 
             Prefabs.Build(server.Substring(0, colon), port, motd);
-            Prefabs.Managers.Select(t => t.GetComponent<SbIapManager>()).First(c => c != null).Products = products.ToArray();
+            Prefabs.Manager<SbIapManager>().Products = products.ToArray();
             // SbConfigManager's addresses (EulaUrl, WikiUrl, ...), prefab values.
             foreach (var url in urls)
-                typeof(SbConfigManager).GetField(url.Split('=')[0]).SetValue(Prefabs.Managers.Select(t => t.GetComponent<SbConfigManager>()).First(c => c != null), url.Substring(url.IndexOf('=') + 1));
+                typeof(SbConfigManager).GetField(url.Split('=')[0]).SetValue(Prefabs.Manager<SbConfigManager>(), url.Substring(url.IndexOf('=') + 1));
             if (steam != null) SteamDistribution.Build(steam.Value);
             Prefabs.Start();
             MessageManager.Subscribe<GameEventArgs>(lines, e => lastEventFrame = Time.frameCount);

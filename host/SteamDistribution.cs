@@ -2,7 +2,6 @@
 // ones): an order begun through the service waits in the overlay until the `steam` command answers it with the
 // Steamworks stand-in's answer, which is unpaid.
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -29,7 +28,7 @@ namespace ThePit.Host
         public static void Build(uint steamAppId)
         {
             appId = steamAppId;
-            var config = Prefabs.Managers.Select(t => t.GetComponent<SbConfigManager>()).First(c => c != null);
+            var config = Prefabs.Manager<SbConfigManager>();
             config.IsSteamDeployment = true;
             config.SteamApplicationId = appId;
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -39,7 +38,7 @@ namespace ThePit.Host
             var listener = new HttpListener();
             listener.Prefixes.Add(url + "/");
             listener.Start();
-            Prefabs.Managers.Select(t => t.GetComponent<SbIapManager>()).First(c => c != null).SbSteamServiceUrl = url;
+            Prefabs.Manager<SbIapManager>().SbSteamServiceUrl = url;
             new Thread(() => { while (true) Serve(listener.GetContext()); }) { IsBackground = true }.Start();
         }
 
