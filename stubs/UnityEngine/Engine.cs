@@ -40,7 +40,9 @@ namespace UnityEngine
         /// not found in the scene; Instantiate makes live copies. Parent children before adding their components.
         public static GameObject NewPrefab(string name)
         {
-            return new GameObject(name) { asset = true };
+            var prefab = new GameObject(name) { asset = true };
+            GameObject.all.Remove(prefab);
+            return prefab;
         }
 
         /// Makes a collider enter the trigger: OnTriggerEnter(other) runs on the trigger object's scripts.
@@ -137,7 +139,7 @@ namespace UnityEngine
 
         internal static void UnloadScene()
         {
-            foreach (var g in GameObject.all.Where(g => g.transform.parent == null && !g.keepOnLoad && !g.asset).ToArray())
+            foreach (var g in GameObject.all.Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray())
                 DestroyNow(g);
         }
 

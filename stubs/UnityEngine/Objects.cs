@@ -45,13 +45,14 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return GameObject.all.Where(g => g.activeInHierarchy && !g.isAsset)
+            return GameObject.all.Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().ToArray();
         }
     }
 
     public class GameObject : Object
     {
+        /// The scene's objects; a prefab asset and its parts are not among them (Engine.NewPrefab, Transform.Link).
         internal static readonly List<GameObject> all = new List<GameObject>();
 
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
@@ -135,7 +136,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        static IEnumerable<GameObject> Live { get { return all.Where(g => !g.destroyed && !g.isAsset && g.activeInHierarchy); } }
+        static IEnumerable<GameObject> Live { get { return all.Where(g => !g.destroyed && g.activeInHierarchy); } }
         public static GameObject Find(string name) { return Live.FirstOrDefault(g => g.name == name); }
         public static GameObject FindWithTag(string tag) { return Live.FirstOrDefault(g => g.tag == tag); }
     }
@@ -228,6 +229,7 @@ namespace UnityEngine
             if (m_Parent != null) m_Parent.children.Remove(this);
             m_Parent = p;
             if (p != null) p.children.Add(this);
+            if (p != null && p.gameObject.isAsset) foreach (var g in gameObject.Tree(true)) GameObject.all.Remove(g);
         }
 
         List<Transform> Siblings { get { return m_Parent != null ? m_Parent.children : null; } }
