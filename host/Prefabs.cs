@@ -282,6 +282,14 @@ namespace ThePit.Host
             { "DungeonHudPanel.ActionStatusText", "ActionBarContainer" },
             // A battle health bar's numbers sit in its text variant and hide with it (FighterHealthBar shows one variant).
             { "FighterHealthBar.HealthBarText", "HealthBarWithText" },
+            // A battle weapon button's texts and icon hide with it (HideFighterControls, SetAttackUiState).
+            { "BattleHudPanel.Weapon1Name", "Weapon1" }, { "BattleHudPanel.Weapon1Speed", "Weapon1" }, { "BattleHudPanel.Weapon1Damage", "Weapon1" },
+            { "BattleHudPanel.Weapon1Icon", "Weapon1" }, { "BattleHudPanel.Weapon1HitChanceContainer", "Weapon1" }, { "BattleHudPanel.Weapon1PointBlankWarning", "Weapon1" },
+            { "BattleHudPanel.Weapon2Name", "Weapon2" }, { "BattleHudPanel.Weapon2Speed", "Weapon2" }, { "BattleHudPanel.Weapon2Damage", "Weapon2" },
+            { "BattleHudPanel.Weapon2Icon", "Weapon2" }, { "BattleHudPanel.Weapon2HitChanceContainer", "Weapon2" }, { "BattleHudPanel.Weapon2PointBlankWarning", "Weapon2" },
+            { "BattleHudPanel.Weapon1PointBlankText", "Weapon1PointBlankWarning" }, { "BattleHudPanel.Weapon2PointBlankText", "Weapon2PointBlankWarning" },
+            { "BattleHudPanel.Weapon1TargetName", "Weapon1TargetButton" }, { "BattleHudPanel.Weapon2TargetName", "Weapon2TargetButton" },
+            { "WorldMapDungeon.TitleGuildHall", "GuildHall" },
         };
 
         /// <summary>

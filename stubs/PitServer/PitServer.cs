@@ -243,6 +243,10 @@ namespace ThePit.Stubs
             bool on = !battle.ToggledAiPlayers.Remove(session.Player) && battle.ToggledAiPlayers.Add(session.Player);
             foreach (var fighter in battle.Fighters.GetFightersByPlayer(session.Player) ?? new HashSet<FighterInstance>())
                 fighter.ToggledAi = on;
+            // The turn of the sender's active fighter, now under AI, is taken as the other AI turns are.
+            var active = battle.ActiveFighter;
+            if (on && active != null && active.Controller == session.Player && active.CanTakeAction && Act(battle, active, FighterAction.Wait1))
+                NextTurn(battle, active);
         }
         public void Execute(IServerSession session, PlayerFriendRequest request)
         {
@@ -721,7 +725,20 @@ namespace ThePit.Stubs
                 session.Popup("Attack Failed", text, false);
         }
 
-        public void Execute(IServerSession session, SquadDestroyResourceRequest request) { }
+        public void Execute(IServerSession session, SquadDestroyResourceRequest request)
+        {
+            var squad = MySquad(session, request.SquadId);
+            var node = squad?.Node;
+            string text;
+            if (!session.Player.CanSquadDestroyResource(squad, node?.Resource, out text))
+            {
+                session.Popup("Destroy Resource Failed", text, false);
+                return;
+            }
+            squad.Server.DestroyingResource = true;
+            node.Resource.Node = null;
+            OnNodePrivateChanged(node);
+        }
 
         public void Execute(IServerSession session, SquadExitRequest request)
         {
@@ -896,13 +913,13 @@ namespace ThePit.Stubs
             var battle = session.Battle;
             var fighter = battle == null ? null : battle.ActiveFighter;
             // As the client's DoBattleAction: the active fighter, controlled by the sender and not by the AI, can act.
-            if (fighter == null || fighter.Id != request.FighterId || fighter.Controller != session.Player || fighter.IsAiControlled || !fighter.CanTakeAction)
+            if (fighter == null || fighter.Id != request.FighterId || fighter.Controller != session.Player)
                 return;
-            if (Act(battle, fighter, request.Action))
+            if (!fighter.IsAiControlled && fighter.CanTakeAction && Act(battle, fighter, request.Action))
                 NextTurn(battle, fighter);
             else
             {
-                // Not applied: the turn is handed back so the client can act again.
+                // Not taken or not applied: the turn is handed back, so the client's pending action clears.
                 var command = new SetBattleActiveFighterCommand();
                 command.Set(fighter);
                 session.Send(command);
