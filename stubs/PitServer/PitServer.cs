@@ -686,7 +686,7 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, SquadDeployRequest request)
         {
             var player = session.Player;
-            var node = GetDungeons().Where(d => d.Id == request.CheckpointDungeonId).Select(d => d.GetNode(request.CheckpointX, request.CheckpointY)).FirstOrDefault();
+            var node = FindNode(request.CheckpointDungeonId, request.CheckpointX, request.CheckpointY);
             var fighters = new[] { request.FighterIdA, request.FighterIdB, request.FighterIdC }
                 .Select(id => FindFighter(player, id)).ToArray();
             string text = player.Map.ContainsCheckpoint(node) ? null : "You have not explored that checkpoint!";
@@ -1053,7 +1053,7 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildHallDeployRequest request)
         {
             var player = session.Player;
-            var node = GetDungeons().Where(d => d.Id == request.DungeonId).Select(d => d.GetNode(request.NodeX, request.NodeY)).FirstOrDefault();
+            var node = FindNode(request.DungeonId, request.NodeX, request.NodeY);
             DungeonNode entrance, exit, exitDestination;
             string text;
             if (!player.CanDeployGuildHallServer(node, out entrance, out exit, out exitDestination, out text))
@@ -1092,7 +1092,7 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildHallEditRequest request)
         {
             var player = session.Player;
-            var node = GetDungeons().Where(d => d.Id == request.DungeonId).Select(d => d.GetNode(request.NodeX, request.NodeY)).FirstOrDefault();
+            var node = FindNode(request.DungeonId, request.NodeX, request.NodeY);
             string text;
             if (!player.CanEditGuildHall(node, request.Edit, request.Dir, request.Map, out text))
             {
@@ -1634,6 +1634,12 @@ namespace ThePit.Stubs
         static PitSquad MySquad(IServerSession session, int squadId)
         {
             return session.Player.Squads.Values.FirstOrDefault(s => s.Id == squadId);
+        }
+
+        /// <summary>The room at x, y of the dungeon with that id (a guild's hall too); null when there is no such dungeon.</summary>
+        DungeonNode FindNode(int dungeonId, int x, int y)
+        {
+            return GetDungeons().Where(d => d.Id == dungeonId).Select(d => d.GetNode(x, y)).FirstOrDefault();
         }
 
         /// <summary>
