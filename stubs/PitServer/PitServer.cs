@@ -245,8 +245,8 @@ namespace ThePit.Stubs
                 fighter.ToggledAi = on;
             // The turn of the sender's active fighter, now under AI, is taken as the other AI turns are.
             var active = battle.ActiveFighter;
-            if (on && active != null && active.Controller == session.Player && active.CanTakeAction && Act(battle, active, FighterAction.Wait1))
-                NextTurn(battle, active);
+            if (on && active != null && active.Controller == session.Player && active.CanTakeAction)
+                PlayAiTurn(battle, active);
         }
         public void Execute(IServerSession session, PlayerFriendRequest request)
         {
@@ -2455,9 +2455,16 @@ namespace ThePit.Stubs
             foreach (var battle in _battles.ToArray())
             {
                 var f = battle.ActiveFighter;
-                if (f != null && f.IsAiControlled && battle.Fighters.Values.Any(o => o.IsCombatActive && !o.IsAiControlled) && Act(battle, f, FighterAction.Wait1))
-                    NextTurn(battle, f);
+                if (f != null && f.IsAiControlled && battle.Fighters.Values.Any(o => o.IsCombatActive && !o.IsAiControlled))
+                    PlayAiTurn(battle, f);
             }
+        }
+
+        /// <summary>The AI-controlled fighter's turn: a wait, and the turn goes on.</summary>
+        void PlayAiTurn(PitBattle battle, FighterInstance f)
+        {
+            if (Act(battle, f, FighterAction.Wait1))
+                NextTurn(battle, f);
         }
 
         /// <summary>
