@@ -1141,11 +1141,9 @@ namespace ThePit.Stubs
         public void Execute(IServerSession session, GuildDepositRequest request)
         {
             var player = session.Player;
-            if (player.Guild == null || request.Silvers <= 0 || request.Silvers > player.Money.Value)
+            if (player.Guild == null || request.Silvers <= 0 || !Pay(player, request.Silvers))
                 return;
-            player.Money.Value -= request.Silvers;
             player.Guild.Money.Value += request.Silvers;
-            PublishChange(player.Money);
             PublishChange(player.Guild.Money);
         }
 
