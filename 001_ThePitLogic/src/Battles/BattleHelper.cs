@@ -16,12 +16,6 @@ namespace ThePit.Logic.Battles
         private const Boolean WALLS_BLOCK_SHADOWSTEP = false;
 
         /// <summary>
-        /// Shared by every call of GetBattleActions across the program, so the set is not reentrant
-        /// and not thread-safe.
-        /// </summary>
-        private static readonly HashSet<BattleNode> _tempNodes = new HashSet<BattleNode>();
-
-        /// <summary>
         /// Luck is added from both sides here, unlike GetAttackMods, which subtracts the target's
         /// luck. The result never goes below 1, so a heal always lands with at least a roll of 1.
         /// </summary>
@@ -274,15 +268,8 @@ namespace ThePit.Logic.Battles
 
         public static IEnumerable<BattleAction> GetBattleActions(this FighterInstance fighter)
         {
-            try
-            {
-                // GetBattleActions is an iterator, so this call only builds the enumerator and the
-                // finally clears _tempNodes before any action is produced. The iterator then fills
-                // the shared set as the caller enumerates it, and the set is only cleared again on
-                // the next call.
-                return GetBattleActions(fighter, _tempNodes);
-            }
-            finally { _tempNodes.Clear(); }
+            // Each call gets its own exclusion set, so separate enumerations do not interfere.
+            return GetBattleActions(fighter, new HashSet<BattleNode>());
         }
 
         private static IEnumerable<BattleAction> GetBattleActions(FighterInstance fighter, HashSet<BattleNode> excluded)
