@@ -38,8 +38,10 @@ namespace ThePit.Logic.Battles
         {
             _values = fighters.ToArray();
 
-            // _fightersBySquad and _squadsByTeamId are not cleared here, so squads from an earlier
-            // Set carry over into Squads and GetSquadsOnTeam.
+            // Every index is cleared here, so nothing from an earlier Set carries over into
+            // Squads or GetSquadsOnTeam.
+            _fightersBySquad.Clear();
+            _squadsByTeamId.Clear();
             _playersByTeamMember.Clear();
             _playersByTeamId.Clear();
             _fightersByTeamId.Clear();
