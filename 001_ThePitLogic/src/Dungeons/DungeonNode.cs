@@ -730,11 +730,11 @@ namespace ThePit.Logic.Dungeons
                     // nodes refresh their counts and bump their layout ids.
                     N = GridNeighborN;
                     N.S = this;
-                    N.OnLayoutChanged(false);
+                    N.OnLayoutChanged(true);
                     N.CalculateNeighborCount();
 
                     CalculateNeighborCount();
-                    OnLayoutChanged(false);
+                    OnLayoutChanged(true);
                     return N;
 
                 case Direction.S:
@@ -743,11 +743,11 @@ namespace ThePit.Logic.Dungeons
 
                     S = GridNeighborS;
                     S.N = this;
-                    S.OnLayoutChanged(false);
+                    S.OnLayoutChanged(true);
                     S.CalculateNeighborCount();
 
                     CalculateNeighborCount();
-                    OnLayoutChanged(false);
+                    OnLayoutChanged(true);
                     return S;
 
                 case Direction.E:
@@ -756,11 +756,11 @@ namespace ThePit.Logic.Dungeons
 
                     E = GridNeighborE;
                     E.W = this;
-                    E.OnLayoutChanged(false);
+                    E.OnLayoutChanged(true);
                     E.CalculateNeighborCount();
 
                     CalculateNeighborCount();
-                    OnLayoutChanged(false);
+                    OnLayoutChanged(true);
                     return E;
 
                 case Direction.W:
@@ -769,11 +769,11 @@ namespace ThePit.Logic.Dungeons
 
                     W = GridNeighborW;
                     W.E = this;
-                    W.OnLayoutChanged(false);
+                    W.OnLayoutChanged(true);
                     W.CalculateNeighborCount();
 
                     CalculateNeighborCount();
-                    OnLayoutChanged(false);
+                    OnLayoutChanged(true);
                     return W;
 
                 default:
@@ -789,9 +789,9 @@ namespace ThePit.Logic.Dungeons
                     if (N == null) return;
 
                     // The neighbour is flagged before its back-link is cleared.
-                    // OnLayoutChanged(false) does not touch neighbours, so the order does not
+                    // OnLayoutChanged only clears caches and bumps ids, so the order does not
                     // change the result.
-                    N.OnLayoutChanged(false);
+                    N.OnLayoutChanged(true);
                     N.S = null;
                     N.CalculateNeighborCount();
                     N = null;
@@ -800,7 +800,7 @@ namespace ThePit.Logic.Dungeons
                 case Direction.S:
                     if (S == null) return;
 
-                    S.OnLayoutChanged(false);
+                    S.OnLayoutChanged(true);
                     S.N = null;
                     S.CalculateNeighborCount();
                     S = null;
@@ -809,7 +809,7 @@ namespace ThePit.Logic.Dungeons
                 case Direction.E:
                     if (E == null) return;
 
-                    E.OnLayoutChanged(false);
+                    E.OnLayoutChanged(true);
                     E.W = null;
                     E.CalculateNeighborCount();
                     E = null;
@@ -818,7 +818,7 @@ namespace ThePit.Logic.Dungeons
                 case Direction.W:
                     if (W == null) return;
 
-                    W.OnLayoutChanged(false);
+                    W.OnLayoutChanged(true);
                     W.E = null;
                     W.CalculateNeighborCount();
                     W = null;
@@ -829,7 +829,7 @@ namespace ThePit.Logic.Dungeons
             }
 
             CalculateNeighborCount();
-            OnLayoutChanged(false);
+            OnLayoutChanged(true);
         }
 
         public bool IsConnected(Direction dir) => GetNeighbor(dir) != null;
