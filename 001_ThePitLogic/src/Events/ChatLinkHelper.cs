@@ -54,7 +54,7 @@ namespace ThePit.Logic.Events
 					{
 						// The reported start is the match position, because index already points
 						// just past the link.
-						handler.OnUrl(urlText, index - tagLength, tagLength);
+						handler.OnUrl(originalText.Substring(index - tagLength, tagLength), index - tagLength, tagLength);
 						urlText = ExtractNextUrl(httpTest, text, index, out index, out tagLength);
 					}
 				}
