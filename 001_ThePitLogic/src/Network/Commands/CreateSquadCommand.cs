@@ -35,8 +35,8 @@ public class CreateSquadCommand : ServerCommand
 
     /// <summary>
     /// Fixed fields: 4+4+4 ints, 3 enum bytes, 2 bools and 1 byte make 21, plus one per string
-    /// character. Set leaves both strings non-null only if the squad's strings are, so they must
-    /// not be null here.
+    /// character. Set leaves Name non-null only if the squad's name is, so it must not be null
+    /// here; Set always leaves DisplayNameOverride non-null.
     /// </summary>
     protected override int GetCacheBufferSize() => 21 + Name!.Length + DisplayNameOverride!.Length;
 
@@ -50,7 +50,7 @@ public class CreateSquadCommand : ServerCommand
         AiType = value.AiType;
         LeaderRace = value.LeaderRace;
         LeaderSex = value.LeaderSex;
-        DisplayNameOverride = value.DisplayNameOverride;
+        DisplayNameOverride = value.DisplayNameOverride ?? string.Empty;
         IsSkullReady = value.IsSkullReady;
         CombatPriority = value.CombatPriority;
         InvasionNpc = value.InvasionNpc;
