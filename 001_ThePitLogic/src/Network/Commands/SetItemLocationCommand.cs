@@ -118,6 +118,11 @@ namespace ThePit.Logic.Network.Commands
         public override void Execute(IPitClient client)
         {
             PitItem item = client.Items.Get(this.ItemId);
+            if (item == null)
+            {
+                return;
+            }
+
             ItemLocation loc = item.Location;
             switch (Value)
             {
