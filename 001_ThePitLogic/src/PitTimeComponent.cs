@@ -31,8 +31,8 @@ namespace ThePit.Logic
 			}
 		}
 		/// <summary>
-		/// This actually returns the fraction remaining, falling from 1 toward 0, and returns 1
-		/// again once finished or empty. With 60s total and 15s left it returns 0.25.
+		/// Returns the fraction complete, rising from 0 toward 1, and returns 1
+		/// once finished or empty. With 60s total and 15s left it returns 0.75.
 		/// </summary>
 		public float PercentComplete
 		{
@@ -45,7 +45,7 @@ namespace ThePit.Logic
 				float remaining = RemainingSeconds;
 				if (remaining <= 1e-06f)
 					return 1f;
-				return remaining / total;
+				return 1f - remaining / total;
 			}
 		}
 
