@@ -22,7 +22,8 @@ namespace ThePit.Tests
             // bob stays online in a second host while boss (the stand-in's super user) adds
             // himself the guild's, the hall's and a barracks' price, creates the guild, gives it the
             // hall's and the barracks' price, places the hall from the Iron Keep's yard, builds the
-            // barracks east of the hall's reliquary with a squad sent there, and invites bob.
+            // barracks east of the hall's reliquary with a squad sent there, destroys it from the
+            // reliquary, and invites bob.
             int first = _server.LineCount;
             var bob = JobRunner.Begin(_server, JobRunner.NewAccountAndLogin("bob"));
             Assert.True(JobRunner.WaitFor(() => _server.LinesSince(first).Any(l => l.Contains("AccountLoginRequest")), 40), "bob did not log in");
@@ -40,6 +41,7 @@ namespace ThePit.Tests
                 "click ModifyGuildHallPanel.OnClick_BuildRoom\nclick SelectDirectionPanel.OnClick_E\n" +
                 "click SelectGuildHallRoomPanel.OnClick_GuildHallBarracks\nclick PopupPanel.OnClick_Accept\nwait 1\n" +
                 "click ModifyGuildHallPanel.OnClick_BuildRoom\nclick SelectDirectionPanel.OnClick_W\nscreen\n" +
+                "click ModifyGuildHallPanel.OnClick_DestroyRoom\nclick SelectDirectionPanel.OnClick_E\nclick PopupPanel.OnClick_Accept\nwait 1\n" +
                 "click SelectGuildHallRoomPanel.DirePanelBase_Search false\nclick SearchPanel.OnClick_PlayersByName\n" +
                 "type SelectAlphaNumericPanel.SbInput bob\nkey Return\nwait 1\n" +
                 "click PlayerListPanel.PlayerButton.OnClick\nclick PlayerInspectPanel.OnClick_InviteToGuild\nquit\n");
@@ -48,6 +50,7 @@ namespace ThePit.Tests
             Assert.True(boss.ServerGot("boss GuildHallDeployRequest"), string.Join("\n", boss.ServerLines));
             Assert.True(boss.ServerGot("Edit=BuildRoom Dir=E Map=GuildHallBarracks"), string.Join("\n", boss.ServerLines));
             Assert.Contains("MaxRoomGuildHallBarracks: 1 / 6 Built", boss.LastScreen);
+            Assert.True(boss.ServerGot("Edit=DestroyRoom Dir=E"), boss.Output);
 
             var screen = bob("wait 1\nclick PopupPanel.OnClick_Accept\nclick MainMenuPanel.DirePanelBase_MyPlayer false\n" +
                 "click PlayerInspectPanel.OnClick_Guild\nclick GuildActionsPanel.OnClick_Members\nwait 1\nscreen\nquit\n").LastScreen;

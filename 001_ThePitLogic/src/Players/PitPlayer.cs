@@ -2639,9 +2639,8 @@ namespace ThePit.Logic.Players
                     return false;
                 }
 
-                // Here node.Map is compared, the room the squad is in, not the target neighbour's
-                // map.
-                if (node.Map == MapType.GuildHallReliquary)
+                // Here neighbor.Map is compared, the target room, not the room the squad is in.
+                if (neighbor.Map == MapType.GuildHallReliquary)
                 {
                     // At least one Reliquary must remain, so the last one cannot be destroyed.
                     if (_guild.Stats.GuildHallCountReliquary <= 1)
