@@ -80,7 +80,7 @@ namespace NUtility.Shared {
         public static byte[] GetKey(string publicKey) {
             var source = Encoding.ASCII.GetBytes(publicKey);
             var key = new byte[16];
-            Buffer.BlockCopy(source, 0, key, 0, 16);
+            Buffer.BlockCopy(source, 0, key, 0, Math.Min(source.Length, 16));
             return key;
         }
     }
