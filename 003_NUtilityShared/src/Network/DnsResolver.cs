@@ -101,7 +101,7 @@ namespace NUtility.Shared.Network
                 {
                     state.Logger = logger;
                     state.RetryUntilSuccess = retryUntilSuccess;
-                    state.Callback = callback;
+                    state.Callback += callback;
                 }
                 else
                 {
