@@ -21,7 +21,7 @@ namespace NUtility.Shared.Network
 
         static SbNetCommand()
         {
-            _pool = new Stack<SbNetCommand>[255];
+            _pool = new Stack<SbNetCommand>[256];
             for (int i = 0; i < _pool.Length; i++) _pool[i] = new Stack<SbNetCommand>();
         }
 
