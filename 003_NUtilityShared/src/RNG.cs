@@ -44,12 +44,12 @@ namespace NUtility.Shared {
             }
 
             void IRng.Shuffle<T>(T[] ary) {
-                _calls += ary.Length;
+                if (ary.Length > 1) _calls += ary.Length - 1;
                 RNG.Shuffle(ary, _r);
             }
 
             void IRng.Shuffle<T>(IList<T> ary) {
-                _calls += ary.Count;
+                if (ary.Count > 1) _calls += ary.Count - 1;
                 RNG.Shuffle(ary, _r);
             }
 
