@@ -236,10 +236,10 @@ public class AuctionPanel : DirePanelBase
         if (myPlayer == owner)
         {
             TitleText.text = isItem ? "Create Item Auction" : "Create Fighter Auction";
-            // Cancel doubles as "clear staged values" before a sale exists. Both buttons appear
-            // once either value has been set.
+            // Cancel doubles as "clear staged values" before a sale exists. Cancel appears once
+            // either value has been set, Submit once the required starting bid has been set.
             CancelAuctionButton.SetEnabled(_setMyBid > 0 || _setMyBuyout > 0);
-            SubmitAuctionButton.SetEnabled(_setMyBid > 0 || _setMyBuyout > 0);
+            SubmitAuctionButton.SetEnabled(_setMyBid > 0);
 
             BuyoutButtonForeground.color = _setMyBuyout > 0
                 ? Ui.UiButtonForegroundGreen
