@@ -209,7 +209,6 @@ public class BattleHudPanel : DirePanelBase
         try
         {
             int itemIndex = 0;
-            bool hasFocusOverrideFighter = false;
             foreach (var focusFighter in DireBattleManager.GetAllFighterControllers())
             {
                 if (!focusFighter.ShowTurnList)
@@ -232,14 +231,12 @@ public class BattleHudPanel : DirePanelBase
                 item.Set(fi);
 
                 _activeTurnListItems.Add(item);
-
-                hasFocusOverrideFighter |= item.IsCameraOverrideTarget;
             }
 
             for (; itemIndex < _turnListItems.Count; itemIndex++)
                 _turnListItems[itemIndex].Disable();
 
-            if (!hasFocusOverrideFighter)
+            if (_activeTurnListItems.Count > 0)
             {
                 float h = 0.0f;
                 // Items are stacked downward in order of ActionTime, soonest first. Each item's
@@ -250,10 +247,9 @@ public class BattleHudPanel : DirePanelBase
                     if (li.IsCameraOverrideTarget)
                     {
                         var lio = li.gameObject.transform;
-                        // This compares the item's sibling index with this panel's child count,
-                        // not the turn list container's. Moving the camera override item last
-                        // draws it on top of the other items.
-                        if (lio.GetSiblingIndex() < transform.childCount - 1)
+                        // Moving the camera override item last in the turn list container draws it
+                        // on top of the other items.
+                        if (lio.GetSiblingIndex() < this.TurnListContainer.transform.childCount - 1)
                             lio.SetAsLastSibling();
                     }
                     else
