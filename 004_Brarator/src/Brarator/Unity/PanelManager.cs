@@ -105,8 +105,10 @@ namespace Brarator.Unity {
             // Includes inactive panels so hidden and temporarily hidden ones are destroyed too.
             var panels = GetAllPanels(true).ToArray();
             foreach ( var p in panels )
-                if (p != exclude)
+                if (p != exclude) {
                     p.Destroy();
+                    _temporaryHidden.Remove(p);
+                }
         }
 
         public void HideAllPanels(SbPanel exclude = null) {
