@@ -229,7 +229,7 @@ namespace Brarator.Unity
             if (_logHistory.Count < maxLogHistory) return;
 
             const double pruneRatio = 0.1;          // prune 10% of the log history
-            int numToPrune = (int)(maxLogHistory * pruneRatio);
+            int numToPrune = Mathf.Min(_logHistory.Count, Mathf.Max(1, (int)(maxLogHistory * pruneRatio)));
             _logHistory.RemoveRange(0, numToPrune);
         }
     }
