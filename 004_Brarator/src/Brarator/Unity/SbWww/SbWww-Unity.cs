@@ -109,7 +109,7 @@ namespace Brarator.Unity.SbWww
             message = string.Empty;
             if (myJob.isDone)
             {
-                if (myJob.responseCode == 0 || myJob.responseCode == 200L)
+                if ((myJob.responseCode == 0 && !myJob.isError) || myJob.responseCode == 200L)
                 {
                     // no error
                     return false;
