@@ -83,15 +83,14 @@ namespace Brarator.Unity.Utilities
                 // This is the usual "over" blend. For example, middle alpha 0.5 over a background
                 // alpha 1 gives outAlpha 1 and an even mix of the two colours.
                 float outAlpha = alpha + invAlpha * curcolorback.a;
-                Color fincolor = (curcolormiddle * alpha + curcolorback * curcolorback.a * invAlpha) / outAlpha;
+                Color fincolor = outAlpha > 0f ? (curcolormiddle * alpha + curcolorback * curcolorback.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
                 fincolor.a = outAlpha;
 
                 alpha = curcolortop.a;
                 invAlpha = 1.0f - curcolortop.a;
                 outAlpha = alpha + invAlpha * fincolor.a;
-                float lastalpha = fincolor.a;
-                fincolor = (curcolortop * alpha + fincolor * fincolor.a * invAlpha) / outAlpha;
-                fincolor.a = lastalpha;
+                fincolor = outAlpha > 0f ? (curcolortop * alpha + fincolor * fincolor.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
+                fincolor.a = outAlpha;
 
                 newcolors[i] = fincolor;
             }
