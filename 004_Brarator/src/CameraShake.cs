@@ -11,16 +11,23 @@ public class CameraShake : MonoBehaviour  {
     public bool ReturnToOriginalPosition;
     public bool Test;
 
+    private bool shaking;
+    private Vector3 shakeStartPosition;
+
     public void StartShake()
     {
         // Stopping first keeps two shakes from running together and stacking their offsets.
         StopCoroutine("Shake");
+        if (!this.shaking)
+            this.shakeStartPosition = transform.position;
+        this.shaking = true;
         StartCoroutine("Shake");
     }
 
     public void StopShake()
     {
         StopCoroutine("Shake");
+        this.shaking = false;
     }
 
     public void Update()
@@ -34,7 +41,7 @@ public class CameraShake : MonoBehaviour  {
     
     IEnumerator Shake()
     {
-        var startingPosition = transform.position;
+        var startingPosition = this.shakeStartPosition;
         var elapsedTime = 0.0f;
         
         while (elapsedTime < this.Duration)
@@ -57,6 +64,7 @@ public class CameraShake : MonoBehaviour  {
             yield return null;    
         }
         
+        this.shaking = false;
         // Without the reset the summed offsets remain, and the object ends up displaced.
         if (this.ReturnToOriginalPosition)
             transform.position = startingPosition;
