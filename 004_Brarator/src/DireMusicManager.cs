@@ -125,11 +125,13 @@ public class DireMusicManager : SbManager<DireMusicManager> {
                 if (Time.time < nextTestTime) {
                     continue;
                 }
-                // A null clip is logged but still passed on, and StartClipPlayback throws on null,
-                // which ends this coroutine.
+                // A null clip is logged and skipped, and the lookup is tried again after the wait
+                // window.
                 var newClip = Ambient.Get(map).GetClip(weather);
                 if (newClip == null) {
                     Debug.LogError("Could not find ambient clip for " + map + " / " + weather);
+                    nextTestTime = Time.time + WAIT_SECONDS_AFTER_CHANGE;
+                    continue;
                 }
                 if (newClip == lastClip && IsPlaying(activeSource)) {
                     continue;
@@ -243,14 +245,15 @@ public class DireMusicManager : SbManager<DireMusicManager> {
                 standbySource = this.StandbyAmbientSource;
             }
 
-            // A clip that is set but stopped is left as it is here; the caller's loop will ask
-            // again.
+            // A clip that is set but stopped is restarted on the active source.
             if (null != activeSource.clip && newClip == activeSource.clip) {
                 if (IsPlaying(activeSource)) {
                     Debug.Log(SbUnityLogger.LogFormat("DireMusicManager.StartClipPlayback", "Music clip [" + newClip.name + "] is already playing"));
                 }
                 else {
                     Debug.Log(SbUnityLogger.LogFormat("DireMusicManager.StartClipPlayback", "Music clip [" + newClip.name + "] is set, but is not playing"));
+                    activeSource.enabled = true;
+                    activeSource.Play();
                 }
                 yield break;
             }
