@@ -391,7 +391,7 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
 
             // A loaded entry always has a sprite, so reaching here means Loading, WaitingToLoad or
             // FailedToLoad; only a failure falls through.
-            if (cache.State != PortraitLoadState.Loaded)
+            if (cache.State != PortraitLoadState.FailedToLoad)
             {
                 return Default;
             }
@@ -429,7 +429,7 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
                 return active.Value;
             }
 
-            if (active.State != PortraitLoadState.Loaded)
+            if (active.State != PortraitLoadState.FailedToLoad)
             {
                 // The active portrait is loading.
                 return Default;
@@ -447,7 +447,7 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
                 return fallback.Value;
             }
 
-            if (fallback.State != PortraitLoadState.Loaded)
+            if (fallback.State != PortraitLoadState.FailedToLoad)
             {
                 // The fallback portrait is loading.
                 return Default;
