@@ -159,7 +159,7 @@ public class DungeonSquadController : SbBehaviour {
     public void RefreshAsNotVisible(bool snapToLocation) {
         // Stays drawn until any walk finishes and the fade-out completes. Only then is the object
         // disabled.
-        if (this._lastNode != null || this._isMoving || this._fadeProgress > DungeonSquadController.FADE_MIN) {
+        if (this._isMoving || this._fadeProgress > DungeonSquadController.FADE_MIN) {
             // A walk still in progress heads to the node centre and keeps fading in.
             if (this._isMoving) this.SetVisualState(GetScale(this.AiType), Vector3.zero, true, snapToLocation);
             else this.SetVisualState(GetScale(this.AiType), this._currentPositionOffset, false, snapToLocation);
