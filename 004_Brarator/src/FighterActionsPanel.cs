@@ -107,12 +107,13 @@ public class FighterActionsPanel : DirePanelBase
 
     public void OnClick_ChangeName()
     {
+        PitFighter fighter = _fighter;
         TextEntryPanel textEntry = PanelManager.ShowPanel<TextEntryPanel>();
-        // The name is sent only after the player confirms; the callback uses whatever _fighter
-        // holds when it runs.
-        textEntry.SetFighterName("Rename " + _fighter.Name, "Enter Fighter Name", value =>
+        // The name is sent only after the player confirms; the callback uses the fighter held
+        // when the entry was opened.
+        textEntry.SetFighterName("Rename " + fighter.Name, "Enter Fighter Name", value =>
         {
-            ClientManager.Client.DoFighterSetName(_fighter, value);
+            ClientManager.Client.DoFighterSetName(fighter, value);
         });
     }
 
