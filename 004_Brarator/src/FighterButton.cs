@@ -130,7 +130,11 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         var client = ClientManager.Client;
         if (_fighter == null || _fighter.IsLoaded == false || client == null || client.MyPlayer == null)
         {
+            var fighter = _fighter;
+            var onClickCallback = _onClickCallback;
             Clear();
+            _fighter = fighter;
+            _onClickCallback = onClickCallback;
             return;
         }
 
