@@ -19,7 +19,7 @@ public class InstantiatePrefabsOnAwake : MonoBehaviour
             // the parent changes.
             if (null != prefabRoot)
             {
-                go.transform.parent = transform;
+                go.transform.parent = prefabRoot.transform;
                 go.transform.localPosition = aPos;
             }
         }
