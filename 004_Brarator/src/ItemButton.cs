@@ -152,7 +152,11 @@ public class ItemButton : SbBehaviour
         // Any missing piece leaves the button cleared rather than half filled.
         if (_item == null || !_item.IsLoaded || client == null || client.MyPlayer == null)
         {
+            PitItem pendingItem = _item;
+            Action<PitItem> pendingCallback = _onClickCallback;
             Clear();
+            _item = pendingItem;
+            _onClickCallback = pendingCallback;
             return;
         }
 
