@@ -17,9 +17,8 @@ public class PingPongX : MonoBehaviour
 
     private void Update()
     {
-        // The current y and z are added to Offset, so a non-zero Offset.y or Offset.z pushes the
-        // object further on each frame.
-        transform.localPosition = Offset + new Vector3(Mathf.PingPong(Time.time * Speed, Max),
+        // Only X moves; the current y and z are kept as they are.
+        transform.localPosition = new Vector3(Offset.x + Mathf.PingPong(Time.time * Speed, Max),
             transform.localPosition.y,
             transform.localPosition.z);
     }
