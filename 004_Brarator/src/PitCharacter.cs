@@ -50,15 +50,15 @@ public class PitCharacter : MonoBehaviour
 	{
 		this._bottom = new GameObject("Bottom");
 		this._bottom.transform.SetParent(transform, false);
-		this._bottom.transform.position = Vector3.zero;
+		this._bottom.transform.localPosition = Vector3.zero;
 
 		this._forward = new GameObject("Forward");
 		this._forward.transform.SetParent(transform, false);
 		Vector3 fv = Vector3.forward;
 		// The forward marker sits one unit ahead at the height of Center, so Center must be
 		// assigned before Awake runs.
-		fv.y = this.Center.transform.position.y;
-		this._forward.transform.position = fv;
+		fv.y = transform.InverseTransformPoint(this.Center.transform.position).y;
+		this._forward.transform.localPosition = fv;
 
 		this._animator = GetComponentInChildren<PitCharacterAnimator>();
 
