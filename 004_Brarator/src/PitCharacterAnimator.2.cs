@@ -621,9 +621,9 @@ public class PitCharacterAnimator : SbBehaviour
         float scale = transform.lossyScale.x;
         if (scale <= 0f) scale = 0.1f;
 
-        // AnimationTurnSpeed is taken as degrees per unit of animation playback. For example, 90 ×
-        // 0.5 / 90 / 1 gives a WalkControl of 0.5.
-        _animator.SetFloat(MOVEMENT_SCALE, (speed * moveTime) / 90f / scale);
+        // AnimationTurnSpeed is taken as degrees per unit of animation playback, and a turn covers
+        // 90 degrees within moveTime. For example, 90 / 90 / 0.5 / 1 gives a WalkControl of 2.
+        _animator.SetFloat(MOVEMENT_SCALE, 90f / speed / moveTime / scale);
         _animator.SetInteger(IMPULSE_DIRECTION, impulse);
     }
 
@@ -865,6 +865,9 @@ public class PitCharacterAnimator : SbBehaviour
         if (TryEndLastAttack())
         {
             Debug.LogWarning("Animator.ResetAllTriggers() -- ENDED LAST ATTACK! THIS IS BAD!");
+            // A queued attack started by the call above is finished too, since its trigger is
+            // cleared below.
+            TryEndLastAttack();
         }
         _animator.ResetTrigger(DO_ATTACK_MAIN);
         _animator.ResetTrigger(DO_ATTACK_OFFHAND);
@@ -931,6 +934,8 @@ public class PitCharacterAnimator : SbBehaviour
                 if (offhand == null) return STANCE_Crossbow_2h;
                 if (offhand.IsShield) return STANCE_1h_Shield;
                 return STANCE_DualWield;
+            case CharacterWeaponCategory.Polearm:
+                return STANCE_Polearm;
             case CharacterWeaponCategory.TwoHandedMelee:
                 return STANCE_TwoHanded;
             case CharacterWeaponCategory.TwoHandedMagic:
