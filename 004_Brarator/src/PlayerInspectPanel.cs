@@ -216,8 +216,8 @@ public class PlayerInspectPanel : DirePanelBase
 
     private void RefreshGuildInfo()
     {
-        // With no guild only the button and banner are hidden; the guild title, subtitle and rank
-        // icon are left as they were.
+        // With no guild the button, banner and rank icon are hidden and the guild title and
+        // subtitle are cleared.
         if (_player.Guild != null)
         {
             SbBehaviour.Enable(GuildButton, false);
@@ -231,11 +231,16 @@ public class PlayerInspectPanel : DirePanelBase
             GuildSubtitle.text = $"{_player.GuildRank} of Guild";
 
             GuildRankIcon.sprite = DireSpriteManager.Get(_player.GuildRank);
+            SbBehaviour.SetEnabled(GuildRankIcon.gameObject, true);
         }
         else
         {
             SbBehaviour.Disable(GuildButton);
             SbBehaviour.Disable(BannerGraphic.gameObject);
+            SbBehaviour.Disable(GuildRankIcon.gameObject);
+
+            GuildTitle.text = string.Empty;
+            GuildSubtitle.text = string.Empty;
         }
     }
 
@@ -251,19 +256,11 @@ public class PlayerInspectPanel : DirePanelBase
         {
             var battleStatus = _player.BattleStatus;
             // The watch button shows only for a battle the local client is not already viewing.
-            if (battleStatus.InBattle)
-            {
-                var battle = ClientManager.Battle;
-                if (battle == null || battle.Id != battleStatus.BattleId)
-                {
-                    SbBehaviour.Enable(WatchBattleButton, true);
-                    // Returns early, so the online status text is not updated while the battle
-                    // button is showing.
-                    return;
-                }
-            }
-
-            SbBehaviour.Disable(WatchBattleButton);
+            var battle = ClientManager.Battle;
+            if (battleStatus.InBattle && (battle == null || battle.Id != battleStatus.BattleId))
+                SbBehaviour.Enable(WatchBattleButton, true);
+            else
+                SbBehaviour.Disable(WatchBattleButton);
 
             // AI players always show as online; banned players who are offline show "BANNED"
             // instead of their last online time.
