@@ -544,7 +544,7 @@ public class SquadActionsPanel : DirePanelBase
 		PitGuild myGuild = me.Guild;
 		PitDungeon dungeon = selected.MyDungeon;
 		
-		IEnumerable<PitSquad> allSquads = dungeon.Squads.Values;
+		IEnumerable<PitSquad> allSquads = dungeon == null ? Enumerable.Empty<PitSquad>() : dungeon.Squads.Values;
 		PitSquad[] squadsToList;
 		if (option == _followSquadStepA_MySquad)
 		{
