@@ -112,24 +112,24 @@ public class WorldMapDungeon : WorldMapObject
 
 	public void Set(PitDungeon dungeon, PitPlayer myPlayer, PitSquad selectedSquad)
 	{
-		// Existing markers are reset to their container origin here before the Set helpers may
-		// reuse or rebuild them.
+		// Markers are reset to their container origin after the Set helpers have reused or
+		// rebuilt them.
 		this.Enable();
 		MyDungeon = dungeon;
 		DungeonTitle.text = dungeon.Name;
 		DungeonSubtitle.text = "Level " + dungeon.Level;
 		transform.localPosition = DireCameraManager.GetWorldMapLocation(dungeon);
-		SetLocalPositionZero(_objQuest1);
-		SetLocalPositionZero(_objQuest2);
-		SetLocalPositionZero(_objMySquads);
-		SetLocalPositionZero(_objOtherSquads);
-		SetLocalPositionZero(_objNode);
 		SetQuests(dungeon);
 		SetTreasure(dungeon);
 		SetGuilds(dungeon);
 		SetMySquads(dungeon, myPlayer, selectedSquad);
 		SetOtherSquads(dungeon, myPlayer);
 		SetDungeonNode(dungeon);
+		SetLocalPositionZero(_objQuest1);
+		SetLocalPositionZero(_objQuest2);
+		SetLocalPositionZero(_objMySquads);
+		SetLocalPositionZero(_objOtherSquads);
+		SetLocalPositionZero(_objNode);
 	}
 	
 	/// <summary>
@@ -168,7 +168,7 @@ public class WorldMapDungeon : WorldMapObject
 			return;
 		_objNode = Instantiate(prefab, ContainerNode, false);
 		_objNode.SetLayerAndChildLayers(UiManager.LAYER_ID_WorldMap);
-		// Created disabled; SetLocalPositionZero enables it on the next Set.
+		// Created disabled; SetLocalPositionZero enables it at the end of Set.
 		_objNode.Disable();
 	}
 	
@@ -340,10 +340,9 @@ public class WorldMapDungeon : WorldMapObject
 		ContainerQuest1.gameObject.SetEnabled(_quest1 is not null);
 		ContainerQuest2.gameObject.SetEnabled(_quest2 is not null);
 		
-		// If the dungeon has no invasion quest and a slot is empty, both are null and the icon
-		// still shows.
-		InvasionIconQuest1.SetEnabled(invasion == _quest1);
-		InvasionIconQuest2.SetEnabled(invasion == _quest2);
+		// The icon shows only when the dungeon has an invasion quest in that slot.
+		InvasionIconQuest1.SetEnabled(invasion is not null && invasion == _quest1);
+		InvasionIconQuest2.SetEnabled(invasion is not null && invasion == _quest2);
 	}
 
 	private GameObject CreateQuestSquaddie(PitQuest quest, Transform container, TextMeshPro titleText, out DungeonSquadAnimator animator)
