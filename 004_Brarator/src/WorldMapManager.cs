@@ -56,7 +56,7 @@ public class WorldMapManager : SbManager<WorldMapManager>
 		{
 			if (wmd != null)
 			{
-				Destroy(wmd);
+				Destroy(wmd.gameObject);
 			}
 		}
 	}
