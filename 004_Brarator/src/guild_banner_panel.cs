@@ -276,7 +276,7 @@ public class GuildBannerPanel : DirePanelBase
 
     public void OnClick_Reset()
     {
-        _tempBanner.CopyFrom(_guild.Banner);
+        Set(_guild);
     }
 
     public void OnClick_NextBackImage()
