@@ -6,7 +6,7 @@ namespace Scenery.Example
 {
     public static class Program
     {
-        // Plays the engine's part for the map scenes' decorations (002_part): objects, their scripts, frames, a trigger.
+        // Plays the engine's part for the map scenes' decorations (the scenery scripts): objects, their scripts, frames, a trigger.
         public static void Main(string[] args)
         {
             // Each animated decoration with the clips its Start plays, in that order.

@@ -127,7 +127,7 @@ namespace ThePit.Stubs
             // Starting data for the battles job: the starting fighters wear the gear a battle's FighterInstance needs.
             foreach (var fighter in player.Fighters.Values)
                 Equip(fighter);
-            // Seed data for the repair jobs (nothing in 001 wears items down): the Warrior's armor begins worn.
+            // Seed data for the repair jobs (nothing in ThePit.Logic wears items down): the Warrior's armor begins worn.
             player.Fighters.Values.First(f => f.Type == FighterType.Warrior).Equipment.Armor.Durability = 60;
             return player;
         }
@@ -1101,7 +1101,7 @@ namespace ThePit.Stubs
             }
             var guild = player.Guild;
             var cost = request.Edit.GetCost(node, request.Dir, request.Map);
-            // 001 has no code that says what a swap exchanges, so a swap is only printed.
+            // ThePit.Logic has no code that says what a swap exchanges, so a swap is only printed.
             if (cost > guild.Money.Value || request.Edit == GuildHallEdit.SwapRoom)
                 return;
             guild.Money.Value -= cost;
@@ -1620,7 +1620,7 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// Sets a squad's timed action and sends its state. 001 has no duration and no outcome for a search or a
+        /// Sets a squad's timed action and sends its state. ThePit.Logic has no duration and no outcome for a search or a
         /// harvest: the action runs until cancelled and yields nothing.
         /// </summary>
         static void SetSquadAction(PitSquad squad, SquadAction action)
@@ -2128,7 +2128,7 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// 001 has the server set a squad's skull readiness; it counts as PitBattleFighters counts a team's: any
+        /// ThePit.Logic has the server set a squad's skull readiness; it counts as PitBattleFighters counts a team's: any
         /// of its fighters skull ready (PitFighter.IsSkullReady).
         /// </summary>
         static bool IsSkullReady(PitSquad squad)
@@ -2161,7 +2161,7 @@ namespace ThePit.Stubs
 
         // The stand-in keeps no shot clock; the HUD offers a turn while it reads 1 or more (and shows it from 90).
         const int ShotClockSeconds = 120;
-        // 001 has no battle map generator: the stand-in's maps are open squares of the size DireBattleManager's notes use.
+        // ThePit.Logic has no battle map generator: the stand-in's maps are open squares of the size DireBattleManager's notes use.
         const int BattleMapSize = 10;
 
         readonly List<PitBattle> _battles = new List<PitBattle>();
@@ -2286,8 +2286,8 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// Applies one action of the active fighter with 001's rules and sends the command that shows it; false when
-        /// 001 has no code for its effect (haste, alternate attacks).
+        /// Applies one action of the active fighter with ThePit.Logic's rules and sends the command that shows it; false when
+        /// ThePit.Logic has no code for its effect (haste, alternate attacks).
         /// </summary>
         bool Act(PitBattle battle, FighterInstance f, FighterAction action)
         {
@@ -2443,7 +2443,7 @@ namespace ThePit.Stubs
         }
 
         /// <summary>
-        /// Called from the game loop: 001 holds no battle AI, so an AI-controlled active fighter (the AI squad's, or a
+        /// Called from the game loop: ThePit.Logic holds no battle AI, so an AI-controlled active fighter (the AI squad's, or a
         /// player's under AI control) takes a wait, the plainest action a fighter has, applied as a player's
         /// BattleActionRequest is, and the turn goes on. Only while a player still controls a fighter standing in the
         /// battle: with waits alone no one would end it.

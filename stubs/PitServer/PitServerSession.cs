@@ -38,7 +38,7 @@ namespace ThePit.Stubs
         public string Device { get; set; }
         public string Info { get; set; }
         public int LastRequestTicks { get; set; } = Environment.TickCount;
-        // The client's own idle limit on desktop (004 ClientManager): 20 minutes.
+        // The client's own idle limit on desktop (Brarator's ClientManager): 20 minutes.
         public bool IsSessionInactive { get { return Environment.TickCount - LastRequestTicks >= 20 * 60 * 1000; } }
         public bool IsCombatInactive { get { return Battle != null && IsSessionInactive; } }
 
