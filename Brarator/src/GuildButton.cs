@@ -58,11 +58,15 @@ public class GuildButton : SbBehaviour
 
     private void Update()
     {
-        // A guild that is not loaded shows a blank button. Clear also drops the callback, so a
-        // later click goes to Inspect with a null guild.
+        // A guild that is not loaded shows a blank button. It and its callback stay bound, so the
+        // button fills in once the guild loads.
         if (_guild == null || !_guild.IsLoaded)
         {
+            var guild = _guild;
+            var onClickCallback = _onClickCallback;
             Clear();
+            _guild = guild;
+            _onClickCallback = onClickCallback;
             return;
         }
 
