@@ -25,9 +25,12 @@ namespace ThePit.Tests
         public void TheStartingFighterIsRenamedAndTheListShowsTheNewName()
         {
             // The 8,000 Silvers come through the super-user path (the stand-in makes "boss" one).
+            // While the name box is open the actions panel is set to the Archer; the Warrior, whose
+            // name box it is, is still the one renamed.
             var run = JobRunner.Run(_server, JobRunner.NewAccountAndLogin("boss") +
-                JobRunner.AddMoney(9000) +
-                Rename + "type TextEntryPanel.SbInput Brave Gus\nclick TextEntryPanel.SbInput.Submit\n" +
+                JobRunner.AddMoney(9000) + Rename +
+                "click FighterButton[Archer].OnClick\nclick FighterInspectPanel.OnClick_ShowActions\n" +
+                "type TextEntryPanel.SbInput Brave Gus\nclick TextEntryPanel.SbInput.Submit\n" +
                 "screen\nclick PopupPanel.OnClick_Accept\nscreen\nquit\n");
 
             Assert.Contains("Title: Change Fighter Name", run.Screens[0]);
@@ -36,6 +39,7 @@ namespace ThePit.Tests
             Assert.True(run.ServerGot("Name=Brave Gus"), string.Join("\n", run.ServerLines));
             Assert.Contains("FighterListContainer.FighterButtonPrefab(Clone).Title: Brave Gus", run.LastScreen);
             Assert.DoesNotContain("Title: Warrior", run.LastScreen);
+            Assert.Contains("Title: Archer", run.LastScreen);
         }
 
         [Fact]
