@@ -452,12 +452,12 @@ namespace NUtility.Shared
 		/// The data array is captured by reference, so changing it before the async thread writes
 		/// changes what gets saved.
 		/// </summary>
-		public static void TrySaveFile( IBraratorLogger logger, string filePath, byte[] data, bool asnyc )
+		public static void TrySaveFile( IBraratorLogger logger, string filePath, byte[] data, bool runAsync )
 		{
 			if( string.IsNullOrEmpty(filePath) ) { throw new ArgumentNullException("filePath"); }
 			if( data == null ) { throw new ArgumentNullException("data"); }
 
-			if( asnyc )
+			if( runAsync )
 			{
 				var thread = new Thread( () => SaveBytes(logger,filePath,data) );
 				thread.Start();
@@ -468,12 +468,12 @@ namespace NUtility.Shared
 			}
 		}
 
-		public static void TrySaveFile( IBraratorLogger logger, string filePath, string data, bool asnyc )
+		public static void TrySaveFile( IBraratorLogger logger, string filePath, string data, bool runAsync )
 		{
 			if( string.IsNullOrEmpty(filePath) ) { throw new ArgumentNullException("filePath"); }
 			if( data == null ) { throw new ArgumentNullException("data"); }
 
-			if( asnyc )
+			if( runAsync )
 			{
 				var thread = new Thread( () => SaveString(logger,filePath,data) );
 				thread.Start();
@@ -488,12 +488,12 @@ namespace NUtility.Shared
 		/// Appending on each retry can write the same text twice if a failed attempt had already
 		/// written part of it.
 		/// </summary>
-		public static void TryAppendFile( IBraratorLogger logger, string filePath, string data, bool asnyc )
+		public static void TryAppendFile( IBraratorLogger logger, string filePath, string data, bool runAsync )
 		{
 			if( string.IsNullOrEmpty(filePath) ) { throw new ArgumentNullException("filePath"); }
 			if( data == null ) { throw new ArgumentNullException("data"); }
 
-			if( asnyc )
+			if( runAsync )
 			{
 				var thread = new Thread( () => AppendString(logger,filePath,data) );
 				thread.Start();
@@ -504,12 +504,12 @@ namespace NUtility.Shared
 			}
 		}
 
-		public static void TrySaveFile( IBraratorLogger logger, string filePath, string[] lines, bool asnyc )
+		public static void TrySaveFile( IBraratorLogger logger, string filePath, string[] lines, bool runAsync )
 		{
 			if( string.IsNullOrEmpty(filePath) ) { throw new ArgumentNullException("filePath"); }
 			if( lines == null ) { throw new ArgumentNullException("lines"); }
 
-			if( asnyc )
+			if( runAsync )
 			{
 				var thread = new Thread( () => SaveLines(logger,filePath,lines) );
 				thread.Start();
