@@ -23,6 +23,6 @@ namespace NUtility.Shared.Steam
 		/// <summary>
 		/// Subclasses build the definition JSON for the given app id.
 		/// </summary>
-		public abstract String GetDefJson( int steapAppId );
+		public abstract String GetDefJson( int steamAppId );
 	}
 }
