@@ -52,7 +52,7 @@ namespace NUtility.Shared.Logging
 
         void Run()
         {
-            var clreader = new List<string>();
+            var spareLines = new List<string>();
             var sb = new StringBuilder(1024 * 10);
             var countUnarchived = 0;
             while (_running)
@@ -71,16 +71,16 @@ namespace NUtility.Shared.Logging
                     // Swaps the filled list for the empty one under the lock, so Write only waits
                     // for the swap and never for disk writes.
                     tmp = _lines;
-                    _lines = clreader;
+                    _lines = spareLines;
                 }
                 // The drained list becomes next round's spare after it is cleared below; two lists
                 // alternate and none are allocated per batch.
-                clreader = tmp;
+                spareLines = tmp;
 
                 // Counts lines, not wake-ups, so one batch of 50 lines triggers an archive check
                 // as well as 50 single writes.
-                countUnarchived += clreader.Count; // Only archive every 50 writes
-                foreach (var line in clreader)
+                countUnarchived += spareLines.Count; // Only archive every 50 writes
+                foreach (var line in spareLines)
                 {
                     sb.AppendLine(line);
                     // Flushes once 10,240 characters are buffered; the last partial chunk is
@@ -89,7 +89,7 @@ namespace NUtility.Shared.Logging
                         SaveToFile(sb);
                 }
                 SaveToFile(sb);
-                clreader.Clear();
+                spareLines.Clear();
 
                 if (countUnarchived >= 50)
                 {
