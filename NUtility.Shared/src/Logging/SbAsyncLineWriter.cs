@@ -115,7 +115,7 @@ namespace NUtility.Shared.Logging
                 {
                     // A failed write leaves a note in a separate "_ERROR" file beside the log; if
                     // that fails too, both exceptions go to the console.
-                    NFileHelper.TrySaveFile((IBraratorLogger)null, FilePath + "_ERROR", "Cannot write log file: " + ex.Message + " " + ex.StackTrace, false);
+                    NFileHelper.TrySaveFile(null, FilePath + "_ERROR", "Cannot write log file: " + ex.Message + " " + ex.StackTrace, false);
                 }
                 catch (Exception ex2)
                 {
@@ -155,7 +155,7 @@ namespace NUtility.Shared.Logging
             {
                 try
                 {
-                    NFileHelper.TrySaveFile((IBraratorLogger)null, FilePath + "_ERROR", "Cannot write archive file: " + ex.Message + " " + ex.StackTrace, false);
+                    NFileHelper.TrySaveFile(null, FilePath + "_ERROR", "Cannot write archive file: " + ex.Message + " " + ex.StackTrace, false);
                 }
                 catch (Exception ex2)
                 {
