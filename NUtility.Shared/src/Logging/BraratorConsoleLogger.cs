@@ -12,8 +12,8 @@ namespace NUtility.Shared.Logging
 
         public BraratorConsoleLogger(IEmailSender email) : base(email)
         {
-            Thread thrd = new Thread(Run) { IsBackground = true };
-            thrd.Start();
+            Thread thread = new Thread(Run) { IsBackground = true };
+            thread.Start();
         }
 
         protected override void Write(string line)
