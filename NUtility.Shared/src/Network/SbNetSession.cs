@@ -248,13 +248,13 @@ namespace NUtility.Shared.Network
                     }
                     Buffer.BlockCopy(args.Buffer, 0, _recBuffer, _writeIndex, count);
                     _writeIndex += count;
-                    int navailable = _writeIndex - _readIndex;
+                    int bytesAvailable = _writeIndex - _readIndex;
 
-                    while (navailable >= 3)
+                    while (bytesAvailable >= 3)
                     {
                         int commandLength = _recBuffer[_readIndex + 0] | (_recBuffer[_readIndex + 1] << 8);
                         if (commandLength <= 0 || commandLength > _maxCommandSize) throw new Exception("Bad Command Length: " + commandLength + " bytes");
-                        if (commandLength + 2 > navailable) break;
+                        if (commandLength + 2 > bytesAvailable) break;
 
                         if (commandLength == 5 && _recBuffer[_readIndex + 2] == PING_BYTE)
                         {
@@ -290,10 +290,10 @@ namespace NUtility.Shared.Network
                         }
 
                         _readIndex += commandLength + 2;
-                        navailable = _writeIndex - _readIndex;
+                        bytesAvailable = _writeIndex - _readIndex;
                     }
 
-                    if (navailable <= 0)
+                    if (bytesAvailable <= 0)
                     {
                         _readIndex = 0;
                         _writeIndex = 0;
@@ -303,7 +303,7 @@ namespace NUtility.Shared.Network
                     }
                     else if (_readIndex > 0)
                     {
-                        Buffer.BlockCopy(_recBuffer, _readIndex, _recBuffer, 0, navailable);
+                        Buffer.BlockCopy(_recBuffer, _readIndex, _recBuffer, 0, bytesAvailable);
                         _writeIndex -= _readIndex;
                         _readIndex = 0;
                     }
