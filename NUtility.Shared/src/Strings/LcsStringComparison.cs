@@ -85,9 +85,7 @@ namespace NUtility.Shared.Strings
             }
 
             // Return percentage
-            int indA2 = aLen;
-            int indB2 = bLen;
-            double numA = lcs[indA2, indB2];
+            double numA = lcs[aLen, bLen];
             // Normalised by the product of lengths: identical strings score 1000, and different
             // lengths can never reach it.
             double percentage = numA / (aLen * bLen);
