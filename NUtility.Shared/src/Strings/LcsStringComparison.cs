@@ -85,10 +85,10 @@ namespace NUtility.Shared.Strings
             }
 
             // Return percentage
-            double numA = lcs[aLen, bLen];
+            double lcsScore = lcs[aLen, bLen];
             // Normalised by the product of lengths: identical strings score 1000, and different
             // lengths can never reach it.
-            double percentage = numA / (aLen * bLen);
+            double percentage = lcsScore / (aLen * bLen);
             return (int)(percentage * 1000d);
         }
 
