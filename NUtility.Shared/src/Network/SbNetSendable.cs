@@ -35,7 +35,7 @@ namespace NUtility.Shared.Network
             if(session.TrySetMemory(this, this.LastChangedId))
             {
                 if (_cache == null) _cache = this.GetNetCommand();
-                ((ISbNetSession)session).Send(_cache);
+                session.Send(_cache);
             }
             this.PostSendTo(session, tested);
         }
