@@ -26,7 +26,7 @@ namespace NUtility.Shared {
         /// </summary>
         public float Brightness {
             get {
-                return ((float) R * 0.299f + (float) G * 0.587f + (float) B * 0.114f) / 256;
+                return (R * 0.299f + G * 0.587f + B * 0.114f) / 256;
             }
         }
         /// <summary>
