@@ -85,7 +85,7 @@ namespace NUtility.Shared.Strings
 
             int levenshteinDistance = dist[strALength, strBLength];
             // The 0.2 keeps distance 0 finite: an exact match scores 5000.
-            double percentage = 1d / ((double)levenshteinDistance + 0.2d);
+            double percentage = 1d / (levenshteinDistance + 0.2d);
             return (int)(percentage * 1000d);
         }
     }
