@@ -102,8 +102,7 @@ namespace NUtility.Shared
                 XmlSerializer serializer = GetXmlSerializer<T>();
                 // XmlSerializer throws InvalidOperationException when the text is malformed or
                 // does not fit T.
-                var ret = (T)serializer.Deserialize(reader);
-                return ret;
+                return (T)serializer.Deserialize(reader);
             }
         }
 
