@@ -153,8 +153,7 @@ namespace NUtility.Shared
             uint a = NextUInt();
             uint b = NextUInt();
 
-            double result = (a * 4096d + b) / (2097152d * 2.0);
-            return result;
+            return (a * 4096d + b) / (2097152d * 2.0);
         }
 
         /// <summary>
