@@ -3,8 +3,8 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Jobs 1 and 2 from the program's start: the host against the server stand-in, driven through
-    /// the panels.
+    /// The accounts job, creating an account and logging in, from the program's start: the host
+    /// against the server stand-in, driven through the panels.
     /// </summary>
     public class AccountJobTests : IClassFixture<PitServerProcess>
     {

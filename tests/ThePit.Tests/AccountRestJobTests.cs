@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// The rest of job 2 from the program's start: reset password, the remembered password and a
+    /// The rest of the accounts job from the program's start: reset password, the remembered password and a
     /// malformed e-mail.
     /// </summary>
     public class AccountRestJobTests : IClassFixture<PitServerProcess>

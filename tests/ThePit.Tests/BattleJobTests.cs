@@ -4,7 +4,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 13 from the program's start: the starting squad attacks the mine's AI squad; in the battle a dash the Hero
+    /// The battle job from the program's start: the starting squad attacks the mine's AI squad; in the battle a dash the Hero
     /// cannot take is refused by the client, the Hero moves, the Warrior attacks the Skeleton ahead (its floating text
     /// shows), the Archer shoots, the AI's fighters wait their turns until a player's fighter has the next, and giving
     /// up loses the battle: its report shows the defeat.

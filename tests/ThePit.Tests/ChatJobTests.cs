@@ -5,7 +5,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 11 from the program's start: two hosts against one server stand-in, one typing in its chat
+    /// The chat job from the program's start: two hosts against one server stand-in, one typing in its chat
     /// bar, the other showing the line in its chat panel.
     /// </summary>
     public class ChatJobTests : IClassFixture<PitServerProcess>

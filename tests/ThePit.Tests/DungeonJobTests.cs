@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 12 from the program's start: a squad of the starting fighters deployed at the stand-in
+    /// The dungeon job from the program's start: a squad of the starting fighters deployed at the stand-in
     /// dungeon's checkpoint and moved a room east, and a deploy with no fighter refused.
     /// </summary>
     public class DungeonJobTests : IClassFixture<PitServerProcess>

@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 5 (items) from the program's start: the host against the server stand-in.
+    /// The items job from the program's start: the host against the server stand-in.
     /// </summary>
     public class ItemsJobTests : IClassFixture<PitServerProcess>
     {

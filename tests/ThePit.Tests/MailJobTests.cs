@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 8 (mail) from the program's start. "boss" is the stand-in's super user: mail to staff
+    /// The mail job from the program's start. "boss" is the stand-in's super user: mail to staff
     /// has no fee, so a new account with no silvers can send it, and only staff may mail everyone.
     /// </summary>
     public class MailJobTests : IClassFixture<PitServerProcess>

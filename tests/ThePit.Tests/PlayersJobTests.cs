@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 3 (players and social) from the program's start: search, inspect, friends.
+    /// The players and social job from the program's start: search, inspect, friends.
     /// </summary>
     public class PlayersJobTests : IClassFixture<PitServerProcess>
     {

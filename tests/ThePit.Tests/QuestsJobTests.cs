@@ -3,7 +3,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 10 (quests) from the program's start: the new account's quest listed, inspected with
+    /// The quests job from the program's start: the new account's quest listed, inspected with
     /// its story, and hidden by a filter that excludes it.
     /// </summary>
     public class QuestsJobTests : IClassFixture<PitServerProcess>

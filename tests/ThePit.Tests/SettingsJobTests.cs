@@ -4,7 +4,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 14 (settings and help) from the program's start: a gameplay setting goes to the server;
+    /// The settings and help job from the program's start: a gameplay setting goes to the server;
     /// a sound volume and a key binding (taking another binding's key) are read back by the next start.
     /// </summary>
     public class SettingsJobTests : IClassFixture<PitServerProcess>

@@ -4,7 +4,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 15 from the program's start, on a Steam build (the host's --steam): the buy-silvers
+    /// The store job from the program's start, on a Steam build (the host's --steam): the buy-silvers
     /// button's purchase goes to Steam, whose stand-in does not authorize it.
     /// </summary>
     public class StoreJobTests : IClassFixture<PitServerProcess>

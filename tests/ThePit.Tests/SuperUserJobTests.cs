@@ -4,7 +4,7 @@ using Xunit;
 namespace ThePit.Tests
 {
     /// <summary>
-    /// Job 16 from the program's start: the stand-in makes "boss" (its --super account) a super user
+    /// The super user job from the program's start: the stand-in makes "boss" (its --super account) a super user
     /// and no one else.
     /// </summary>
     public class SuperUserJobTests : IClassFixture<PitServerProcess>
