@@ -24,8 +24,8 @@ namespace ThePit.Stubs
 {
     /// <summary>
     /// The one IPitServer. Every overload of IPitServer is here in the interface's order; the
-    /// empty ones are filled by later issues. It keeps no data past the run and adds no game
-    /// rules of its own.
+    /// empty ones ignore their request and send nothing back. It keeps no data past the run and
+    /// adds no game rules of its own.
     /// </summary>
     public class PitServer : IPitServer
     {
