@@ -52,9 +52,9 @@ public class SetBattleFightersCommand : ServerCommand
         data.Write(ActiveFighterControllerId);
         data.Write(FighterCount);
         var fighters = Fighters;
-        foreach (var val in fighters)
+        foreach (var fighterData in fighters)
         {
-            val.Serialize(data);
+            fighterData.Serialize(data);
         }
     }
 
@@ -67,47 +67,47 @@ public class SetBattleFightersCommand : ServerCommand
         Fighters = new FighterInstanceData[FighterCount];
         for (var i = 0; i < FighterCount; i++)
         {
-            var value = new FighterInstanceData();
-            value.Deserialize(data);
-            Fighters[i] = value;
+            var fighterData = new FighterInstanceData();
+            fighterData.Deserialize(data);
+            Fighters[i] = fighterData;
         }
     }
 
     public override void Execute(IPitClient client)
     {
-        var obj = client.MyBattle;
-        if (obj == null)
+        var battle = client.MyBattle;
+        if (battle == null)
         {
             // Fighter data can only be applied inside a battle the client already knows about.
             throw new Exception("Battle was NULL");
         }
         // Instances left over from any earlier line-up are cleared before the new ones are
         // created.
-        foreach (var value in client.Fighters.Values)
+        foreach (var fighter in client.Fighters.Values)
         {
-            value.Instance = null;
+            fighter.Instance = null;
         }
-        var value2 = client.Players.Get(ActiveFighterControllerId);
+        var activeController = client.Players.Get(ActiveFighterControllerId);
         // There is no int.MinValue check here, so a placeholder player is created for whatever
         // controller id arrives.
-        if (value2 == null)
+        if (activeController == null)
         {
-            value2 = new PitPlayer(false)
+            activeController = new PitPlayer(false)
             {
                 Id = ActiveFighterControllerId,
                 Name = "?LOADING?"
             };
-            client.Players.Add(value2);
+            client.Players.Add(activeController);
         }
-        var fighters = Fighters.Select(o => o.Create(client, obj)).ToList();
+        var fighters = Fighters.Select(o => o.Create(client, battle)).ToList();
         var myPlayer = client.MyPlayer;
         var fighterInstance = fighters.FirstOrDefault(o => o.Controller == myPlayer);
         // The client's team is taken from its first own fighter. With none, MyTeamId keeps its
         // previous value.
         if (fighterInstance != null)
         {
-            obj.MyTeamId = fighterInstance.TeamId;
+            battle.MyTeamId = fighterInstance.TeamId;
         }
-        obj.SetCurrentFighters(fighters, ActiveFighterId, ActiveFighterShotClock, value2);
+        battle.SetCurrentFighters(fighters, ActiveFighterId, ActiveFighterShotClock, activeController);
     }
 }
