@@ -30,7 +30,7 @@ public class SetBattleFightersCommand : ServerCommand
     /// 3 ints plus the count byte give 13 bytes. Each fighter is budgeted at 105 bytes, so 4
     /// fighters come to 13 + 420 = 433.
     /// </summary>
-    protected override int GetCacheBufferSize() => 13 + Fighters.Length * 105;
+    protected override int GetCacheBufferSize() => 13 + Fighters.Length * FighterInstanceData.BYTE_COUNT;
 
     public void Set(PitBattle battle)
     {
