@@ -51,8 +51,7 @@ public class SetBattleFightersCommand : ServerCommand
         data.Write(ActiveFighterShotClock);
         data.Write(ActiveFighterControllerId);
         data.Write(FighterCount);
-        var fighters = Fighters;
-        foreach (var fighterData in fighters)
+        foreach (var fighterData in Fighters)
         {
             fighterData.Serialize(data);
         }
