@@ -62,8 +62,8 @@ public class SetFighterEquipmentCommand : ServerCommand
     {
         // The fighter must already exist locally, since there is no null check before its
         // equipment is used.
-        var value = client.Fighters.Get(FighterId);
-        var equipment = value.Equipment;
+        var fighter = client.Fighters.Get(FighterId);
+        var equipment = fighter.Equipment;
         // The old slot contents are captured before anything is reassigned, so the change test at
         // the end can compare against them.
         var mainHand = equipment.MainHand;
@@ -72,52 +72,52 @@ public class SetFighterEquipmentCommand : ServerCommand
         var trinket = equipment.Trinket;
         // An id that refers to an item of a different type casts to null, and then a new
         // placeholder is added under the same id.
-        var value2 = client.Items.Get(MainHandId) as WeaponItem;
-        var value3 = client.Items.Get(OffhandId) as WeaponItem;
-        var value4 = client.Items.Get(ArmorId) as ArmorItem;
-        var value5 = client.Items.Get(TrinketId) as TrinketItem;
-        if (value2 == null && MainHandId != int.MinValue)
+        var newMainHand = client.Items.Get(MainHandId) as WeaponItem;
+        var newOffhand = client.Items.Get(OffhandId) as WeaponItem;
+        var newArmor = client.Items.Get(ArmorId) as ArmorItem;
+        var newTrinket = client.Items.Get(TrinketId) as TrinketItem;
+        if (newMainHand == null && MainHandId != int.MinValue)
         {
-            value2 = new WeaponItem
+            newMainHand = new WeaponItem
             {
                 Id = MainHandId
             };
-            client.Items.Add(value2);
+            client.Items.Add(newMainHand);
         }
-        if (value3 == null && OffhandId != int.MinValue)
+        if (newOffhand == null && OffhandId != int.MinValue)
         {
-            value3 = new WeaponItem
+            newOffhand = new WeaponItem
             {
                 Id = OffhandId
             };
-            client.Items.Add(value3);
+            client.Items.Add(newOffhand);
         }
-        if (value4 == null && ArmorId != int.MinValue)
+        if (newArmor == null && ArmorId != int.MinValue)
         {
-            value4 = new ArmorItem
+            newArmor = new ArmorItem
             {
                 Id = ArmorId
             };
-            client.Items.Add(value4);
+            client.Items.Add(newArmor);
         }
-        if (value5 == null && TrinketId != int.MinValue)
+        if (newTrinket == null && TrinketId != int.MinValue)
         {
-            value5 = new TrinketItem
+            newTrinket = new TrinketItem
             {
                 Id = TrinketId
             };
-            client.Items.Add(value5);
+            client.Items.Add(newTrinket);
         }
-        equipment.MainHand = value2;
-        equipment.Offhand = value3;
-        equipment.Armor = value4;
-        equipment.Trinket = value5;
+        equipment.MainHand = newMainHand;
+        equipment.Offhand = newOffhand;
+        equipment.Armor = newArmor;
+        equipment.Trinket = newTrinket;
         // The change event fires only for the local player's fighters, and only when at least one
         // slot actually changed.
-        if (client.MyPlayer != null && value.Player == client.MyPlayer && 
+        if (client.MyPlayer != null && fighter.Player == client.MyPlayer && 
             (mainHand != equipment.MainHand || offhand != equipment.Offhand || armor != equipment.Armor || trinket != equipment.Trinket))
         {
-            var e = new ShowFighterEquipmentChangeEventArgs(value);
+            var e = new ShowFighterEquipmentChangeEventArgs(fighter);
             client.FireEvent(e);
         }
     }
