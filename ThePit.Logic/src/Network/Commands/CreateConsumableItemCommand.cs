@@ -63,34 +63,34 @@ public class CreateConsumableItemCommand : CreateItemCommand
     {
         // If the id is missing, or belongs to an item of another type, a new consumable is created
         // and added under the same id.
-        if (!(client.Items.Get(ItemId) is ConsumableItem value))
+        if (!(client.Items.Get(ItemId) is ConsumableItem item))
         {
-            value = new ConsumableItem
+            item = new ConsumableItem
             {
                 Id = ItemId
             };
-            client.Items.Add(value);
+            client.Items.Add(item);
         }
         // Base fields are set first, so the consumable-specific values below are applied on top of
         // a record already marked loaded.
-        Execute(client, value);
-        value.Type = Type;
-        value.RaceMeta = RaceMeta;
-        value.PetMeta = PetMeta;
-        value.CraftingMeta = CraftingMeta;
-        value.CountMeta = CountMeta;
-        var value2 = client.Dungeons.Get(TreasureHuntDungeonId);
+        Execute(client, item);
+        item.Type = Type;
+        item.RaceMeta = RaceMeta;
+        item.PetMeta = PetMeta;
+        item.CraftingMeta = CraftingMeta;
+        item.CountMeta = CountMeta;
+        var treasureHuntDungeon = client.Dungeons.Get(TreasureHuntDungeonId);
         // int.MinValue means no treasure-hunt dungeon. Any other unknown id gets a placeholder
         // dungeon so the link can be set now.
-        if (value2 == null && TreasureHuntDungeonId != int.MinValue)
+        if (treasureHuntDungeon == null && TreasureHuntDungeonId != int.MinValue)
         {
-            value2 = new PitDungeon(false)
+            treasureHuntDungeon = new PitDungeon(false)
             {
                 Id = TreasureHuntDungeonId,
                 Name = "??LOADING??"
             };
-            client.Dungeons.Add(value2);
+            client.Dungeons.Add(treasureHuntDungeon);
         }
-        value.TreasureHuntDungeon = value2;
+        item.TreasureHuntDungeon = treasureHuntDungeon;
     }
 }
