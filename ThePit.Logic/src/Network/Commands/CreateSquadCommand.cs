@@ -91,52 +91,52 @@ public class CreateSquadCommand : ServerCommand
 
     public override void Execute(IPitClient client)
     {
-        if (!client.Squads.TryGetValue(Id, out var value))
+        if (!client.Squads.TryGetValue(Id, out var squad))
         {
-            value = new PitSquad(false)
+            squad = new PitSquad(false)
             {
                 Id = Id
             };
-            client.Squads.Add(value);
+            client.Squads.Add(squad);
         }
-        var value2 = client.Players.Get(PlayerId);
+        var player = client.Players.Get(PlayerId);
         // int.MinValue marks "no player", so no placeholder is made for it and the squad's player
         // is left as whatever Get returned.
-        if (value2 == null && PlayerId != int.MinValue)
+        if (player == null && PlayerId != int.MinValue)
         {
-            value2 = new PitPlayer(false)
+            player = new PitPlayer(false)
             {
                 Id = PlayerId,
                 Name = "?LOADING?"
             };
-            client.Players.Add(value2);
+            client.Players.Add(player);
         }
-        var value3 = client.Dungeons.Get(DungeonId);
-        if (value3 == null && DungeonId != int.MinValue)
+        var dungeon = client.Dungeons.Get(DungeonId);
+        if (dungeon == null && DungeonId != int.MinValue)
         {
-            value3 = new PitDungeon(false)
+            dungeon = new PitDungeon(false)
             {
                 Id = DungeonId,
                 Name = "?LOADING?"
             };
-            client.Dungeons.Add(value3);
+            client.Dungeons.Add(dungeon);
         }
-        value.Name = Name;
-        value.Player = value2;
-        value.MyDungeon = value3;
-        value.AiType = AiType;
-        value.LeaderRace = LeaderRace;
-        value.LeaderSex = LeaderSex;
+        squad.Name = Name;
+        squad.Player = player;
+        squad.MyDungeon = dungeon;
+        squad.AiType = AiType;
+        squad.LeaderRace = LeaderRace;
+        squad.LeaderSex = LeaderSex;
         // A display name already set on the client is kept, so later updates cannot overwrite it.
         // Only an empty or missing one takes the incoming value.
-        if (string.IsNullOrEmpty(value.DisplayNameOverride))
+        if (string.IsNullOrEmpty(squad.DisplayNameOverride))
         {
-            value.DisplayNameOverride = DisplayNameOverride;
+            squad.DisplayNameOverride = DisplayNameOverride;
         }
-        value.IsSkullReady = IsSkullReady;
-        value.CombatPriority = CombatPriority;
-        value.InvasionNpc = InvasionNpc;
+        squad.IsSkullReady = IsSkullReady;
+        squad.CombatPriority = CombatPriority;
+        squad.InvasionNpc = InvasionNpc;
         // Marks the record as filled in, as opposed to a placeholder created by another message.
-        value.IsLoaded = true;
+        squad.IsLoaded = true;
     }
 }
