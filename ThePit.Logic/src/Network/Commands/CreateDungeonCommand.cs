@@ -96,24 +96,24 @@ public class CreateDungeonCommand : ServerCommand
 
     public override void Execute(IPitClient client)
     {
-        if (!client.Dungeons.TryGetValue(Id, out var value))
+        if (!client.Dungeons.TryGetValue(Id, out var dungeon))
         {
-            value = new PitDungeon(false)
+            dungeon = new PitDungeon(false)
             {
                 Id = Id
             };
-            client.Dungeons.Add(value);
+            client.Dungeons.Add(dungeon);
         }
-        value.Name = Name;
-        value.Level = Level;
-        value.Guild = client.Guilds.Get(GuildId);
-        value.Region = Region;
-        value.GateKey = GateKey;
-        value.MapX = MapX;
-        value.MapY = MapY;
-        value.WorldMapVisualMap = WorldMapVisualMap;
-        value.WorldMapVisualWeather = WorldMapVisualWeather;
-        value.InvasionQuest = client.Quests.Get(InvasionQuestId);
-        value.IsLoaded = true;
+        dungeon.Name = Name;
+        dungeon.Level = Level;
+        dungeon.Guild = client.Guilds.Get(GuildId);
+        dungeon.Region = Region;
+        dungeon.GateKey = GateKey;
+        dungeon.MapX = MapX;
+        dungeon.MapY = MapY;
+        dungeon.WorldMapVisualMap = WorldMapVisualMap;
+        dungeon.WorldMapVisualWeather = WorldMapVisualWeather;
+        dungeon.InvasionQuest = client.Quests.Get(InvasionQuestId);
+        dungeon.IsLoaded = true;
     }
 }
