@@ -123,8 +123,8 @@ public class SetGuildStatsCommand : ServerCommand
 
     public override void Execute(IPitClient client)
     {
-        var value = client.Guilds.Get(GuildId);
-        var stats = value.Stats;
+        var guild = client.Guilds.Get(GuildId);
+        var stats = guild.Stats;
         // The received stats object is assigned directly and is not copied field by field.
         stats.DbObj = Stats;
         stats.MemberCount = MemberCount;
