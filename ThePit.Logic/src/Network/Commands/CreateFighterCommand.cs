@@ -93,18 +93,18 @@ namespace ThePit.Logic.Network.Commands
         {
             // -1 marks a fighter that is new to this client, so no level notice is shown.
             var oldLevel = -1;
-            PitFighter ud;
+            PitFighter fighter;
 
-            if (!client.Fighters.TryGetValue(FighterId, out ud))
+            if (!client.Fighters.TryGetValue(FighterId, out fighter))
             {
-                ud = new PitFighter(false)
+                fighter = new PitFighter(false)
                 {
                     Id = FighterId
                 };
-                client.Fighters.Add(ud);
+                client.Fighters.Add(fighter);
             }
             else
-                oldLevel = ud.Level;
+                oldLevel = fighter.Level;
 
             {
                 var squad = client.Squads.Get(SquadId);
@@ -130,31 +130,31 @@ namespace ThePit.Logic.Network.Commands
                         client.Players.Add(player);
                     }
 
-                    ud.Name = Name;
-                    ud.Type = MyType;
-                    ud.Xp = Xp;
-                    ud.AscendCount = AscendCount;
-                    ud.AiControl = AiControl;
-                    ud.AiType = AiType;
-                    ud.Squad = squad;
-                    ud.Rarity = Rarity;
-                    ud.IsHardcore = IsHardcore;
-                    ud.NoDrop = NoDrop;
-                    ud.Player = player;
+                    fighter.Name = Name;
+                    fighter.Type = MyType;
+                    fighter.Xp = Xp;
+                    fighter.AscendCount = AscendCount;
+                    fighter.AiControl = AiControl;
+                    fighter.AiType = AiType;
+                    fighter.Squad = squad;
+                    fighter.Rarity = Rarity;
+                    fighter.IsHardcore = IsHardcore;
+                    fighter.NoDrop = NoDrop;
+                    fighter.Player = player;
                     // Level is read after all fields are set, because it depends on the new Xp.
-                    ud.IsLoaded = true;
+                    fighter.IsLoaded = true;
 
-                    var newLevel = ud.Level;
+                    var newLevel = fighter.Level;
                     // Only the local player's fighters that already had a level show a notice;
                     // first loads show nothing.
-                    if (ud.Player == client.MyPlayer &&
+                    if (fighter.Player == client.MyPlayer &&
                         oldLevel > 0 && oldLevel != newLevel)
                     {
                         // A rise shows a popup and raises an event; a drop shows only a popup.
                         if (newLevel > oldLevel)
                         {
                             client.ShowPopup("Level Up", Name + " is now Level " + newLevel + "!");
-                            var e = new ShowFighterLevelEventArgs(ud, newLevel);
+                            var e = new ShowFighterLevelEventArgs(fighter, newLevel);
                             client.FireEvent(e);
                         }
                         else
