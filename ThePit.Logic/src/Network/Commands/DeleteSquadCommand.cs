@@ -27,14 +27,14 @@ namespace ThePit.Logic.Network.Commands
         public override void Execute(IPitClient client)
         {
             // Deleting an unknown squad is ignored, so duplicates are harmless.
-            var pitSceneObject = client.Squads.Remove(this.SquadId);
-            if (pitSceneObject == null)
+            var squad = client.Squads.Remove(this.SquadId);
+            if (squad == null)
             {
                 return;
             }
-            pitSceneObject.OnDelete();
+            squad.OnDelete();
             // Clears the selection so the UI does not keep the removed squad.
-            if (client.SelectedSquad == pitSceneObject)
+            if (client.SelectedSquad == squad)
             {
                 client.SelectedSquad = null;
             }
