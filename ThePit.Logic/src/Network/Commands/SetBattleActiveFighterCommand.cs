@@ -73,13 +73,13 @@ namespace ThePit.Logic.Network.Commands
 			// at 0 and 2. Fighters already at zero or below are left alone.
 			while (activeFighter.ActionTime > 0)
 			{
-				foreach (FighterInstance fighter2 in fighters.Values)
+				foreach (FighterInstance fighter in fighters.Values)
 				{
-					if (fighter2.ActionTime <= 0)
+					if (fighter.ActionTime <= 0)
 					{
 						continue;
 					}
-					fighter2.SetActionTime(fighter2.ActionTime - 1);
+					fighter.SetActionTime(fighter.ActionTime - 1);
 				}
 			}
 			activeFighter.SpecialActionsRemaining = this.SpecialActionsRemaining;
