@@ -55,8 +55,7 @@ namespace ThePit.Logic.Network.Commands
 				guild = new PitGuild { Id = GuildId, Name = "?LOADING?" };
 				client.Guilds.Add(guild);
 			}
-			var x = guild.Conquest;
-			x.TileCount = TileCount;
+			guild.Conquest.TileCount = TileCount;
 		}
 	}
 }
