@@ -115,33 +115,33 @@ namespace ThePit.Logic.Network.Commands
 				return;
 			}
 
-			PitBattleFighters f = battle.Fighters;			
-			FighterInstance fi = f.Get(this.AttackerId);
+			PitBattleFighters fighters = battle.Fighters;			
+			FighterInstance attacker = fighters.Get(this.AttackerId);
 
-			if (null == fi)
+			if (null == attacker)
 			{
 				return;
 			}
 
-			FighterInstance ft = f.Get(this.TargetId);
+			FighterInstance target = fighters.Get(this.TargetId);
 
-			if (null == ft)
+			if (null == target)
 			{
 				return;
 			}
 
 			// Action times and health come from the server and overwrite local state before the
 			// event fires, so handlers see the updated values.
-			fi.SetActionTime(this.AttackerActionTime);
-			ft.SetActionTime(this.TargetActionTime);
+			attacker.SetActionTime(this.AttackerActionTime);
+			target.SetActionTime(this.TargetActionTime);
 
-			ft.SetHealth(this.TargetHealth);
-			ft.Facing = this.TargetFacing;
+			target.SetHealth(this.TargetHealth);
+			target.Facing = this.TargetFacing;
 
 			// The weapon is rebuilt on the client from the attacker's current hands rather than
 			// sent by id.
-			WeaponItem wi = this.MainHandWeapon ? fi.MainHand : fi.Offhand;
-			FighterDamagedTargetEventArgs e = new FighterDamagedTargetEventArgs(battle, fi.MyFighter, ft.MyFighter, wi, this.IsCounterAttack, this.Damage, this.BaseRoll, this.LuckMod, this.FlankMod, this.HitChanceMod, this.DefenseMod, this.EvasionMod, this.ResistMod, this.DisplayActionTime, this.StunDuration, this.TargetHealth);
+			WeaponItem weapon = this.MainHandWeapon ? attacker.MainHand : attacker.Offhand;
+			FighterDamagedTargetEventArgs e = new FighterDamagedTargetEventArgs(battle, attacker.MyFighter, target.MyFighter, weapon, this.IsCounterAttack, this.Damage, this.BaseRoll, this.LuckMod, this.FlankMod, this.HitChanceMod, this.DefenseMod, this.EvasionMod, this.ResistMod, this.DisplayActionTime, this.StunDuration, this.TargetHealth);
 			client.FireEvent(e);
 		}
 

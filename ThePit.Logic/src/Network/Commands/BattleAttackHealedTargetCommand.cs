@@ -84,27 +84,27 @@ namespace ThePit.Logic.Network.Commands
 				return;
 			}
 
-			PitBattleFighters f = battle.Fighters;
-			FighterInstance fi = f.Get(this.AttackerId);
+			PitBattleFighters fighters = battle.Fighters;
+			FighterInstance attacker = fighters.Get(this.AttackerId);
 
-			if (null == fi)
+			if (null == attacker)
 			{
 				return;
 			}
 
-			FighterInstance ft = f.Get(this.TargetId);
+			FighterInstance target = fighters.Get(this.TargetId);
 
-			if (null == ft)
+			if (null == target)
 			{
 				return;
 			}
 
-			fi.SetActionTime(this.AttackerActionTime);
+			attacker.SetActionTime(this.AttackerActionTime);
 
-			ft.SetHealth(this.TargetHealth);
+			target.SetHealth(this.TargetHealth);
 
-			WeaponItem wi = this.MainHandWeapon ? fi.MainHand : fi.Offhand;
-			FighterHealedTargetEventArgs e = new FighterHealedTargetEventArgs(battle, fi.MyFighter, ft.MyFighter, wi, this.Damage, this.BaseRoll, this.LuckMod, this.HitChanceMod, this.DisplayActionTime,this.TargetHealth);
+			WeaponItem weapon = this.MainHandWeapon ? attacker.MainHand : attacker.Offhand;
+			FighterHealedTargetEventArgs e = new FighterHealedTargetEventArgs(battle, attacker.MyFighter, target.MyFighter, weapon, this.Damage, this.BaseRoll, this.LuckMod, this.HitChanceMod, this.DisplayActionTime,this.TargetHealth);
 			client.FireEvent(e);
 		}
 

@@ -57,17 +57,17 @@ namespace ThePit.Logic.Network.Commands
 				return;
 			}
 
-			FighterInstance fi = battle.Fighters.Get(this.AttackerId);
+			FighterInstance attacker = battle.Fighters.Get(this.AttackerId);
 
-			if (null == fi)
+			if (null == attacker)
 			{
 				return;
 			}
 
-			fi.SetActionTime(this.ActionTime);
+			attacker.SetActionTime(this.ActionTime);
 
-			WeaponItem wi = this.MainHandWeapon ? fi.MainHand : fi.Offhand;
-			FighterAttackMissedEventArgs e = new FighterAttackMissedEventArgs(battle, fi.MyFighter, wi, this.ActionTime);
+			WeaponItem weapon = this.MainHandWeapon ? attacker.MainHand : attacker.Offhand;
+			FighterAttackMissedEventArgs e = new FighterAttackMissedEventArgs(battle, attacker.MyFighter, weapon, this.ActionTime);
 			client.FireEvent(e);
 		}
 
