@@ -112,11 +112,11 @@ namespace ThePit.Logic.Battles
                 // A melee healer facing no fighter targets itself.
                 if (forward?.Fighter == null) return attacker;
 
-                var frd = forward.Fighter;
+                var forwardFighter = forward.Fighter;
                 // The healer heals itself only when the ally in front is unhurt and the healer is
                 // hurt. Otherwise it targets the fighter in front, whichever team that fighter is
                 // on.
-                return frd.TeamId == attackerTeamId && !frd.IsHurt && attacker.IsHurt ? attacker : frd;
+                return forwardFighter.TeamId == attackerTeamId && !forwardFighter.IsHurt && attacker.IsHurt ? attacker : forwardFighter;
             }
 
             // Volley weapons, archers and AI types at or above Officer can shoot past fighters
