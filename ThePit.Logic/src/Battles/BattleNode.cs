@@ -81,27 +81,27 @@ namespace ThePit.Logic.Battles
             _e = TryGet(nodes, X + 1, Y);
             _w = TryGet(nodes, X - 1, Y);
 
-            var nbs = new List<BattleNode>();
+            var neighbors = new List<BattleNode>();
             if (_nw != null)
-                nbs.Add(_nw);
+                neighbors.Add(_nw);
             if (_ne != null)
-                nbs.Add(_ne);
+                neighbors.Add(_ne);
             if (_sw != null)
-                nbs.Add(_sw);
+                neighbors.Add(_sw);
 
             if (_se != null)
-                nbs.Add(_se);
+                neighbors.Add(_se);
             if (_n != null)
-                nbs.Add(_n);
+                neighbors.Add(_n);
             if (_s != null)
-                nbs.Add(_s);
+                neighbors.Add(_s);
 
             if (_e != null)
-                nbs.Add(_e);
+                neighbors.Add(_e);
             if (_w != null)
-                nbs.Add(_w);
+                neighbors.Add(_w);
 
-            _neighbors = nbs.ToArray();
+            _neighbors = neighbors.ToArray();
         }
         public void SetFighter(FighterInstance value)
         {
