@@ -173,8 +173,8 @@ namespace ThePit.Logic.Battles
         }
         public float GetDistance(BattleNode target)
         {
-            float dx = (float)(target.X - X);
-            float dy = (float)(target.Y - Y);
+            float dx = target.X - X;
+            float dy = target.Y - Y;
             return (float)Math.Sqrt((dx * dx) + (dy * dy));
         }
         /// <summary>
