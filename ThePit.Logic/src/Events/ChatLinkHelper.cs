@@ -190,27 +190,27 @@ namespace ThePit.Logic.Events
 				tagLength = 0;
 				return int.MinValue;
 			}
-			int endIndex_guid = index + header.Length;
-			if (endIndex_guid >= text.Length)
+			int valueStart = index + header.Length;
+			if (valueStart >= text.Length)
 			{
 				tagLength = 0;
 				return int.MinValue;
 			}
 			// The search for "]" starts at the header itself, so the first bracket after the tag's
 			// start closes it.
-			int endIndex_brac = text.IndexOf("]", index, StringComparison.Ordinal);
-			if (endIndex_brac < 0)
+			int closeBracketIndex = text.IndexOf("]", index, StringComparison.Ordinal);
+			if (closeBracketIndex < 0)
 			{
 				tagLength = 0;
 				return int.MinValue;
 			}
-			string idextra = text.Substring(endIndex_guid, endIndex_brac - endIndex_guid);
+			string valueText = text.Substring(valueStart, closeBracketIndex - valueStart);
 			// tagLength spans the header, the value and the closing bracket. For "[ITEM#42]" it is
 			// 6 + 2 + 1 = 9.
-			tagLength = header.Length + idextra.Length + 1;
+			tagLength = header.Length + valueText.Length + 1;
 			index = index + tagLength;
 			int id;
-			if (int.TryParse(idextra, out id))
+			if (int.TryParse(valueText, out id))
 				return id;
 			return int.MinValue;
 		}
@@ -226,22 +226,22 @@ namespace ThePit.Logic.Events
 				tagLength = 0;
 				return null;
 			}
-			int endIndex_guid = index + header.Length;
-			if (endIndex_guid >= text.Length)
+			int valueStart = index + header.Length;
+			if (valueStart >= text.Length)
 			{
 				tagLength = 0;
 				return null;
 			}
-			int endIndex_brac = text.IndexOf("]", index, StringComparison.Ordinal);
-			if (endIndex_brac < 0)
+			int closeBracketIndex = text.IndexOf("]", index, StringComparison.Ordinal);
+			if (closeBracketIndex < 0)
 			{
 				tagLength = 0;
 				return null;
 			}
-			string idextra = text.Substring(endIndex_guid, endIndex_brac - endIndex_guid);
-			tagLength = header.Length + idextra.Length + 1;
+			string valueText = text.Substring(valueStart, closeBracketIndex - valueStart);
+			tagLength = header.Length + valueText.Length + 1;
 			index = index + tagLength;
-			return idextra;
+			return valueText;
 		}
 
 		/// <summary>
