@@ -30,13 +30,13 @@ namespace ThePit.Logic.Events
         {
             // IconFileName is used as a format string: a {0} in it receives "_" plus the rarity. A
             // name without {0} gets no suffix, and stray braces make string.Format throw.
-            string arg = "https://cdn.game-portal.example/hodassets/web/items/processed/" + item.IconFileName;
-            return string.Format(arg, "_" + item.Rarity).ToLower();
+            string urlFormat = "https://cdn.game-portal.example/hodassets/web/items/processed/" + item.IconFileName;
+            return string.Format(urlFormat, "_" + item.Rarity).ToLower();
         }
         public static string GetIconUrl(PitFighter fighter)
         {
-            string arg = "https://cdn.game-portal.example/hodassets/web/items/processed/" + fighter.IconFileName;
-            return string.Format(arg, "_" + fighter.Rarity).ToLower();
+            string urlFormat = "https://cdn.game-portal.example/hodassets/web/items/processed/" + fighter.IconFileName;
+            return string.Format(urlFormat, "_" + fighter.Rarity).ToLower();
         }
         
         /// <summary>
