@@ -3141,8 +3141,7 @@ namespace ThePit.Logic.Players
                 var weaponItem = (WeaponItem)item;
                 if (!fighter.Type.CanUse(weaponItem.Type, item.Enchant))
                 {
-                    var failed1 = fighter.Type.GetName(fighter.Race);
-                    errorMsg = failed1 + " class cannot use " + weaponItem.Type.GetName(item.Enchant) + "s!";
+                    errorMsg = fighter.Type.GetName(fighter.Race) + " class cannot use " + weaponItem.Type.GetName(item.Enchant) + "s!";
                     return false;
                 }
                 break;
@@ -3151,8 +3150,7 @@ namespace ThePit.Logic.Players
                 var armorItem = (ArmorItem)item;
                 if (!fighter.Type.CanUse(armorItem.Type))
                 {
-                    var failed = fighter.Type.GetName(fighter.Race);
-                    errorMsg = failed + " class cannot use " + armorItem.Type + " Armor!";
+                    errorMsg = fighter.Type.GetName(fighter.Race) + " class cannot use " + armorItem.Type + " Armor!";
                     return false;
                 }
                 break;
