@@ -1862,8 +1862,8 @@ namespace ThePit.Logic.Players
             // The postage is waived when the receiver is a staff member. Otherwise it is 10
             // without an item and 50 with one. Example: sending 1,000 Silvers with an item needs
             // 1,050.
-            var itemCost = receiver.StaffMember ? 0 : item == null ? 10 : 50;
-            var totalCost = silvers + itemCost;
+            var postage = receiver.StaffMember ? 0 : item == null ? 10 : 50;
+            var totalCost = silvers + postage;
             if (totalCost > Money.Value)
             {
                 errorMsg = "You do not have enough Silvers!";
