@@ -228,7 +228,7 @@ namespace ThePit.Logic.Players
 
             // Max bids are limited to 0 through 9,999,999 Silvers, the same ceiling used for
             // listings and mail.
-            if (myMaxBid < 0 || myMaxBid > 9999999)
+            if (myMaxBid < 0 || myMaxBid > PitConstants.SILVERS_MAX_AMT)
             {
                 errorMsg = "Invalid Max Bid: " + myMaxBid;
                 return false;
@@ -305,7 +305,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (myMaxBid < 0 || myMaxBid > 9999999)
+            if (myMaxBid < 0 || myMaxBid > PitConstants.SILVERS_MAX_AMT)
             {
                 errorMsg = "Invalid Max Bid: " + myMaxBid;
                 return false;
@@ -583,7 +583,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (minBid > 9999999)
+            if (minBid > PitConstants.SILVERS_MAX_AMT)
             {
                 errorMsg = "Invalid Bid: " + minBid;
                 return false;
@@ -596,14 +596,14 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (buyout < 0 || buyout > 9999999)
+            if (buyout < 0 || buyout > PitConstants.SILVERS_MAX_AMT)
             {
                 errorMsg = "Invalid Buyout: " + buyout;
                 return false;
             }
 
             // Duration must be from 0.001 days (about 86 seconds) to 20 days.
-            if (days < 0.001 || days > 20)
+            if (days < 0.001 || days > PitConstants.AUCTION_MAX_DAYS)
             {
                 errorMsg = "Invalid Days: " + days;
                 return false;
@@ -1744,7 +1744,7 @@ namespace ThePit.Logic.Players
                 }
             }
 
-            if (mail.Silvers < 0 || mail.Silvers > 9999999)
+            if (mail.Silvers < 0 || mail.Silvers > PitConstants.SILVERS_MAX_AMT)
             {
                 errorMsg = "Invalid Silvers!";
                 return false;
@@ -1816,7 +1816,7 @@ namespace ThePit.Logic.Players
             }
 
             // Guild mail always costs 50 Silvers. It is only compared against the balance here.
-            var totalCost = 50;
+            var totalCost = SilverCost.SEND_MAIL_FEE_GUILD;
             if (totalCost > Money.Value)
             {
                 errorMsg = "You do not have enough Silvers!";
@@ -1847,9 +1847,9 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if (silvers > 9999999)
+            if (silvers > PitConstants.SILVERS_MAX_AMT)
             {
-                errorMsg = "Cannot send more than " + 9999999.ToString("0,0") + " Silvers";
+                errorMsg = "Cannot send more than " + PitConstants.SILVERS_MAX_AMT.ToString("0,0") + " Silvers";
                 return false;
             }
 
@@ -1862,7 +1862,7 @@ namespace ThePit.Logic.Players
             // The postage is waived when the receiver is a staff member. Otherwise it is 10
             // without an item and 50 with one. Example: sending 1,000 Silvers with an item needs
             // 1,050.
-            var postage = receiver.StaffMember ? 0 : item == null ? 10 : 50;
+            var postage = receiver.StaffMember ? 0 : item == null ? SilverCost.SEND_MAIL_FEE_NO_ITEM : SilverCost.SEND_MAIL_FEE_WITH_ITEM;
             var totalCost = silvers + postage;
             if (totalCost > Money.Value)
             {
@@ -2447,9 +2447,9 @@ namespace ThePit.Logic.Players
             }
 
             var dungeon = node.Dungeon;
-            if (dungeon.Level < 10)
+            if (dungeon.Level < PitConstants.MIN_GUILD_HALL_MAP_LEVEL)
             {
-                errorMsg = "Guild Halls cannot be placed in low-level areas!\n(Level " + 10 + " and above)";
+                errorMsg = "Guild Halls cannot be placed in low-level areas!\n(Level " + PitConstants.MIN_GUILD_HALL_MAP_LEVEL + " and above)";
                 return false;
             }
 
