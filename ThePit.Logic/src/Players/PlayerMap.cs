@@ -65,7 +65,7 @@ namespace ThePit.Logic.Players
 
         public readonly PitPlayer Player;
 
-        private HashSet<PitDungeon> _cpDungeons;
+        private HashSet<PitDungeon> _checkpointDungeons;
         private SetPlayerMapCommand _command;
 
         public PlayerMap(PitPlayer player)
@@ -285,7 +285,7 @@ namespace ThePit.Logic.Players
         {
             // Lazily built distinct dungeon set. OnChanged clears it so it follows checkpoint
             // changes.
-            return _cpDungeons ?? (_cpDungeons = new HashSet<PitDungeon>(_checkpoints.Select(o => o.Dungeon)));
+            return _checkpointDungeons ?? (_checkpointDungeons = new HashSet<PitDungeon>(_checkpoints.Select(o => o.Dungeon)));
         }
 
         protected override void PreSendTo(ISbServerSession session, HashSet<ISbNetSendable> tested)
@@ -319,7 +319,7 @@ namespace ThePit.Logic.Players
         protected override void OnChanged()
         {
             // Invalidates the cached checkpoint dungeon set before the base class notifies anyone.
-            _cpDungeons = null;
+            _checkpointDungeons = null;
             base.OnChanged();
         }
 
