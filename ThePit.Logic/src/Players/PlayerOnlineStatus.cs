@@ -15,8 +15,8 @@ namespace ThePit.Logic.Players
 		public readonly PitPlayer Player;
 
 		private bool _isOnline;
-		private SetPlayerOnlineStatusCommand _true;
-		private SetPlayerOnlineStatusCommand _false;
+		private SetPlayerOnlineStatusCommand _onlineCommand;
+		private SetPlayerOnlineStatusCommand _offlineCommand;
 
 		public bool IsOnline
 		{
@@ -56,10 +56,10 @@ namespace ThePit.Logic.Players
 		{
 			if (_isOnline)
 			{
-				return _true ?? (_true = new SetPlayerOnlineStatusCommand() { PlayerId = this.Player.Id, IsOnline = true });
+				return _onlineCommand ?? (_onlineCommand = new SetPlayerOnlineStatusCommand() { PlayerId = this.Player.Id, IsOnline = true });
 			}
 
-			return _false ?? (_false = new SetPlayerOnlineStatusCommand() { PlayerId = this.Player.Id, IsOnline = false });
+			return _offlineCommand ?? (_offlineCommand = new SetPlayerOnlineStatusCommand() { PlayerId = this.Player.Id, IsOnline = false });
 		}
 	}
 }
