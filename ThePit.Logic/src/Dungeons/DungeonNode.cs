@@ -276,14 +276,14 @@ namespace ThePit.Logic.Dungeons
             {
                 if (_territoryGuild == value) return;
 
-                var o = _territoryGuild;
+                var oldGuild = _territoryGuild;
 
                 _territoryGuild = value;
 
                 // Keeps the guild's conquest set in step with this field. The node leaves the old
                 // guild's set before joining the new one.
-                if (o != null)
-                    o.Conquest.Nodes.Remove(this);
+                if (oldGuild != null)
+                    oldGuild.Conquest.Nodes.Remove(this);
 
                 if (_territoryGuild != null)
                     _territoryGuild.Conquest.Nodes.Add(this);
@@ -505,21 +505,21 @@ namespace ThePit.Logic.Dungeons
             {
                 // A portal belongs to the guild whose hall it leads into. Otherwise it belongs to
                 // the territory owner of its destination.
-                var o = _portalDestination.Dungeon.Guild;
-                if (o == null)
+                var owner = _portalDestination.Dungeon.Guild;
+                if (owner == null)
                 {
                     if (_portalDestination._territoryGuild == null) return null;
-                    o = _portalDestination._territoryGuild;
+                    owner = _portalDestination._territoryGuild;
                 }
 
                 // A portal is owned only if every connected neighbour already belongs to that same
                 // guild. A portal with no neighbours returns early above.
-                if (N != null && N._territoryGuild != o) return null;
-                if (S != null && S._territoryGuild != o) return null;
-                if (E != null && E._territoryGuild != o) return null;
-                if (W != null && W._territoryGuild != o) return null;
+                if (N != null && N._territoryGuild != owner) return null;
+                if (S != null && S._territoryGuild != owner) return null;
+                if (E != null && E._territoryGuild != owner) return null;
+                if (W != null && W._territoryGuild != owner) return null;
 
-                return o;
+                return owner;
             }
 
             return null;
