@@ -117,8 +117,8 @@ namespace ThePit.Logic.Dungeons
             // sex is None accepts any sex.
             if (this.LeaderRaceOverride != RaceType.NULL && this.LeaderSexOverride != SexType.NULL)
             {
-                SexType requiredSex = this.LeaderRaceOverride.GetRequiredSex();
-                if (requiredSex != SexType.NULL && requiredSex != this.LeaderSexOverride)
+                SexType leaderRequiredSex = this.LeaderRaceOverride.GetRequiredSex();
+                if (leaderRequiredSex != SexType.NULL && leaderRequiredSex != this.LeaderSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {
@@ -133,8 +133,8 @@ namespace ThePit.Logic.Dungeons
             }
             if (this.MinionRaceOverride != RaceType.NULL && this.MinionSexOverride != SexType.NULL)
             {
-                SexType requiredSex2 = this.MinionRaceOverride.GetRequiredSex();
-                if (requiredSex2 != SexType.NULL && requiredSex2 != this.MinionSexOverride)
+                SexType minionRequiredSex = this.MinionRaceOverride.GetRequiredSex();
+                if (minionRequiredSex != SexType.NULL && minionRequiredSex != this.MinionSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {
