@@ -58,7 +58,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid OnKillTitle (Too Short) on " + myNodeName + " (" + this.OnKillTitle + ")");
                 }
-                if (this.OnKillTitle.Length > 22)
+                if (this.OnKillTitle.Length > PitConstants.PLAYER_TITLE_MAX_LENGTH)
                 {
                     throw new Exception("Invalid OnKillTitle (Too Long) on " + myNodeName + " (" + this.OnKillTitle + ")");
                 }
@@ -96,7 +96,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid LeaderNameOverride (Too Short) on " + myNodeName + " (" + this.LeaderNameOverride + ")");
                 }
-                if (this.LeaderNameOverride.Length > 24)
+                if (this.LeaderNameOverride.Length > PitConstants.ENTITY_NAME_MAX_LENGTH)
                 {
                     throw new Exception("Invalid LeaderNameOverride (Too Long) on " + myNodeName + " (" + this.LeaderNameOverride + ")");
                 }
@@ -108,7 +108,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid MinionNameOverride (Too Short) on " + myNodeName + " (" + this.MinionNameOverride + ")");
                 }
-                if (this.MinionNameOverride.Length > 24)
+                if (this.MinionNameOverride.Length > PitConstants.ENTITY_NAME_MAX_LENGTH)
                 {
                     throw new Exception("Invalid MinionNameOverride (Too Long) on " + myNodeName + " (" + this.MinionNameOverride + ")");
                 }
