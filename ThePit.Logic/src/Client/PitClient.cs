@@ -93,9 +93,9 @@ namespace ThePit.Logic.Client
         /// </summary>
         void OnSecond()
         {
-            var an = MyBattle?.ActiveFighter;
-            if (an != null && an.CanTakeAction)
-                an.ShotClock--;
+            var activeFighter = MyBattle?.ActiveFighter;
+            if (activeFighter != null && activeFighter.CanTakeAction)
+                activeFighter.ShotClock--;
         }
 
         /// <summary>
