@@ -1729,7 +1729,7 @@ namespace ThePit.Logic.Client
             var cost = relic.Rarity.GetRelicEnhanceCost();
             if (MyPlayer.Money.Value >= cost)
             {
-                var msg = GetPopupDescription((PitItem)item);
+                var msg = GetPopupDescription(item);
                 var bonus = item.Stats.RelicBonus;
                 if(bonus == null)
                     msg += "\n\nApply Relic Bonus of " + relic.BonusDescription + "?";
