@@ -482,7 +482,7 @@ namespace ThePit.Logic.Fighters
 
 		public double GetLevelUpPercent()
 		{
-			return this.LevelAsDouble - (double)this.Level;
+			return this.LevelAsDouble - this.Level;
 		}
 
 		public void GetRepairAllCost(out int totalCost, out int itemCount)
