@@ -36,8 +36,8 @@ namespace ThePit.Logic.Network.Commands
             // The previous count is read after Clear; the notice fires only when the unread count
             // rises, for example from 2 to 5, not from 5 to 5.
             var newMailCount = clientMailbox.NewMailCount;
-            clientMailbox.NewMailCount = (int)this.NewMailCount;
-            if ((int)this.NewMailCount > newMailCount)
+            clientMailbox.NewMailCount = this.NewMailCount;
+            if (this.NewMailCount > newMailCount)
             {
                 client.FireEvent(new ShowNewMailEventArgs());
             }

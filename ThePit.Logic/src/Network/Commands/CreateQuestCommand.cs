@@ -101,7 +101,7 @@ namespace ThePit.Logic.Network.Commands
                 pitQuest.Faction = this.Faction;
                 pitQuest.Rarity = this.Rarity;
                 pitQuest.ExpireTimeUtc = this.ExpireTimeUtc;
-                pitQuest.Level = (int)this.Level;
+                pitQuest.Level = this.Level;
                 // RewardItem may be left null if the item is not yet known on the client.
                 pitQuest.RewardItem = client.Items.Get(this.ItemId);
                 pitQuest.SilversReward = this.SilversReward;
