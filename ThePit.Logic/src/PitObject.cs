@@ -26,7 +26,7 @@ namespace ThePit.Logic
                 }
                 _id = value;
                 // Both links depend on the id and must be recomputed after _id is assigned.
-                _chatLink = ChatLinkHelper.GetLink((object)this);
+                _chatLink = ChatLinkHelper.GetLink(this);
                 _armoryUrl = ArmoryUrlHelper.GetUrl(this);
                 OnChanged();
             }
