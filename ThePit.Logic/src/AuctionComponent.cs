@@ -268,8 +268,7 @@ namespace ThePit.Logic
         /// </summary>
         protected override void PreSendTo(ISbServerSession session, HashSet<ISbNetSendable> tested)
         {
-            T temp = Parent;
-            temp.SendTo(session, tested);
+            Parent.SendTo(session, tested);
 
             if (_bidder != null)
                 _bidder.SendTo(session, tested);
