@@ -293,8 +293,8 @@ namespace ThePit.Logic.Client.BattleReports
             // entries on the wire.
             data.Write((byte)LootIds.Count);
 
-            foreach (var num in LootIds)
-                data.Write(num);
+            foreach (var lootId in LootIds)
+                data.Write(lootId);
 
             data.Write((byte)Fighters.Count);
 
