@@ -246,7 +246,7 @@ namespace ThePit.Logic.Client
             // toggle removes them.
             if (social.IsIgnoredFull && !social.IsIgnored(player))
             {
-                var text = "You are already ignoring " + 30 + " players!\nUn-ignore someone else first!";
+                var text = "You are already ignoring " + PlayerSocial.MAX_IGNORE + " players!\nUn-ignore someone else first!";
                 ShowPopup("Ignore Player Failed", text);
                 return;
             }
@@ -269,7 +269,7 @@ namespace ThePit.Logic.Client
             // As with ignore, a full friends list still allows un-friending an existing friend.
             if (social.IsFriendsFull && !social.IsFriend(player))
             {
-                var text = "You are already friends with " + 30 + " players!\nUn-friend someone else first!";
+                var text = "You are already friends with " + PlayerSocial.MAX_FRIENDS + " players!\nUn-friend someone else first!";
                 ShowPopup("Friend Player Failed", text);
                 return;
             }
@@ -689,7 +689,7 @@ namespace ThePit.Logic.Client
         /// </summary>
         public MailItem[] GetMailboxPage(byte page)
         {
-            if (page > 13)
+            if (page > ServerPlayerMailbox.MAX_PAGE)
                 return null;
             var box = MyPlayer.ClientMailbox;
             var content = box.GetPage(page);
