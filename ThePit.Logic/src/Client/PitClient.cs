@@ -571,7 +571,7 @@ namespace ThePit.Logic.Client
         {
             // The fee is 0 when mailing a staff member, 50 with an item attached, and 10
             // otherwise. E.g. 200 Silvers plus an item to a normal player costs 250.
-            var fee = receiver.StaffMember ? 0 : (item == null ? 10 : 50);
+            var fee = receiver.StaffMember ? 0 : (item == null ? SilverCost.SEND_MAIL_FEE_NO_ITEM : SilverCost.SEND_MAIL_FEE_WITH_ITEM);
             
             var totalCost = silvers + fee;
             // Money is checked before CanSendMail, so a player who cannot afford the mail sees the
@@ -620,7 +620,7 @@ namespace ThePit.Logic.Client
             (PitGuild guild, string subject, string body, GuildRankType minRank, int expireInDays)
         {
             // Guild mail has a flat cost of 50 Silvers, paid from the player's own money.
-            var cost = 50;
+            var cost = SilverCost.SEND_MAIL_FEE_GUILD;
             if (cost > MyPlayer.Money.Value)
             {
                 ShowNotEnoughMoney("Guild Mail Failed", cost);
