@@ -1062,7 +1062,7 @@ namespace ThePit.Logic.Client
 
             // Teleporting a resource costs 3000 Silvers from the player's own money. A relic
             // (below) costs 5000.
-            var cost = 3000;
+            var cost = SilverCost.TELEPORT_RESOURCE;
             if (cost > MyPlayer.Money.Value)
             {
                 ShowNotEnoughMoney("Teleport Resource", cost);
@@ -1090,7 +1090,7 @@ namespace ThePit.Logic.Client
                 return false;
             }
 
-            var cost = 5000;
+            var cost = SilverCost.TELEPORT_RELIC;
             if (cost > MyPlayer.Money.Value)
             {
                 ShowNotEnoughMoney("Teleport Relic", cost);
@@ -1801,15 +1801,15 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 300)
+            if (MyPlayer.Money.Value >= SilverCost.FIGHTER_REROLL_STATS)
             {
                 var request = FighterReRollStatsRequest.Get(fighter);
-                ShowAcceptDecline(300, "Re-Roll Fighter Stats",
+                ShowAcceptDecline(SilverCost.FIGHTER_REROLL_STATS, "Re-Roll Fighter Stats",
                     "Your fighter's BASE STATS will be re-rolled!" +
                         "\n\nThis does NOT change fighter rarity! (Common, Rare, etc)" +
                         "\n\nThe new stats might be worse! Are you sure?", request);
             }
-            else ShowNotEnoughMoney("Re-Roll Fighter Stats", 300);
+            else ShowNotEnoughMoney("Re-Roll Fighter Stats", SilverCost.FIGHTER_REROLL_STATS);
         }
 
         public void DoFighterHire(FighterType type, bool isHardcore)
@@ -1820,8 +1820,8 @@ namespace ThePit.Logic.Client
             // Hardcore fighters cost 5000 Silvers and normal ones 1000.
             var cost =
                 isHardcore ?
-                5000 :
-                1000;
+                SilverCost.HIRE_HARDCORE_FIGHTER :
+                SilverCost.HIRE_NORMAL_FIGHTER;
             if (MyPlayer.Money.Value >= cost)
             {
                 var heading = isHardcore ? "Hire Hardcore " + type : "Hire Normal Fighter";
@@ -1923,12 +1923,12 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if(MyPlayer.Money.Value >= 5000)
+            if(MyPlayer.Money.Value >= SilverCost.SHOW_VANITY)
             {
                 var request = FighterToggleVanityRequest.Get(fighter);
-                ShowAcceptDecline(5000, "Fighter Vanity", "Turn on this fighter's vanity effects?", request);
+                ShowAcceptDecline(SilverCost.SHOW_VANITY, "Fighter Vanity", "Turn on this fighter's vanity effects?", request);
             }
-            else ShowNotEnoughMoney("Fighter Vanity", 5000);
+            else ShowNotEnoughMoney("Fighter Vanity", SilverCost.SHOW_VANITY);
         }
 
         public void DoFighterRename(PitFighter fighter)
@@ -1940,16 +1940,16 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 100)
+            if (MyPlayer.Money.Value >= SilverCost.FIGHTER_NAME_RANDOM)
             {
                 var msg =
                      GetPopupDescription(fighter) +
                        "\n\nGenerate a new random name for this fighter?";
                 var request = FighterRandomNameRequest.Get(fighter);
-                ShowAcceptDecline(100, 
+                ShowAcceptDecline(SilverCost.FIGHTER_NAME_RANDOM, 
                     "Rename Fighter", msg, request);
             }
-            else ShowNotEnoughMoney("Rename Fighter", 100);
+            else ShowNotEnoughMoney("Rename Fighter", SilverCost.FIGHTER_NAME_RANDOM);
         }
 
         public void DoFighterAscend(PitFighter fighter)
@@ -1970,12 +1970,12 @@ namespace ThePit.Logic.Client
             if (!MyPlayer.SuperUser && fighter.Player != MyPlayer)
                 return;
 
-            if (MyPlayer.Money.Value >= 100)
+            if (MyPlayer.Money.Value >= SilverCost.SET_PORTRAIT)
             {
                 var request = FighterSetPortraitRequest.Get(fighter, data);
                 _net.Send(request);
             }
-            else ShowNotEnoughMoney("Set Fighter Portrait", 100);
+            else ShowNotEnoughMoney("Set Fighter Portrait", SilverCost.SET_PORTRAIT);
         }
 
         public void DoFighterSetName(PitFighter fighter, string name)
@@ -1991,7 +1991,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 8000)
+            if (MyPlayer.Money.Value >= SilverCost.FIGHTER_NAME_CHANGE)
             {
                 var request = FighterSetNameRequest.Get(fighter, name);
                 text =
@@ -1999,10 +1999,10 @@ namespace ThePit.Logic.Client
                         "\nwill change to" +
                         "\n'" + name + "'" +
                         "\n\nWARNING: FIGHTERS WITH OFFENSIVE NAMES ARE DELETED";
-                ShowAcceptDecline(8000, "Change Fighter Name", text,
+                ShowAcceptDecline(SilverCost.FIGHTER_NAME_CHANGE, "Change Fighter Name", text,
                     "Set Name", "Cancel", request);
             }
-            else ShowNotEnoughMoney("Set Fighter Name", 8000);
+            else ShowNotEnoughMoney("Set Fighter Name", SilverCost.FIGHTER_NAME_CHANGE);
         }
 
         public void DoFighterEnhance(PitFighter fighter, DungeonRelic relic)
@@ -2058,7 +2058,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            const int cost = 25000;
+            const int cost = SilverCost.CREATE_GUILD;
             if (cost <= MyPlayer.Money.Value)
             {
                 var request = new GuildCreateRequest();
@@ -2176,7 +2176,7 @@ namespace ThePit.Logic.Client
 
             // The guild hall is paid from guild Silvers, not the player's money.
             var money = MyPlayer.Guild.Money;
-            var cost = 10000;
+            var cost = SilverCost.DEPLOY_GUILD_HALL;
             if (money.Value >= cost)
             {                
                 var request = GuildHallDeployRequest.Get(publicEntrancePortalNode);
@@ -2249,7 +2249,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            var cost = 10000;
+            var cost = SilverCost.GUILD_LOCKDOWN;
             if (cost <= MyPlayer.Money.Value)
             {
                 var request = GuildLockdownRequest.Get();
@@ -2272,7 +2272,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            var cost = 5000;
+            var cost = SilverCost.SET_GUILD_BANNER;
             if (cost <= MyPlayer.Money.Value)
             {
                 var request = GuildChangeBannerRequest.Get(guild, banner);
@@ -2691,10 +2691,10 @@ namespace ThePit.Logic.Client
             // Silvers and needs confirmation.
             if (!MyPlayer.SuperUser && fighter.Type != FighterType.Hero)
             {
-                if (MyPlayer.Money.Value >= 100)
-                    ShowAcceptDecline(100,
+                if (MyPlayer.Money.Value >= SilverCost.MODIFY_FIGHTER)
+                    ShowAcceptDecline(SilverCost.MODIFY_FIGHTER,
                         "Change Fighter", "Apply all visual changes?", request);
-                else ShowNotEnoughMoney("Change Fighter", 100);
+                else ShowNotEnoughMoney("Change Fighter", SilverCost.MODIFY_FIGHTER);
             }
             else _net.Send(request);
         }
