@@ -2256,7 +2256,7 @@ namespace ThePit.Logic.Client
                  // The hours value is a fixed 7, shown as "7.0".
                  text = "Invaders will be locked out of your Guild Hall!" +
                         "\nLockdown active for " +
-                        7d.ToString("0.0") +
+                        PitConstants.GUILD_LOCKDOWN_HOURS.ToString("0.0") +
                         " hours every 24 hours";
                 ShowAcceptDecline(cost, "Lockdown Guild", text, "Lockdown", "Cancel", request);
             }
@@ -2353,7 +2353,7 @@ namespace ThePit.Logic.Client
         public void DoSuperAddMoney(PitPlayer player, int amount)
         {
             // Amounts from 1 to 9999999 only. Anything else does nothing and shows no popup.
-            if (!MyPlayer.SuperUser || amount <= 0 || amount > 9999999)
+            if (!MyPlayer.SuperUser || amount <= 0 || amount > PitConstants.SILVERS_MAX_AMT)
                 return;
 
             var request = SuperAddMoneyRequest.Get(player, amount);
@@ -2363,7 +2363,7 @@ namespace ThePit.Logic.Client
 
         public void DoSuperRemoveMoney(PitPlayer player, int amount)
         {
-            if (!MyPlayer.SuperUser || amount <= 0 || amount > 9999999)
+            if (!MyPlayer.SuperUser || amount <= 0 || amount > PitConstants.SILVERS_MAX_AMT)
                 return;
 
             var request = SuperRemoveMoneyRequest.Get(player, amount);
