@@ -14,7 +14,7 @@ namespace ThePit.Logic
         /// 200..9999999; zero or negative means unset.
         /// </summary>
         private const int MIN_SILVERS = 200;
-        private const int MAX_SILVERS = 9999999;
+        private const int MAX_SILVERS = PitConstants.SILVERS_MAX_AMT;
 
         public readonly T Parent;
         public DbAuction DbObj = new DbAuction();

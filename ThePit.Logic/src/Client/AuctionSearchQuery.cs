@@ -23,7 +23,7 @@ namespace ThePit.Logic.Client
 		public byte MaxLvl = 20;
 
 		public int MinPrice = 1;
-		public int MaxPrice = 9999999;
+		public int MaxPrice = PitConstants.SILVERS_MAX_AMT;
 
 		/// <summary>
 		/// Int32.MinValue means no guild constraint. A listing exclusive to a guild then never
