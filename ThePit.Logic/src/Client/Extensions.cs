@@ -41,10 +41,10 @@ namespace ThePit.Logic.Client
                     throw new NUtility.Shared.EnumValueException();
 
                 case GuildHallEdit.TogglePath:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_PATH;
 
                 case GuildHallEdit.SwapRoom:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_SWAP_ROOM;
 
                 case GuildHallEdit.DestroyRoom:
                     var destroyTarget = myNode.GetNeighbor(selectedDir);
