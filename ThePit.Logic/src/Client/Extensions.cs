@@ -66,9 +66,9 @@ namespace ThePit.Logic.Client
                     return (silversNeeded * 80 / 100);
 
                 case GuildHallEdit.BuildRoom:
-                    var mapCount2 = guild.Stats.GetGuildHallRoomCount(selectedMap);
+                    var selectedMapCount = guild.Stats.GetGuildHallRoomCount(selectedMap);
 
-                    return SilverCost.GetGuildHallBuildCost(selectedMap, mapCount2);
+                    return SilverCost.GetGuildHallBuildCost(selectedMap, selectedMapCount);
 
             }
         }
