@@ -62,10 +62,10 @@ namespace ThePit.Logic.Players
 			{
 				if (_items >= 30)
 				{
-					return 3000;
+					return SilverCost.EXPAND_SLOTS_MAJOR;
 				}
 
-				return 1000;
+				return SilverCost.EXPAND_SLOTS_MINOR;
 			}
 		}
 
@@ -75,10 +75,10 @@ namespace ThePit.Logic.Players
 			{
 				if (_fighters >= 30)
 				{
-					return 3000;
+					return SilverCost.EXPAND_SLOTS_MAJOR;
 				}
 
-				return 1000;
+				return SilverCost.EXPAND_SLOTS_MINOR;
 			}
 		}
 
