@@ -71,8 +71,8 @@ namespace ThePit.Logic.Guilds
 			{
 				// 15 slots plus 15 per barracks, capped at 105, so six or more barracks all give
 				// 105.
-				var value = 15 + 15 * this.Stats.GuildHallCountBarracks;
-				return value < 105 ? value : 105;
+				var value = PitConstants.GUILD_MEMBER_CAP_MIN + PitConstants.GUILD_MEMBER_CAP_PER_BARRACKS * this.Stats.GuildHallCountBarracks;
+				return value < PitConstants.GUILD_MEMBER_MAX ? value : PitConstants.GUILD_MEMBER_MAX;
 			}
 		}
 
