@@ -1915,7 +1915,7 @@ namespace ThePit.Logic.Client
                 }
 
                 text =
-                    "It costs " + 5000.ToString("#,0") + " Silvers to turn this back on!" +
+                    "It costs " + SilverCost.SHOW_VANITY.ToString("#,0") + " Silvers to turn this back on!" +
                         "\n" +
                     "Are you sure you want to turn it off?";
                 var request2 = FighterToggleVanityRequest.Get(fighter);
