@@ -1918,8 +1918,8 @@ namespace ThePit.Logic.Client
                     "It costs " + SilverCost.SHOW_VANITY.ToString("#,0") + " Silvers to turn this back on!" +
                         "\n" +
                     "Are you sure you want to turn it off?";
-                var request2 = FighterToggleVanityRequest.Get(fighter);
-                ShowAcceptDecline(0, "Remove Vanity", text, request2);
+                var request = FighterToggleVanityRequest.Get(fighter);
+                ShowAcceptDecline(0, "Remove Vanity", text, request);
                 return;
             }
 
