@@ -129,10 +129,10 @@ namespace ThePit.Logic.Dungeons
             {
                 if (_guild == value)
                     return;
-                var temp = _guild;
+                var oldGuild = _guild;
                 _guild = value;
-                if (temp?.GuildHallDungeon == this)
-                    temp.GuildHallDungeon = null;
+                if (oldGuild?.GuildHallDungeon == this)
+                    oldGuild.GuildHallDungeon = null;
                 if (_guild != null)
                     _guild.GuildHallDungeon = this;
                 OnChanged();
