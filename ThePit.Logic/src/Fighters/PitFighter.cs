@@ -242,11 +242,11 @@ namespace ThePit.Logic.Fighters
 
 				// The field is changed before the old squad's Remove and the new squad's Add are
 				// called, so the two squads see the new state.
-				PitSquad tmp = _squad;
+				PitSquad oldSquad = _squad;
 				_squad = value;
 
-				if (tmp != null)
-					tmp.Remove(this);
+				if (oldSquad != null)
+					oldSquad.Remove(this);
 
 				if (_squad != null)
 					_squad.Add(this);
