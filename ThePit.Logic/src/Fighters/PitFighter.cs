@@ -445,14 +445,14 @@ namespace ThePit.Logic.Fighters
 			if (_player == null || _player.IsAI == false)
 			{
 				// Non-AI fighters can't go past level 20.
-				if (this.LevelAsDouble > 20)
-					this.LevelAsDouble = 20;
+				if (this.LevelAsDouble > LevelHelper.PC_MAX_LVL)
+					this.LevelAsDouble = LevelHelper.PC_MAX_LVL;
 			}
 			else
 			{
 				// AI fighters can't go past level 50.
-				if (this.LevelAsDouble > 50)
-					this.LevelAsDouble = 50;
+				if (this.LevelAsDouble > LevelHelper.NPC_MAX_LVL)
+					this.LevelAsDouble = LevelHelper.NPC_MAX_LVL;
 			}
 
 			this.Level = (int)this.LevelAsDouble;
