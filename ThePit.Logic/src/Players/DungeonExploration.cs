@@ -8,18 +8,18 @@ namespace ThePit.Logic.Players {
   /// </summary>
   public class DungeonExploration : BitStorage {
     public int DungeonId { get; set; }
-    public DungeonExploration() : base(256) { }
+    public DungeonExploration() : base(PitDungeon.MAX_NODES) { }
 
     public new bool Set(int x, int y, bool value) {
-      return base.Set(x + 16 * y, value);
+      return base.Set(x + PitDungeon.MAP_SIZE * y, value);
     }
 
     public bool IsExplored(Logic.Dungeons.DungeonNode node) {
-      return Get(node.X + 16 * node.Y);
+      return Get(node.X + PitDungeon.MAP_SIZE * node.Y);
     }
 
     public bool IsExplored(int x, int y) {
-      return Get(x + 16 * y);
+      return Get(x + PitDungeon.MAP_SIZE * y);
     }
   }
 }
