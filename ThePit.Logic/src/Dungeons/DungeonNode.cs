@@ -429,22 +429,22 @@ namespace ThePit.Logic.Dungeons
                     // cleared.
                     old._portalDestinationCount--;
 
-                    var g = old.Dungeon.Guild;
+                    var oldGuild = old.Dungeon.Guild;
                     // The old guild's entrance is cleared only if it still points here. Another
                     // portal that has since become the entrance keeps it.
-                    if (g != null && g.EntranceNode == this)
-                        g.EntranceNode = null;
+                    if (oldGuild != null && oldGuild.EntranceNode == this)
+                        oldGuild.EntranceNode = null;
                 }
 
                 if (_portalDestination != null)
                 {
                     _portalDestination._portalDestinationCount++;
 
-                    var g = _portalDestination.Dungeon.Guild;
+                    var newGuild = _portalDestination.Dungeon.Guild;
                     // Targeting a guild-hall node makes this portal that guild's entrance,
                     // replacing any earlier entrance.
-                    if (g != null)
-                        g.EntranceNode = this;
+                    if (newGuild != null)
+                        newGuild.EntranceNode = this;
                 }
 
                 // Propagates the change so neighbours see the new portal state in their own layout
