@@ -211,9 +211,9 @@ namespace ThePit.Logic.Items
 				typeName + " of " +
 				ThePit.Logic.Extensions.GetItemName(Rarity) + " quality";
 
-			var ia = Grammar.GetIndefinateArticle(typeName);
+			var article = Grammar.GetIndefinateArticle(typeName);
 
-			return ia.ToUpper() + " " + str.ToLower();
+			return article.ToUpper() + " " + str.ToLower();
 		}
 
 		public override string GetCategoryDescription()
