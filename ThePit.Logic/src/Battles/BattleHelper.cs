@@ -255,8 +255,8 @@ namespace ThePit.Logic.Battles
                 return true;
             }
 
-            var node2 = node.GetNeighbor(dir);
-            if (node2 == null || node2.IsBlocked)
+            var pushDestination = node.GetNeighbor(dir);
+            if (pushDestination == null || pushDestination.IsBlocked)
             {
                 isPush = false;
                 return false;
