@@ -40,8 +40,8 @@ namespace ThePit.Logic.Network.Commands
                 fighter.Instance = null;
             }
             client.MyBattle = null;
-            BattleExitEventArgs _args = new BattleExitEventArgs();
-            client.FireEvent(_args);
+            BattleExitEventArgs e = new BattleExitEventArgs();
+            client.FireEvent(e);
         }
 
         public static BattleExitCommand Get()

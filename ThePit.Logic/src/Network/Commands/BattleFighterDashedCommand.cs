@@ -89,8 +89,8 @@ namespace ThePit.Logic.Network.Commands
             myFighter.SetMyLoc(newNode);
             myFighter.SetActionTime(ActionTime);
 
-            FighterDashEventArgs _args = new FighterDashEventArgs(battle, myFighter.MyFighter, DisplayActionTime, Action);
-            client.FireEvent(_args);
+            FighterDashEventArgs e = new FighterDashEventArgs(battle, myFighter.MyFighter, DisplayActionTime, Action);
+            client.FireEvent(e);
         }
 
         public static BattleFighterDashedCommand Get(FighterInstance fighter, BattleNode targetNode, int displayActionTime, FighterAction action)
