@@ -14,7 +14,7 @@ namespace ThePit.Logic
         /// 200..9999999; zero or negative means unset.
         /// </summary>
         private const int MIN_SILVERS = 200;
-        private const int MAX_SILVERS = 9999999;
+        private const int MAX_SILVERS = PitConstants.SILVERS_MAX_AMT;
 
         public readonly T Parent;
         public DbAuction DbObj = new DbAuction();
@@ -268,8 +268,7 @@ namespace ThePit.Logic
         /// </summary>
         protected override void PreSendTo(ISbServerSession session, HashSet<ISbNetSendable> tested)
         {
-            T temp = Parent;
-            temp.SendTo(session, tested);
+            Parent.SendTo(session, tested);
 
             if (_bidder != null)
                 _bidder.SendTo(session, tested);

@@ -41,10 +41,10 @@ namespace ThePit.Logic.Client
                     throw new NUtility.Shared.EnumValueException();
 
                 case GuildHallEdit.TogglePath:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_PATH;
 
                 case GuildHallEdit.SwapRoom:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_SWAP_ROOM;
 
                 case GuildHallEdit.DestroyRoom:
                     var destroyTarget = myNode.GetNeighbor(selectedDir);
@@ -66,9 +66,9 @@ namespace ThePit.Logic.Client
                     return (silversNeeded * 80 / 100);
 
                 case GuildHallEdit.BuildRoom:
-                    var mapCount2 = guild.Stats.GetGuildHallRoomCount(selectedMap);
+                    var selectedMapCount = guild.Stats.GetGuildHallRoomCount(selectedMap);
 
-                    return SilverCost.GetGuildHallBuildCost(selectedMap, mapCount2);
+                    return SilverCost.GetGuildHallBuildCost(selectedMap, selectedMapCount);
 
             }
         }

@@ -58,7 +58,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid OnKillTitle (Too Short) on " + myNodeName + " (" + this.OnKillTitle + ")");
                 }
-                if (this.OnKillTitle.Length > 22)
+                if (this.OnKillTitle.Length > PitConstants.PLAYER_TITLE_MAX_LENGTH)
                 {
                     throw new Exception("Invalid OnKillTitle (Too Long) on " + myNodeName + " (" + this.OnKillTitle + ")");
                 }
@@ -96,7 +96,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid LeaderNameOverride (Too Short) on " + myNodeName + " (" + this.LeaderNameOverride + ")");
                 }
-                if (this.LeaderNameOverride.Length > 24)
+                if (this.LeaderNameOverride.Length > PitConstants.ENTITY_NAME_MAX_LENGTH)
                 {
                     throw new Exception("Invalid LeaderNameOverride (Too Long) on " + myNodeName + " (" + this.LeaderNameOverride + ")");
                 }
@@ -108,7 +108,7 @@ namespace ThePit.Logic.Dungeons
                 {
                     throw new Exception("Invalid MinionNameOverride (Too Short) on " + myNodeName + " (" + this.MinionNameOverride + ")");
                 }
-                if (this.MinionNameOverride.Length > 24)
+                if (this.MinionNameOverride.Length > PitConstants.ENTITY_NAME_MAX_LENGTH)
                 {
                     throw new Exception("Invalid MinionNameOverride (Too Long) on " + myNodeName + " (" + this.MinionNameOverride + ")");
                 }
@@ -117,8 +117,8 @@ namespace ThePit.Logic.Dungeons
             // sex is None accepts any sex.
             if (this.LeaderRaceOverride != RaceType.NULL && this.LeaderSexOverride != SexType.NULL)
             {
-                SexType requiredSex = this.LeaderRaceOverride.GetRequiredSex();
-                if (requiredSex != SexType.NULL && requiredSex != this.LeaderSexOverride)
+                SexType leaderRequiredSex = this.LeaderRaceOverride.GetRequiredSex();
+                if (leaderRequiredSex != SexType.NULL && leaderRequiredSex != this.LeaderSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {
@@ -133,8 +133,8 @@ namespace ThePit.Logic.Dungeons
             }
             if (this.MinionRaceOverride != RaceType.NULL && this.MinionSexOverride != SexType.NULL)
             {
-                SexType requiredSex2 = this.MinionRaceOverride.GetRequiredSex();
-                if (requiredSex2 != SexType.NULL && requiredSex2 != this.MinionSexOverride)
+                SexType minionRequiredSex = this.MinionRaceOverride.GetRequiredSex();
+                if (minionRequiredSex != SexType.NULL && minionRequiredSex != this.MinionSexOverride)
                 {
                     throw new Exception(string.Concat(new object[]
                     {

@@ -242,11 +242,11 @@ namespace ThePit.Logic.Fighters
 
 				// The field is changed before the old squad's Remove and the new squad's Add are
 				// called, so the two squads see the new state.
-				PitSquad tmp = _squad;
+				PitSquad oldSquad = _squad;
 				_squad = value;
 
-				if (tmp != null)
-					tmp.Remove(this);
+				if (oldSquad != null)
+					oldSquad.Remove(this);
 
 				if (_squad != null)
 					_squad.Add(this);
@@ -445,14 +445,14 @@ namespace ThePit.Logic.Fighters
 			if (_player == null || _player.IsAI == false)
 			{
 				// Non-AI fighters can't go past level 20.
-				if (this.LevelAsDouble > 20)
-					this.LevelAsDouble = 20;
+				if (this.LevelAsDouble > LevelHelper.PC_MAX_LVL)
+					this.LevelAsDouble = LevelHelper.PC_MAX_LVL;
 			}
 			else
 			{
 				// AI fighters can't go past level 50.
-				if (this.LevelAsDouble > 50)
-					this.LevelAsDouble = 50;
+				if (this.LevelAsDouble > LevelHelper.NPC_MAX_LVL)
+					this.LevelAsDouble = LevelHelper.NPC_MAX_LVL;
 			}
 
 			this.Level = (int)this.LevelAsDouble;
@@ -482,7 +482,7 @@ namespace ThePit.Logic.Fighters
 
 		public double GetLevelUpPercent()
 		{
-			return this.LevelAsDouble - (double)this.Level;
+			return this.LevelAsDouble - this.Level;
 		}
 
 		public void GetRepairAllCost(out int totalCost, out int itemCount)
