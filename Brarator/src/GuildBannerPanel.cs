@@ -57,11 +57,11 @@ public class GuildBannerGraphic : SbBehaviour
 
     public void Set(GuildBanner banner)
     {
-        var srites_instance = SbManager<DireSpriteManager>.Instance;
+        var spriteManager = SbManager<DireSpriteManager>.Instance;
 
         // Without the sprite manager the call returns before any field changes, so the cached
         // colours keep their earlier values.
-        if (srites_instance == null)
+        if (spriteManager == null)
         {
             return;
         }
@@ -76,8 +76,8 @@ public class GuildBannerGraphic : SbBehaviour
 
         // The index wraps modulo the sprite count. For example, index 12 with 10 backgrounds shows
         // background 2.
-        BackGraphic.sprite = srites_instance.GuildBannerBackgrounds[banner.BackImg % srites_instance.GuildBannerBackgrounds.Length];
-        FrontGraphic.sprite = srites_instance.GuildBannerIcons[banner.FrontImg % srites_instance.GuildBannerIcons.Length];
+        BackGraphic.sprite = spriteManager.GuildBannerBackgrounds[banner.BackImg % spriteManager.GuildBannerBackgrounds.Length];
+        FrontGraphic.sprite = spriteManager.GuildBannerIcons[banner.FrontImg % spriteManager.GuildBannerIcons.Length];
 
         var trans = FrontGraphic.GetComponent<RectTransform>();
         trans.localScale = GetFrontIconScale(banner.ImgFlip);
@@ -284,8 +284,8 @@ public class GuildBannerPanel : DirePanelBase
         // Moving forward wraps from the last background to the first.
         _tempBanner.BackImg++;
         
-        var srites_instance = SbManager<DireSpriteManager>.Instance;
-        if (_tempBanner.BackImg >= srites_instance.GuildBannerBackgrounds.Length)
+        var spriteManager = SbManager<DireSpriteManager>.Instance;
+        if (_tempBanner.BackImg >= spriteManager.GuildBannerBackgrounds.Length)
         {
             _tempBanner.BackImg = 0;
         }
@@ -307,8 +307,8 @@ public class GuildBannerPanel : DirePanelBase
         // Choosing a new icon resets its rotation and mirroring to position 1.
         _tempBanner.ImgFlip = 0;
 
-        var srites_instance = SbManager<DireSpriteManager>.Instance;
-        if (_tempBanner.FrontImg >= srites_instance.GuildBannerIcons.Length)
+        var spriteManager = SbManager<DireSpriteManager>.Instance;
+        if (_tempBanner.FrontImg >= spriteManager.GuildBannerIcons.Length)
         {
             _tempBanner.FrontImg = 0;
         }
@@ -355,16 +355,16 @@ public class GuildBannerPanel : DirePanelBase
     /// </summary>
     private void Clamp()
     {
-        var srites_instance = SbManager<DireSpriteManager>.Instance;
+        var spriteManager = SbManager<DireSpriteManager>.Instance;
 
-        if (_tempBanner.BackImg >= srites_instance.GuildBannerBackgrounds.Length)
+        if (_tempBanner.BackImg >= spriteManager.GuildBannerBackgrounds.Length)
         {
-            _tempBanner.BackImg = (byte)(srites_instance.GuildBannerBackgrounds.Length - 1);
+            _tempBanner.BackImg = (byte)(spriteManager.GuildBannerBackgrounds.Length - 1);
         }
 
-        if (_tempBanner.FrontImg >= srites_instance.GuildBannerIcons.Length)
+        if (_tempBanner.FrontImg >= spriteManager.GuildBannerIcons.Length)
         {
-            _tempBanner.FrontImg = (byte)(srites_instance.GuildBannerIcons.Length - 1);
+            _tempBanner.FrontImg = (byte)(spriteManager.GuildBannerIcons.Length - 1);
         }
     }
 }
