@@ -270,8 +270,7 @@ public class GuildBannerPanel : DirePanelBase
 
     public void OnClick_Submit()
     {
-        ThePit.Logic.Client.IPitClient cle_acc = ClientManager.Client;
-        cle_acc.DoGuildSetBanner(_guild, _tempBanner);
+        ClientManager.Client.DoGuildSetBanner(_guild, _tempBanner);
     }
 
     public void OnClick_Reset()
