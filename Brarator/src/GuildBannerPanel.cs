@@ -202,7 +202,7 @@ public class GuildBannerPanel : DirePanelBase
 
     protected override void OnPanelAwake()
     {
-        CostText.text = 5000.ToString("#,0") + " Silvers";
+        CostText.text = ThePit.Logic.SilverCost.SET_GUILD_BANNER.ToString("#,0") + " Silvers";
         TextBackColorR.text = string.Empty;
         TextBackColorG.text = string.Empty;
         TextBackColorB.text = string.Empty;
