@@ -350,88 +350,88 @@ public class DireAudioManager : SbManager<DireAudioManager>
         var armor = fighter.Armor == null ? ArmorType.Cloth : fighter.Armor.Type;
 
         // Fetch the right footstep
-        AudioClip cilp = Instance.GetFootstep(fighter.Race, armor, fighter.AiType, leftFoot);
+        AudioClip clip = Instance.GetFootstep(fighter.Race, armor, fighter.AiType, leftFoot);
 
         // Play the footstep
-        Instance.Play3dSound(target, cilp, pitch, 0, 0.25f);
+        Instance.Play3dSound(target, clip, pitch, 0, 0.25f);
     }
 
     public static void PlayWeaponAttackBegin(GameObject target, CharacterWeaponCategory category, bool isFist)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetAttackBegin(category, isFist);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetAttackBegin(category, isFist);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = 0.95f + RNG.R.NextFloat() * 0.1f;
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayWeaponAttackConnect(GameObject target, CharacterWeaponCategory category, EnchantType enchant)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetAttackConnect(category, enchant);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetAttackConnect(category, enchant);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = enchant == EnchantType.Holy ? 1f : (0.95f + RNG.R.NextFloat() * 0.1f);
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayWeaponImpact(GameObject target, CharacterWeaponCategory category, CharacterWeaponThrust thrust, bool isFist, bool isCritical)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetImpactWeapon(category, thrust, isFist, isCritical);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetImpactWeapon(category, thrust, isFist, isCritical);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = 0.95f + RNG.R.NextFloat() * 0.1f;
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayMagicImpact(GameObject target, EnchantType enchant)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetImpactMagic(enchant);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetImpactMagic(enchant);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = enchant == EnchantType.Holy ? 1f : (0.95f + RNG.R.NextFloat() * 0.1f);
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayShadowstep(GameObject target)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.OnRogueShadowstep.Random();
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.OnRogueShadowstep.Random();
+        if (clip == null) return; // No sound
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, 1, 0, 1);
+        Instance.Play3dSound(target, clip, 1, 0, 1);
     }
 
     public static void PlayBlink(GameObject target)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.OnMageBlink.Random();
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.OnMageBlink.Random();
+        if (clip == null) return; // No sound
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, 1, 0, 1);
+        Instance.Play3dSound(target, clip, 1, 0, 1);
     }
 
     /// <summary>
