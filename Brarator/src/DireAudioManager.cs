@@ -462,7 +462,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnAttackNormal(GameObject position, IPitFighter fighter)
     {
-        PlayOnAttackNormal(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnAttackNormal(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnAttackNormal(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -500,7 +500,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnAttackCritical(GameObject position, IPitFighter fighter)
     {
-        PlayOnAttackCritical(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnAttackCritical(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnAttackCritical(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -536,7 +536,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnInjuredNormal(GameObject position, IPitFighter fighter)
     {
-        PlayOnInjuredNormal(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnInjuredNormal(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnInjuredNormal(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -572,7 +572,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnInjuredCritical(GameObject position, IPitFighter fighter)
     {
-        PlayOnInjuredCritical(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnInjuredCritical(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnInjuredCritical(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -608,7 +608,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnDeath(GameObject position, IPitFighter fighter, bool isCritical)
     {
-        PlayOnDeath(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, isCritical);
+        PlayOnDeath(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, isCritical);
     }
 
     public static void PlayOnDeath(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race, bool isCritical)
@@ -647,12 +647,12 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnTaunt(GameObject position, IPitFighter fighter, float delay = 0f)
     {
-        PlayOnTaunt(false, position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
+        PlayOnTaunt(false, position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
     }
 
     public static void ForceFirstTaunt(GameObject position, IPitFighter fighter, float delay = 0f)
     {
-        PlayOnTaunt(true, position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
+        PlayOnTaunt(true, position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
     }
 
     public static void PlayOnTaunt(bool forceFirstClip, GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race, float delay = 0f)
