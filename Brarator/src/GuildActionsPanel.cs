@@ -76,19 +76,19 @@ public class GuildActionsPanel : DirePanelBase
         MemberCountText.text = string.Empty;
         LockdownStatusText.text = string.Empty;
 
-        foreach (GameObject med_obj in MyGuildObjects)
+        foreach (GameObject obj in MyGuildObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
 
-        foreach (GameObject med_obj in MyGuildLeaderObjects)
+        foreach (GameObject obj in MyGuildLeaderObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
 
-        foreach (GameObject med_obj in SuperObjects)
+        foreach (GameObject obj in SuperObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
     }
 
@@ -142,19 +142,19 @@ public class GuildActionsPanel : DirePanelBase
 
         // first update activations...
 
-        foreach (GameObject med_obj in MyGuildObjects)
+        foreach (GameObject obj in MyGuildObjects)
         {
-            med_obj.SetEnabled(mine);
+            obj.SetEnabled(mine);
         }
 
-        foreach (var med_obj in MyGuildLeaderObjects)
+        foreach (var obj in MyGuildLeaderObjects)
         {
-            med_obj.SetEnabled(myperms);
+            obj.SetEnabled(myperms);
         }
 
-        foreach (var med_obj in SuperObjects)
+        foreach (var obj in SuperObjects)
         {
-            med_obj.SetEnabled(me.SuperUser);
+            obj.SetEnabled(me.SuperUser);
         }
 
         // Superusers can reach the banner editor for any guild.
