@@ -138,7 +138,7 @@ public class GuildActionsPanel : DirePanelBase
 
         var mine = me.Guild == _guild;
         // Leader actions need both membership in this guild and a rank at or above Cofounder.
-        var myperms = mine && me.GuildRank >= GuildRankType.Commander;
+        var canLead = mine && me.GuildRank >= GuildRankType.Commander;
 
         // first update activations...
 
@@ -149,7 +149,7 @@ public class GuildActionsPanel : DirePanelBase
 
         foreach (var obj in MyGuildLeaderObjects)
         {
-            obj.SetEnabled(myperms);
+            obj.SetEnabled(canLead);
         }
 
         foreach (var obj in SuperObjects)
