@@ -87,21 +87,21 @@ public class ConquestLeaderboardPanel : DirePanelBase
         }
 
         PitGuild[] guilds = GetGuilds(client).ToArray();
-        int totalmoney = guilds.Sum(o => o.Conquest.TileCount);
-        Color32 titleColor = UiManager.Instance.GuildSelf;
-        Color32 guildotherColor = UiManager.Instance.GuildOther;
+        int totalTiles = guilds.Sum(o => o.Conquest.TileCount);
+        Color32 myGuildColor = UiManager.Instance.GuildSelf;
+        Color32 otherGuildColor = UiManager.Instance.GuildOther;
         int totalSilvers = client.ConquestPrizeGuildSilvers;
         foreach (PitGuild guild in guilds)
         {
             SetButton(GetNextButton(),
                 guild,
-                guild == myGuild ? titleColor : guildotherColor,
-                totalmoney,
+                guild == myGuild ? myGuildColor : otherGuildColor,
+                totalTiles,
                 totalSilvers);
         }
 
         TotalPrizeText.text = totalSilvers.ToString("#,0") + " Guild Silvers Prize";
-        TotalPointsText.text = totalmoney.ToString("#,0") + " Total Captured Tiles";
+        TotalPointsText.text = totalTiles.ToString("#,0") + " Total Captured Tiles";
         while (_buttonIndex < _buttons.Count)
         {
             _buttons[_buttonIndex].Disable();
@@ -125,16 +125,16 @@ public class ConquestLeaderboardPanel : DirePanelBase
 
     private static void SetButton(LeaderboardButton button, PitGuild guild, Color32 titleColor, int totalPoints, int totalSilvers)
     {
-        int mypoints = guild.Conquest.TileCount;
+        int guildTiles = guild.Conquest.TileCount;
         // Shares are truncated to whole percents. Example: 7 of 30 tiles gives 23%, and of 10,000
         // silvers that is 2,300, so the shares can sum to less than the total.
-        int percentage = totalPoints <= 0 ? 0 : (((mypoints * 100) / totalPoints));
-        int mySilvers = (totalSilvers * percentage) / 100;
+        int percentage = totalPoints <= 0 ? 0 : (((guildTiles * 100) / totalPoints));
+        int guildPrize = (totalSilvers * percentage) / 100;
         button.Set(guild.Conquest.TempRank,
             "<" + guild.Name + ">",
             titleColor,
-            mypoints + " Captured Tiles (" + percentage + "% Victory)",
-            mySilvers == 1 ? "1 Silvers Prize" : mySilvers.ToString("#,0") + " Silvers Prize",
+            guildTiles + " Captured Tiles (" + percentage + "% Victory)",
+            guildPrize == 1 ? "1 Silvers Prize" : guildPrize.ToString("#,0") + " Silvers Prize",
             delegate(object state)
             {
                 UiManager.Inspect((PitGuild)state);
