@@ -207,7 +207,7 @@ public class CheckpointListPanel : DirePanelBase
     {
         while (_buttons.Count <= index)
         {
-            CheckpointButton button = (CheckpointButton)Instantiate(ButtonPrefab);
+            CheckpointButton button = Instantiate(ButtonPrefab);
             button.transform.SetParent(ButtonContainer.transform, false);
             _buttons.Add(button);
         }

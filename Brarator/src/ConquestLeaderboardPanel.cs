@@ -113,7 +113,7 @@ public class ConquestLeaderboardPanel : DirePanelBase
     {
         while (_buttons.Count <= _buttonIndex)
         {
-            LeaderboardButton button = (LeaderboardButton)Instantiate(LeaderboardButtonPrefab);
+            LeaderboardButton button = Instantiate(LeaderboardButtonPrefab);
             button.transform.SetParent(ListContainer.transform, false);
             _buttons.Add(button);
         }
