@@ -263,9 +263,9 @@ public class SquadActionsPanel : DirePanelBase
 			// The toggle reads on when this is my selected squad already following someone, or
 			// when my selected squad follows this one.
 			bool is_mine_and_following_someone = is_my_selected_squad && selected_squad_follow_target != null;
-			bool is_following_me = selected_squad_follow_target == _squad;
-			bool follow_me__selected_squad__me = is_mine_and_following_someone || is_following_me;
-			UiManager.SetUiToggleButton(FollowButtonForeground, FollowButtonText, follow_me__selected_squad__me, false);
+			bool selected_follows_this = selected_squad_follow_target == _squad;
+			bool is_follow_on = is_mine_and_following_someone || selected_follows_this;
+			UiManager.SetUiToggleButton(FollowButtonForeground, FollowButtonText, is_follow_on, false);
 		}
 		else
 		{
@@ -497,19 +497,19 @@ public class SquadActionsPanel : DirePanelBase
 			return;
 		}
 
-		// Despite its name, this is the selected squad's own follow target.
-		PitSquad squad_to_follow_me = my_selected_squad.State.FollowTarget;
+		// The selected squad's own follow target.
+		PitSquad follow_target = my_selected_squad.State.FollowTarget;
 		if (my_selected_squad != _squad)
 		{
 			// Clicking follow on a squad already followed stops following; otherwise it switches
 			// to this squad.
-			client.DoSquadFollow(my_selected_squad, squad_to_follow_me == _squad ? null : _squad);
+			client.DoSquadFollow(my_selected_squad, follow_target == _squad ? null : _squad);
 		}
 		else
 		{
 			// On my selected squad itself the button either stops following or opens the two-step
 			// chooser.
-			if(squad_to_follow_me != null)
+			if(follow_target != null)
 			{
 				client.DoSquadFollow(my_selected_squad, null);
 			}
