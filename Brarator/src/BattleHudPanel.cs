@@ -246,11 +246,11 @@ public class BattleHudPanel : DirePanelBase
                 {
                     if (li.IsCameraOverrideTarget)
                     {
-                        var lio = li.gameObject.transform;
+                        var itemTransform = li.gameObject.transform;
                         // Moving the camera override item last in the turn list container draws it
                         // on top of the other items.
-                        if (lio.GetSiblingIndex() < this.TurnListContainer.transform.childCount - 1)
-                            lio.SetAsLastSibling();
+                        if (itemTransform.GetSiblingIndex() < this.TurnListContainer.transform.childCount - 1)
+                            itemTransform.SetAsLastSibling();
                     }
                     else
                         li.LerpToY(-h);
@@ -407,31 +407,31 @@ public class BattleHudPanel : DirePanelBase
             this.Weapon2TargetAttack,
             this.Weapon2TargetCombatDash);
 
-        var ffc = DireBattleManager.FocusedFighter;
-        var ffi = ffc == null ? null : ffc.MyInstance;
+        var focusedController = DireBattleManager.FocusedFighter;
+        var focusedInstance = focusedController == null ? null : focusedController.MyInstance;
 
-        var ffc_color = UiManager.GetBattleColor(ffi);
-        this.SpecialAbilityButtonActive.color = ffc_color;
-        this.Weapon1TargetButtonActive.color = ffc_color;
-        this.Weapon2TargetButtonActive.color = ffc_color;
+        var focusColor = UiManager.GetBattleColor(focusedInstance);
+        this.SpecialAbilityButtonActive.color = focusColor;
+        this.Weapon1TargetButtonActive.color = focusColor;
+        this.Weapon2TargetButtonActive.color = focusColor;
 
         // The special ability button stays hidden while the rest dialog is open, and also when no
         // fighter is focused.
-        if (!this.RestDialog.activeSelf && ffi is not null && (this._shadowstepTarget is not null || this._tauntTarget is not null))
+        if (!this.RestDialog.activeSelf && focusedInstance is not null && (this._shadowstepTarget is not null || this._tauntTarget is not null))
         {
             this.SpecialAbilityButton.Enable();
             // Each icon is hidden when the other ability has a target, so if both targets are set,
             // both icons are hidden.
             this.SpecialAbilityShadowstep.SetEnabled(this._tauntTarget is null);
             this.SpecialAbilityTaunt.SetEnabled(this._shadowstepTarget is null);
-            this.SpecialAbilityButtonActive.gameObject.SetEnabled(this._shadowstepTarget == ffi || this._tauntTarget == ffi);
+            this.SpecialAbilityButtonActive.gameObject.SetEnabled(this._shadowstepTarget == focusedInstance || this._tauntTarget == focusedInstance);
         }
         else
             this.SpecialAbilityButton.Disable();
 
-        this.Weapon1TargetButtonActive.gameObject.SetEnabled(ffi is not null && this._wpn1Target == ffi);
+        this.Weapon1TargetButtonActive.gameObject.SetEnabled(focusedInstance is not null && this._wpn1Target == focusedInstance);
 
-        this.Weapon2TargetButtonActive.gameObject.SetEnabled(ffi is not null && this._wpn2Target == ffi);
+        this.Weapon2TargetButtonActive.gameObject.SetEnabled(focusedInstance is not null && this._wpn2Target == focusedInstance);
     }
 
     public void OnBattleGridSelected(GameObject obj)
@@ -588,13 +588,13 @@ public class BattleHudPanel : DirePanelBase
         if (battle is null)
             return;
 
-        var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.NULL)
+        var activeFighter = battle.ActiveFighter;
+        if (activeFighter is null || activeFighter.Facing == Direction.NULL)
             return;
 
         // The relative move buttons need a facing direction to turn into an actual move. With no
         // facing, the click is ignored.
-        var dir = a.Facing.QuadLeft();
+        var dir = activeFighter.Facing.QuadLeft();
         var action = dir.GetMoveAction();
 
         this.DoAction(action);
@@ -606,11 +606,11 @@ public class BattleHudPanel : DirePanelBase
         if (battle is null)
             return;
 
-        var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.NULL)
+        var activeFighter = battle.ActiveFighter;
+        if (activeFighter is null || activeFighter.Facing == Direction.NULL)
             return;
 
-        var dir = a.Facing.QuadRight();
+        var dir = activeFighter.Facing.QuadRight();
         var action = dir.GetMoveAction();
 
         this.DoAction(action);
@@ -622,11 +622,11 @@ public class BattleHudPanel : DirePanelBase
         if (battle is null)
             return;
 
-        var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.NULL)
+        var activeFighter = battle.ActiveFighter;
+        if (activeFighter is null || activeFighter.Facing == Direction.NULL)
             return;
 
-        var dir = a.Facing;
+        var dir = activeFighter.Facing;
         var action = dir.GetMoveAction();
         this.DoAction(action);
     }
@@ -637,11 +637,11 @@ public class BattleHudPanel : DirePanelBase
         if (battle is null)
             return;
 
-        var a = battle.ActiveFighter;
-        if (a is null || a.Facing == Direction.NULL)
+        var activeFighter = battle.ActiveFighter;
+        if (activeFighter is null || activeFighter.Facing == Direction.NULL)
             return;
 
-        var dir = a.Facing.Inverse();
+        var dir = activeFighter.Facing.Inverse();
         var action = dir.GetMoveAction();
         this.DoAction(action);
     }
@@ -954,12 +954,12 @@ public class BattleHudPanel : DirePanelBase
         if (!attacker.IsCombatActive || attacker.MyLoc is null || attacker.Facing is Direction.NULL)
             return null;
 
-        var toRet = BattleHelper.GetDistanceToImpact(attacker.MyLoc, attacker.Facing, out var impactNode);
+        var distance = BattleHelper.GetDistanceToImpact(attacker.MyLoc, attacker.Facing, out var impactNode);
 
         // A fighter counts as a target when its distance is at most MaxDashSteps + 1, meaning it
         // stands in the square just past a full dash. For example, with 3 dash steps a fighter up
         // to 4 squares away is chosen.
-        return impactNode is not null && impactNode.Fighter is not null && toRet <= attacker.MaxDashSteps + 1
+        return impactNode is not null && impactNode.Fighter is not null && distance <= attacker.MaxDashSteps + 1
             ? impactNode.Fighter
             : null;
     }
