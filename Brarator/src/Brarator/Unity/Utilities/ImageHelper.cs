@@ -20,14 +20,14 @@ namespace Brarator.Unity.Utilities
         {
             // ReadPixels reads from RenderTexture.active, so rTex is swapped in for the read and
             // the previous target is restored afterwards.
-            RenderTexture lstActiveRenderTexture = RenderTexture.active;
+            RenderTexture previousActive = RenderTexture.active;
             // The caller owns the new texture and must destroy it when done.
             Texture2D tex = new Texture2D(rTex.width, rTex.height);
             RenderTexture.active = rTex;
             tex.ReadPixels(new Rect(0, 0, rTex.width, rTex.height), 0, 0);
             // Uploads the pixels that were read. Until Apply runs, the texture draws without them.
             tex.Apply();
-            RenderTexture.active = lstActiveRenderTexture;
+            RenderTexture.active = previousActive;
             return tex;
 
         }
@@ -83,16 +83,16 @@ namespace Brarator.Unity.Utilities
                 // This is the usual "over" blend. For example, middle alpha 0.5 over a background
                 // alpha 1 gives outAlpha 1 and an even mix of the two colours.
                 float outAlpha = alpha + invAlpha * curcolorback.a;
-                Color fincolor = outAlpha > 0f ? (curcolormiddle * alpha + curcolorback * curcolorback.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
-                fincolor.a = outAlpha;
+                Color finalColor = outAlpha > 0f ? (curcolormiddle * alpha + curcolorback * curcolorback.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
+                finalColor.a = outAlpha;
 
                 alpha = curcolortop.a;
                 invAlpha = 1.0f - curcolortop.a;
-                outAlpha = alpha + invAlpha * fincolor.a;
-                fincolor = outAlpha > 0f ? (curcolortop * alpha + fincolor * fincolor.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
-                fincolor.a = outAlpha;
+                outAlpha = alpha + invAlpha * finalColor.a;
+                finalColor = outAlpha > 0f ? (curcolortop * alpha + finalColor * finalColor.a * invAlpha) / outAlpha : new Color(0, 0, 0, 0);
+                finalColor.a = outAlpha;
 
-                newcolors[i] = fincolor;
+                newcolors[i] = finalColor;
             }
 
             // RGB24 drops the alpha channel when SetPixels stores the result.
