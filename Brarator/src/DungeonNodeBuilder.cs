@@ -356,21 +356,21 @@ public class DungeonNodeBuilder
     private void BuildFullTile(SbRandom rng, DungeonNode node, Transform parent, out GameObject swProp)
     {
         // First add path overrides if this is in the default possibility space (a path of the maze)
-        GameObject rv = GetPathGroundOverride(rng, node, parent);
+        GameObject ground = GetPathGroundOverride(rng, node, parent);
 
         // If there were no path overrides create a generic ground
-        if (rv == null)
+        if (ground == null)
         {
-            rv = CreateVariant(Grounds, rng, "Ground");
-            if (rv == null)
+            ground = CreateVariant(Grounds, rng, "Ground");
+            if (ground == null)
             {
                 // An empty object stands in when Grounds yields nothing, so the code below always
                 // has a ground to place.
-                rv = new GameObject();
+                ground = new GameObject();
             }
             // The rotation draw happens only when DoNotRotateGround is false. Toggling the flag
             // shifts the later draws for the cell.
-            AddToParent(parent, rv.transform, Vector3.zero, DoNotRotateGround ? DungeonMath.Rotation0 : DungeonMath.RandomQuadRotation(rng));
+            AddToParent(parent, ground.transform, Vector3.zero, DoNotRotateGround ? DungeonMath.Rotation0 : DungeonMath.RandomQuadRotation(rng));
         }
 
         // Each corner relates to edges, so use that to set the angle of the GameObject created for a given corner
