@@ -27,11 +27,11 @@ public class DestroyAfterAttackConnect : MonoBehaviour
 		DestroyAfterAttackConnect[] all = FindObjectsOfType<DestroyAfterAttackConnect>();
 		if (all != null && all.Length > 0)
 		{
-			foreach (var dear in all)
+			foreach (var instance in all)
 			{
-				if (dear != null)
+				if (instance != null)
 				{
-					dear.OnAttackConnect();
+					instance.OnAttackConnect();
 				}
 			}
 		}
