@@ -239,18 +239,18 @@ public class SettingsGraphicsPanel : DirePanelBase
 		{
 			// Reversed so the list starts with the last resolution Unity reports. The option
 			// matching the current width and height is marked as selected.
-			Resolution[] array = Screen.resolutions.Reverse().ToArray();
-			SelectTextOption[] array2 = new SelectTextOption[array.Length];
+			Resolution[] resolutions = Screen.resolutions.Reverse().ToArray();
+			SelectTextOption[] options = new SelectTextOption[resolutions.Length];
 			int height = Screen.height;
 			int width = Screen.width;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < resolutions.Length; i++)
 			{
-				Resolution resolution = array[i];
-				bool flag = resolution.width == width && resolution.height == height;
-				array2[i] = new SelectTextOption(resolution.width + " x " + resolution.height, null, resolution, flag);
+				Resolution resolution = resolutions[i];
+				bool isCurrent = resolution.width == width && resolution.height == height;
+				options[i] = new SelectTextOption(resolution.width + " x " + resolution.height, null, resolution, isCurrent);
 			}
 			SelectTextListPanel selectTextListPanel = PanelManager.ShowPanel<SelectTextListPanel>();
-			selectTextListPanel.Set("Screen Resolution", array2, OnSetScreenResolution, null);
+			selectTextListPanel.Set("Screen Resolution", options, OnSetScreenResolution, null);
 		}
 		else
 		{
@@ -282,16 +282,16 @@ public class SettingsGraphicsPanel : DirePanelBase
 	{
 		QualityConfig quality = SbConfigManager.GetQuality();
 		// Clamped to 0.8 to 3.0. For example, 2.95 plus 0.1 gives 3.05, which is stored as 3.
-		float num = quality.CanvasScale + delta;
-		if (num <= 0.8f)
+		float scale = quality.CanvasScale + delta;
+		if (scale <= 0.8f)
 		{
-			num = 0.8f;
+			scale = 0.8f;
 		}
-		if (num >= 3f)
+		if (scale >= 3f)
 		{
-			num = 3f;
+			scale = 3f;
 		}
-		quality.CanvasScale = num;
+		quality.CanvasScale = scale;
 		SbConfigManager.Save();
 	}
 
@@ -299,16 +299,16 @@ public class SettingsGraphicsPanel : DirePanelBase
 	{
 		QualityConfig quality = SbConfigManager.GetQuality();
 		// Clamped to 0.1 to 3.0, so the zoom speed never reaches zero or goes negative.
-		float num = quality.PinchZoomSpeed + delta;
-		if (num <= 0.1f)
+		float speed = quality.PinchZoomSpeed + delta;
+		if (speed <= 0.1f)
 		{
-			num = 0.1f;
+			speed = 0.1f;
 		}
-		if (num >= 3f)
+		if (speed >= 3f)
 		{
-			num = 3f;
+			speed = 3f;
 		}
-		quality.PinchZoomSpeed = num;
+		quality.PinchZoomSpeed = speed;
 		SbConfigManager.Save();
 	}
 
