@@ -43,8 +43,8 @@ public class SettingsPanel : DirePanelBase
 		PitPlayer myPlayer = ClientManager.MyPlayer;
 		// Promo entry is hidden without a login, for players above the NORMAL reward tier, and on
 		// iOS.
-		bool flag = myPlayer == null || myPlayer.ModStatus.RewardTier > DireRewardTier.NULL || SbConfigManager.IS_iOS;
-		SbBehaviour.SetEnabled(PromoCodeButton, !flag);
+		bool hidePromoCode = myPlayer == null || myPlayer.ModStatus.RewardTier > DireRewardTier.NULL || SbConfigManager.IS_iOS;
+		SbBehaviour.SetEnabled(PromoCodeButton, !hidePromoCode);
 		SbBehaviour.SetEnabled(BuySilversButton, ClientManager.ShowBuySilvers);
 	}
 
