@@ -95,8 +95,8 @@ public class QuickChatPanel : DirePanelBase
             // While scroll lock is on, lines are never rebuilt, so the text stays put.
             if (!_scrollLock)
             {
-                var num = SbConfigManager.IS_MOBILE ? 40 : 100;
-                var lastEvents = DireChatManager.GetLastEvents(Input.Filters, num).ToArray();
+                var maxEvents = SbConfigManager.IS_MOBILE ? 40 : 100;
+                var lastEvents = DireChatManager.GetLastEvents(Input.Filters, maxEvents).ToArray();
                 
                 var numUpdated = 0;
                 var scaledFontSize = DefaultFontSize * SbPanel.FontScale;
