@@ -61,26 +61,26 @@ public class SettingsKeyBindPanel : DirePanelBase
 			Hide();
 			return;
 		}
-		int num = 0;
-		foreach (KeyBinding value in keybinds.Values)
+		int rowIndex = 0;
+		foreach (KeyBinding binding in keybinds.Values)
 		{
 			// The pool only grows. Rows are created as needed and parented without keeping world
 			// position, so the layout places them.
-			while (num >= _buttons.Count)
+			while (rowIndex >= _buttons.Count)
 			{
-				SettingsKeyBindPanelButton settingsKeyBindPanelButton = UnityEngine.Object.Instantiate(ButtonPrefab);
-				_buttons.Add(settingsKeyBindPanelButton);
-				settingsKeyBindPanelButton.transform.SetParent(ListContainer.transform, worldPositionStays: false);
+				SettingsKeyBindPanelButton newButton = UnityEngine.Object.Instantiate(ButtonPrefab);
+				_buttons.Add(newButton);
+				newButton.transform.SetParent(ListContainer.transform, worldPositionStays: false);
 			}
-			SettingsKeyBindPanelButton settingsKeyBindPanelButton2 = _buttons[num];
-			num++;
-			settingsKeyBindPanelButton2.Set(value);
+			SettingsKeyBindPanelButton row = _buttons[rowIndex];
+			rowIndex++;
+			row.Set(binding);
 		}
 		// Rows left over from a longer earlier list are disabled. OnDisable on each row clears its
 		// state.
-		for (; num < _buttons.Count; num++)
+		for (; rowIndex < _buttons.Count; rowIndex++)
 		{
-			_buttons[num].Disable();
+			_buttons[rowIndex].Disable();
 		}
 	}
 
