@@ -114,32 +114,32 @@ public class DungeonSquadController : SbBehaviour {
     public void Refresh(PitPlayer myPlayer, PitSquad selectedSquad, bool snapToLocation) {
         DungeonNode node = this._squad.Node;
         PitPlayer player = this._squad.Player;
-        DungeonNodeClientComponent ft = this._squad.Client.LastPositionTracker;
+        DungeonNodeClientComponent positionTracker = this._squad.Client.LastPositionTracker;
         int pos;
         // The selected squad takes a fixed slot (0 with a relic, else 1) outside the tracker, so
         // any tracked slot is given up.
         if (this._squad == selectedSquad) {
             pos = (node.Relic == null) ? 1 : 0;
             this.TryClearPositionTracker();
-        } else if (ft == null || ft.Node != node) {
+        } else if (positionTracker == null || positionTracker.Node != node) {
             pos = node.Client.GetNextOpenPosition(player == myPlayer);
             // No free slot in the new node: nothing is drawn or updated this call.
             if (pos >= DungeonMath.SquadPositions.Length) return;
             this.TryClearPositionTracker();
             node.Client.SetPosition(this._squad, pos);
         } else {
-            if (!ft.TryGetPosition(this._squad, out pos)) {
+            if (!positionTracker.TryGetPosition(this._squad, out pos)) {
                 Debug.LogError("DungeonSquadController.Refresh " + this._squad + " LastPositionTracker doesn't have my position");
                 return;
             }
             // The local player's squads move up into a slot at or below PlayerOther4 as soon as
             // one is free.
             if (player == myPlayer && pos > (int)DungeonNodeClientComponent.EPosition.PlayerOther4) {
-                int num = node.Client.GetNextOpenPosition(true);
-                if (num <= (int)DungeonNodeClientComponent.EPosition.PlayerOther4 && num != pos) {
+                int openPosition = node.Client.GetNextOpenPosition(true);
+                if (openPosition <= (int)DungeonNodeClientComponent.EPosition.PlayerOther4 && openPosition != pos) {
                     this.TryClearPositionTracker();
-                    node.Client.SetPosition(this._squad, num);
-                    pos = num;
+                    node.Client.SetPosition(this._squad, openPosition);
+                    pos = openPosition;
                 }
             } else if (node.Resource != null && DungeonNodeClientComponent.IsResourcePosition(pos)) {
                 pos = node.Client.GetNextOpenPosition(player == myPlayer);
