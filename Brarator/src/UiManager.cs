@@ -617,8 +617,8 @@ public class UiManager : SbManager<UiManager>
         // passes do not reopen it.
         if (motdPanel == null || !motdPanel.gameObject.activeSelf)
         {
-            var panel2 = PanelManager.ShowPanel<MotdPanel>();
-            HideAllHuds(panel2);
+            var shownMotdPanel = PanelManager.ShowPanel<MotdPanel>();
+            HideAllHuds(shownMotdPanel);
         }
 
         // The MOTD scene is reloaded only when it is not already the active scene. Without this
@@ -682,25 +682,25 @@ public class UiManager : SbManager<UiManager>
     /// </summary>
     private static void HideAllHuds(SbPanel exclude)
     {
-        var panel0 = PanelManager.GetPanel<BattleHudPanel>();
-        if (exclude != panel0 && panel0 != null && panel0.gameObject.activeSelf)
-            panel0.Hide();
+        var battleHud = PanelManager.GetPanel<BattleHudPanel>();
+        if (exclude != battleHud && battleHud != null && battleHud.gameObject.activeSelf)
+            battleHud.Hide();
 
-        var panel1 = PanelManager.GetPanel<DungeonHudPanel>();
-        if (exclude != panel1 && panel1 != null && panel1.gameObject.activeSelf)
-            panel1.Hide();
+        var dungeonHud = PanelManager.GetPanel<DungeonHudPanel>();
+        if (exclude != dungeonHud && dungeonHud != null && dungeonHud.gameObject.activeSelf)
+            dungeonHud.Hide();
 
-        var panel2 = PanelManager.GetPanel<EditFighterHudPanel>();
-        if (exclude != panel2 && panel2 != null && panel2.gameObject.activeSelf)
-            panel2.Hide();
+        var editFighterHud = PanelManager.GetPanel<EditFighterHudPanel>();
+        if (exclude != editFighterHud && editFighterHud != null && editFighterHud.gameObject.activeSelf)
+            editFighterHud.Hide();
 
-        var panel3 = PanelManager.GetPanel<MotdPanel>();
-        if (exclude != panel3 && panel3 != null && panel3.gameObject.activeSelf)
-            panel3.Hide();
+        var motdPanel = PanelManager.GetPanel<MotdPanel>();
+        if (exclude != motdPanel && motdPanel != null && motdPanel.gameObject.activeSelf)
+            motdPanel.Hide();
 
-        var panel4 = PanelManager.GetPanel<MainMenuPanel>();
-        if (exclude != panel4 && panel4 != null && panel4.gameObject.activeSelf)
-            panel4.Hide();
+        var mainMenuPanel = PanelManager.GetPanel<MainMenuPanel>();
+        if (exclude != mainMenuPanel && mainMenuPanel != null && mainMenuPanel.gameObject.activeSelf)
+            mainMenuPanel.Hide();
     }
 
     #endregion
@@ -1582,87 +1582,87 @@ public class UiManager : SbManager<UiManager>
             return;
         }
 
-        // The o counter gives each binding its sort order in declaration order, and the list is
+        // The sortOrder counter gives each binding its sort order in declaration order, and the list is
         // sorted by it at the end. Inserting a line renumbers every binding after it.
-        var o = 0;
-        KeyUiHelp               = keybinds.TryInit(null, "Help", o++, KeyCode.F1, false);
+        var sortOrder = 0;
+        KeyUiHelp               = keybinds.TryInit(null, "Help", sortOrder++, KeyCode.F1, false);
         // Bindings that are not stored here are still registered so they show in settings. Only
         // the fields assigned here are read by this class. The last argument is true for exactly
         // those unassigned bindings.
-        keybinds.TryInit(null,  "Main Menu", o++, KeyCode.Tab, true);
-        KeyUiMainMenu2          = keybinds.TryInit(null, "Main Menu (2)", o++, KeyCode.Mouse4, false);
-        keybinds.TryInit(null,  "Settings / Close Panel", o++, KeyCode.Escape, true);
-        KeyUiClosePanel2        = keybinds.TryInit(null, "Settings / Close Panel (2)", o++, KeyCode.Mouse3, false);
-        keybinds.TryInit(null,  "Quick Chat", o++, KeyCode.KeypadEnter, true);
-        KeyUiWorldChat          = keybinds.TryInit(null, "Chat: World", o++, KeyCode.Space, false);
-        keybinds.TryInit(null,  "Move Squad", o++, KeyCode.Mouse0, true);
-        keybinds.TryInit(null,  "Move All Squads", o++, KeyCode.Mouse1, true);
-        KeyZoomIn               = keybinds.TryInit(null, "Zoom In", o++, KeyCode.KeypadPlus, false);
-        KeyZoomIn2              = keybinds.TryInit(null, "Zoom In (2)", o++, KeyCode.Equals, false);
-        KeyZoomOut              = keybinds.TryInit(null, "Zoom Out", o++, KeyCode.KeypadMinus, false);
-        KeyZoomOut2             = keybinds.TryInit(null, "Zoom Out (2)", o++, KeyCode.Minus, false);
-        KeyUiMySquads           = keybinds.TryInit(null, "My Squads", o++, KeyCode.X, false);
-        KeyUiMyFighters         = keybinds.TryInit(null, "My Fighters", o++, KeyCode.F, false);
-        KeyUiMyItems            = keybinds.TryInit(null, "My Items", o++, KeyCode.I, false);
-        KeyUiMyPlayer           = keybinds.TryInit(null, "My Player", o++, KeyCode.P, false);
-        KeyUiMyCrafting         = keybinds.TryInit(null, "My Crafting", o++, KeyCode.C, false);
-        KeyUiMyGuild            = keybinds.TryInit(null, "My Guild", o++, KeyCode.G, false);
-        KeyUiSearchMenu         = keybinds.TryInit(null, "Find Players", o++, KeyCode.L, false);
-        KeyUiTheMarket          = keybinds.TryInit(null, "The Market", o++, KeyCode.K, false);
-        KeyUiTheWorldMap        = keybinds.TryInit(null, "The World Map", o++, KeyCode.M, false);
-        KeyUiTerritoryLeaderboard = keybinds.TryInit(null, "Territory Leaderboard", o++, KeyCode.H, false);
-        KeyUiTournament         = keybinds.TryInit(null, "Tournaments", o++, KeyCode.Z, false);
-        KeyUiQuests             = keybinds.TryInit(null, "My Quests", o++, KeyCode.J, false);
-        KeyUiChatReply          = keybinds.TryInit(null, "Chat: Reply to Private", o++, KeyCode.R, false);
-        KeyUiChatBattle         = keybinds.TryInit(null, "Chat: Battle", o++, KeyCode.Y, false);
-        KeyUiChatTeam           = keybinds.TryInit(null, "Chat: Team", o++, KeyCode.T, false);
-        KeyUiChatGuild          = keybinds.TryInit(null, "Chat: Guild", o++, KeyCode.U, false);
-        KeyUiScreenshot         = keybinds.TryInit(null, "Take Screenshot", o++, KeyCode.F12, false);
-        KeyUiHideInterface      = keybinds.TryInit(null, "Hide Interface", o++, KeyCode.F11, false);
+        keybinds.TryInit(null,  "Main Menu", sortOrder++, KeyCode.Tab, true);
+        KeyUiMainMenu2          = keybinds.TryInit(null, "Main Menu (2)", sortOrder++, KeyCode.Mouse4, false);
+        keybinds.TryInit(null,  "Settings / Close Panel", sortOrder++, KeyCode.Escape, true);
+        KeyUiClosePanel2        = keybinds.TryInit(null, "Settings / Close Panel (2)", sortOrder++, KeyCode.Mouse3, false);
+        keybinds.TryInit(null,  "Quick Chat", sortOrder++, KeyCode.KeypadEnter, true);
+        KeyUiWorldChat          = keybinds.TryInit(null, "Chat: World", sortOrder++, KeyCode.Space, false);
+        keybinds.TryInit(null,  "Move Squad", sortOrder++, KeyCode.Mouse0, true);
+        keybinds.TryInit(null,  "Move All Squads", sortOrder++, KeyCode.Mouse1, true);
+        KeyZoomIn               = keybinds.TryInit(null, "Zoom In", sortOrder++, KeyCode.KeypadPlus, false);
+        KeyZoomIn2              = keybinds.TryInit(null, "Zoom In (2)", sortOrder++, KeyCode.Equals, false);
+        KeyZoomOut              = keybinds.TryInit(null, "Zoom Out", sortOrder++, KeyCode.KeypadMinus, false);
+        KeyZoomOut2             = keybinds.TryInit(null, "Zoom Out (2)", sortOrder++, KeyCode.Minus, false);
+        KeyUiMySquads           = keybinds.TryInit(null, "My Squads", sortOrder++, KeyCode.X, false);
+        KeyUiMyFighters         = keybinds.TryInit(null, "My Fighters", sortOrder++, KeyCode.F, false);
+        KeyUiMyItems            = keybinds.TryInit(null, "My Items", sortOrder++, KeyCode.I, false);
+        KeyUiMyPlayer           = keybinds.TryInit(null, "My Player", sortOrder++, KeyCode.P, false);
+        KeyUiMyCrafting         = keybinds.TryInit(null, "My Crafting", sortOrder++, KeyCode.C, false);
+        KeyUiMyGuild            = keybinds.TryInit(null, "My Guild", sortOrder++, KeyCode.G, false);
+        KeyUiSearchMenu         = keybinds.TryInit(null, "Find Players", sortOrder++, KeyCode.L, false);
+        KeyUiTheMarket          = keybinds.TryInit(null, "The Market", sortOrder++, KeyCode.K, false);
+        KeyUiTheWorldMap        = keybinds.TryInit(null, "The World Map", sortOrder++, KeyCode.M, false);
+        KeyUiTerritoryLeaderboard = keybinds.TryInit(null, "Territory Leaderboard", sortOrder++, KeyCode.H, false);
+        KeyUiTournament         = keybinds.TryInit(null, "Tournaments", sortOrder++, KeyCode.Z, false);
+        KeyUiQuests             = keybinds.TryInit(null, "My Quests", sortOrder++, KeyCode.J, false);
+        KeyUiChatReply          = keybinds.TryInit(null, "Chat: Reply to Private", sortOrder++, KeyCode.R, false);
+        KeyUiChatBattle         = keybinds.TryInit(null, "Chat: Battle", sortOrder++, KeyCode.Y, false);
+        KeyUiChatTeam           = keybinds.TryInit(null, "Chat: Team", sortOrder++, KeyCode.T, false);
+        KeyUiChatGuild          = keybinds.TryInit(null, "Chat: Guild", sortOrder++, KeyCode.U, false);
+        KeyUiScreenshot         = keybinds.TryInit(null, "Take Screenshot", sortOrder++, KeyCode.F12, false);
+        KeyUiHideInterface      = keybinds.TryInit(null, "Hide Interface", sortOrder++, KeyCode.F11, false);
 
         // Map and battle groups reuse the same default keys. This is safe because only one of
         // ProcessMapKeys or ProcessBattleKeys runs for the current Mode.
-        KeyMapNorth             = keybinds.TryInit("Map", "Move Squad North", o++, KeyCode.W, false);
-        KeyMapSouth             = keybinds.TryInit("Map", "Move Squad South", o++, KeyCode.S, false);
-        KeyMapWest              = keybinds.TryInit("Map", "Move Squad West", o++, KeyCode.A, false);
-        KeyMapEast              = keybinds.TryInit("Map", "Move Squad East", o++, KeyCode.D, false);
-        KeyMapActiveSquadMenu   = keybinds.TryInit("Map", "Active Squad Menu", o++, KeyCode.O, false);
-        KeyMapSquadSearch       = keybinds.TryInit("Map", "Active Squad Search", o++, KeyCode.V, false);
-        KeyMapSquadGuard        = keybinds.TryInit("Map", "Active Squad Guard", o++, KeyCode.B, false);
-        KeyMapSquadFighters     = keybinds.TryInit("Map", "Active Squad Fighters", o++, KeyCode.N, false);
-        KeyMapSquadCaptureTerritory = keybinds.TryInit("Map", "Active Squad Territory", o++, KeyCode.Comma, false);
-        KeyMapCancelSquadAction = keybinds.TryInit("Map", "Squad Cancel Action", o++, KeyCode.Backspace, false);
-        KeyMapSelectSquad1      = keybinds.TryInit("Map", "Select Squad 1", o++, KeyCode.Alpha1, false);
-        KeyMapSelectSquad2      = keybinds.TryInit("Map", "Select Squad 2", o++, KeyCode.Alpha2, false);
-        KeyMapSelectSquad3      = keybinds.TryInit("Map", "Select Squad 3", o++, KeyCode.Alpha3, false);
-        KeyMapSelectSquad4      = keybinds.TryInit("Map", "Select Squad 4", o++, KeyCode.Alpha4, false);
-        KeyMapSelectSquad5      = keybinds.TryInit("Map", "Select Squad 5", o++, KeyCode.Alpha5, false);
-        KeyMapSelectSquad6      = keybinds.TryInit("Map", "Select Squad 6", o++, KeyCode.Alpha6, false);
-        KeyMapSelectSquad7      = keybinds.TryInit("Map", "Select Squad 7", o++, KeyCode.Alpha7, false);
-        KeyMapSelectSquad8      = keybinds.TryInit("Map", "Select Squad 8", o++, KeyCode.Alpha8, false);
+        KeyMapNorth             = keybinds.TryInit("Map", "Move Squad North", sortOrder++, KeyCode.W, false);
+        KeyMapSouth             = keybinds.TryInit("Map", "Move Squad South", sortOrder++, KeyCode.S, false);
+        KeyMapWest              = keybinds.TryInit("Map", "Move Squad West", sortOrder++, KeyCode.A, false);
+        KeyMapEast              = keybinds.TryInit("Map", "Move Squad East", sortOrder++, KeyCode.D, false);
+        KeyMapActiveSquadMenu   = keybinds.TryInit("Map", "Active Squad Menu", sortOrder++, KeyCode.O, false);
+        KeyMapSquadSearch       = keybinds.TryInit("Map", "Active Squad Search", sortOrder++, KeyCode.V, false);
+        KeyMapSquadGuard        = keybinds.TryInit("Map", "Active Squad Guard", sortOrder++, KeyCode.B, false);
+        KeyMapSquadFighters     = keybinds.TryInit("Map", "Active Squad Fighters", sortOrder++, KeyCode.N, false);
+        KeyMapSquadCaptureTerritory = keybinds.TryInit("Map", "Active Squad Territory", sortOrder++, KeyCode.Comma, false);
+        KeyMapCancelSquadAction = keybinds.TryInit("Map", "Squad Cancel Action", sortOrder++, KeyCode.Backspace, false);
+        KeyMapSelectSquad1      = keybinds.TryInit("Map", "Select Squad 1", sortOrder++, KeyCode.Alpha1, false);
+        KeyMapSelectSquad2      = keybinds.TryInit("Map", "Select Squad 2", sortOrder++, KeyCode.Alpha2, false);
+        KeyMapSelectSquad3      = keybinds.TryInit("Map", "Select Squad 3", sortOrder++, KeyCode.Alpha3, false);
+        KeyMapSelectSquad4      = keybinds.TryInit("Map", "Select Squad 4", sortOrder++, KeyCode.Alpha4, false);
+        KeyMapSelectSquad5      = keybinds.TryInit("Map", "Select Squad 5", sortOrder++, KeyCode.Alpha5, false);
+        KeyMapSelectSquad6      = keybinds.TryInit("Map", "Select Squad 6", sortOrder++, KeyCode.Alpha6, false);
+        KeyMapSelectSquad7      = keybinds.TryInit("Map", "Select Squad 7", sortOrder++, KeyCode.Alpha7, false);
+        KeyMapSelectSquad8      = keybinds.TryInit("Map", "Select Squad 8", sortOrder++, KeyCode.Alpha8, false);
 
-        KeyBattleForward        = keybinds.TryInit("Battle", "Forward", o++, KeyCode.W, false);
-        KeyBattleBackward       = keybinds.TryInit("Battle", "Backward", o++, KeyCode.S, false);
-        KeyBattleLeft           = keybinds.TryInit("Battle", "Left", o++, KeyCode.A, false);
-        KeyBattleRight          = keybinds.TryInit("Battle", "Right", o++, KeyCode.D, false);
-        KeyBattleTurnLeft       = keybinds.TryInit("Battle", "Turn Left", o++, KeyCode.Q, false);
-        KeyBattleTurnRight      = keybinds.TryInit("Battle", "Turn Right", o++, KeyCode.E, false);
-        KeyBattleDash2          = keybinds.TryInit("Battle", "Dash 2", o++, KeyCode.F5, false);
-        KeyBattleDash3          = keybinds.TryInit("Battle", "Dash 3", o++, KeyCode.F6, false);
-        KeyBattleDash4          = keybinds.TryInit("Battle", "Dash 4", o++, KeyCode.F7, false);
-        KeyBattleDash5          = keybinds.TryInit("Battle", "Dash 5", o++, KeyCode.F8, false);
-        KeyBattleAttackMainhand = keybinds.TryInit("Battle", "Attack Main Hand", o++, KeyCode.Alpha1, false);
-        KeyBattleAttackOffhand  = keybinds.TryInit("Battle", "Attack Offhand", o++, KeyCode.Alpha2, false);
-        KeyBattleAttackOnlyMainhand = keybinds.TryInit("Battle", "Attack Main Hand ONLY", o++, KeyCode.Alpha9, false);
-        KeyBattleAttackOnlyOffhand  = keybinds.TryInit("Battle", "Attack Offhand ONLY", o++, KeyCode.Alpha0, false);
-        KeyBattleOpenRestPanel  = keybinds.TryInit("Battle", "Open Rest Dialog", o++, KeyCode.Keypad0, false);
-        KeyBattleWait1          = keybinds.TryInit("Battle", "Wait 1 Turn", o++, KeyCode.Keypad3, false);
-        KeyBattleWait3          = keybinds.TryInit("Battle", "Wait 3 Turns", o++, KeyCode.Keypad1, false);
-        KeyBattleRest5          = keybinds.TryInit("Battle", "Rest 5 Turns", o++, KeyCode.Keypad9, false);
-        KeyBattleRest10         = keybinds.TryInit("Battle", "Rest 10 Turns", o++, KeyCode.Keypad7, false);
-        KeyBattleGuard5         = keybinds.TryInit("Battle", "Guard 5 Turns", o++, KeyCode.Keypad6, false);
-        KeyBattleGuard10        = keybinds.TryInit("Battle", "Guard 10 Turns", o++, KeyCode.Keypad4, false);
-        KeyBattleCameraMode     = keybinds.TryInit("Battle", "Next Camera Mode", o++, KeyCode.Period, false);
+        KeyBattleForward        = keybinds.TryInit("Battle", "Forward", sortOrder++, KeyCode.W, false);
+        KeyBattleBackward       = keybinds.TryInit("Battle", "Backward", sortOrder++, KeyCode.S, false);
+        KeyBattleLeft           = keybinds.TryInit("Battle", "Left", sortOrder++, KeyCode.A, false);
+        KeyBattleRight          = keybinds.TryInit("Battle", "Right", sortOrder++, KeyCode.D, false);
+        KeyBattleTurnLeft       = keybinds.TryInit("Battle", "Turn Left", sortOrder++, KeyCode.Q, false);
+        KeyBattleTurnRight      = keybinds.TryInit("Battle", "Turn Right", sortOrder++, KeyCode.E, false);
+        KeyBattleDash2          = keybinds.TryInit("Battle", "Dash 2", sortOrder++, KeyCode.F5, false);
+        KeyBattleDash3          = keybinds.TryInit("Battle", "Dash 3", sortOrder++, KeyCode.F6, false);
+        KeyBattleDash4          = keybinds.TryInit("Battle", "Dash 4", sortOrder++, KeyCode.F7, false);
+        KeyBattleDash5          = keybinds.TryInit("Battle", "Dash 5", sortOrder++, KeyCode.F8, false);
+        KeyBattleAttackMainhand = keybinds.TryInit("Battle", "Attack Main Hand", sortOrder++, KeyCode.Alpha1, false);
+        KeyBattleAttackOffhand  = keybinds.TryInit("Battle", "Attack Offhand", sortOrder++, KeyCode.Alpha2, false);
+        KeyBattleAttackOnlyMainhand = keybinds.TryInit("Battle", "Attack Main Hand ONLY", sortOrder++, KeyCode.Alpha9, false);
+        KeyBattleAttackOnlyOffhand  = keybinds.TryInit("Battle", "Attack Offhand ONLY", sortOrder++, KeyCode.Alpha0, false);
+        KeyBattleOpenRestPanel  = keybinds.TryInit("Battle", "Open Rest Dialog", sortOrder++, KeyCode.Keypad0, false);
+        KeyBattleWait1          = keybinds.TryInit("Battle", "Wait 1 Turn", sortOrder++, KeyCode.Keypad3, false);
+        KeyBattleWait3          = keybinds.TryInit("Battle", "Wait 3 Turns", sortOrder++, KeyCode.Keypad1, false);
+        KeyBattleRest5          = keybinds.TryInit("Battle", "Rest 5 Turns", sortOrder++, KeyCode.Keypad9, false);
+        KeyBattleRest10         = keybinds.TryInit("Battle", "Rest 10 Turns", sortOrder++, KeyCode.Keypad7, false);
+        KeyBattleGuard5         = keybinds.TryInit("Battle", "Guard 5 Turns", sortOrder++, KeyCode.Keypad6, false);
+        KeyBattleGuard10        = keybinds.TryInit("Battle", "Guard 10 Turns", sortOrder++, KeyCode.Keypad4, false);
+        KeyBattleCameraMode     = keybinds.TryInit("Battle", "Next Camera Mode", sortOrder++, KeyCode.Period, false);
 
         keybinds.Values = keybinds.Values.OrderBy(o1 => o1.SortOrder).ToArray();
 
@@ -2024,9 +2024,9 @@ public class UiManager : SbManager<UiManager>
         if (FullScreenChat)
         {
             // Hide quick chat
-            var quickPanel0 = PanelManager.GetPanel<QuickChatPanel>();
-            if (quickPanel0 != null && quickPanel0.IsVisible)
-                quickPanel0.Hide();
+            var panelQuick = PanelManager.GetPanel<QuickChatPanel>();
+            if (panelQuick != null && panelQuick.IsVisible)
+                panelQuick.Hide();
 
             // Show panel chat
             var panel = PanelManager.GetPanel<ChatPanel>();
