@@ -426,10 +426,10 @@ public class DireBattleManager : SbManager<DireBattleManager>
     #region OnFighterTurn
     private static void ExecuteOnFighterTurn(FighterActiveTurnEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
+        FighterController controller = Get(e.Fighter);
         // Events for fighters with no controller, or whose controller asks to skip events, are
         // dropped without playing.
-        if (SkipEvents(me))
+        if (SkipEvents(controller))
         {
             return;
         }
@@ -438,24 +438,24 @@ public class DireBattleManager : SbManager<DireBattleManager>
 
         // Each handler calls SetNextEventsTimeout before starting the animation. This appears to
         // govern when the fighter next reports CanExecuteEvents, which the queue waits on.
-        me.SetNextEventsTimeout();
-        me.OnMyTurnBegins();
-        Focus(me);
+        controller.SetNextEventsTimeout();
+        controller.OnMyTurnBegins();
+        Focus(controller);
     }
     #endregion
     #region OnFighterAttackMissed
     private static void ExecuteOnFighterAttackMissed(FighterAttackMissedEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
 
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnAttackMissed(e);
+        controller.SetNextEventsTimeout();
+        controller.OnAttackMissed(e);
     }
 
     #endregion 
@@ -558,16 +558,16 @@ public class DireBattleManager : SbManager<DireBattleManager>
     #region OnFighterMoved
     private static void ExecuteOnFighterMoved(FighterMovedEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
         
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnMoved(e);
+        controller.SetNextEventsTimeout();
+        controller.OnMoved(e);
     }
 
     #endregion
@@ -575,32 +575,32 @@ public class DireBattleManager : SbManager<DireBattleManager>
 
     private static void ExecuteOnFighterDashed(FighterDashEventArgs e)
     {
-        FighterController me = Get(e.Fighter);        
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);        
+        if (SkipEvents(controller))
         {
             return;
         }
         
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnDashed(e);
+        controller.SetNextEventsTimeout();
+        controller.OnDashed(e);
     }
     #endregion
     #region OnFighterKnockback
 
     private static void ExecuteOnFighterKnockback(FighterKnockbackEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
 
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnKnockback(e);
+        controller.SetNextEventsTimeout();
+        controller.OnKnockback(e);
     }
 
     #endregion
@@ -613,8 +613,8 @@ public class DireBattleManager : SbManager<DireBattleManager>
             return;
         }
 
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
@@ -623,7 +623,7 @@ public class DireBattleManager : SbManager<DireBattleManager>
         e.DelayPrint = false;
 
         attacker.OnPushedOther(e);
-        me.OnWasPushed(e);
+        controller.OnWasPushed(e);
     }
     #endregion
     #region OnFighterTaunted
@@ -651,48 +651,48 @@ public class DireBattleManager : SbManager<DireBattleManager>
 
     private static void ExecuteOnFighterWaits(FighterWaitsEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
         
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnWaits(e);
+        controller.SetNextEventsTimeout();
+        controller.OnWaits(e);
     }
     #endregion
     #region OnFighterGuards
 
     private static void ExecuteOnFighterGuards(FighterGuardsEventArgs e)
     {
-        FighterController me = Get(e.Fighter);        
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);        
+        if (SkipEvents(controller))
         {
             return;
         }
 
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnGuards(e);
+        controller.SetNextEventsTimeout();
+        controller.OnGuards(e);
     }
     #endregion
     #region OnFighterRests
 
     private static void ExecuteOnFighterRests(FighterRestsEventArgs e)
     {
-        FighterController me = Get(e.Fighter);
-        if (SkipEvents(me))
+        FighterController controller = Get(e.Fighter);
+        if (SkipEvents(controller))
         {
             return;
         }
 
         e.DelayPrint = false;
         
-        me.SetNextEventsTimeout();
-        me.OnRests(e);
+        controller.SetNextEventsTimeout();
+        controller.OnRests(e);
     }
     #endregion
     #region FighterExitBattle
