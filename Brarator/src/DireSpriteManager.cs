@@ -654,12 +654,12 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
             case ItemCategory.TransmuteItem:
                 // A pet is checked before a race, so an item with both PetMeta and RaceMeta set
                 // shows the pet trinket sprite. With neither set, the result is null.
-                ConsumableItem item2 = (ConsumableItem) item;
-                if (item2.PetMeta != PetType.NULL)
+                ConsumableItem consumable = (ConsumableItem) item;
+                if (consumable.PetMeta != PetType.NULL)
                 {
                     sprite = Instance.Trinkets.Pet;
                 }
-                else if (item2.RaceMeta != RaceType.NULL)
+                else if (consumable.RaceMeta != RaceType.NULL)
                 {
                     sprite = Instance.Fighter;
                 }
