@@ -355,18 +355,18 @@ public class WorldMapDungeon : WorldMapObject
 			RNG.Coin() ? faction.GetMinionRaceA() :
 			faction.GetMinionRaceB();
 		var prefab = SbManager<DireDungeonPrefabManager>.Instance.Squads.Get(race, RNG.Coin() ? SexType.Male : SexType.Female);
-		var obj = Instantiate(prefab, container, false);
-		var gameObj = obj.gameObject; 
+		var squadController = Instantiate(prefab, container, false);
+		var gameObj = squadController.gameObject; 
 		
 		gameObj.Disable();
-		obj.SetHighlightEnemyRed();
-		animator = obj.Animator;
+		squadController.SetHighlightEnemyRed();
+		animator = squadController.Animator;
 		WorldMapQuest questObj = gameObj.GetOrAddComponent<WorldMapQuest>();
 		questObj.Parent = this;
 		questObj.Quest = quest;
 		// Only the spawning component is removed; the object stays and carries the quest component
 		// and the animator.
-		Destroy(obj);
+		Destroy(squadController);
 		gameObj.SetLayerAndChildLayers(UiManager.LAYER_ID_WorldMap);
 		return gameObj;
 	}
@@ -375,18 +375,18 @@ public class WorldMapDungeon : WorldMapObject
 	{
 		container.gameObject.Enable(false);
 		var prefab = SbManager<DireDungeonPrefabManager>.Instance.Squads.Get(squad.LeaderRace, squad.LeaderSex);
-		var obj = Instantiate(prefab, container, false);
-		var gameObj = obj.gameObject;
+		var squadController = Instantiate(prefab, container, false);
+		var gameObj = squadController.gameObject;
 		
 		gameObj.Disable();
 		if (isFriend)
-			obj.SetHighlightFriend();
-		animator = obj.Animator;
+			squadController.SetHighlightFriend();
+		animator = squadController.Animator;
 		var mapObj = gameObj.GetOrAddComponent<WorldMapSquad>();
 		mapObj.Parent = this;
 		// The marker holds the shared list, which is cleared and refilled on each Set, not a copy.
 		mapObj.Squads = squadList;
-		Destroy(obj);
+		Destroy(squadController);
 		gameObj.SetLayerAndChildLayers(UiManager.LAYER_ID_WorldMap);
 		return gameObj;
 	}
