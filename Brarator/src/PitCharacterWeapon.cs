@@ -148,12 +148,12 @@ public class PitCharacterWeapon : MonoBehaviour
 
         this.Enchant = Instantiate(enchantPrefab);
         this.Enchant.transform.SetParent(this.transform, false);
-        var obj = this.Enchant.Aura;
+        var aura = this.Enchant.Aura;
 
-        if (obj == null)
+        if (aura == null)
             return;
 
-        var particle = obj.GetComponent<ParticleSystem>();
+        var particle = aura.GetComponent<ParticleSystem>();
 
         if (particle == null)
             return;
