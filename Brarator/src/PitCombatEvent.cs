@@ -101,14 +101,14 @@ public class PitCombatEvent
         }
         else
         {
-            var atker = this.Attacker.Character;
-            var p = atker.Center.transform.position;
-            var f = atker.Forward.transform.position;
-            var fp = (f - p);
-            var eRay = new Ray(p, fp);
+            var attacker = this.Attacker.Character;
+            var p = attacker.Center.transform.position;
+            var f = attacker.Forward.transform.position;
+            var facing = (f - p);
+            var facingRay = new Ray(p, facing);
             // The distance is 6.00 to 11.99 units along the facing direction, for example Next
             // returns 850 giving 8.5 units.
-            var rayOrigin = eRay.GetPoint((RNG.R.Next(600, 1200) / 100.0f));
+            var rayOrigin = facingRay.GetPoint((RNG.R.Next(600, 1200) / 100.0f));
             // The point is pinned just above the ground plane.
             rayOrigin.y = 0.1f;
             var missTarget = new GameObject("AttackMissTarget");
