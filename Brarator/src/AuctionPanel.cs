@@ -393,11 +393,11 @@ public class AuctionPanel : DirePanelBase
         bool myGuildOnly = (bool)state;
         if (_item != null)
         {
-            client.DoAuctionSet(_item, _setMyBid, _setMyBuyout, (double)days, myGuildOnly);
+            client.DoAuctionSet(_item, _setMyBid, _setMyBuyout, days, myGuildOnly);
         }
         else if (_fighter != null)
         {
-            client.DoAuctionSet(_fighter, _setMyBid, _setMyBuyout, (double)days, myGuildOnly);
+            client.DoAuctionSet(_fighter, _setMyBid, _setMyBuyout, days, myGuildOnly);
         }
     }
     /// <summary>
