@@ -381,10 +381,10 @@ public class AuctionPanel : DirePanelBase
     }
     void OnSubmitStep1(bool myGuildOnly)
     {
-        var e = PanelManager.ShowPanel<SelectNumberPanel>();
+        var panel = PanelManager.ShowPanel<SelectNumberPanel>();
         // myGuildOnly passes through as the panel's state object and comes back unboxed in
         // OnSubmitStep2.
-        e.Set("Number of Days", OnSubmitStep2, myGuildOnly);
+        panel.Set("Number of Days", OnSubmitStep2, myGuildOnly);
         PopupManager.Show("Number of Days", "How many days is this sale?");
     }
     void OnSubmitStep2(int days, object state)

@@ -133,8 +133,8 @@ public class AuctionSearchFightersPanel : AuctionSearchPanelBase
     {
         if (_query.Rarity == RarityType.NULL)
         {
-            var s = PanelManager.ShowPanel<SelectRarityTypePanel>();
-            s.Set(type => _query.Rarity = type, true, true);
+            var panel = PanelManager.ShowPanel<SelectRarityTypePanel>();
+            panel.Set(type => _query.Rarity = type, true, true);
         }
         else
             _query.Rarity = RarityType.NULL;
