@@ -56,14 +56,14 @@ public class MotdPanel : DirePanelBase
 			}
 
 			var path = GetBackgroundImagePath();
-			var o = Resources.Load<Sprite>(path);
+			var sprite = Resources.Load<Sprite>(path);
 
-			if (o == null)
+			if (sprite == null)
 			{
 				return;
 			}
 
-			BackgroundImage.sprite = o;
+			BackgroundImage.sprite = sprite;
 			BackgroundImage.color = Color.white;
 		}
 		catch (System.Exception e)
