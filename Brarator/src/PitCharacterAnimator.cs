@@ -283,8 +283,8 @@ public class PitCharacterAnimator : SbBehaviour
         // Both slots are copied and cleared before any callback runs. A callback that calls
         // BeginAttack or ResetAllTriggers then sees an empty queue and does not finish the same
         // attack twice.
-        var c = _currentAttack;
-        var n = _nextAttack;
+        var current = _currentAttack;
+        var next = _nextAttack;
 
         _currentAttack = null;
         _nextAttack = null;
@@ -292,19 +292,19 @@ public class PitCharacterAnimator : SbBehaviour
         // The callbacks fire in a fixed order of begin, connect, end. Each AttackEvent callback
         // clears itself before it runs, so one that already fired from an animation event is not
         // repeated.
-        if (c != null)
+        if (current != null)
         {
-            c.OnBegin();
-            c.OnConnect();
-            c.OnEnd();
+            current.OnBegin();
+            current.OnConnect();
+            current.OnEnd();
         }
 
-        if (n != null)
+        if (next != null)
         {
             // The queued attack is started right away. BeginAttack calls SetStance, which calls
             // ResetAllTriggers, which calls back into this method; both slots are null by then, so
             // that inner call returns false.
-            BeginAttack(n);
+            BeginAttack(next);
         }
 
         return true;
