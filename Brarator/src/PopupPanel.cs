@@ -426,17 +426,17 @@ public class PopupPanel : DirePanelBase
     public void OnClick_Accept()
     {
         // HACK: See comment on _queue for details.
-        var a = _current as ShowAcceptDeclineEventArgs;
+        var serverPrompt = _current as ShowAcceptDeclineEventArgs;
         // Client-side events take no client argument, unlike server-sent ones. Any other type is
         // just dismissed.
-        if (a == null)
+        if (serverPrompt == null)
         {
-            var b = _current as ClientAcceptDeclineEventArgs;
-            b?.Accept();
+            var clientPrompt = _current as ClientAcceptDeclineEventArgs;
+            clientPrompt?.Accept();
         }
         else
         {
-            a.Accept(ClientManager.Client);
+            serverPrompt.Accept(ClientManager.Client);
         }
 
         TryNextPopup(true);
@@ -445,15 +445,15 @@ public class PopupPanel : DirePanelBase
     public void OnClick_Cancel()
     {
         // HACK: See comment on _queue for details.
-        var a = _current as ShowAcceptDeclineEventArgs;
-        if (a == null)
+        var serverPrompt = _current as ShowAcceptDeclineEventArgs;
+        if (serverPrompt == null)
         {
-            var b = _current as ClientAcceptDeclineEventArgs;
-            b?.Decline();
+            var clientPrompt = _current as ClientAcceptDeclineEventArgs;
+            clientPrompt?.Decline();
         }
         else
         {
-            a.Decline(ClientManager.Client);
+            serverPrompt.Decline(ClientManager.Client);
         }
 
         TryNextPopup(true);
