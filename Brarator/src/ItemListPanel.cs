@@ -80,9 +80,9 @@ public class ItemListPanel : DirePanelBase
         IPitClient client = ClientManager.Client;
         client.InspectPlayer(player);
 
-        bool iAmMe = client.MyPlayer == player;
+        bool isMyPlayer = client.MyPlayer == player;
 
-        this.Set("Items Owned by " + player.Name, player.Items.Values, targetItem, true, iAmMe, iAmMe, true, false,
+        this.Set("Items Owned by " + player.Name, player.Items.Values, targetItem, true, isMyPlayer, isMyPlayer, true, false,
             true, onSelectCallback);
     }
 
