@@ -155,16 +155,16 @@ public class BuildSquadPanel : DirePanelBase
         // Clamps the page when the list shrinks, e.g. after a filter or a deploy removes fighters.
         if (_page > _lastMaxPage) _page = _lastMaxPage;
 
-        var fit = -1;
+        var unpinnedIndex = -1;
         foreach (var fighter in allList)
         {
             // Pinned fighters do not count toward paging, so they appear on every page and a page
             // may hold more than MAX_PER_PAGE buttons.
             if (fighter.PinnedOrder <= 0)
             {
-                fit++;
-                if (fit < firstIndex) continue;
-                if (fit >= nextIndex) break;
+                unpinnedIndex++;
+                if (unpinnedIndex < firstIndex) continue;
+                if (unpinnedIndex >= nextIndex) break;
             }
 
             // At most one button is created per pass. The loop stops here and the next update
@@ -172,9 +172,9 @@ public class BuildSquadPanel : DirePanelBase
             if (buttonIndex >= _buttons.Count)
             {
                 // Create new 
-                var n = Instantiate(FighterButtonPrefab);
-                n.transform.SetParent(FighterPoolContainer.transform, false);
-                _buttons.Add(n);
+                var newButton = Instantiate(FighterButtonPrefab);
+                newButton.transform.SetParent(FighterPoolContainer.transform, false);
+                _buttons.Add(newButton);
 
                 _forceRefresh = true;
                 break; // Force refresh sorting
