@@ -146,9 +146,7 @@ public class BuildSquadPanel : DirePanelBase
         var buttonIndex = 0;
         var firstIndex = _page * MAX_PER_PAGE;
         var nextIndex = firstIndex + MAX_PER_PAGE;
-        var q = GetFighters(myPlayer);
-
-        var allList = q.ToArray();
+        var allList = GetFighters(myPlayer).ToArray();
         // Last zero-based page. With 45 fighters this is 44 / 20 = 2, so three pages; with an
         // empty list it is -1 / 20 = 0, so one page.
         _lastMaxPage = (allList.Length - 1) / MAX_PER_PAGE;
