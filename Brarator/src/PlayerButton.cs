@@ -163,8 +163,7 @@ public class PlayerButton : SbBehaviour
 
 	public void OnClick_Mail()
 	{
-		var pnl = PanelManager.ShowPanel<CreateMailPanel>();
-		pnl.Set(_player);
+		PanelManager.ShowPanel<CreateMailPanel>().Set(_player);
 	}
 
 	public void OnClick_Pin()

@@ -165,8 +165,7 @@ public abstract class SceneLoaderBase
     protected void UpdateProgressUi(string message, string progressText, float progress)
     {
         progress *= 100;
-        var pt = progressText + " (" + progress.ToString("0") + "%)";
-        PopupManager.BlockUi(message, UiLoadTip, pt, progress);
+        PopupManager.BlockUi(message, UiLoadTip, progressText + " (" + progress.ToString("0") + "%)", progress);
     }
     protected void SetLoadingUiText(string message, string progressText)
     {
