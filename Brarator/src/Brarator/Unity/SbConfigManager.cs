@@ -155,7 +155,7 @@ namespace Brarator.Unity
         {
             try
             {
-                Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
                 Caching.expirationDelay = 60 * 60 * 24 * 15; // 15 days
             }
             catch (Exception ex) { Debug.LogError(ex); }
