@@ -183,7 +183,7 @@ public class FighterInspectPanel : DirePanelBase
 		if (_fighter.AscendCount == 1)
 			AscendText.text = _fighter.IsHardcore ? "Hardcore Ascended" : "Ascended";
 		else if (_fighter.AscendCount > 1)
-			AscendText.text = (_fighter.IsHardcore ? "Hardcore Ascended " : "Ascended ") + RomanNumerals.Get((int)_fighter.AscendCount);
+			AscendText.text = (_fighter.IsHardcore ? "Hardcore Ascended " : "Ascended ") + RomanNumerals.Get(_fighter.AscendCount);
 		else
 			AscendText.text = string.Empty;
 
