@@ -33,15 +33,15 @@ public class FighterActionsPanel : DirePanelBase
         // set.
         TitleText.text = string.Empty;
 
-        const int costReRoll = 300;
+        const int costReRoll = SilverCost.FIGHTER_REROLL_STATS;
         ReRollCost.text = costReRoll.ToString("#,0") + " Silvers";
         ReRollCost.color = UiManager.Instance.UiButtonTextMoney;
 
-        const int costReName = 100;
+        const int costReName = SilverCost.FIGHTER_NAME_RANDOM;
         ReNameCost.text = costReName.ToString("#,0") + " Silvers";
         ReNameCost.color = UiManager.Instance.UiButtonTextMoney;
 
-        const int costChangeName = 8000;
+        const int costChangeName = SilverCost.FIGHTER_NAME_CHANGE;
         ChangeNameCost.text = costChangeName.ToString("#,0") + " Silvers";
         ChangeNameCost.color = UiManager.Instance.UiButtonTextMoney;
     }
