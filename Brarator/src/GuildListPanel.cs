@@ -90,7 +90,7 @@ public class GuildListPanel : DirePanelBase
         _myGuildButton = Instantiate(GuildButtonPrefab);
         _myGuildButton.transform.SetParent(GuildListContainer.transform, false);
         Reset();
-        CreateGuildCostText.text = 25000.ToString("#,0") + " Silvers";        
+        CreateGuildCostText.text = ThePit.Logic.SilverCost.CREATE_GUILD.ToString("#,0") + " Silvers";        
     }
 
 

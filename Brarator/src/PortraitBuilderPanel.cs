@@ -31,7 +31,7 @@ public class PortraitBuilderPanel : DirePanelBase
         _texture = texture;
         PortraitImage.texture = texture;
         // The cost shown is fixed text here; the charge itself is applied elsewhere.
-        CostText.text = "Costs " + 100.ToString("#,0") + " Silvers";
+        CostText.text = "Costs " + ThePit.Logic.SilverCost.SET_PORTRAIT.ToString("#,0") + " Silvers";
     }
 
     private void Cleanup()
