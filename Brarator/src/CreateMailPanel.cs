@@ -136,8 +136,8 @@ public class CreateMailPanel : DirePanelBase
     {
         Reset();
         // The body limit of 500 must match the fixed "/500" shown in the character counter.
-        SbInputSubject.Input.characterLimit = 26;
-        SbInputBody.Input.characterLimit = 500;
+        SbInputSubject.Input.characterLimit = PitConstants.MAIL_MAX_SUBJECT_LENGTH;
+        SbInputBody.Input.characterLimit = PitConstants.MAIL_MAX_BODY_LENGTH;
     }
 
     protected override void OnPanelStart()
