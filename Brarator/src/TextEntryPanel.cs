@@ -1,5 +1,6 @@
 using System;
 using Brarator.Unity;
+using NUtility.Shared;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,25 +49,25 @@ public class TextEntryPanel : DirePanelBase
 	}
 	public void SetFighterName(string title, string hint, Action<string> onSubmit)
 	{
-		Set(title, hint, 24, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.ENTITY_NAME_MAX_LENGTH, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 	public void SetGuildName(string title, string hint, Action<string> onSubmit)
 	{
 		// Alphanumeric content type excludes spaces and punctuation from guild names, limited to
 		// 16 characters.
-		Set(title, hint, 16, InputField.ContentType.Alphanumeric, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.GUILD_NAME_MAX_LENGTH, InputField.ContentType.Alphanumeric, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 	public void SetItemName(string title, string hint, Action<string> onSubmit)
 	{
-		Set(title, hint, 24, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.ITEM_NAME_MAX_LENGTH, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 	public void SetPlayerName(string title, string hint, Action<string> onSubmit)
 	{
-		Set(title, hint, 16, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.PLAYER_NAME_MAX_LENGTH, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 	public void SetPlayerTitle(string title, string hint, Action<string> onSubmit)
 	{
-		Set(title, hint, 22, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.PLAYER_TITLE_MAX_LENGTH, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 	public void SetPromoCode(string title, string hint, Action<string> onSubmit)
 	{
@@ -75,7 +76,7 @@ public class TextEntryPanel : DirePanelBase
 	public void SetGuildMotd(string title, string hint, Action<string> onSubmit)
 	{
 		// Long messages are allowed up to 220 characters but still on a single line.
-		Set(title, hint, 220, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
+		Set(title, hint, NameUtility.GUILD_MOTD_MAX_LENGTH, InputField.ContentType.Standard, InputField.CharacterValidation.None, InputField.InputType.Standard, TouchScreenKeyboardType.Default, InputField.LineType.SingleLine, onSubmit);
 	}
 
 	private void Reset()
