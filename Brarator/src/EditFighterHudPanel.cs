@@ -346,7 +346,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
         }
 
         // Shows a 1-based index, for example Pose 0 reads "Pose 1" and Pose 21 reads "Pose 22".
-        PoseText.text = "Pose " + (1 + Pose % 22);
+        PoseText.text = "Pose " + (1 + Pose % PitConstants.TOTAL_FIGHTER_POSE_COUNT);
         VoiceText.text = GetVoiceDescription(Voice);
         SceneText.text = Pedestal + "\nScene";
 
@@ -559,7 +559,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
         Pose--;
         // Stepping back from 0 wraps the byte to 255, which the check turns into 21, keeping Pose
         // within 0 to 21.
-        if (Pose >= 22)
+        if (Pose >= PitConstants.TOTAL_FIGHTER_POSE_COUNT)
             Pose = 21;
         _lastChangedId++;
         OnPanelUpdate();
@@ -572,7 +572,7 @@ public class EditFighterHudPanel : DirePanelBase, IPitFighter
     public void OnClick_PoseForward()
     {
         Pose++;
-        if (Pose >= 22)
+        if (Pose >= PitConstants.TOTAL_FIGHTER_POSE_COUNT)
             Pose = 0;
         _lastChangedId++;
         OnPanelUpdate();

@@ -184,7 +184,7 @@ public class PitCharacterAnimator : SbBehaviour
     {
         // Poses wrap modulo 22. Values 0 to 11 select Int_Pose, and 12 to 21 map to Int_Idle
         // values 0 to 9. A negative input stays negative after the modulo.
-        pose %= 22;
+        pose %= ThePit.Logic.PitConstants.TOTAL_FIGHTER_POSE_COUNT;
         if (pose <= 11)
         {
             _animator.SetInteger("Int_Pose", pose);
