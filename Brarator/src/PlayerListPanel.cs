@@ -165,20 +165,20 @@ public class PlayerListPanel : DirePanelBase
             _page = _lastMaxPage;
         }
 
-        var cur = -1;
+        var unpinnedIndex = -1;
         foreach (var otherPlayer in matches)
         {
             // Pinned entries take no index and are never skipped or cut off, so each page shows
             // all pins plus up to 20 unpinned players.
             if (otherPlayer.PinnedOrder <= 0) // skip on page
             {
-                cur++;
-                if (cur < start)
+                unpinnedIndex++;
+                if (unpinnedIndex < start)
                 {
                     continue;
                 }
 
-                if (cur >= end)
+                if (unpinnedIndex >= end)
                 {
                     break;
                 }
