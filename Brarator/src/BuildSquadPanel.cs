@@ -146,25 +146,23 @@ public class BuildSquadPanel : DirePanelBase
         var buttonIndex = 0;
         var firstIndex = _page * MAX_PER_PAGE;
         var nextIndex = firstIndex + MAX_PER_PAGE;
-        var q = GetFighters(myPlayer);
-
-        var allList = q.ToArray();
+        var allList = GetFighters(myPlayer).ToArray();
         // Last zero-based page. With 45 fighters this is 44 / 20 = 2, so three pages; with an
         // empty list it is -1 / 20 = 0, so one page.
         _lastMaxPage = (allList.Length - 1) / MAX_PER_PAGE;
         // Clamps the page when the list shrinks, e.g. after a filter or a deploy removes fighters.
         if (_page > _lastMaxPage) _page = _lastMaxPage;
 
-        var fit = -1;
+        var unpinnedIndex = -1;
         foreach (var fighter in allList)
         {
             // Pinned fighters do not count toward paging, so they appear on every page and a page
             // may hold more than MAX_PER_PAGE buttons.
             if (fighter.PinnedOrder <= 0)
             {
-                fit++;
-                if (fit < firstIndex) continue;
-                if (fit >= nextIndex) break;
+                unpinnedIndex++;
+                if (unpinnedIndex < firstIndex) continue;
+                if (unpinnedIndex >= nextIndex) break;
             }
 
             // At most one button is created per pass. The loop stops here and the next update
@@ -172,9 +170,9 @@ public class BuildSquadPanel : DirePanelBase
             if (buttonIndex >= _buttons.Count)
             {
                 // Create new 
-                var n = Instantiate(FighterButtonPrefab);
-                n.transform.SetParent(FighterPoolContainer.transform, false);
-                _buttons.Add(n);
+                var newButton = Instantiate(FighterButtonPrefab);
+                newButton.transform.SetParent(FighterPoolContainer.transform, false);
+                _buttons.Add(newButton);
 
                 _forceRefresh = true;
                 break; // Force refresh sorting

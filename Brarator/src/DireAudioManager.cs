@@ -350,88 +350,88 @@ public class DireAudioManager : SbManager<DireAudioManager>
         var armor = fighter.Armor == null ? ArmorType.Cloth : fighter.Armor.Type;
 
         // Fetch the right footstep
-        AudioClip cilp = Instance.GetFootstep(fighter.Race, armor, fighter.AiType, leftFoot);
+        AudioClip clip = Instance.GetFootstep(fighter.Race, armor, fighter.AiType, leftFoot);
 
         // Play the footstep
-        Instance.Play3dSound(target, cilp, pitch, 0, 0.25f);
+        Instance.Play3dSound(target, clip, pitch, 0, 0.25f);
     }
 
     public static void PlayWeaponAttackBegin(GameObject target, CharacterWeaponCategory category, bool isFist)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetAttackBegin(category, isFist);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetAttackBegin(category, isFist);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = 0.95f + RNG.R.NextFloat() * 0.1f;
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayWeaponAttackConnect(GameObject target, CharacterWeaponCategory category, EnchantType enchant)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetAttackConnect(category, enchant);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetAttackConnect(category, enchant);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = enchant == EnchantType.Holy ? 1f : (0.95f + RNG.R.NextFloat() * 0.1f);
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayWeaponImpact(GameObject target, CharacterWeaponCategory category, CharacterWeaponThrust thrust, bool isFist, bool isCritical)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetImpactWeapon(category, thrust, isFist, isCritical);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetImpactWeapon(category, thrust, isFist, isCritical);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = 0.95f + RNG.R.NextFloat() * 0.1f;
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayMagicImpact(GameObject target, EnchantType enchant)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.GetImpactMagic(enchant);
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.GetImpactMagic(enchant);
+        if (clip == null) return; // No sound
 
         // Slightly randomize the pitch so they don't sound so repetitive
         float pitch = enchant == EnchantType.Holy ? 1f : (0.95f + RNG.R.NextFloat() * 0.1f);
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, pitch, 0, 1);
+        Instance.Play3dSound(target, clip, pitch, 0, 1);
     }
 
     public static void PlayShadowstep(GameObject target)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.OnRogueShadowstep.Random();
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.OnRogueShadowstep.Random();
+        if (clip == null) return; // No sound
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, 1, 0, 1);
+        Instance.Play3dSound(target, clip, 1, 0, 1);
     }
 
     public static void PlayBlink(GameObject target)
     {
         if (Instance == null) return;
 
-        AudioClip cilp = Instance.OnMageBlink.Random();
-        if (cilp == null) return; // No sound
+        AudioClip clip = Instance.OnMageBlink.Random();
+        if (clip == null) return; // No sound
 
         // Play the sound
-        Instance.Play3dSound(target, cilp, 1, 0, 1);
+        Instance.Play3dSound(target, clip, 1, 0, 1);
     }
 
     /// <summary>
@@ -462,7 +462,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnAttackNormal(GameObject position, IPitFighter fighter)
     {
-        PlayOnAttackNormal(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnAttackNormal(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnAttackNormal(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -500,7 +500,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnAttackCritical(GameObject position, IPitFighter fighter)
     {
-        PlayOnAttackCritical(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnAttackCritical(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnAttackCritical(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -536,7 +536,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnInjuredNormal(GameObject position, IPitFighter fighter)
     {
-        PlayOnInjuredNormal(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnInjuredNormal(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnInjuredNormal(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -572,7 +572,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnInjuredCritical(GameObject position, IPitFighter fighter)
     {
-        PlayOnInjuredCritical(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
+        PlayOnInjuredCritical(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race);
     }
 
     public static void PlayOnInjuredCritical(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race)
@@ -608,7 +608,7 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnDeath(GameObject position, IPitFighter fighter, bool isCritical)
     {
-        PlayOnDeath(position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, isCritical);
+        PlayOnDeath(position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, isCritical);
     }
 
     public static void PlayOnDeath(GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race, bool isCritical)
@@ -647,12 +647,12 @@ public class DireAudioManager : SbManager<DireAudioManager>
 
     public static void PlayOnTaunt(GameObject position, IPitFighter fighter, float delay = 0f)
     {
-        PlayOnTaunt(false, position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
+        PlayOnTaunt(false, position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
     }
 
     public static void ForceFirstTaunt(GameObject position, IPitFighter fighter, float delay = 0f)
     {
-        PlayOnTaunt(true, position, fighter.Id, (int) fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
+        PlayOnTaunt(true, position, fighter.Id, fighter.Voice, fighter.Sex == SexType.Female, fighter.Race, delay);
     }
 
     public static void PlayOnTaunt(bool forceFirstClip, GameObject position, int fighterId, int voiceId, bool isFemale, RaceType race, float delay = 0f)

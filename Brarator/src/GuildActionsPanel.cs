@@ -76,19 +76,19 @@ public class GuildActionsPanel : DirePanelBase
         MemberCountText.text = string.Empty;
         LockdownStatusText.text = string.Empty;
 
-        foreach (GameObject med_obj in MyGuildObjects)
+        foreach (GameObject obj in MyGuildObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
 
-        foreach (GameObject med_obj in MyGuildLeaderObjects)
+        foreach (GameObject obj in MyGuildLeaderObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
 
-        foreach (GameObject med_obj in SuperObjects)
+        foreach (GameObject obj in SuperObjects)
         {
-            med_obj.Disable();
+            obj.Disable();
         }
     }
 
@@ -138,23 +138,23 @@ public class GuildActionsPanel : DirePanelBase
 
         var mine = me.Guild == _guild;
         // Leader actions need both membership in this guild and a rank at or above Cofounder.
-        var myperms = mine && me.GuildRank >= GuildRankType.Commander;
+        var canLead = mine && me.GuildRank >= GuildRankType.Commander;
 
         // first update activations...
 
-        foreach (GameObject med_obj in MyGuildObjects)
+        foreach (GameObject obj in MyGuildObjects)
         {
-            med_obj.SetEnabled(mine);
+            obj.SetEnabled(mine);
         }
 
-        foreach (var med_obj in MyGuildLeaderObjects)
+        foreach (var obj in MyGuildLeaderObjects)
         {
-            med_obj.SetEnabled(myperms);
+            obj.SetEnabled(canLead);
         }
 
-        foreach (var med_obj in SuperObjects)
+        foreach (var obj in SuperObjects)
         {
-            med_obj.SetEnabled(me.SuperUser);
+            obj.SetEnabled(me.SuperUser);
         }
 
         // Superusers can reach the banner editor for any guild.
