@@ -56,8 +56,6 @@ public class FighterButton : Brarator.Unity.SbBehaviour
     /// </summary>
     private void Clear()
     {
-        _fighter = null;
-        _onClickCallback = null;
         Title.text = string.Empty;
         Subtitle.text = string.Empty;
         Level.text = string.Empty;
@@ -130,11 +128,7 @@ public class FighterButton : Brarator.Unity.SbBehaviour
         var client = ClientManager.Client;
         if (_fighter == null || _fighter.IsLoaded == false || client == null || client.MyPlayer == null)
         {
-            var fighter = _fighter;
-            var onClickCallback = _onClickCallback;
             Clear();
-            _fighter = fighter;
-            _onClickCallback = onClickCallback;
             return;
         }
 

@@ -29,13 +29,13 @@ public class GuildButton : SbBehaviour
     /// </summary>
     private void OnDisable()
     {
+        _onClickCallback = null;
+        _guild = null;
         Clear();
     }
 
     private void Clear()
     {
-        _onClickCallback = null;
-        _guild = null;
         Title.text = string.Empty;
         Level.text = string.Empty;
         GuildInfo.text = string.Empty;
@@ -62,11 +62,7 @@ public class GuildButton : SbBehaviour
         // button fills in once the guild loads.
         if (_guild == null || !_guild.IsLoaded)
         {
-            var guild = _guild;
-            var onClickCallback = _onClickCallback;
             Clear();
-            _guild = guild;
-            _onClickCallback = onClickCallback;
             return;
         }
 
