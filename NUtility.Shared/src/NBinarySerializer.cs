@@ -1,4 +1,6 @@
+using System.Formats.Nrbf;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace NUtility.Shared
@@ -19,10 +21,18 @@ namespace NUtility.Shared
         {
             return Deserialize(buffer, buffer.Length);
         }
+        /// <summary>
+        /// Reads the payload with NrbfDecoder, which builds no types from the bytes, so a peer's
+        /// blob can only give back what the blobs carry: an array of strings.
+        /// </summary>
         public object Deserialize(byte[] buffer, int length)
         {
             using (var stream = new MemoryStream(buffer, 0, length))
-                return _formatter.Deserialize(stream);
+            {
+                var record = NrbfDecoder.Decode(stream);
+                if (record is SZArrayRecord<string> strings) return strings.GetArray();
+                throw new SerializationException("Unexpected payload: " + record.RecordType);
+            }
         }
     }
 }

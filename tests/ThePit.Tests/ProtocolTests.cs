@@ -121,6 +121,8 @@ namespace ThePit.Tests
             var blob = client.Serialize(data);
 
             Assert.Equal(data, (string[])server.Deserialize(blob));
+            var listBlob = client.Serialize(new List<string>(data));
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => server.Deserialize(listBlob));
             var other = new NCryptProvider(new NBinarySerializer(), "<ENCRYPTION_KEY>") { IV = new byte[16] };
             Assert.ThrowsAny<Exception>(() => Assert.Equal(data, (string[])other.Deserialize(blob)));
         }
